@@ -1,0 +1,10 @@
+using Assets.Scripts.UI;
+using GameDataTable;
+using GameLogic;
+using UnityEngine;
+
+
+public class UIWarLose : View
+{
+
+}

@@ -1,0 +1,9 @@
+using Assets.Scripts.Battle.BattleLogic;
+
+namespace Assets.Scripts.Battle.BattleLogic
+{
+    public class ArmyStatusSwitchContext
+    {
+        public bool ReadyToSwitch;
+    }
+}

@@ -1,0 +1,85 @@
+namespace Assets.Scripts.Battle.Effects
+{
+    public sealed class ChangeSelfPropertyFixedSingleAtSelfHpCondition : ChangePropertyFixedAtHpCondition
+    {
+        private bool _mIsChanged;
+
+        public ChangeSelfPropertyFixedSingleAtSelfHpCondition(System.Collections.Generic.List<float> args)
+            : base(args)
+        {
+            _mIsChanged = false;
+        }
+
+        public new static ChangeSelfPropertyFixedSingleAtSelfHpCondition CreateObject(System.Collections.Generic.List<float> args)
+        {
+            return new ChangeSelfPropertyFixedSingleAtSelfHpCondition(args);
+        }
+
+        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        {
+            base.Attach(releaser, target, skill);
+            ReleaserArmy.EventPerformSkillBefore += OnEventPerformSkillBefore;
+            ReleaserArmy.EventPerformNormalSkillBefore += OnEventPerformNormalSkillBefore;
+            if (JudgeHpCondition(ReleaserArmy, _arg2, _arg3, _arg4))
+            {
+                if (_mIsChanged)
+                {
+                    return;
+                }
+                ReleaserArmy.ChangeProperty(_arg1, _arg0);
+                _mIsChanged = true;
+            }
+        }
+
+        public override void Detach(Battle.BattleLogic.Army target)
+        {
+            _mIsChanged = false;
+            if (null != ReleaserArmy)
+            {
+                ReleaserArmy.EventPerformSkillBefore -= OnEventPerformSkillBefore;
+                ReleaserArmy.EventPerformNormalSkillBefore -= OnEventPerformNormalSkillBefore;
+            }
+            else
+            {
+                SkillLog.LogError("ChangeSelfPropertyFixedSingleAtSelfHpCondition detach find releaser is null. ");
+            }
+            base.Detach(target);
+        }
+
+        public void OnEventPerformSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        {
+            Execution(sender, args);
+        }
+
+        public void OnEventPerformNormalSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        {
+            Execution(sender, args);
+        }
+
+        public override void Execution(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        {
+            if (JudgeHpCondition(ReleaserArmy, _arg2, _arg3, _arg4))
+            {
+                if (_mIsChanged)
+                {
+                    return;
+                }
+                ReleaserArmy.ChangeProperty(_arg1, _arg0);
+                _mIsChanged = true;
+            }
+            else
+            {
+                if (!_mIsChanged)
+                {
+                    return;
+                }
+                ReleaserArmy.ChangeProperty(_arg1, -_arg0);
+                _mIsChanged = false;
+            }
+        }
+
+        public override void Rollback(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        {
+        }
+    }
+}

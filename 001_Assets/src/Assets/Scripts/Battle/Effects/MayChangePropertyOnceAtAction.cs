@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using Assets.Scripts.Public;
+using Assets.Scripts.Public.LitJson;
+using Assets.Scripts.Battle.BattleLogic;
+using Battle.Effects;
+using cfg;
+using GameServer.Proto.Commom;
+
+namespace Assets.Scripts.Battle.Effects
+{
+    public class MayChangePropertyOnceAtAction:IEffect
+    {
+        public int _arg0;
+        public IEffect.EffectTargetType _arg1;
+        public float _arg2;
+        public ArmyPropertyType _arg3;
+        public SkillRangeType _mRangeType;
+        public float _mRangeArg1;
+        public float _mRangeArg2;
+        public SkillTargetArmyType _mTargetArmyType;
+        public int _mSize;
+        private SkillRangeContext _mRangeContext;
+        public IEffect.ReferenceArmyType _mReferenceArmyType;
+        private List<Army> _targets;
+
+        protected MayChangePropertyOnceAtAction(float arg0,
+            IEffect.EffectTargetType arg1,
+            float arg2,
+            ArmyPropertyType arg3,
+            SkillRangeType rangeType, 
+            float rangeArg1,
+            float rangeArg2,
+            SkillTargetArmyType targetArmyType,
+            int size,
+            IEffect.ReferenceArmyType referenceArmyType)
+        {
+            Init(arg0, arg1, arg2, arg3, rangeType, rangeArg1, rangeArg2, targetArmyType, size, referenceArmyType);
+        }
+        protected MayChangePropertyOnceAtAction(List<float> args)
+            : this(
+                args[0], (IEffect.EffectTargetType) (int) args[1], args[2], (ArmyPropertyType) (int) args[3],
+                (SkillRangeType) (int) args[4], args[5], args[6], (SkillTargetArmyType) (int) args[7], (int) args[8],
+                (IEffect.ReferenceArmyType) (int) args[9])
+        {
+        }
+
+        protected void Init(float arg0,
+            IEffect.EffectTargetType arg1,
+            float arg2,
+            ArmyPropertyType arg3,
+            SkillRangeType rangeType, 
+            float rangeArg1,
+            float rangeArg2,
+            SkillTargetArmyType targetArmyType,
+            int size,
+            IEffect.ReferenceArmyType referenceArmyType)
+        {
+            _arg0 = (int) (arg0 * 100);
+            _arg1 = arg1;
+            _arg2 = arg2;
+            _arg3 = arg3;
+            _mRangeType = rangeType;
+            _mRangeArg1 = rangeArg1;
+            _mRangeArg2 = rangeArg2;
+            _mTargetArmyType = targetArmyType;
+            _mSize = size;
+            _mReferenceArmyType = referenceArmyType;
+            _mRangeContext = new SkillRangeContext();
+            _mRangeContext.RangeType = _mRangeType;
+            _mRangeContext.Arg1 = _mRangeArg1;
+            _mRangeContext.Arg2 = _mRangeArg2;
+            _targets = new List<Army>();
+        }
+
+        public override void Attach(Army releaser,Army target,Skill skill)
+        {
+            base.Attach(releaser, target, skill);
+        }
+
+        protected void Process(object sender, Army.SkillEventArgs args)
+        {
+            var random = Utils.Random(0, 100);
+            if (_arg0 > random)
+            {
+                SetReferenceArmy(sender,args, _mReferenceArmyType);
+                _targets.Clear();
+                GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType,_mSize);
+                foreach (var target in _targets)
+                {
+                    target.ChangeProperty(_arg3, _arg2);
+                    SkillLog.Log("MayChangePropertyOnceAtAction addPropertyPercent--->--->" +
+                                 $"Id: {target.Id}" +
+                                 $",Name: {target.Cfg.Name}" +
+                                 $" ,Type: {_arg3}" +
+                                 $",add: {_arg2}" +
+                                 $",value: {target.getValue(_arg3)}");
+                }
+            }
+        }
+
+        public override void Detach(Army target)
+        {
+            base.Detach(target);
+        }
+    }
+}

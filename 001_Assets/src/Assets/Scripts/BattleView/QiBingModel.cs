@@ -1,0 +1,10 @@
+namespace Assets.Scripts.BattleView
+{
+    public class QiBingModel : BaseShiBingModel
+    {
+        public QiBingModel()
+        {
+            AttackDistanceType = GameServer.Proto.Commom.EnumAttackDistanceType.Near;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Assets.Scripts.Card;
+using Assets.Scripts.Dungeon;
+using cfg;
+using GameServer.Proto.Cfg.Item;
+using GameServer.Proto.Protocol.Equip;
+using GameServer.Proto.Protocol.Servant;
+using Assets.Scripts.Audio;
+using Assets.Scripts.OpenActivity;
+using Newbie.Triggers;
+using UnityEngine;
+
+/// <summary>
+/// 副将强化面板
+/// </summary>
+public class FuJiangQiangHuaPanel : HeroQiangHuaPanel
+{
+}

@@ -1,0 +1,20 @@
+public enum FromWhichPanel
+{
+    None = -1,
+    ShangZhenPanel = 0,       //从“上阵界面”进入强化界面
+    WuJiangPanel = 1,         //从“武将界面”进入强化界面
+    HeroInfoPanel = 2,        //從buff詳情】進入強化界面
+    FuJiangPanel = 3,         //从“副将更换界面”进入强化界面     
+    BackpackPanel = 4,        //從“背包進入”進入強化界面
+}
+
+public class HeroQiangHuaInfo
+{
+    public FromWhichPanel FromWhich;
+    
+    public HeroInfo BaseInfo;
+    public int WhichTab;
+    public int HeroNum;
+
+    public HeroInfo ZhuInfo;
+}

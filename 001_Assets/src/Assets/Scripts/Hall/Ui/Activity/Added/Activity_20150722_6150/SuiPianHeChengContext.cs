@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Chapter
+{
+    public class SuiPianHeChengContext
+    {
+        public int CfgId; 
+    }
+}

@@ -1,0 +1,13 @@
+namespace Assets.Scripts.League
+{
+    public enum EnLeagueMain
+    {
+        LeagueList = 0,
+        LeagueCreate,
+        LeagueFind,
+
+        MAX,
+    }
+
+ 
+}

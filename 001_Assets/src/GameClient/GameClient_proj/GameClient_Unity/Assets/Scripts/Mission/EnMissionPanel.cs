@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Mission
+{
+    public enum EnMissionPanel
+    {
+        Null,
+        MissionDay,
+        MissionWeek,
+        MissionAchieve,
+        MAX,
+    }
+}

@@ -1,0 +1,10 @@
+using Assets.Scripts.Common.SDK;
+
+namespace Assets.Scripts.Chat
+{
+    public enum EnumChat
+    {
+        PinDao,//频道聊天
+        SiLiao,//私聊
+    }
+}

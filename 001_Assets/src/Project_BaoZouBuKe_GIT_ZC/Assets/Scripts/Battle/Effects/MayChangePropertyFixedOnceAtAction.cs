@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using Assets.Scripts.Battle.BattleLogic;
+using Assets.Scripts.Public;
+using cfg;
+using GameServer.Proto.Commom;
+using Army = Assets.Scripts.Battle.BattleLogic.Army;
+
+namespace Assets.Scripts.Battle.Effects {
+    public class MayChangePropertyFixedOnceAtAction : IEffect {
+        public int _arg0;
+        public EffectTargetType _arg1;
+        public float _arg2;
+        public ArmyPropertyType _arg3;
+
+        public SkillRangeType _mRangeType;
+        public float _mRangeArg1;
+        public float _mRangeArg2;
+
+        public SkillTargetArmyType _mTargetArmyType;
+        public int _mSize;
+
+        public ReferenceArmyType _mReferenceArmyType;
+        private SkillRangeContext _mRangeContext;
+
+        private List<Army> _targets;
+        
+        protected MayChangePropertyFixedOnceAtAction(float arg0, EffectTargetType arg1, float arg2,
+            ArmyPropertyType arg3, SkillRangeType rangeType,
+            float rangeArg1, float rangeArg2,
+            SkillTargetArmyType targetArmyType, int size, ReferenceArmyType referenceArmyType) {
+            Init(arg0, arg1, arg2, arg3, rangeType, rangeArg1, rangeArg2, targetArmyType, size, referenceArmyType);
+        }
+
+        protected MayChangePropertyFixedOnceAtAction(List<float> args) : this(args[0], (EffectTargetType) args[1],
+            args[2], (ArmyPropertyType) args[3],
+            (SkillRangeType) args[4], args[5], args[6], (SkillTargetArmyType) args[7], (int) args[8],
+            (ReferenceArmyType) args[9]) {
+        }
+
+        protected void Init(float arg0, EffectTargetType arg1, float arg2, ArmyPropertyType arg3, SkillRangeType rangeType, float rangeArg1, float rangeArg2,
+            SkillTargetArmyType targetArmyType, int size, ReferenceArmyType referenceArmyType) {
+            _arg0 = (int) (arg0 * 100);
+            _arg1 = arg1;
+            _arg2 = arg2;
+            _arg3 = arg3;
+
+            _mRangeType = rangeType;
+            _mRangeArg1 = rangeArg1;
+            _mRangeArg2 = rangeArg2;
+
+            _mTargetArmyType = targetArmyType;
+            _mSize = size;
+
+            _mReferenceArmyType = referenceArmyType;
+
+            _mRangeContext = new SkillRangeContext();
+            _mRangeContext.RangeType = _mRangeType;
+            _mRangeContext.Arg1 = _mRangeArg1;
+            _mRangeContext.Arg2 = _mRangeArg2;
+
+            _targets = new List<Army>();
+        }
+
+        public override void Attach(Army releaser, Army target, Skill skill) {
+            base.Attach(releaser, target, skill);
+        }
+
+        protected void Process(object sender, Army.SkillEventArgs args) {
+            var rand = Utils.Random(0, 100);
+
+            if (_arg0 <= rand) {
+                return;
+            }
+
+            SetReferenceArmy(sender, args, _mReferenceArmyType);
+            _targets.Clear();
+
+            GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
+
+            foreach (var target in _targets) {
+                target.ChangeProperty(_arg3, _arg2);
+
+                SkillLog.Log("MayChangePropertyOnceAtAction addPropertyPercent--->--->Id: " + target.Id + ",Name: " +
+                             target.Cfg.Name +
+                             " ,Type: " + _arg3 +
+                             ",add: " + _arg2 + ",value: " + target.getValue(_arg3));
+            }
+        }
+
+        public override void Detach(Army target) {
+            base.Detach(target);
+        }
+    }
+}

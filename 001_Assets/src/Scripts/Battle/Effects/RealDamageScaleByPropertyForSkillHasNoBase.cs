@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using GameServer.Proto.Commom;
+using Assets.Scripts.Battle;
+using Assets.Scripts.Battle.BattleLogic;
+
+namespace Assets.Scripts.Battle.Effects
+{
+    public class RealDamageScaleByPropertyForSkillHasNoBase : IEffect
+    {
+        private readonly ArmyPropertyType _mArmyProperty;
+        private readonly float _skillDamageScale;
+
+        public RealDamageScaleByPropertyForSkillHasNoBase(List<float> args)
+        {
+            _mArmyProperty = (ArmyPropertyType) ((int) args[0]);
+            _skillDamageScale = args[1];
+        }
+
+        public static RealDamageScaleByPropertyForSkillHasNoBase CreateObject(List<float> args)
+        {
+            return new RealDamageScaleByPropertyForSkillHasNoBase(args);
+        }
+
+        public override void Attach(Army releaser, Army target, Skill skill)
+        {
+            base.Attach(releaser, target, skill);
+            TargetArmy.EventActiveSkillStart += OnEventActiveSkillStart;
+        }
+
+        private void OnEventActiveSkillStart(object sender, Army.SkillEventArgs args)
+        {
+            var armyTmp = args.Target;
+            if (armyTmp.IsDead())
+                return;
+            var hpChange = DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, armyTmp, _mArmyProperty, _skillDamageScale);
+            args.Target.ChangeHpAndShowHp(ReleaserArmy, args.Skill, false, hpChange);
+        }
+
+        public override void Detach(Army target)
+        {
+            TargetArmy.EventActiveSkillStart -= OnEventActiveSkillStart;
+            base.Detach(target);
+        }
+    }
+}

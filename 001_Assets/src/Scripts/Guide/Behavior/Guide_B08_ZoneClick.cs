@@ -1,0 +1,141 @@
+using UnityEngine;
+using System.Linq;
+using Assets.Scripts.Public.Utils;
+
+namespace Assets.Scripts.Guide
+{
+    public class Guide_B08_ZoneClick : GuideView
+    {
+        UISprite _tipsFrame;
+        UILabel _txt_TipsMsg;
+        BoxCollider _tarBtn;
+        UIButtonScale _btnScale;
+        GBehagZoneClick _myBehavior;
+
+        bool _isPress;
+
+        protected override void OnAwake()
+        {
+            base.OnAwake();
+
+            _tipsFrame = PublicFunExt.FindChildGameObject(transform, "TipsFrame").GetComponent<UISprite>();
+            _txt_TipsMsg = PublicFunExt.FindChildGameObject(transform, "txt_TipsMsg").GetComponent<UILabel>();
+            _btnScale = _tipsFrame.GetComponent<UIButtonScale>();
+            _btnScale.enabled = false;
+        }
+
+        public override void OnShow(object args, GuideBehavior viewBehavior)
+        {
+            base.OnShow(args, viewBehavior);
+            _myBehavior = viewBehavior as GBehagZoneClick;
+
+            _tipsFrame.gameObject.SetActive(_myBehavior.NeedFrame);
+            _txt_TipsMsg.gameObject.SetActive(_myBehavior.NeedTxtMsg);
+
+            if (_myBehavior.NeedFrame)
+            {
+                _tipsFrame.width = (int)_myBehavior.FrameSize.x;
+                _tipsFrame.height = (int)_myBehavior.FrameSize.y;
+                _tipsFrame.transform.localPosition = _myBehavior.FramePos;
+            }
+
+            if (_myBehavior.NeedTxtMsg)
+            {
+                _txt_TipsMsg.transform.localPosition = _myBehavior.TxtMsgPos;
+                string str = _myBehavior.TxtMsgID.GetString();
+                str = str.Replace("\\n", "\n");
+                _txt_TipsMsg.text = str;
+            }
+
+            UIEventListener.Get(_tipsFrame.gameObject).onClick += OnTarBtnClick;
+            UIEventListener.Get(gameObject).onClick = (GameObject btn)=> { };
+        }
+
+        void OnPress(bool isPress)
+        {
+            _isPress = isPress;
+        }
+
+        void OnTarBtnClick(GameObject btn)
+        {
+            _tarBtn = FindBiggestBoxC();
+
+            if (_myBehavior.IsImpenetrable || _tarBtn == null)
+            {
+                GameDebug.Log("Can't Find Target Button! Mouse: " + Input.mousePosition);
+                return;
+            }
+            UIEventListener.BoolDelegate del = UIEventListener.Get(_tarBtn.gameObject).onPress;
+            UIEventListener.Get(_tipsFrame.gameObject).onPress += del;
+
+            UIEventListener.VoidDelegate vd = UIEventListener.Get(_tarBtn.gameObject).onClick;
+            if (vd == null)
+            {
+                GameDebug.Log("Can't Find Target Button's Handle! Button: " + _tarBtn.name);
+                return;
+            }
+
+            UIButtonScale btnScale = _tarBtn.GetComponent<UIButtonScale>();
+            if (btnScale != null)
+            {
+                _btnScale = btnScale;
+                _btnScale.tweenTarget = btnScale.transform;
+                _btnScale.enabled = true;
+            }
+
+            if (btnScale != null)
+            {
+                ButtonScale(btnScale);
+            }
+
+            if (vd != null)
+                vd(_tarBtn.gameObject);
+
+            if (!string.IsNullOrEmpty(_myBehavior.NetMsgID))
+            {
+                string eventStr = EventCenter.GetEventCode(eCodeType.NetRepond, _myBehavior.NetMsgID);
+                Singleton<EventCenter>.Instance.AddListener(eventStr, FinishBehavior);
+            }
+            else
+                FinishBehavior();
+        }
+
+
+        void FinishBehavior(string name = null, object args = null)
+        {
+            _myBehavior.FinsihThis();
+        }
+
+        BoxCollider FindBiggestBoxC()
+        {
+            Ray ray = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
+            RaycastHit[] hits = Physics.RaycastAll(ray);
+            BoxCollider result = null;
+            var list = hits.ToList().OrderBy(s => s.distance).ToList();
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (list[i].collider.gameObject == _tipsFrame.gameObject)
+                {
+                    continue;
+                }
+                if (list[i].collider.gameObject == gameObject)
+                {
+                    continue;
+                }
+                result = list[i].collider as BoxCollider;
+                break;
+            }
+
+            return result;
+        }
+
+        void ButtonScale(UIButtonScale buttonScale)
+        {
+            Vector3 scale = buttonScale.transform.localScale;
+            Vector3 tar;
+            tar = _isPress ? Vector3.Scale(scale, buttonScale.pressed) : (UICamera.IsHighlighted(gameObject) ? Vector3.Scale(scale, buttonScale.hover) : scale);
+            TweenScale tweenScale = TweenScale.Begin(buttonScale.gameObject, buttonScale.duration, tar);
+            tweenScale.method = UITweener.Method.EaseInOut;
+        }
+    }
+}

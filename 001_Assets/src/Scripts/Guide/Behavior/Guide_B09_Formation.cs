@@ -1,0 +1,9 @@
+using UnityEngine;
+using Assets.Scripts.Public.Utils;
+
+namespace Assets.Scripts.Guide
+{
+    public class Guide_B09_Formation : GuideView
+    {
+    }
+}

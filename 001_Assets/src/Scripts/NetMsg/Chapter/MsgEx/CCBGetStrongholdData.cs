@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class CCBGetStrongholdData : MsgEx<GameServer.Proto.Protocol.CCBGetStrongholdData>
+    {
+        public CCBGetStrongholdData()
+        {
+            _type = 11858;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class CCBRanking : MsgEx<GameServer.Proto.Protocol.CCBRanking>
+    {
+        public CCBRanking()
+        {
+            _type = 11872;
+        }
+    }
+}

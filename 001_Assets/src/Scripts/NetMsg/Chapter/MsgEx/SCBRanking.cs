@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SCBRanking : MsgEx<GameServer.Proto.Protocol.SCBRanking>
+    {
+        public SCBRanking()
+        {
+            _type = 11873;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SCBStrongholdCamp : MsgEx<GameServer.Proto.Protocol.SCBStrongholdCamp>
+    {
+        public SCBStrongholdCamp()
+        {
+            _type = 11867;
+        }
+    }
+}

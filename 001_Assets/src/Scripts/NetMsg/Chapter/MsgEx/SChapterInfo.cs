@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Chapter
+{
+    public class SChapterInfo : MsgEx<GameServer.Proto.Protocol.SChapterInfo>
+    {
+        public SChapterInfo()
+        {
+            _type = 10172;
+        }
+    }
+}

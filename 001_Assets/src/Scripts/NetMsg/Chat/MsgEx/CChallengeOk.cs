@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Chat
+{
+    public class CChallengeOk : MsgEx<GameServer.Proto.Protocol.Chat.CChallengeOk>
+    {
+        public CChallengeOk()
+        {
+            _type = 10352;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Chat
+{
+    public class SChatData : MsgEx<GameServer.Proto.Protocol.Chat.SChatData>
+    {
+        public SChatData()
+        {
+            _type = 10344;
+        }
+    }
+}

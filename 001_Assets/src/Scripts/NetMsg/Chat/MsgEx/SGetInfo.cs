@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Chat
+{
+    public class SGetInfo : MsgEx<GameServer.Proto.Protocol.Chat.SGetInfo>
+    {
+        public SGetInfo()
+        {
+            _type = 10341;
+        }
+    }
+}

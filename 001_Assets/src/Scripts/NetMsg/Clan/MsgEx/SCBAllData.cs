@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SCBAllData : MsgEx<GameServer.Proto.Protocol.SCBAllData>
+    {
+        public SCBAllData()
+        {
+            _type = 11851;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SCBStateChange : MsgEx<GameServer.Proto.Protocol.SCBStateChange>
+    {
+        public SCBStateChange()
+        {
+            _type = 11855;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SClanHire : MsgEx<GameServer.Proto.Protocol.SClanHire>
+    {
+        public SClanHire()
+        {
+            _type = 11808;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class SClanUpLevel : MsgEx<GameServer.Proto.Protocol.SClanUpLevel>
+    {
+        public SClanUpLevel()
+        {
+            _type = 11810;
+        }
+    }
+}

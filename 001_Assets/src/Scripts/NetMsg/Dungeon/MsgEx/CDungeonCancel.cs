@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg
+{
+    public class CDungeonCancel : MsgEx<GameServer.Proto.Protocol.CDungeonCancel>
+    {
+        public CDungeonCancel()
+        {
+            _type = 11608;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Equipment
+{
+    public class CEquipRecycle : MsgEx<GameServer.Proto.Protocol.CEquipRecycle>
+    {
+        public CEquipRecycle()
+        {
+            _type = 10920;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Equipment
+{
+    public class CGoodSynthetic : MsgEx<GameServer.Proto.Protocol.CGoodSynthetic>
+    {
+        public CGoodSynthetic()
+        {
+            _type = 10936;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.NetMsg.Equipment
+{
+    public class SEquipStatusChange : MsgEx<GameServer.Proto.Protocol.SEquipStatusChange>
+    {
+        public SEquipStatusChange()
+        {
+            _type = 10928;
+        }
+    }
+}

@@ -1,0 +1,95 @@
+namespace Assets.Scripts.Battle.Effects
+{
+    using System.Collections.Generic;
+    using Assets.Scripts.Battle.BattleLogic;
+
+    /// <summary>
+    /// 当己方生命在特定条件下修改己方一项属。  
+    /// 比如治疗术，当目标低于50%时（生命少时），改变己方的一项属性。  
+    /// 比如涅槃，血量高的时候处于某种状态，当血量低的时候进入另一种状态。
+    /// </summary>
+    public sealed class ChangeSelfPropertyAtSelfHpCondition : ChangePropertyAtHpCondition
+    {
+        private Army _executionArmy;
+
+        /// <summary>
+        /// <see cref="ChangeSelfPropertyAtSelfHpCondition"/>
+        /// </summary>
+        /// <param name="args">
+        /// 类型:循环次数,生效属性,触发点,目标生命比例/兵力大小,判断条件(1大于\2小于)
+        /// </param>
+        public ChangeSelfPropertyAtSelfHpCondition(List<float> args)
+            : base(args)
+        {
+
+        }
+
+        public static ChangeSelfPropertyAtSelfHpCondition CreateObject(List<float> args)
+        {
+            return new ChangeSelfPropertyAtSelfHpCondition(args);
+        }
+
+        public override void Attach(Army releaser, Army target, Skill skill)
+        {
+            base.Attach(releaser, target, skill);
+            TargetArmy.EventPerformSkillBefore += OnEventPerformSkillBefore;
+            TargetArmy.EventPerformSkillAfter += OnEventPerformSkillAfter;
+            TargetArmy.EventPerformNormalSkillBefore += OnEventPerformNormalSkillBefore;
+            TargetArmy.EventPerformNormalSkillAfter += OnEventPerformNormalSkillAfter;
+        }
+
+        public override void Detach(Army target)
+        {
+            if (TargetArmy != null)
+            {
+                TargetArmy.EventPerformSkillBefore -= OnEventPerformSkillBefore;
+                TargetArmy.EventPerformSkillAfter -= OnEventPerformSkillAfter;
+                TargetArmy.EventPerformNormalSkillBefore -= OnEventPerformNormalSkillBefore;
+                TargetArmy.EventPerformNormalSkillAfter -= OnEventPerformNormalSkillAfter;
+            }
+            else
+            {
+                SkillLog.LogError("ChangeSelfPropertyAtSelfHpCondition detach find releaser is null. ");
+            }
+            base.Detach(target);
+        }
+
+        public void OnEventPerformSkillBefore(object sender, Army.SkillEventArgs args)
+        {
+            Execution(sender, args);
+        }
+
+        public void OnEventPerformSkillAfter(object sender, Army.SkillEventArgs args)
+        {
+            Rollback(sender, args);
+        }
+
+        public void OnEventPerformNormalSkillBefore(object sender, Army.SkillEventArgs args)
+        {
+            Execution(sender, args);
+        }
+
+        public void OnEventPerformNormalSkillAfter(object sender, Army.SkillEventArgs args)
+        {
+            Rollback(sender, args);
+        }
+
+        public override void Execution(object sender, Army.SkillEventArgs args)
+        {
+            if (JudgeHpCondition(TargetArmy, _arg2, _arg3, _arg4))
+            {
+                _executionArmy = ReleaserArmy;
+                _executionArmy.ChangeProperty(_arg1, _arg0);
+            }
+        }
+
+        public override void Rollback(object sender, Army.SkillEventArgs args)
+        {
+            if (_executionArmy != null)
+            {
+                _executionArmy.ChangeProperty(_arg1, -_arg0);
+                _executionArmy = null;
+            }
+        }
+    }
+}

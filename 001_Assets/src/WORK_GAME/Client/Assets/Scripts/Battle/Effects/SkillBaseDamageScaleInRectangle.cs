@@ -1,0 +1,91 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Assets.Scripts.Battle.BattleLogic;
+using cfg;
+using GameServer.Proto.Commom;
+using GameServer.Proto.Public;
+using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+
+namespace Assets.Scripts.Battle.Effects
+{
+    /// <summary>
+    /// 技能伤害
+    /// 也叫物理伤害
+    /// f(0.5)。
+    /// 
+    /// 注意：
+    /// 计算出技能等级 index 技能按照技能等级的技能伤害系数
+    /// </summary>
+    public class SkillBaseDamageScaleInRectangle : IEffect
+    {
+
+        private readonly float _skillDamageScale;
+        private readonly float _mWidth;
+        private readonly float _mLength;
+        private readonly EffectTargetType _mTargetType;
+        private readonly SkillTargetArmyType _mTargetArmyType;
+        private readonly SkillTargetSelect _mTargetSelect;
+        private readonly int _mSize;
+        public ReferenceArmyType _mReferenceArmyType;
+        private SkillRangeContext _mSkillRangeContext;
+
+        public SkillBaseDamageScaleInRectangle(List<float> args)
+        {
+            _skillDamageScale = args[0];
+            _mWidth = args[1];
+            _mLength = args[2];
+            _mTargetType = (EffectTargetType)(int)args[3];
+            _mTargetArmyType = (SkillTargetArmyType)(int)args[4];
+            _mTargetSelect = (SkillTargetSelect)(int)args[5];
+            _mSize = (int)args[6];
+            _mReferenceArmyType = (ReferenceArmyType)(int)args[7];
+
+            _mSkillRangeContext = new SkillRangeContext();
+            _mSkillRangeContext.RangeType = SkillRangeType.RANGE_TYPE_RECTANGLE;
+            _mSkillRangeContext.Arg1 = _mLength;
+            _mSkillRangeContext.Arg2 = _mWidth;
+        }
+
+        public override void Attach(Army releaser, Army target, Skill skill)
+        {
+            base.Attach(releaser, target, skill);
+            TargetArmy.EventPerformSkillMiddle +=
+                new Army.PerformSkillDelegate(OnEventPerformSkillMiddle);
+        }
+
+        void OnEventPerformSkillMiddle(object sender, Army.SkillEventArgs args)
+        {
+            SkillLog.LogError("--->SkillBaseDamageScaleInRectangle.OnEventPerformSkillMiddle., ReleaserId: " + args.Releaser.Id +
+                " ,releaserName: " + args.Releaser.Cfg.Name +
+                " ,TargetId: " + args.Target.Id + " ,targetName: " + args.Target.Cfg.Name +
+                " ,SkillId: " + args.Skill.CfgId + " ,DamageScale: " + _skillDamageScale);
+
+            SetReferenceArmy(sender, args, _mReferenceArmyType);
+            List<Army> mTargetArmies = new List<Army>();
+            
+            GetTargetsEx(ReferenceArmy, args, _mTargetType, ref mTargetArmies, _mSkillRangeContext, _mTargetArmyType, _mSize);
+            foreach (var targetArmy in mTargetArmies)
+            {
+                //伤害
+                var realDamage = DamageCalcUtils.CalcSkillAttackDamage(args.Releaser, targetArmy, _skillDamageScale);
+                targetArmy.ChangeHpAndShowHp(args.Releaser, args.Skill ,false, realDamage);
+                if (mTargetArmies == null || mTargetArmies.Count == 0)
+                {
+                    break;
+                }
+            }
+        }
+        public static SkillBaseDamageScaleInRectangle CreateObject(List<float> args)
+        {
+            return new SkillBaseDamageScaleInRectangle(args);
+        }
+
+        public override void Detach(Army target)
+        {
+            TargetArmy.EventPerformSkillMiddle -= new Army.PerformSkillDelegate(OnEventPerformSkillMiddle);
+            base.Detach(target);
+        }
+
+    }
+
+}

@@ -1,0 +1,94 @@
+using UnityEngine;
+
+public class YuanJunJieMian
+{
+    public GameObject Root;
+    public GameObject WaiKuang;
+    public GameObject bkKuang;
+    public GameObject txt_Title;
+    public GameObject btn_Close;
+    public GameObject Low;
+    public GameObject btn_KaiZhan;
+    public GameObject txt_KaiZhan;
+    public GameObject txt_SQHaoYou;
+    public GameObject ckb_CheckBoxZiDongShenQing;
+    public GameObject scrollGrid_XuanZheYuanJun;
+    public GameObject panel;
+    public GameObject cell;
+    public GameObject PHBk;
+    public GameObject HeadIcon;
+    public GameObject IconDiBk;
+    public GameObject Icon;
+    public GameObject JiaAn;
+    public GameObject StarIcons;
+    public GameObject StarIcon1;
+    public GameObject StarIcon2;
+    public GameObject StarIcon3;
+    public GameObject StarIcon4;
+    public GameObject StarIcon5;
+    public GameObject DengJiKuang;
+    public GameObject txt_DengJi;
+    public GameObject Frame;
+    public GameObject BianJiao;
+    public GameObject Hero;
+    public GameObject XingBie;
+    public GameObject XingBieBk;
+    public GameObject NvXing;
+    public GameObject NanXing;
+    public GameObject ZhongZu;
+    public GameObject ZZBk;
+    public GameObject ZZIcon;
+    public GameObject txt_Hero;
+    public GameObject ckb_CheckBoxXuanZhong;
+    public GameObject MZZL;
+    public GameObject txt_PlayerName;
+    public GameObject txt_YJZhanLiZhi;
+    public GameObject txt_YJZhanLi;
+    public GameObject txt_HeroName;
+    
+    public void Init(GameObject root)
+    {
+        Root = root;
+        WaiKuang = Root.transform.Find("WaiKuang").gameObject;
+        bkKuang = Root.transform.Find("WaiKuang/bkKuang").gameObject;
+        txt_Title = Root.transform.Find("WaiKuang/txt_Title").gameObject;
+        btn_Close = Root.transform.Find("btn_Close").gameObject;
+        Low = Root.transform.Find("Low").gameObject;
+        btn_KaiZhan = Root.transform.Find("Low/btn_KaiZhan").gameObject;
+        txt_KaiZhan = Root.transform.Find("Low/btn_KaiZhan/txt_KaiZhan").gameObject;
+        txt_SQHaoYou = Root.transform.Find("Low/txt_SQHaoYou").gameObject;
+        ckb_CheckBoxZiDongShenQing = Root.transform.Find("Low/ckb_CheckBoxZiDongShenQing").gameObject;
+        scrollGrid_XuanZheYuanJun = Root.transform.Find("scrollGrid_XuanZheYuanJun").gameObject;
+        panel = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel").gameObject;
+        cell = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell").gameObject;
+        PHBk = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/PHBk").gameObject;
+        HeadIcon = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon").gameObject;
+        IconDiBk = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/IconDiBk").gameObject;
+        Icon = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/Icon").gameObject;
+        JiaAn = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/JiaAn").gameObject;
+        StarIcons = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons").gameObject;
+        StarIcon1 = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons/StarIcon1").gameObject;
+        StarIcon2 = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons/StarIcon2").gameObject;
+        StarIcon3 = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons/StarIcon3").gameObject;
+        StarIcon4 = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons/StarIcon4").gameObject;
+        StarIcon5 = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/StarIcons/StarIcon5").gameObject;
+        DengJiKuang = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/DengJiKuang").gameObject;
+        txt_DengJi = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/txt_DengJi").gameObject;
+        Frame = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/HeadIcon/Frame").gameObject;
+        Hero = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero").gameObject;
+        XingBie = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/XingBie").gameObject;
+        XingBieBk = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/XingBie/XingBieBk").gameObject;
+        NvXing = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/XingBie/NvXing").gameObject;
+        NanXing = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/XingBie/NanXing").gameObject;
+        ZhongZu = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/ZhongZu").gameObject;
+        ZZBk = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/ZhongZu/ZZBk").gameObject;
+        ZZIcon = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/ZhongZu/ZZIcon").gameObject;
+        txt_Hero = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/Hero/txt_Hero").gameObject;
+        ckb_CheckBoxXuanZhong = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/ckb_CheckBoxXuanZhong").gameObject;
+        MZZL = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/MZZL").gameObject;
+        txt_PlayerName = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/MZZL/txt_PlayerName").gameObject;
+        txt_YJZhanLiZhi = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/MZZL/txt_YJZhanLiZhi").gameObject;
+        txt_YJZhanLi = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/MZZL/txt_YJZhanLi").gameObject;
+        txt_HeroName = Root.transform.Find("scrollGrid_XuanZheYuanJun/panel/cell/txt_HeroName").gameObject;
+    }
+}

@@ -1,0 +1,11 @@
+using GameData;
+using UnityEngine;
+using GameServer.Proto;
+
+
+class JinJieFromInfo
+{
+    public JinJieFrom WhichPanel;
+    public HeroInfo WuJiangInfo;
+    public int HeroNum;
+}

@@ -1,0 +1,14 @@
+using Assets.Scripts.Battle.BattleLogic;
+using Assets.Scripts.NetMsg.Battle.Msg;
+using GameServer.Proto.Protocol;
+using UnityEngine;
+
+namespace Assets.Scripts.Battle
+{
+   public sealed class NpcArmy : Army
+   {
+      public NpcArmy(BattleArmyInfo info , bool isAttacker, bool isBackup) : base(info,isAttacker,isBackup)    
+      {                       
+      }
+   }
+}

@@ -1,0 +1,13 @@
+namespace GameServer.Proto.Commom
+{
+	public enum EnumBattleType
+	{
+		Stage,
+		Jjc,
+		FriendEx,
+		DifficultStage,
+		ZhanYi,
+		RobFactory,
+		ClansBattle,
+	}
+}

@@ -1,0 +1,9 @@
+namespace GameServer.Proto.Commom
+{
+	public enum EnumGiftBagType
+	{
+		None,
+		NewerGiftBag,
+		FirstPayGiftBag,
+	}
+}

@@ -1,0 +1,10 @@
+namespace GameServer.Proto.Commom
+{
+	public enum EnumJjcBattleType
+	{
+		Attack,
+		Defend,
+		FightBack,
+		OpponentFightBack,
+	}
+}

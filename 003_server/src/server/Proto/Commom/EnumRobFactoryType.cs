@@ -1,0 +1,8 @@
+namespace GameServer.Proto.Commom
+{
+	public enum EnumRobFactoryType
+	{
+		Rob,
+		Revenge,
+	}
+}

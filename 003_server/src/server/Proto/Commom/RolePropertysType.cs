@@ -1,0 +1,81 @@
+namespace GameServer.Proto.Commom
+{
+    public enum RolePropertysType
+    {
+        [EnumDesc("玩家等级")]
+        /** 玩家等 */
+        Level = 0,
+
+        [EnumDesc("元宝")]
+        /** 元宝 */
+        YuanBao = 1,
+
+        [EnumDesc("银币")]
+        /** 银两 */
+        YinBi = 2,
+
+        [EnumDesc("金币")]
+        /** 金币 */
+        JinBi = 3,
+
+        [EnumDesc("钻石")]
+        /** 钻石 */
+        ZuanShi = 4,
+
+        /// <summary>
+        /// 名望
+        /// </summary>
+        [EnumDesc("名望")]
+        MingWang = 5,
+
+        [EnumDesc("粮食")]
+        /** 粮食 */
+        LiangShi = 6,
+
+        [EnumDesc("军令")]
+        /** 军令 */
+        JunLing = 7,
+
+        [EnumDesc("粮食最大量")]
+        /** 粮食最大 */
+        LiangShiMax = 8,
+
+        [EnumDesc("玩家经验")]
+        /** 经验值 */
+        Exp = 9,
+
+        [EnumDesc("VIP等级")]
+        /** VIP等级 */
+        VipLevel = 10,
+
+        [EnumDesc("支付总额")]
+        TotalPay = 11,
+
+        [EnumDesc("徽章")]
+        HuiZhang = 12,
+
+        [EnumDesc("充值总次数")]
+        RmbConsumeTimes = 13,
+
+        [EnumDesc("情义值")]
+        FriendShipVal = 14,
+
+        [EnumDesc("科技点")]
+        Hammer = 15,
+
+        [EnumDesc("人民币")]
+        Rmb = 16,
+
+        [EnumDesc("竞技场积分")]
+        JjcPoints = 17,
+
+        [EnumDesc("工会贡献")]
+        ClanContribution = 18,
+
+        [EnumDesc("恩爱点")]
+        LovePoint = 19,
+
+        [EnumDesc("情义点")]
+        QingYiDian = 20,
+    }
+}

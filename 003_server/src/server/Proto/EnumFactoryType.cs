@@ -1,0 +1,6 @@
+public enum EnumFactoryType
+{
+    None,
+
+    ShuiTelvarel,
+}

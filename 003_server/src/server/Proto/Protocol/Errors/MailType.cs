@@ -1,0 +1,15 @@
+using GameServer.Proto.Commom;
+
+namespace GameServer.Proto.Protocol.Mail
+{
+    public enum MailType
+    {
+
+        None,
+
+        /// <summary>
+        /// 第一章新手指导胜利邮件
+        /// </summary>
+        Chapter1Guide,
+    }
+}

@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace GameServer.Proto.Protocol.LoginExt
+{
+	public enum LoginResult
+    {
+		Success,
+        HasLogin,
+		Fail,
+	}
+}

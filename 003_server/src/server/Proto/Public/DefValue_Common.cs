@@ -1,0 +1,7 @@
+namespace GameServer.Proto.Protocol
+{
+    public interface IProtocolValidate
+    {
+        bool Validate();
+    }
+}

@@ -1,0 +1,12 @@
+namespace GameServer.Proto.Public
+{
+    public enum EnumCBState
+    {
+        eClose = 0,
+        eJoin,
+        eMatching,
+        eReadly,
+        eStart,
+        eWait,
+    }
+}

@@ -1,0 +1,10 @@
+namespace GameServer.Proto.Public
+{
+    public enum EnumClanJoinCondition
+    {
+        eNoCondition,
+        eNeedQuest,
+        eRejectJoin,
+        Max,
+    }
+}

@@ -1,0 +1,35 @@
+namespace GameServer.Proto.Public
+{
+    public enum EnumLog
+    {
+        eNull = 0,
+        eCreate,
+        eUpLeave,
+        eJoin,
+        eOfficialAdd,
+        eOfficialReduce,
+        eLeave,
+        eRemove,
+        eTransferMaster,
+        eAutoTransferMaster,
+
+        eBattleStart = 51,
+        eWin,
+        eFail,
+
+        eCBStrongholdCampChange = 101,
+        eCBWinCounts,
+        eCBTitleChange,
+        eCBTitleDie,
+        eCBLog,
+
+        eMarriageAgree = 106,
+        eMarriageBroadcastAgree,
+        eMarriageReject,
+
+        eFriendShipAgree = 109,
+        eFriendShipBroadcastAgree,
+        eFriendShipReject,
+    }
+
+}
