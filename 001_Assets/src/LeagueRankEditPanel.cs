@@ -6,7 +6,7 @@ using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;
 using Assets.Scripts.Role;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 namespace Assets.Scripts.League
 {
     public class UILeagueRankEditPanel : LeagueManageView

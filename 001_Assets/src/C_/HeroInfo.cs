@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Common;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using cfg;
 using GameServer.Proto.Cfg.Servant;

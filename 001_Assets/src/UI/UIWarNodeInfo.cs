@@ -6,7 +6,7 @@ using Assets.Scripts.UI;
 using Assets.Scripts.Common;
 using Assets.Scripts.Item;
 using Assets.Scripts.League;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.League.Network;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Assets.Scripts.UI;
 using GameServer.Proto;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Equipment;
 
 namespace Assets.Scripts.Backpack

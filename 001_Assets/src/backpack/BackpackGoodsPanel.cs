@@ -6,7 +6,7 @@ using Assets.Scripts.UI;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
 using LC.Time;
 using Assets.Scripts.Claim;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Assets.Scripts.UI;
 using GameServer.Proto;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Backpack;
 public class BackpackView : View
 {

@@ -9,6 +9,7 @@ public class GameDebug : MonoBehaviour
 {
     public enum EnumPriority
     {
+        NOTHING = -1,   // 什么都不输出
         Error,
         Warning,
         Log
@@ -76,6 +77,14 @@ public class GameDebug : MonoBehaviour
         if (LogPriority >= EnumPriority.Error)
         {
             Debug.LogError(message, context);
+        }
+    }
+
+    public static void Assert(bool condition)
+    {
+        if (!condition)
+        {
+            LogError("Assert failed\n" + Environment.StackTrace);
         }
     }
 

@@ -1,5 +1,5 @@
 using Assets.Scripts.Dungeon;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto.Protocol;

@@ -7,7 +7,7 @@ using Assets.Scripts.League;
 using Assets.Scripts.Role;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Public;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.GM;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Factory;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using UnityEngine;

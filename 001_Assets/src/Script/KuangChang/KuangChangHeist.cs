@@ -5,7 +5,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Factory;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using UnityEngine;

@@ -4,7 +4,7 @@ using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Player;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Shop;
 using Assets.Scripts.UI;

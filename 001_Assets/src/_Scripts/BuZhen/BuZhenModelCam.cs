@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Load;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Protocol;
 using UnityEngine;
 

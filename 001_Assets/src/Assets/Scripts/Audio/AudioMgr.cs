@@ -1,4 +1,4 @@
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.UI;
 using cfg;
 using UnityEngine;

@@ -4,7 +4,7 @@ using Assets.Scripts.NetMsg.Entity;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.NetMsg.Share;
 using Assets.Scripts.Net;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Public;
 using UnityEngine;
 

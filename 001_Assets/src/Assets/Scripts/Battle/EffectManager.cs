@@ -1,6 +1,6 @@
 using System; 
 using System.Collections.Generic;
-using GameDebug;
+using static GameDebug;
 using cfg;
 
 

@@ -9,7 +9,7 @@ using Skill;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Equipment;
 using GameServer.Proto.Public;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 namespace Assets.Scripts.Card

@@ -19,7 +19,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Guide;
 using Assets.Scripts.Role;
 using System.Linq;
-using GameDebug;
+using static GameDebug;
 
 namespace Assets.Scripts.Chapter
 {

@@ -5,7 +5,7 @@ using Assets.Scripts.Data;
 using Assets.Scripts.NetMsg.Equipment;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.NetMsg.Online;
 

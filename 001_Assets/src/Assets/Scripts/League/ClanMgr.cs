@@ -4,7 +4,7 @@ using System.Linq;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.MsgAlert;
 using GameServer.Proto.Public;

@@ -6,7 +6,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Data;
 using Assets.Scripts.User;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Defines;
 
 public class KuangChangTIPS : Assets.Scripts.UI.View

@@ -1,6 +1,6 @@
 using GameServer.Proto;
 using Assets.Scripts.Proto;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using cfg;
 using Assets.Scripts.Role;
 using Assets.Scripts.Item;

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Login
 	using Assets.Scripts.NetMsg.Online;
 	using Assets.Scripts.NetMsg.Share;
 	using Assets.Scripts.Public;
-	using Assets.Scripts.Public.Utils;
+	using static Assets.Scripts.Public.Utils;
 	using Assets.Scripts.Register;
 	using Assets.Scripts.Resource;
 	using Assets.Scripts.Server;

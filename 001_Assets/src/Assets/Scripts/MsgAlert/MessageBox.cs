@@ -5,7 +5,7 @@ using Assets.Scripts.UI;
 using UnityEngine;
 using cfg;
 using Assets.Scripts;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Resource;
 
 namespace Assets.Scripts.MsgAlert

@@ -2,7 +2,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Resource;
 using Assets.Scripts.UI;
 using UnityEngine;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using System;
 
 namespace Assets.Scripts.MsgAlert

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.UI;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.Friend;
 using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Load;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.UI

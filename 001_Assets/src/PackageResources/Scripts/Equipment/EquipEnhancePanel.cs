@@ -5,7 +5,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Card;
 using Assets.Scripts.Gang;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utils;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using System.Linq;
 
 namespace Assets.Scripts.Guide

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Guide
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Linq;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Guide
 {

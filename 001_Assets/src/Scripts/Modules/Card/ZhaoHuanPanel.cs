@@ -7,7 +7,7 @@ using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
 using System;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Public;
 using cfg;
 using UnityEngine;

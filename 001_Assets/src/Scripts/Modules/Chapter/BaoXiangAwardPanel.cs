@@ -4,7 +4,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Drunkery;
 using Assets.Scripts.Public;
 using Assets.Scripts.UI;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Utils;
 using cfg;

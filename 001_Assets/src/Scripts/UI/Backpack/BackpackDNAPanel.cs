@@ -3,13 +3,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Public;
 using GameServer.Proto.Commom;
 using Assets.Scripts.Card;
 using System;
 using GameServer.Proto.Protocol;
-using GameDebug;
+using static GameDebug;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Store;
 using Assets.Scripts.UI;

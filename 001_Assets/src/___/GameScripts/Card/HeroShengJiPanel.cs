@@ -3,7 +3,7 @@ using Assets.Scripts.Guide;
 using Assets.Scripts.Role;
 using Assets.Scripts.Audio;
 using Assets.Scripts.UI;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using MessageBoxShort = Assets.Scripts.MsgAlert.MessageBoxShort;
 using GameServer.Proto.Cfg.Servant;
 using GameServer.Proto.Commom;

@@ -1,7 +1,7 @@
 using Assets.Scripts.Chat;
 using Assets.Scripts.Friend;
 using Assets.Scripts.Public.Functions;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using cfg;

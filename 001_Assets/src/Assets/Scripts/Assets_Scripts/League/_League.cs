@@ -7,7 +7,7 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NotificationUtil;
 using Assets.Scripts.Public;
 using Assets.Scripts.Public.Functions;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Role.Guide;
 using Assets.Scripts.UI;

@@ -14,7 +14,7 @@ using System.Linq;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.NetMsg.Battle.Msg;
 
 namespace Assets.Scripts.Battle.BattleLogic

@@ -5,7 +5,7 @@ using Assets.Scripts.Battle.BattleLogic;
 using Battle.Effects;
 using cfg;
 using GameServer.Proto.Public;
-using GameDebug;
+using static GameDebug;
 using UnityEngine;
 
 namespace Assets.Scripts.Battle.Effects

@@ -6,7 +6,7 @@ using Assets.Scripts.Public.LitJson;
 using Assets.Scripts.Battle.BattleLogic;
 using Battle.Effects;
 using cfg;
-using GameDebug;
+using static GameDebug;
 using UnityEngine;
 
 namespace Assets.Scripts.Battle.Effects

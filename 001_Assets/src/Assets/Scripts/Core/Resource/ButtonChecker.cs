@@ -1,5 +1,5 @@
 using UnityEngine;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 public class ButtonChecker: MonoBehaviour
 {

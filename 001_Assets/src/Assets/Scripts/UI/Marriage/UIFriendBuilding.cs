@@ -1,6 +1,6 @@
 using Assets.Scripts.Friend;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using cfg;

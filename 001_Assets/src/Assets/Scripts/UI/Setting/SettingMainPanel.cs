@@ -6,12 +6,12 @@ using UnityEngine;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.UI;
 using Assets.Scripts.MarriageMgr;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Game;
 using Assets.Scripts.FriendMgr;
 using Assets.Scripts.MsgAlert;
 
-using Debug = GameDebug.Debug;
+using Debug = GameDebug;
 using GameServer.Proto.Public;
 using GameServer.Proto;
 

@@ -3,7 +3,7 @@ using Assets.Scripts.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Debug = GameDebug.Debug;
+using Debug = GameDebug;
 
 namespace Assets.Scripts.Setting
 {

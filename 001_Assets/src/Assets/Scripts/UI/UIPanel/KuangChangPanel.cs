@@ -8,7 +8,7 @@ using Assets.Scripts.Guide;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;
 using Assets.Scripts.Public.AtlasPath;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Tips;
 using Assets.Scripts.UI;

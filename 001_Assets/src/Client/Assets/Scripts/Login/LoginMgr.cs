@@ -11,7 +11,7 @@ using GameServer.Proto.Protocol;
 using UnityEngine;
 using GameServer.Proto.Protocol.LoginExt;
 using System;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Login
 {

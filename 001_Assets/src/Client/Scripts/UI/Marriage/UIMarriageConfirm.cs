@@ -8,7 +8,7 @@ using Assets.Scripts.MarriageMgr;
 using GameServer.Proto.Protocol.Friends;
 using GameServer.Proto.Public;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 public class UIMarriageConfirm : View
 {

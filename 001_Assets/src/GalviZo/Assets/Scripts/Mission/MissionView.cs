@@ -3,7 +3,7 @@ using Assets.Scripts.UI;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Dungeon;
 using System.Collections.Generic;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Public;
 using System.Linq;
 using GameServer.Proto.Commom;

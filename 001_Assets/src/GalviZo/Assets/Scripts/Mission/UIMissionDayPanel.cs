@@ -2,7 +2,7 @@ using UnityEngine;
 using GameServer.Proto.Public;
 using GameServer.Proto.Commom;
 using Assets.Scripts.Dungeon;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using rule;
 using GameServer.Proto.Protocol;
 using System.Linq;

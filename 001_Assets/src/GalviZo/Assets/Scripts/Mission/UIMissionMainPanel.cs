@@ -1,7 +1,7 @@
 using UnityEngine;
 using GameServer.Proto.Public;
 using Assets.Scripts.Dungeon;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using rule;
 using System.Collections.Generic;
 using Assets.Scripts.Role;

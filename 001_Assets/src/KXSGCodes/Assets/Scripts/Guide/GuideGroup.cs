@@ -6,7 +6,7 @@ using Assets.Scripts.ClientCfg;
 using Assets.Scripts.CustomControl;
 using Assets.Scripts.Guide.GuideItemUIClass;
 using Assets.Scripts.Mail;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Statistics;
 using cfg;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Data;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using Assets.Scripts.JJC;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using cfg;

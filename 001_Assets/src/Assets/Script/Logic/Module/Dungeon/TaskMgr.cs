@@ -1,6 +1,6 @@
 using Assets.Scripts.Dungeon;
 using Assets.Scripts.Public.UI;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 #region
 using System.Collections.Generic;
 using System.Linq;

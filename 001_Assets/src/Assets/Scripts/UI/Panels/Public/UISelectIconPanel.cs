@@ -3,7 +3,7 @@ using cfg;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Assets.Scripts.UI;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 public class UISelectIconPanel : View
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using cfg;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;

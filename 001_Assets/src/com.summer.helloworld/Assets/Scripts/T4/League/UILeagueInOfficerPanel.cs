@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto.Protocol;

@@ -1,6 +1,6 @@
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.JiYiSuo;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Role
 {
