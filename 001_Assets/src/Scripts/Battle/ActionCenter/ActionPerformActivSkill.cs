@@ -8,7 +8,7 @@ using Assets.Scripts.BattleView.Configs;
 using Assets.Scripts.Public;
 
 using System;
-using Battle = Assets.Scripts.Battle.BattleLogic.Battle;
+using Battle = Assets.Scripts.Battle.Battle;
 using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
 using ArmyState = Assets.Scripts.Battle.BattleLogic.Army.ArmyState;
 using System.Collections;
@@ -211,7 +211,7 @@ namespace Assets.Scripts.Battle.Action
         public override void Update()
         {
             //战斗是否结束
-            if (!Battle.BattleLogic.Battle.Instance.IsStarted)
+            if (!Battle.Instance.IsStarted)
             {
                 CurrentActionState = ActionState.FinishedAction;
                 return;
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Battle.Action
             }
 
             base.Update();
-            float dTime = Battle.BattleLogic.Battle.DurationTimeOfCombat - _startTime;
+            float dTime = Battle.DurationTimeOfCombat - _startTime;
 
             if (!_secondStagePlayFlag)
             {

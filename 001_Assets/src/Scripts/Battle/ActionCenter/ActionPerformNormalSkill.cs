@@ -52,7 +52,7 @@ namespace Assets.Scripts.Battle.Action
 
         public override void Play()
         {
-            if (!Battle.BattleLogic.Battle.Instance.IsStarted)
+            if (!Battle.Instance.IsStarted)
             {
                 CurrentActionState = ActionState.FinishedAction;
                 return;
@@ -87,7 +87,7 @@ namespace Assets.Scripts.Battle.Action
 
         public override void Update()
         {
-            if (!Battle.BattleLogic.Battle.Instance.IsStarted)
+            if (!Battle.Instance.IsStarted)
             {
                 CurrentActionState = ActionState.FinishedAction;
                 return; 
@@ -101,7 +101,7 @@ namespace Assets.Scripts.Battle.Action
             base.Update();
             if (!_firstEffectFinish)
             {
-                if ((Battle.BattleLogic.Battle.DurationTimeOfCombat - _startTime) > _firstStageTime)
+                if ((Battle.DurationTimeOfCombat - _startTime) > _firstStageTime)
                 {
                     PlayFirstStageFinish();
                     DoLastOperation(true);

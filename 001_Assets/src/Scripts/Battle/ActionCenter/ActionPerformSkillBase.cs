@@ -5,7 +5,7 @@ using Assets.Scripts.BattleView;
 using Assets.Scripts.BattleView.Configs;
 using UnityEngine;
 using System;
-using Battle = Assets.Scripts.Battle.BattleLogic.Battle;
+using Battle = Assets.Scripts.Battle.Battle;
 using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
 using ArmyState = Assets.Scripts.Battle.BattleLogic.Army.ArmyState;
 using GameDebug = GameDebug;
@@ -38,7 +38,7 @@ namespace Assets.Scripts.Battle.Action
         {
             _mPerformSkill = performSkill;
 
-            _army = Battle.BattleLogic.Battle.Instance.GetArmy(_mPerformSkill.ArmyId);
+            _army = Battle.Instance.GetArmy(_mPerformSkill.ArmyId);
 
             _mActiveSkillCfg = cfg.SkillCfgs.Get(_mPerformSkill.SkillId) as cfg.ActiveSkillCfg;
 
@@ -116,7 +116,7 @@ namespace Assets.Scripts.Battle.Action
                 return false;
             }
 
-            Army targetArmy = Battle.BattleLogic.Battle.Instance.GetArmy(targetArmyId);
+            Army targetArmy = Battle.Instance.GetArmy(targetArmyId);
 
             string targetEffectRes;
             float targetEffectScale;
@@ -168,7 +168,7 @@ namespace Assets.Scripts.Battle.Action
         public override void Play()
         {
             base.Play();
-            _startTime = Battle.BattleLogic.Battle.DurationTimeOfCombat;
+            _startTime = Battle.DurationTimeOfCombat;
 
             PlayFirstStageAction();
             PlayFirstStageEffect();
@@ -190,7 +190,7 @@ namespace Assets.Scripts.Battle.Action
         {
             foreach (PerformSkillBaseResult performSkillBaseResult in _mPerformSkill.SkillBaseTargets)
             {
-                Army targetArmy = Battle.BattleLogic.Battle.Instance.GetArmy(performSkillBaseResult.Id);
+                Army targetArmy = Battle.Instance.GetArmy(performSkillBaseResult.Id);
                 if(targetArmy.IsDead() == true)
                 {
                     continue;
@@ -233,7 +233,7 @@ namespace Assets.Scripts.Battle.Action
 
         public override void DumpInfo(ref string strInfo)
         {
-            Army army = Battle.BattleLogic.Battle.Instance.GetArmy(_mPerformSkill.ArmyId);
+            Army army = Battle.Instance.GetArmy(_mPerformSkill.ArmyId);
             int parentId = Parent == null ? 0 : Parent.Id;
             strInfo += "----------->Parent: " + (Parent == null ? "null" : Parent.GetType().FullName) +
                        ", Parent.ID: " + parentId +

@@ -7,8 +7,6 @@ using Assets.Scripts.Chapter;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.Role;
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.GameSystem;
-using Assets.Scripts.Skill;
 using System.Diagnostics;
 using System.Linq;
 using GameServer.Proto.Commom;
@@ -955,7 +953,7 @@ namespace Assets.Scripts.Battle.BattleLogic
             Hp = 0;
 
             PerformArmyDie(this, null, null);
-            Assets.Scripts.Battle.BattleLogic.Singleton<Assets.Scripts.Battle.BattleLogic.Battle>.Instance.OnArmyDie(this);
+            Singleton<Battle>.Instance.OnArmyDie(this);
         }
 
         public void ResetHpChange()
@@ -1003,7 +1001,7 @@ namespace Assets.Scripts.Battle.BattleLogic
             {
                 Hp = 0;
                 PerformArmyDie(releaserArmy, targetArmy, skill);
-                Assets.Scripts.Battle.BattleLogic.Singleton<Assets.Scripts.Battle.BattleLogic.Battle>.Instance.OnArmyDie(this);
+                Singleton<Battle>.Instance.OnArmyDie(this);
             }
             else if (Hp > HpMax)
             {
@@ -1314,11 +1312,11 @@ namespace Assets.Scripts.Battle.BattleLogic
             foreach (SkillBuffCfg skillBuffCfg in skillCfg.SkillBuffs)
             {
                 BetterList<Army> validTarget = new BetterList<Army>();
-                Assets.Scripts.Battle.BattleLogic.Battle.SelectValidTarget(skillBuffCfg.Condition, this, ref validTarget);
+                Battle.SelectValidTarget(skillBuffCfg.Condition, this, ref validTarget);
                 if (skillBuffCfg.TargetRange.RangeType != SkillRangeType.None && validTarget.size == 1)
                 {
                     Army target = validTarget[0];
-                    Assets.Scripts.Battle.BattleLogic.Battle.SelectValidTargetEx(skillBuffCfg.SecondCondition, skillBuffCfg.TargetRange, target, ref validTarget, this);
+                    Battle.SelectValidTargetEx(skillBuffCfg.SecondCondition, skillBuffCfg.TargetRange, target, ref validTarget, this);
                 }
                 foreach (Army item in validTarget)
                 {

@@ -2,7 +2,7 @@ namespace Assets.Scripts.Battle.Effects
 {
     public sealed class ChangeSelfPropertyFixedAtSelfHpCondition : ChangePropertyFixedAtHpCondition
     {
-        private Battle.BattleLogic.Army _executionArmy;
+        private BattleLogic.Army _executionArmy;
 
         public ChangeSelfPropertyFixedAtSelfHpCondition(System.Collections.Generic.List<float> args)
             : base(args)
@@ -15,7 +15,7 @@ namespace Assets.Scripts.Battle.Effects
             return new ChangeSelfPropertyFixedAtSelfHpCondition(args);
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
             ReleaserArmy.EventPerformSkillBefore += OnEventPerformSkillBefore;
@@ -24,7 +24,7 @@ namespace Assets.Scripts.Battle.Effects
             ReleaserArmy.EventPerformNormalSkillAfter += OnEventPerformNormalSkillAfter;
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             if (null != ReleaserArmy)
             {
@@ -40,27 +40,27 @@ namespace Assets.Scripts.Battle.Effects
             base.Detach(target);
         }
 
-        public void OnEventPerformSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillBefore(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public void OnEventPerformSkillAfter(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillAfter(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Rollback(sender, args);
         }
 
-        public void OnEventPerformNormalSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformNormalSkillBefore(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public void OnEventPerformNormalSkillAfter(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformNormalSkillAfter(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Rollback(sender, args);
         }
 
-        public override void Execution(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Execution(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             if (JudgeHpCondition(ReleaserArmy, _arg2, _arg3, _arg4))
             {
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Rollback(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Rollback(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             if (null != _executionArmy)
             {

@@ -4,7 +4,7 @@ namespace Assets.Scripts.Battle.Effects
 {
     public sealed class ChangeSelfPropertyFixedAtTargetPropertyCondition : ChangePropertyAtPropertyCondition
     {
-        private Battle.BattleLogic.Army _executionArmy;
+        private BattleLogic.Army _executionArmy;
 
         public ChangeSelfPropertyFixedAtTargetPropertyCondition(System.Collections.Generic.List<float> args)
             : base(args)
@@ -17,7 +17,7 @@ namespace Assets.Scripts.Battle.Effects
             return new ChangeSelfPropertyFixedAtTargetPropertyCondition(args);
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
             ReleaserArmy.EventNormalSkillStart += OnEventNormalSkillStart;
@@ -26,28 +26,28 @@ namespace Assets.Scripts.Battle.Effects
             ReleaserArmy.EventActiveSkillEnd += OnEventActiveSkillEnd;
         }
 
-        public void OnEventNormalSkillStart(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventNormalSkillStart(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public void OnEventNormalSkillEnd(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventNormalSkillEnd(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Rollback(sender, args);
         }
 
 
-        public void OnEventActiveSkillStart(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventActiveSkillStart(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public void OnEventActiveSkillEnd(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventActiveSkillEnd(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Rollback(sender, args);
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             if (null != ReleaserArmy)
             {
@@ -63,7 +63,7 @@ namespace Assets.Scripts.Battle.Effects
             base.Detach(target);
         }
 
-        public override void Execution(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Execution(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             int value = (int) (ReleaserArmy.getValue(_arg2)*_arg3);
             if (null != args.Target
@@ -80,7 +80,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Rollback(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Rollback(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             if(null!=_executionArmy)
             {

@@ -15,7 +15,7 @@ namespace Assets.Scripts.Battle.Effects
             return new ChangeSelfPropertyFixedSingleAtSelfHpCondition(args);
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
             ReleaserArmy.EventPerformSkillBefore += OnEventPerformSkillBefore;
@@ -31,7 +31,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             _mIsChanged = false;
             if (null != ReleaserArmy)
@@ -46,17 +46,17 @@ namespace Assets.Scripts.Battle.Effects
             base.Detach(target);
         }
 
-        public void OnEventPerformSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillBefore(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public void OnEventPerformNormalSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformNormalSkillBefore(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             Execution(sender, args);
         }
 
-        public override void Execution(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Execution(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             if (JudgeHpCondition(ReleaserArmy, _arg2, _arg3, _arg4))
             {
@@ -78,7 +78,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Rollback(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public override void Rollback(object sender, BattleLogic.Army.SkillEventArgs args)
         {
         }
     }

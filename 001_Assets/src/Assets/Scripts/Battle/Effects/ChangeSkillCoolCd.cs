@@ -14,7 +14,7 @@ namespace Assets.Scripts.Battle.Effects
             return new ChangeSkillCoolCd(args);
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             if(null!=target && null != target.GetActiveSkill())
             {
@@ -23,7 +23,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             if (null != target && null != target.GetActiveSkill())
             {

@@ -14,12 +14,12 @@ namespace Assets.Scripts.Battle.Effects
         private readonly int _mChangeValue;
         private readonly ReferenceArmyType _mReferenceArmyType;
 
-        public System.Collections.Generic.List<Battle.BattleLogic.Army> _targets;
+        public System.Collections.Generic.List<BattleLogic.Army> _targets;
         public SkillRangeContext _mRangeContext;
 
 
-        private Battle.BattleLogic.Army _releaser;
-        private Battle.BattleLogic.Army _target;
+        private BattleLogic.Army _releaser;
+        private BattleLogic.Army _target;
 
         public ChangeSkillCoolCdAtTargetDieWhenSkillAttack(System.Collections.Generic.List<float> args)
         {
@@ -36,7 +36,7 @@ namespace Assets.Scripts.Battle.Effects
             _mRangeContext.Arg1 = _mRangeArg1;
             _mRangeContext.Arg2 = _mRangeArg2;
 
-            _targets = new System.Collections.Generic.List<Battle.BattleLogic.Army>();
+            _targets = new System.Collections.Generic.List<BattleLogic.Army>();
             ResetState();
         }
 
@@ -49,7 +49,7 @@ namespace Assets.Scripts.Battle.Effects
         {
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
             _releaser = releaser;
@@ -58,18 +58,18 @@ namespace Assets.Scripts.Battle.Effects
             _releaser.EventPerformSkillAfter += OnEventPerformSkillAfter;
         }
 
-        public void OnEventPerformSkillBefore(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillBefore(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             ResetState();
         }
 
-        public void OnEventPerformSkillMiddle(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillMiddle(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             _target = args.Target;
             _target.EventArmyDie += OnEventDie;
         }
 
-        public void OnEventPerformSkillAfter(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventPerformSkillAfter(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             // 释放技能时，技能目标没有死亡
             if (null != _target && !_target.IsDead())
@@ -78,7 +78,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public void OnEventDie(object sender, Battle.BattleLogic.Army.SkillEventArgs args)
+        public void OnEventDie(object sender, BattleLogic.Army.SkillEventArgs args)
         {
             SetReferenceArmy(sender, args, _mReferenceArmyType);
 
@@ -96,7 +96,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             _releaser.EventPerformSkillBefore -= OnEventPerformSkillBefore;
             _releaser.EventPerformSkillMiddle -= OnEventPerformSkillMiddle;

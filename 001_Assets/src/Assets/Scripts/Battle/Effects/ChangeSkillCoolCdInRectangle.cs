@@ -35,15 +35,15 @@ namespace Assets.Scripts.Battle.Effects
             return new ChangeSkillCoolCdInRectangle(args);
         }
 
-        public override void Attach(Battle.BattleLogic.Army releaser, Battle.BattleLogic.Army target, Skill skill)
+        public override void Attach(BattleLogic.Army releaser, BattleLogic.Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
 
-            SetReferenceArmy(ReleaserArmy, new Battle.BattleLogic.Army.SkillEventArgs(releaser, target, skill), _mReferenceArmyType);
+            SetReferenceArmy(ReleaserArmy, new BattleLogic.Army.SkillEventArgs(releaser, target, skill), _mReferenceArmyType);
 
-            System.Collections.Generic.List<Battle.BattleLogic.Army> armys = new System.Collections.Generic.List<Battle.BattleLogic.Army>();
-            GetTargetsEx(ReferenceArmy, new Battle.BattleLogic.Army.SkillEventArgs(releaser, target, skill), _mTargetType, ref armys, _mSkillRangeContext, _mTargetArmyType, _mCount);
-            foreach (Battle.BattleLogic.Army army in armys)
+            System.Collections.Generic.List<BattleLogic.Army> armys = new System.Collections.Generic.List<BattleLogic.Army>();
+            GetTargetsEx(ReferenceArmy, new BattleLogic.Army.SkillEventArgs(releaser, target, skill), _mTargetType, ref armys, _mSkillRangeContext, _mTargetArmyType, _mCount);
+            foreach (BattleLogic.Army army in armys)
             {
                 //士兵不计算在内
                 if (0 == army.SoliderId)
@@ -56,7 +56,7 @@ namespace Assets.Scripts.Battle.Effects
             }
         }
 
-        public override void Detach(Battle.BattleLogic.Army target)
+        public override void Detach(BattleLogic.Army target)
         {
             base.Detach(target);
         }

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Battle.Action
             var target = _mPerformSkill.SkillBaseTargets.First();
             if (target != null)
             {
-                Army targetArmy = Battle.BattleLogic.Battle.Instance.GetArmy(target.Id);
+                Army targetArmy = Battle.Instance.GetArmy(target.Id);
                 if (targetArmy == null || targetArmy.IsDead() || _army.IsDead())
                 {
                     yield break;

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Battle.Action
 
             foreach (PerformSkillBaseResult skillBaseResult in _mPerformSkill.SkillBaseTargets)
             {
-                Army army = Battle.BattleLogic.Battle.Instance.GetArmy(skillBaseResult.Id);
+                Army army = Battle.Instance.GetArmy(skillBaseResult.Id);
                 if (army != null)
                 {
                     if (army.IsDead() || _army.IsDead())
