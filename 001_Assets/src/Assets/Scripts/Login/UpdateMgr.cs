@@ -296,9 +296,9 @@ namespace Assets.Scripts.Login
         }
         void OnLoadedRemoteApkVersionError(string strpath, string strerror, System.Object context)
         {
-            if (LoginEvent.OnUpdateFailed != null)
+            if (UpdateEvent.OnUpdateFailed != null)
             {
-                LoginEvent.OnUpdateFailed();
+                UpdateEvent.OnUpdateFailed();
             }
         }
 

@@ -15,7 +15,7 @@ using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Login
 {
-    public class LoginEvent
+    public class UpdateEvent
     {
         #region 更新文件的回调
 

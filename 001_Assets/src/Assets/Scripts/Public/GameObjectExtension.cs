@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// GameObject / Transform 扩展方法
+/// </summary>
+public static class GameObjectExtension
+{
+    /// <summary> 先按路径找，找不到再在整棵子树里按名字找 </summary>
+    public static Transform FindChildTransform(this Transform trans, string name)
+    {
+        if (trans == null)
+        {
+            return null;
+        }
+        Transform ret = trans.Find(name);
+        for (int i = 0; ret == null && i < trans.childCount; i++)
+        {
+            ret = FindChildTransform(trans.GetChild(i), name);
+        }
+        return ret;
+    }
+
+    public static GameObject FindChildGameObject(this Transform trans, string name)
+    {
+        Transform ret = FindChildTransform(trans, name);
+        return ret == null ? null : ret.gameObject;
+    }
+
+    public static GameObject FindChildGameObject(this GameObject go, string name)
+    {
+        return FindChildGameObject(go.transform, name);
+    }
+
+    public static T AddComponentIfNotExist<T>(this GameObject go) where T : Component
+    {
+        T t = go.GetComponent<T>();
+        return t != null ? t : go.AddComponent<T>();
+    }
+
+    /// <summary> 按钮动画播完后执行 events </summary>
+    public static void AttachButtonAnimation(this GameObject go, List<EventDelegate> events)
+    {
+        go.GetComponent<UIPlayAnimation>().onFinished = events;
+    }
+}
