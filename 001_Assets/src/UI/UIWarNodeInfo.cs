@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
 using Assets.Scripts.UI;
 using Assets.Scripts.Common;
 using Assets.Scripts.Item;

@@ -8,11 +8,8 @@ using GameServer.Proto.Protocol;
 using Assets.Scripts.Equipment;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
-using LC.Time;
 using Assets.Scripts.Claim;
 using cfg;
-using LC.Tab;
-using Google2u;
 namespace Assets.Scripts.Backpack
 {
     public class BackpackGoodsPanel: BackpackView

@@ -5,7 +5,6 @@ using cfg;
 using CSProtocol;
 using DataCenter;
 using GameData;
-using Lib;
 using Object = UnityEngine.Object;
 using SGameRequest = GameServer.Proto.Request;
 using SGameResponse = GameServer.Proto.Response;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.UI;
 using UnityEngine;
-using fastJSON;
 using UI;
 using Assets.Scripts.Item;
 using Assets.Scripts.Pet;

@@ -5,7 +5,6 @@ using Assets.Scripts.Resource;
 using UnityEngine;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
-using Ioc;
 
 namespace Assets.Scripts.Battle
 {

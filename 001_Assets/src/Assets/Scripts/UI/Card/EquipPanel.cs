@@ -8,7 +8,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Anima2D;
 
 using GameServer.Proto.Protocol;
 

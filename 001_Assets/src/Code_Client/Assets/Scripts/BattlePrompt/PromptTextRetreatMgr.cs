@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Game;
 using UnityEngine;
 using Logic;
-using Ghost.Utils;
 using Object = UnityEngine.Object;
 
 namespace Assets.Scripts.BattlePrompt

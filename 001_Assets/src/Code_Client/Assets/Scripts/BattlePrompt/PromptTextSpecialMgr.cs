@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Game;
 using UnityEngine;
 using Logic;
-using Ghost.Utils;
 
 namespace Assets.Scripts.BattlePrompt
 {

@@ -8,7 +8,6 @@ using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
 using cfg;
 using GameServer.Proto.Protocol;
-using MUnity;
 using Assets.Scripts.Item;
 using Assets.Scripts.NetMsg.Handlers;
 using Assets.Scripts.Module;

@@ -19,7 +19,6 @@ using Assets.Scripts.Configs;
 using GameServer.Proto;
 using Assets.Scripts.GA;
 using Assets.Scripts.Friend;
-using UMGameAnalyticsLibForAndroid;
 
 public class UIBeginWar : View
 {
