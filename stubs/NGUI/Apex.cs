@@ -121,8 +121,6 @@ namespace Apex.Units
     {
         UnitComponent _unit;
 
-        public GameObject gameObject { get { return _unit != null ? _unit.gameObject : null; } }
-
         public void Initialize(GameObject unitObject)
         {
             UnitComponent[] comps = unitObject.GetComponents<UnitComponent>();

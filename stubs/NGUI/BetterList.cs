@@ -7,7 +7,6 @@ public class BetterList<T>
     public T[] buffer;
     public int size = 0;
 
-    public delegate int CompareFunc(T left, T right);
     public delegate int CompareFuncEx(T left, T right, T root);
 
     public IEnumerator<T> GetEnumerator()
@@ -41,29 +40,6 @@ public class BetterList<T>
         buffer[size++] = item;
     }
 
-    public bool Contains(T item)
-    {
-        if (buffer == null) return false;
-        for (int i = 0; i < size; ++i) if (EqualityComparer<T>.Default.Equals(buffer[i], item)) return true;
-        return false;
-    }
-
-    public bool Remove(T item)
-    {
-        if (buffer != null)
-        {
-            for (int i = 0; i < size; ++i)
-            {
-                if (EqualityComparer<T>.Default.Equals(buffer[i], item))
-                {
-                    RemoveAt(i);
-                    return true;
-                }
-            }
-        }
-        return false;
-    }
-
     public void RemoveAt(int index)
     {
         if (buffer != null && index > -1 && index < size)
@@ -73,18 +49,6 @@ public class BetterList<T>
             for (int b = index; b < size; ++b) buffer[b] = buffer[b + 1];
             buffer[size] = default(T);
         }
-    }
-
-    public T[] ToArray()
-    {
-        T[] list = new T[size];
-        for (int i = 0; i < size; ++i) list[i] = buffer[i];
-        return list;
-    }
-
-    public void Sort(CompareFunc comparer)
-    {
-        SortEx(default(T), (a, b, r) => comparer(a, b));
     }
 
     // NGUI的冒泡排序(稳定), 比较时带上参照对象root

@@ -23,9 +23,6 @@ public class EventDelegate
         mMethodName = methodName;
     }
 
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
-
     public bool isValid
     {
         get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
@@ -82,15 +79,6 @@ public class EventDelegate
             }
             ++i;
         }
-    }
-
-    public static bool IsValid(List<EventDelegate> list)
-    {
-        if (list != null)
-        {
-            foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-        }
-        return false;
     }
 
     public static EventDelegate Set(List<EventDelegate> list, Callback callback)

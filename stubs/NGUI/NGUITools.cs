@@ -142,6 +142,7 @@ public static class NGUIMath
 
 public static class RealTime
 {
-    public static float time { get { return Time.time; } }
-    public static float deltaTime { get { return Time.deltaTime; } }
+    // 不受timeScale影响的时钟
+    public static float time { get { return Time.realtimeSinceStartup; } }
+    public static float deltaTime { get { return Time.unscaledDeltaTime; } }
 }

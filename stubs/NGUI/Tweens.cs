@@ -12,10 +12,9 @@ public abstract class UITweener : MonoBehaviour
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
-    public bool ignoreTimeScale = true;
+    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
     public float delay = 0f;
     public float duration = 1f;
-    public int tweenGroup = 0;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mStarted = false;
@@ -37,18 +36,12 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = System.Math.Clamp(value, 0f, 1f); }
-    }
-
     protected virtual void Start() { Update(); }
 
     void Update()
     {
-        float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-        float time = ignoreTimeScale ? RealTime.time : Time.time;
+        float delta = RealTime.deltaTime;
+        float time = RealTime.time;
 
         if (!mStarted)
         {
@@ -106,7 +99,7 @@ public abstract class UITweener : MonoBehaviour
         if (method == Method.EaseIn) val = 1f - (float)System.Math.Sin(0.5 * System.Math.PI * (1f - val));
         else if (method == Method.EaseOut) val = (float)System.Math.Sin(0.5 * System.Math.PI * val);
         else if (method == Method.EaseInOut) val = val - (float)(System.Math.Sin(val * 2.0 * System.Math.PI) / (2.0 * System.Math.PI));
-        OnUpdate(val, isFinished);
+        OnUpdate((animationCurve != null) ? animationCurve.Evaluate(val) : val, isFinished);
     }
 
     public void Play(bool forward)
@@ -118,8 +111,6 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public void PlayForward() { Play(true); }
-
-    public void PlayReverse() { Play(false); }
 
     public void ResetToBeginning()
     {

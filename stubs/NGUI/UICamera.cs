@@ -12,12 +12,7 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public Vector2 pos;
-        public Vector2 lastPos;
         public Vector2 delta;
-        public Vector2 totalDelta;
-        public GameObject current;
-        public GameObject pressed;
-        public GameObject dragged;
         public ClickNotification clickNotification = ClickNotification.Always;
     }
 
@@ -26,7 +21,6 @@ public class UICamera : MonoBehaviour
     public static GameObject genericEventHandler;
     public static GameObject hoveredObject;
     public static MouseOrTouch currentTouch;
-    public static int currentTouchID = -1;
     public static Camera currentCamera;
     public static Vector2 lastTouchPosition = Vector2.zero;
 
@@ -45,11 +39,12 @@ public class UICamera : MonoBehaviour
         else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
-    // 触摸只落在激活且碰撞体未被关掉的物体上
+    // 触摸只落在激活且碰撞体未被关掉的物体上 (UIButton.isEnabled=false 即关掉碰撞体)
     public static bool CanTouch(GameObject go)
     {
         if (go == null || !go.activeInHierarchy) return false;
         foreach (Collider c in go.GetComponents<Collider>()) if (!c.enabled) return false;
+        foreach (UIButton b in go.GetComponents<UIButton>()) if (!b.mEnabled) return false;
         return true;
     }
 
@@ -57,8 +52,7 @@ public class UICamera : MonoBehaviour
     {
         if (!CanTouch(go)) return false;
         currentTouch = new MouseOrTouch();
-        currentTouch.current = currentTouch.pressed = go;
-        currentTouchID = -1;
+        currentTouch.pos = lastTouchPosition;
         hoveredObject = go;
         if (currentCamera == null) currentCamera = Camera.main;
         return true;
@@ -92,9 +86,7 @@ public class UICamera : MonoBehaviour
     public static bool Drag(GameObject go, Vector2 delta)
     {
         if (!Begin(go)) return false;
-        currentTouch.dragged = go;
-        currentTouch.delta = currentTouch.totalDelta = delta;
-        currentTouch.lastPos = lastTouchPosition;
+        currentTouch.delta = delta;
         currentTouch.pos = lastTouchPosition = lastTouchPosition + delta;
         Notify(go, "OnPress", true);
         Notify(go, "OnDragStart", null);

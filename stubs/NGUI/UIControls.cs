@@ -9,18 +9,8 @@ public class UIButtonColor : MonoBehaviour
     public enum State { Normal, Hover, Pressed, Disabled }
 
     public GameObject tweenTarget;
-    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
-    public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-    public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-    public float duration = 0.2f;
 
     protected State mState = State.Normal;
-
-    public State state
-    {
-        get { return mState; }
-        set { SetState(value, false); }
-    }
 
     public virtual void SetState(State state, bool instant) { mState = state; }
 }
@@ -30,12 +20,10 @@ public class UIButton : UIButtonColor
     public static UIButton current;
 
     public string normalSprite;
-    public string hoverSprite;
-    public string pressedSprite;
     public string disabledSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    bool mEnabled = true;
+    internal bool mEnabled = true;
 
     // 按钮可用: 组件启用且碰撞体未被关掉
     public bool isEnabled
@@ -61,11 +49,7 @@ public class UIButton : UIButtonColor
         UISprite[] sprites = target.GetComponents<UISprite>();
         if (sprites.Length == 0) return;
         if (normalSprite == null) normalSprite = sprites[0].spriteName;
-        string name = normalSprite;
-        if (state == State.Hover && !string.IsNullOrEmpty(hoverSprite)) name = hoverSprite;
-        else if (state == State.Pressed && !string.IsNullOrEmpty(pressedSprite)) name = pressedSprite;
-        else if (state == State.Disabled && !string.IsNullOrEmpty(disabledSprite)) name = disabledSprite;
-        sprites[0].spriteName = name;
+        sprites[0].spriteName = (state == State.Disabled && !string.IsNullOrEmpty(disabledSprite)) ? disabledSprite : normalSprite;
     }
 
     void OnClick()
@@ -174,8 +158,6 @@ public class UIInput : MonoBehaviour
 {
     public static UIInput current;
 
-    public UILabel label;
-    public int characterLimit = 0;
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -186,11 +168,7 @@ public class UIInput : MonoBehaviour
     public string defaultText
     {
         get { return mDefaultText; }
-        set
-        {
-            mDefaultText = value;
-            UpdateLabel();
-        }
+        set { mDefaultText = value; }
     }
 
     public string value
@@ -199,11 +177,9 @@ public class UIInput : MonoBehaviour
         set
         {
             if (value == null) value = "";
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (this.value != value)
             {
                 mValue = value;
-                UpdateLabel();
                 if (current == null)
                 {
                     current = this;
@@ -228,11 +204,6 @@ public class UIInput : MonoBehaviour
             EventDelegate.Execute(onSubmit);
             current = null;
         }
-    }
-
-    void UpdateLabel()
-    {
-        if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
     }
 }
 
@@ -282,13 +253,6 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UIProgressBar
 {
-    [SerializeField] protected float mSize = 1f;
-
-    public float barSize
-    {
-        get { return mSize; }
-        set { mSize = System.Math.Clamp(value, 0f, 1f); }
-    }
 }
 
 public class UIPopupList : MonoBehaviour
@@ -323,8 +287,6 @@ public class UIPlayAnimation : MonoBehaviour
 {
     public static UIPlayAnimation current;
 
-    public Animation target;
-    public string clipName;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     void OnClick()
@@ -347,8 +309,6 @@ public class UIPlayTween : MonoBehaviour
     public static UIPlayTween current;
 
     public GameObject tweenTarget;
-    public int tweenGroup = 0;
-    public bool includeChildren = false;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     int mActive = 0;
@@ -356,11 +316,9 @@ public class UIPlayTween : MonoBehaviour
     public void Play(bool forward)
     {
         GameObject go = (tweenTarget == null) ? gameObject : tweenTarget;
-        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
         mActive = 0;
-        foreach (UITweener tw in tweens)
+        foreach (UITweener tw in go.GetComponents<UITweener>())
         {
-            if (tw.tweenGroup != tweenGroup) continue;
             ++mActive;
             EventDelegate.Add(tw.onFinished, OnFinished, true);
             tw.Play(forward);

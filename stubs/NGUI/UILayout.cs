@@ -6,20 +6,12 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public delegate void OnReposition();
+    public enum Sorting { None, Alphabetic, Horizontal, Vertical }
 
-    public enum Arrangement { Horizontal, Vertical }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
-    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public bool hideInactive = true;
-    public OnReposition onReposition;
-    public System.Comparison<Transform> onCustomSort;
 
     public bool repositionNow
     {
@@ -36,12 +28,11 @@ public class UIGrid : MonoBehaviour
         for (int i = 0; i < myTrans.childCount; ++i)
         {
             Transform t = myTrans.GetChild(i);
-            if (!hideInactive || (t != null && t.gameObject.activeSelf)) list.Add(t);
+            if (t != null && t.gameObject.activeSelf) list.Add(t);
         }
         if (sorting == Sorting.Alphabetic) list.Sort(SortByName);
         else if (sorting == Sorting.Horizontal) list.Sort(SortHorizontal);
         else if (sorting == Sorting.Vertical) list.Sort(SortVertical);
-        else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
         return list;
     }
 
@@ -79,47 +70,19 @@ public class UIGrid : MonoBehaviour
     public virtual void Reposition()
     {
         ResetPosition(GetChildList());
-        if (onReposition != null) onReposition();
     }
 
-    // 按格子大小与每行个数排布子节点
+    // 按格子大小与每行个数排布子节点(从左上起, 横排)
     protected void ResetPosition(List<Transform> list)
     {
-        int x = 0, y = 0, maxX = 0, maxY = 0;
+        int x = 0, y = 0;
         foreach (Transform t in list)
         {
-            float depth = t.localPosition.z;
-            t.localPosition = (arrangement == Arrangement.Horizontal) ?
-                new Vector3(cellWidth * x, -cellHeight * y, depth) :
-                new Vector3(cellWidth * y, -cellHeight * x, depth);
-            maxX = System.Math.Max(maxX, x);
-            maxY = System.Math.Max(maxY, y);
+            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
             if (++x >= maxPerLine && maxPerLine > 0)
             {
                 x = 0;
                 ++y;
-            }
-        }
-        if (pivot != UIWidget.Pivot.TopLeft)
-        {
-            Vector2 po = NGUIMath.GetPivotOffset(pivot);
-            float fx, fy;
-            if (arrangement == Arrangement.Horizontal)
-            {
-                fx = maxX * cellWidth * po.x;
-                fy = -maxY * cellHeight * (1f - po.y);
-            }
-            else
-            {
-                fx = maxY * cellWidth * po.x;
-                fy = -maxX * cellHeight * (1f - po.y);
-            }
-            foreach (Transform t in list)
-            {
-                Vector3 pos = t.localPosition;
-                pos.x -= fx;
-                pos.y -= fy;
-                t.localPosition = pos;
             }
         }
     }
@@ -127,17 +90,8 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-    public delegate void OnReposition();
-
-    public enum Direction { Down, Up }
-    public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
-
     public int columns = 0;
-    public Direction direction = Direction.Down;
-    public Sorting sorting = Sorting.None;
-    public bool hideInactive = true;
     public Vector2 padding = Vector2.zero;
-    public OnReposition onReposition;
 
     public List<Transform> GetChildList()
     {
@@ -145,11 +99,8 @@ public class UITable : MonoBehaviour
         for (int i = 0; i < transform.childCount; ++i)
         {
             Transform t = transform.GetChild(i);
-            if (t != null && (!hideInactive || t.gameObject.activeSelf)) list.Add(t);
+            if (t != null && t.gameObject.activeSelf) list.Add(t);
         }
-        if (sorting == Sorting.Alphabetic) list.Sort(UIGrid.SortByName);
-        else if (sorting == Sorting.Horizontal) list.Sort(UIGrid.SortHorizontal);
-        else if (sorting == Sorting.Vertical) list.Sort(UIGrid.SortVertical);
         return list;
     }
 
@@ -165,7 +116,7 @@ public class UITable : MonoBehaviour
         enabled = false;
     }
 
-    // 与NGUI一样: 按子节点控件的范围, 逐行逐列排开
+    // 与NGUI一样: 按子节点控件的范围, 逐行逐列(向下)排开
     public virtual void Reposition()
     {
         List<Transform> children = GetChildList();
@@ -189,28 +140,21 @@ public class UITable : MonoBehaviour
                 int i = r * cols + c;
                 Vector3 pos = children[i].localPosition;
                 pos.x = x + padding.x - bounds[i].x;
-                pos.y = (direction == Direction.Down) ? -(y + padding.y) - bounds[i].w : y + padding.y - bounds[i].y;
+                pos.y = -(y + padding.y) - bounds[i].w;
                 children[i].localPosition = pos;
                 x += colW[c] + padding.x * 2f;
             }
             y += rowH[r] + padding.y * 2f;
         }
-        if (onReposition != null) onReposition();
     }
 }
 
 public class UIScrollView : MonoBehaviour
 {
-    public delegate void OnDragNotification();
-
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-    public enum DragEffect { None, Momentum, MomentumAndSpring }
 
     public Movement movement = Movement.Horizontal;
-    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
     public float momentumAmount = 35f;
-    public bool restrictWithinPanel = true;
-    public OnDragNotification onDragFinished;
 
     UIPanel mPanel;
 
@@ -291,14 +235,7 @@ public class UIDragScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public delegate void OnCenterCallback(GameObject centeredObject);
-
     public float springStrength = 8f;
-    public OnCenterCallback onCenter;
-
-    GameObject mCenteredObject;
-
-    public GameObject centeredObject { get { return mCenteredObject; } }
 
     void OnEnable() { Recenter(); }
 
@@ -332,24 +269,17 @@ public class UICenterOnChild : MonoBehaviour
         if (!sv.canMoveVertically) offset.y = 0f;
         offset.z = 0f;
         sv.MoveRelative(offset);
-        mCenteredObject = closest.gameObject;
-        if (onCenter != null) onCenter(mCenteredObject);
     }
 }
 
 public class SpringPanel : MonoBehaviour
 {
-    public Vector3 target = Vector3.zero;
-    public float strength = 10f;
 }
 
 public class SpringPosition : MonoBehaviour
 {
-    public delegate void OnFinished();
-
     public Vector3 target = Vector3.zero;
     public float strength = 10f;
-    public OnFinished onFinished;
 
     // 每帧向目标弹近, 足够近时停下
     void Update()
@@ -360,7 +290,6 @@ public class SpringPosition : MonoBehaviour
         {
             transform.localPosition = target;
             enabled = false;
-            if (onFinished != null) onFinished();
             return;
         }
         transform.localPosition = pos + d * NGUIMath.SpringLerp(strength, Time.deltaTime);
@@ -371,7 +300,6 @@ public class SpringPosition : MonoBehaviour
         SpringPosition sp = NGUITools.AddMissingComponent<SpringPosition>(go);
         sp.target = pos;
         sp.strength = strength;
-        sp.onFinished = null;
         sp.enabled = true;
         return sp;
     }

@@ -306,19 +306,14 @@ public class UIPanel : UIRect
     }
 
     public void SetDirty() { }
-
-    public static UIPanel Find(Transform trans) { return NGUITools.FindInParents<UIPanel>(trans.gameObject); }
 }
 
 public class UIRoot : MonoBehaviour
 {
-    public int manualHeight = 720;
 }
 
 public class UIAnchor : MonoBehaviour
 {
-    public Camera uiCamera;
-    public GameObject container;
 }
 
 public class UIDrawCall : MonoBehaviour

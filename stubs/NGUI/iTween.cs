@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInOutSine, easeInOutBounce, spring }
+    public enum EaseType { linear, easeInOutBounce }
 
     enum Kind { Position, Rotation, Scale }
 
