@@ -116,10 +116,10 @@ namespace cfg
                         SecondCondition.TargetType = SkillTargetType.ChongZuEnemies;
                         break;
                     case SkillTargetType.AllFriendsExceptSelf:
-                        GameServer.Model.LogModel.Error("Condition.TargetRange > 0 and SecondCondition.TargetType == SkillTargetType.AllFriendsExceptSelf");
+                        LogModel.Error("Condition.TargetRange > 0 and SecondCondition.TargetType == SkillTargetType.AllFriendsExceptSelf");
                         break;
                     case SkillTargetType.NormalTarget:
-                        GameServer.Model.LogModel.Error("Condition.TargetRange > 0 and SecondCondition.TargetType == SkillTargetType.NormalTarget");
+                        LogModel.Error("Condition.TargetRange > 0 and SecondCondition.TargetType == SkillTargetType.NormalTarget");
                         break;
                     case SkillTargetType.AllEnemiessExceptTarget:
                         SecondCondition.TargetType = SkillTargetType.AllFriendsExceptSelf;
