@@ -38,5 +38,6 @@ namespace cfg
         AllFriendsExceptSelf,
         NormalTarget,
         AllEnemiessExceptTarget,
+        None,
     }
 }

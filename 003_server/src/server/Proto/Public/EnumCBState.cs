@@ -8,5 +8,11 @@ namespace GameServer.Proto.Public
         eReadly,
         eStart,
         eWait,
+        //ClanBattleTimeCfg 中各时间段
+        CampPrepare,
+        Mark,
+        Battle,
+        WarReport,
+        Preparing,
     }
 }
