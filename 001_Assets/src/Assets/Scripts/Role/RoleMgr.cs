@@ -45,6 +45,10 @@ using SAllGuides = GameServer.Proto.Protocol.Guide.SAllGuides;
 using SGuideComplete = GameServer.Proto.Protocol.Guide.SGuideComplete;
 using SItemDayMaxOutput = GameServer.Proto.Protocol.Rewards.SItemDayMaxOutput;
 using SResets = GameServer.Proto.Protocol.Resets.SResets;
+using SPack = GameServer.Proto.Protocol.SPack;
+using SChangeSex = GameServer.Proto.Protocol.SChangeSex;
+using SUpdateRoleProperty = GameServer.Proto.Protocol.SUpdateRoleProperty;
+using SUpdatePropertyReset = GameServer.Proto.Protocol.SUpdatePropertyReset;
 
 namespace Assets.Scripts.Role
 {

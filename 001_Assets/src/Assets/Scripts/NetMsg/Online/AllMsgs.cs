@@ -10,14 +10,12 @@ using Assets.Scripts.NetMsg.Equipment;
 using Assets.Scripts.NetMsg.Formation;
 using Assets.Scripts.NetMsg.Friend;
 using Assets.Scripts.NetMsg.GM;
-using Assets.Scripts.NetMsg.GuildBattle;
 using Assets.Scripts.NetMsg.Guide;
 using Assets.Scripts.NetMsg.Hero;
 using Assets.Scripts.NetMsg.JiYiSuo;
 using Assets.Scripts.NetMsg.JJc;
 using Assets.Scripts.NetMsg.LoginExt;
 using Assets.Scripts.NetMsg.Mail;
-using Assets.Scripts.NetMsg.Marriage;
 using Assets.Scripts.NetMsg.Role;
 using Assets.Scripts.NetMsg.Shop;
 using Assets.Scripts.NetMsg.Task;
@@ -26,8 +24,6 @@ using Assets.Scripts.NetMsg.Servant;
 using Assets.Scripts.NetMsg.drunkery;
 using Assets.Scripts.NetMsg.factory;
 using Assets.Scripts.NetMsg.Emperor;
-using Assets.Scripts.NetMsg.Dungeons;
-using Assets.Scripts.NetMsg.FriendShip;
 
 namespace Assets.Scripts.NetMsg.Online
 {

@@ -12,6 +12,14 @@ using UnityEngine;
 using GameServer.Proto.Protocol.LoginExt;
 using System;
 using static Assets.Scripts.Public.Utils;
+using CCreateAccount = Assets.Scripts.NetMsg.LoginExt.CCreateAccount;
+using CLoginExtern = Assets.Scripts.NetMsg.LoginExt.CLoginExtern;
+using CModifyPwd = Assets.Scripts.NetMsg.LoginExt.CModifyPwd;
+using SCreateAccount = GameServer.Proto.Protocol.SCreateAccount;
+using SModifyPwd = GameServer.Proto.Protocol.SModifyPwd;
+using SLoginExtern = GameServer.Proto.Protocol.LoginExt.SLoginExtern;
+using SAuth = GameServer.Proto.Protocol.LoginExt.SAuth;
+using SCreateRoleExt = GameServer.Proto.Protocol.LoginExt.SCreateRoleExt;
 
 namespace Assets.Scripts.Login
 {

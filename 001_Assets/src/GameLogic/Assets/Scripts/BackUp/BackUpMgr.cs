@@ -6,6 +6,9 @@ using GameServer.Proto;
 using GameServer.Proto.Protocol.BackUps;
 using Assets.Scripts.NetMsg.Backup;
 using Assets.Scripts.NetMsg.Online;
+using SGetBackUp = GameServer.Proto.Protocol.BackUps.SGetBackUp;
+using SAsyncConfirmBackUp = GameServer.Proto.Protocol.BackUps.SAsyncConfirmBackUp;
+using SAutoBackUp = GameServer.Proto.Protocol.BackUps.SAutoBackUp;
 
 namespace Assets.Scripts.BackUp
 {

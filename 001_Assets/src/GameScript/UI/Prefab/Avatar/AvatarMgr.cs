@@ -7,6 +7,13 @@ using Assets.Scripts.JJC;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.Role;
 using cfg;
+using SPurchaseAvatar = GameServer.Proto.Protocol.SPurchaseAvatar;
+using SChangeAvatar = GameServer.Proto.Protocol.SChangeAvatar;
+using SChangeName = GameServer.Proto.Protocol.SChangeName;
+using SShowFormation = GameServer.Proto.Protocol.SShowFormation;
+using SAllowChallenge = GameServer.Proto.Protocol.SAllowChallenge;
+using SCheckName = GameServer.Proto.Protocol.SCheckName;
+using SAddAvatar = GameServer.Proto.Protocol.SAddAvatar;
 namespace Assets.Scripts.Avatar
 {
     public class AvatarMgr : Singleton<AvatarMgr>

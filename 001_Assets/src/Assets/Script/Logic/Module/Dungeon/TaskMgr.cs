@@ -15,6 +15,7 @@ using Assets.Scripts.Module;
 using GameServer.Proto.Public;
 using Assets.Scripts.UI;
 using Assets.Scripts.Offline;
+using CTaskGetReward = Assets.Scripts.NetMsg.Task.CTaskGetReward;
 #endregion
 
 namespace Assets.Scripts.Dungeon
