@@ -13,7 +13,6 @@ using Assets.Scripts.Resource;
 using Assets.Scripts.Load;
 
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.NetMsg.Equip;
 using Assets.Scripts.Public;
 using Assets.Scripts.UI;
 using Assets.Scripts.SocialGroup;
@@ -22,13 +21,10 @@ using GameServer.Proto.Protocol;
 using UnityEngine;
 using System.Reflection;
 using Assets.Scripts.NetMsg.Shop;
-using Assets.Scripts.NetMsg.VIPs;
 using Ext;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.NetMsg.Fashion;
 using Assets.Scripts.Role;
 using Assets.Scripts.NetMsg.LoginExt;
-using Assets.Scripts.NetMsg.Resets;
 using Assets.Scripts.NetMsg.Activities;
 using Assets.Scripts.NetMsg.Role;
 
