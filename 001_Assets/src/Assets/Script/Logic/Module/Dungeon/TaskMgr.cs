@@ -1,6 +1,6 @@
 using Assets.Scripts.Dungeon;
 using Assets.Scripts.Public.UI;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 #region
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,7 @@ using Assets.Scripts.Module;
 using GameServer.Proto.Public;
 using Assets.Scripts.UI;
 using Assets.Scripts.Offline;
+using CTaskGetReward = Assets.Scripts.NetMsg.Task.CTaskGetReward;
 #endregion
 
 namespace Assets.Scripts.Dungeon
