@@ -23,7 +23,7 @@ using SCreateRoleExt = GameServer.Proto.Protocol.LoginExt.SCreateRoleExt;
 
 namespace Assets.Scripts.Login
 {
-    public class LoginEvent
+    public class UpdateEvent
     {
         #region 更新文件的回调
 
