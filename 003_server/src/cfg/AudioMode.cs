@@ -2,6 +2,7 @@ namespace cfg {
 public enum AudioMode {
     Mode2D,
     Mode3D,
+    AUDIO_MODE_3D = Mode3D,
 }
 }
 
@@ -10,6 +11,9 @@ public enum AudioType {
     Music,
     Sound,
     HeroSound,
+    AUDIO_TYPE_MUSIC = Music,
+    AUDIO_TYPE_SOUND = Sound,
+    AUDIO_TYPE_HERO_SOUND = HeroSound,
 }
 }
 
