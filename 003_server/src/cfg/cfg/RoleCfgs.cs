@@ -54,20 +54,6 @@ namespace cfg
         }
     }
 
-    // 字符串表：id,content[,备注]
-    public class Strings : CfgBase
-    {
-        public const string Path = "StringsCfg.CSV";
-        public string content;
-
-        public override void String2Item(string[] strArray, ref int idx)
-        {
-            CfgId = PublicFun.ToInt32(strArray[idx++]);
-            content = strArray[idx++];
-            idx++;
-        }
-    }
-
     // 随机名字的姓、名、后缀
     public class Name1Cfg : CfgBase
     {
