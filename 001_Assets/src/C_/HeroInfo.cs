@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.Common;
 using Assets.Scripts.Equipment;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;

@@ -6,7 +6,6 @@ using Assets.Scripts.Role;
 using Assets.Scripts.Equipment;
 using cfg;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.Fight;
 using System;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Public;

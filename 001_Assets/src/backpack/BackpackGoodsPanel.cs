@@ -9,7 +9,6 @@ using Assets.Scripts.Equipment;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
 using LC.Time;
-using Assets.Scripts.Claim;
 using cfg;
 using LC.Tab;
 using Google2u;

@@ -1,6 +1,4 @@
 using Assets.Scripts.UI;
-using GameDataTable;
-using GameLogic;
 using UnityEngine;
 
 

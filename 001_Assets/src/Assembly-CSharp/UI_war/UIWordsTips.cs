@@ -1,5 +1,3 @@
-using GameDataTable;
-using GameLogic;
 using System;
 using UnityEngine;
 

@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Assets.Scripts;
-using Assets.Scripts.Cards;
 using Assets.Scripts.Equipment;
 using Assets.Scripts.UI;
 using cfg;
-using GameServer.Proto.Error;
-using GameServer.Proto.GameRpc;
 using GameServer.Proto.Protocol;
 using Message = GameServer.Proto.Message;
 using LogManager = Common.LogManager;

@@ -1,11 +1,8 @@
 using UnityEngine;
 using Assets.Scripts;
-using Assets.Scripts.Cards;
 using Assets.Scripts.Equipment;
 using Assets.Scripts.UI;
 using cfg;
-using GameServer.Proto.Error;
-using GameServer.Proto.GameRpc;
 using GameServer.Proto.Protocol;
 using Message = GameServer.Proto.Message;
 using LogManager = Common.LogManager;

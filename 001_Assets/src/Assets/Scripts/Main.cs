@@ -8,7 +8,6 @@ using System.IO;
 using Assets.Scripts.Account;
 using Assets.Scripts.Account.U8SDK;
 using Assets.Scripts.Activities;
-using Assets.Scripts.Agent;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Avatar;
 using Assets.Scripts.BackUp;
@@ -49,17 +48,7 @@ using Assets.Scripts.League;
 
 using GameServer.Proto;
 using GameServer.Proto.Cfg;
-using GameServer.Proto.Cfg.Chapter;
-using GameServer.Proto.Cfg.Dungeon;
 using GameServer.Proto.Cfg.Equip;
-using GameServer.Proto.Cfg.LoadTask;
-using GameServer.Proto.Cfg.Role;
-using GameServer.Proto.Cfg.Scenario;
-using GameServer.Proto.Cfg.Vc;
-using GameServer.Proto.Dict;
-using GameServer.Proto.Dictionary;
-using GameServer.Proto.Third;
-using GameServer.Proto.Token;
 using ProtoBuf;
 
 public class Main : MonoBehaviour

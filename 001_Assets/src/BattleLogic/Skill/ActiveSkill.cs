@@ -1,9 +1,7 @@
 using Assets.Scripts.Battle.BattleLogic;
-using Assets.Scripts.Battle.Lua;
 
 using Assets.Scripts.NetMsg.Battle.Msg;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.UI.Console;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Public;
 using cfg;

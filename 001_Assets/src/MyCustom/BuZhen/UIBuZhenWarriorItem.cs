@@ -1,7 +1,4 @@
-using Assets.Scripts.BattleUi.UIPartialPerspective;
-using Assets.Scripts.GameSystem;
 using Assets.Scripts.Guide;
-using Assets.Scripts.Player;
 using UnityEngine;
 using Assets.Scripts.UI;
 

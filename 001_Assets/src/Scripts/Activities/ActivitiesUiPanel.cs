@@ -5,7 +5,6 @@ namespace Assets.Scripts.Activities
     using System.Linq;
     using cfg;
     using GameServer.Proto.Protocol.Activities;
-    using Module.Log;
     using Public;
     using UI;
     using UnityEngine;

@@ -13,7 +13,6 @@ namespace Assets.Scripts.Activities
     using NetMsg.Online;
     using Public;
     using Resource;
-    using Scene;
     using Tips;
     using UI;
     using UnityEngine;

@@ -8,7 +8,6 @@ namespace Assets.Scripts.Activities
     using Resource;
     using UI;
     using UnityEngine;
-    using Module.Log;
 
     public class LiBaoDuiHuanUIPanel : View
     {

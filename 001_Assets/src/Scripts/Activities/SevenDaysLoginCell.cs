@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Activities
 {
-    using Module.Log;
     using NetMsg;
     using NetMsg.Online;
     using Public;

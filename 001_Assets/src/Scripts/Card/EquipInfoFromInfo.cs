@@ -1,15 +1,9 @@
 using Assets;
 using Assets.Scripts;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Common;
-using Assets.Scripts.Duplicate;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.ManagerClient;
-using Assets.Scripts.Model;
 using Assets.Scripts.NetMsg.drunkery;
-using Assets.Scripts.NetMsg.Ranking;
 using Assets.Scripts.Public;
-using Assets.Scripts.Room;
 using Assets.Scripts.Role;
 using Assets.Scripts.Statistics;
 using Assets.Scripts.UI;

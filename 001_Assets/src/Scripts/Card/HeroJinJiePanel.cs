@@ -1,9 +1,7 @@
-using Assets.Scripts.ActivityDungeon;
 using Assets.Scripts.Audio;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Player;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Shop;

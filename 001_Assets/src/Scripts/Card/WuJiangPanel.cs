@@ -6,18 +6,10 @@ using System.Linq;
 using Assets.Scripts.Audio;
 using Assets.Scripts.UI;
 using cfg;
-using cfg.Organization;
-using GameDebugSystem;
-using GameServer.Proto.Cfg.Connect;
-using GameServer.Proto.Cfg.Mail;
 using GameServer.Proto.Cfg.Servant;
-using GameServer.Proto.Cfg.Skill;
 using GameServer.Proto.Commom;
-using GameServer.Proto.Notify;
 using GameServer.Proto.Public;
-using GameServer.Proto.Reply;
 using Assets.Scripts.Public;
-using cfg.vec;
 using Assets.Scripts.MsgAlert;
 
 namespace Assets.Scripts.Card

@@ -1,15 +1,11 @@
 using UnityEngine;
 using Assets.Scripts.UI;
-using Assets.Scripts.Common;
 using GameServer.Proto.Public;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.CommonTools;
 using Assets.Scripts.Card;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.ShopMunitions;
-using Assets.Scripts.Activity;
-using Assets.Scripts.Vip;
 using Assets.Scripts.Equipment;
 using cfg;
 

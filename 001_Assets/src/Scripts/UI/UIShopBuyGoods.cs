@@ -1,12 +1,10 @@
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Res;
 using Assets.Scripts.ShopMunitions;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;
 using System;
-using Assets.Scripts.Common;
 using UnityEngine;
 using cfg;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Friend;
-using GameServer.Proto.Protocol.Social;
 using UnityEngine;
 
 namespace Assets.Scripts.Friend

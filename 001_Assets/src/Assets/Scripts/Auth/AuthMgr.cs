@@ -1,9 +1,6 @@
 using System.Collections;
-using Assets.Scripts.NetMsg.Auth;
-using Assets.Scripts.NetMsg.Entity;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.NetMsg.Share;
-using Assets.Scripts.Net;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Public;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.Avatar;
-using Assets.Scripts.Common.Notify;
 using Assets.Scripts.Audio;
 
 namespace Assets.Scripts.Avatar

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Equipment;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.Public.Audio;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.UI;
 

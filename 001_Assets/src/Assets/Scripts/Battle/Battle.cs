@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Scripts.Battle.BattleLogic;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.GameSystem;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NetMsg.Battle.Msg;
 using Assets.Scripts.NetMsg.Online;
@@ -23,7 +22,6 @@ using Assets.Scripts.Friend;
 using Assets.Scripts.JJC;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Factory;
-using GameServer.Proto.BuiltInEvent;
 
 
 namespace Assets.Scripts.Battle

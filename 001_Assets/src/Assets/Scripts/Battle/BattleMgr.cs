@@ -15,7 +15,6 @@ using cfg;
 using Assets.Scripts.UI;
 
 using Assets.Scripts.Setting;
-using Assets.Scripts.Public.Effect;
 using Assets.Scripts.Resource;
 using Assets.Scripts.Public;
 
@@ -31,7 +30,6 @@ using Assets.Scripts.Chapter;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
 using BSkillData = cfg.BSkillData;
-using Assets.Scripts.CityLogic;
 
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;

@@ -11,8 +11,6 @@ using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.Public;
 using Assets.Scripts.Scenario;
 using Assets.Scripts.Setting;
-using Assets.Scripts.Shell;
-using Assets.Scripts.SoundMute;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Public;
@@ -21,7 +19,6 @@ using Assets.Scripts.Battle;
 using Assets.Scripts.Battle.BattleLogic;
 using Assets.Scripts.NetMsg.Battle.Msg;
 using Assets.Scripts.Guide;
-using Assets.Scripts.Knights;
 
 namespace Assets.Scripts.BattleView
 {

@@ -33,7 +33,6 @@ using Assets.Scripts.Resource;
 using Assets.Scripts.Factory;
 using KuangChangPanel = Assets.Scripts.KuangChang.KuangChangPanel;
 using MsgEx = Assets.Scripts.NetMsg.Battle.MsgEx;
-using Assets.Scripts.JJC.Baoxiang;
 
 namespace Assets.Scripts.BuZhen
 {

@@ -3,7 +3,6 @@ using cfg;
 using System.Collections.Generic;
 using Assets.Scripts.UI;
 using System.Linq;
-using Assets.Scripts.Common;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 

@@ -1,15 +1,11 @@
 using Assets.Scripts.Audio;
-using Assets.Scripts.OpenActivity;
 using Assets.Scripts.Public;
 using cfg;
 using GameServer.Proto;
-using GameServer.Proto.Cfg.Item;
 using GameServer.Proto.Cfg.Servant;
 using GameServer.Proto.Commom;
-using GameServer.Proto.Protocol.Common.Card;
 using GameServer.Proto.Public;
 using GameServer.Proto.Protocol.Servant;
-using Prepare;
 using UnityEngine;
 using System.Linq;
 using Assets.Scripts.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Audio;
 using Assets.Scripts.BuZhen;
 using cfg;
-using GameServer.Proto.Cfg.Item;
 using GameServer.Proto.Cfg.Servant;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.Servant;

@@ -1,12 +1,8 @@
 using Assets.Scripts.Card;
 using Assets.Scripts.Dungeon;
 using cfg;
-using GameServer.Proto.Cfg.Item;
-using GameServer.Proto.Protocol.Equip;
 using GameServer.Proto.Protocol.Servant;
 using Assets.Scripts.Audio;
-using Assets.Scripts.OpenActivity;
-using Newbie.Triggers;
 using UnityEngine;
 
 /// <summary>

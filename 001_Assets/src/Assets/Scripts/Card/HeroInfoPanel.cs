@@ -8,7 +8,6 @@ using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
 using static GameDebug;
 using cfg;
-using Assets.Scripts.Notify;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Guide;

@@ -4,7 +4,6 @@ using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.BattleEvent;
 using cfg;
 namespace Assets.Scripts.Dungeon
 {

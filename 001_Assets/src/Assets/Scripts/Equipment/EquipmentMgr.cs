@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Data;
 using Assets.Scripts.NetMsg.Equipment;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;

@@ -2,7 +2,6 @@ using GameServer.Proto.Commom;
 using System.Collections.Generic;
 using UnityEngine;
 using cfg;
-using Assets.Scripts.Common;
 using Assets.Scripts.UI;
 
 public class CardWidget : MonoBehaviour

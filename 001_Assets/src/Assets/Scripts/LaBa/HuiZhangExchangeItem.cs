@@ -1,10 +1,6 @@
-using GameCommon;
 using UnityEngine;
 using Assets.Scripts.UI;
 using cfg;
-using CSProtocol;
-using DataCenter;
-using GameData;
 using Lib;
 using Object = UnityEngine.Object;
 using SGameRequest = GameServer.Proto.Request;

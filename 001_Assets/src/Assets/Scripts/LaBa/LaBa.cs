@@ -5,8 +5,6 @@ using UnityEngine;
 using cfg;
 
 using Assets.Scripts.UI;
-using DataCenter;
-using GameCommon;
 using GameServer.Proto;
 
 

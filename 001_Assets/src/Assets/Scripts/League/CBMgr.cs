@@ -5,8 +5,6 @@ using GameServer.Proto.Public;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.Misc;
-using Assets.ExcelConfig.GameConfig;
 using cfg;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

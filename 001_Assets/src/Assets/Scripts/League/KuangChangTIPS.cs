@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Effect;
 using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Data;
-using Assets.Scripts.User;
 using Assets.Scripts.Public;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Defines;
 
 public class KuangChangTIPS : Assets.Scripts.UI.View
 {

@@ -4,7 +4,6 @@ using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Role;
 using cfg;
-using GameMain.CS.Protocol;
 
 namespace Assets.Scripts.Shop
 {

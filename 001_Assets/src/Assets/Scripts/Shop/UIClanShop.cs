@@ -8,8 +8,6 @@ using GameServer.Proto.Protocol;
 using GameServer.Proto;
 using Assets.Scripts.ShopMunitions;
 using GameServer.Proto.Public;
-using Assets.Scripts.Common;
-using CS.ClientLog;
 
 public class UIClanShop : View
 {

@@ -9,9 +9,6 @@ using GameServer.Proto.Protocol;
 using GameServer.Proto;
 using Assets.Scripts.ShopMunitions;
 using GameServer.Proto.Public;
-using Assets.Scripts.Common;
-using GameMain.CS.Protocol;
-using CS.ClientLog;
 
 public class UIShop : View
 {

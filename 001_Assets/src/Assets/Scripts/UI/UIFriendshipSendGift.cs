@@ -4,7 +4,6 @@ using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
-using Assets.Scripts.Room;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using cfg;
-using Assets.Scripts.Map;
-using Assets.Scripts.Network;
 using GameDebug = GameDebug;
 using Assets.Scripts.ShopMunitions;
 using Assets.Scripts.Equipment;

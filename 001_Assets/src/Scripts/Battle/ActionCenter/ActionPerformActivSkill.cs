@@ -4,7 +4,6 @@ using Assets.Scripts.NetMsg.Battle.Msg;
 using GameDebug = GameDebug;
 using Assets.Scripts.Setting;
 using UnityEngine;
-using Assets.Scripts.BattleView.Configs;
 using Assets.Scripts.Public;
 
 using System;

@@ -2,7 +2,6 @@ using Assets.Scripts.NetMsg.Battle.Msg;
 
 using Assets.Scripts.Audio;
 using Assets.Scripts.BattleView;
-using Assets.Scripts.BattleView.Configs;
 using UnityEngine;
 using System;
 using Battle = Assets.Scripts.Battle.Battle;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Country.View;
 
 namespace Assets.Scripts.Guide
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Country.View;
-using Assets.Scripts.Public.Manager;
-using Assets.Scripts.Country.Model;
 
 public class Guide_B06_GetRes : MonoBehaviour
 {

@@ -7,7 +7,6 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;
 using Assets.Scripts.Resource;
 using Assets.Scripts.UI;
-using Assets.Scripts.Menu;
 using Assets.Scripts.Role;
 using GameServer.Proto.Protocol.JJC;
 using UnityEngine;

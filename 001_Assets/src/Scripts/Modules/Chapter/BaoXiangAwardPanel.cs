@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Drunkery;
 using Assets.Scripts.Public;
 using Assets.Scripts.UI;
 using static Assets.Scripts.Public.Utils;
 using GameServer.Proto.Protocol;
-using Assets.Scripts.Utils;
 using cfg;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using System;
 using GameServer.Proto.Protocol;
 using static GameDebug;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Store;
 using Assets.Scripts.UI;
 
 namespace Assets.Scripts.Backpack

@@ -6,7 +6,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Card;
-using Assets.Scripts.Data;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;
 using Assets.Scripts.UI;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Chat;
 using Assets.Scripts.Friend;
-using Assets.Scripts.Public.Functions;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;

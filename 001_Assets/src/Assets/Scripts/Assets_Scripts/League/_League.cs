@@ -1,27 +1,18 @@
 using Assets.Scripts.Chat;
-using Assets.Scripts.Device;
 using Assets.Scripts.Friend;
-using Assets.Scripts.Leaderboard;
-using Assets.Scripts.MessageAlert;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.NotificationUtil;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Functions;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
-using Assets.Scripts.Role.Guide;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Protocol.Chat;
 using GameServer.Proto.Public;
-using GameServer.Proto.Utils;
 using System;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Role.Medal;
-using Assets.Scripts.Stage.Mapper;
 
 namespace Assets.Scripts.League
 {

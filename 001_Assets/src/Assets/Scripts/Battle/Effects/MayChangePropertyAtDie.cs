@@ -6,7 +6,6 @@ using Assets.Scripts.Battle;
 using Assets.Scripts.Public;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Public;
-using cfg.Filter;
 using Assets.Scripts.Battle.BattleLogic;
 
 namespace Assets.Scripts.Battle.Effects

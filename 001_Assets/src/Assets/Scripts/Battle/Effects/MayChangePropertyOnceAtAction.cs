@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.LitJson;
 using Assets.Scripts.Battle.BattleLogic;
-using Battle.Effects;
 using cfg;
 using GameServer.Proto.Commom;
 

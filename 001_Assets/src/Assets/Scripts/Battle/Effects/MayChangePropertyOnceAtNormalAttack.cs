@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Public;
 using Assets.Scripts.Battle.BattleLogic;
-using Battle.Effects;
 
 namespace Assets.Scripts.Battle.Effects
 {

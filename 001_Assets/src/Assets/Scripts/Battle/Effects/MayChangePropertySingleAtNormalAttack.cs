@@ -2,7 +2,6 @@ using GameServer.Proto.Commom;
 using System.Collections.Generic;
 using Assets.Scripts.Public;
 using Assets.Scripts.Battle.BattleLogic;
-using Battle.Effects;
 using cfg;
 using GameServer.Proto.Public;
 using static GameDebug;

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Card;
 using Assets.Scripts.UI;
-using Assets.Scripts.Utils;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Public.Common;
 using Assets.Scripts.Public;
 using Assets.Scripts.Equipment;
 

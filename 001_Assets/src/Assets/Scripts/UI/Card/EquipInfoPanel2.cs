@@ -1,6 +1,5 @@
 using Assets.Scripts.Equipment;
 using cfg;
-using cfg.exceptions;
 using System;
 using UnityEngine;
 

@@ -12,7 +12,6 @@ using Anima2D;
 
 using GameServer.Proto.Protocol;
 
-using Assets.Scripts.Utils;
 
 using Assets.Scripts.Audio;
 
@@ -20,7 +19,6 @@ using Assets.Scripts.BuZhen;
 
 using Assets.Scripts.Card;
 
-using Assets.Scripts.Public.Widget;
 
 using Assets.Scripts.Equipment;
 

@@ -4,7 +4,6 @@ using Assets.Scripts.Friend;
 using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Public.Vip;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using cfg;

@@ -7,8 +7,6 @@ using GameServer.Proto.Protocol;
 using Assets.Scripts.UI;
 using Assets.Scripts.MarriageMgr;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Game;
-using Assets.Scripts.FriendMgr;
 using Assets.Scripts.MsgAlert;
 
 using Debug = GameDebug;

@@ -1,11 +1,9 @@
 using UnityEngine;
-using Assets.Scripts.Unit;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.Drunkery;
-using Assets.Scripts.Common;
 using Assets.Scripts.MsgAlert;
 
 namespace Assets.Scripts.Card

@@ -3,7 +3,6 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.LoginExt;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.Public.Timer;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using Assets.Scripts.Battle;

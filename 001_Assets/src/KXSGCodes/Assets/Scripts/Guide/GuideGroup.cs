@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.ClientCfg;
-using Assets.Scripts.CustomControl;
-using Assets.Scripts.Guide.GuideItemUIClass;
 using Assets.Scripts.Mail;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
@@ -13,7 +11,6 @@ using cfg;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Protocol.Mail;
-using GameServer.Proto.Protocol.Sgame;
 using UnityEngine;
 
 namespace Assets.Scripts.Guide

@@ -3,8 +3,6 @@ using Assets.Scripts.Role;
 using cfg;
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Common.Currency.CPU;
-using GameServer.Proto.Protocol.Sgame;
 
 namespace Assets.Scripts.Guide
 {

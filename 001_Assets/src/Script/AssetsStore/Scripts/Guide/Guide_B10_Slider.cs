@@ -1,6 +1,5 @@
 using UnityEngine;
 using static Assets.Scripts.Public.Utils;
-using Assets.Scripts.Data;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.Common.ResNew.Controller;
-using Assets.Scripts.Common.ResNew;
 
 namespace Assets.Scripts.Guide
 {

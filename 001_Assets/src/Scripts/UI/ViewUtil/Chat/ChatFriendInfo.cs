@@ -7,8 +7,6 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;
 using Assets.Scripts.Resource;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.ViewUtil;
-using GameDataPool;
 using GameServer.Proto.Protocol.Chat;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;

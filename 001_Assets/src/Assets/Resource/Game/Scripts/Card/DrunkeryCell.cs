@@ -1,5 +1,4 @@
 using Assets.Scripts.Audio;
-using Assets.Scripts.Event;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NetMsg.drunkery;
 using Assets.Scripts.Public;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Duplicate;
 using Assets.Scripts.Equipment;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NetMsg.Online;

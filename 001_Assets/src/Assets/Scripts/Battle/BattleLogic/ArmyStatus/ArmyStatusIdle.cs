@@ -1,5 +1,4 @@
 using Assets.Scripts.Battle.BattleLogic;
-using Assets.Scripts.Battle.CameraNamespace;
 using Assets.Scripts.Resource;
 
 namespace Assets.Scripts.Battle

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 using Assets.Scripts.Battle.BattleLogic;
 using cfg;

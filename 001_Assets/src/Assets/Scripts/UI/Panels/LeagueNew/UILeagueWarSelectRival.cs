@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Debug;
 using UnityEngine;
-using cfg.BaseWar;
-using cfg.League;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;
 using Assets.Scripts.UI;
 using Assets.Scripts.League;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.BaseWar;
-using Assets.Scripts.League.Assets.Scripts.League;
 using System.Linq;
 
 public class UILeagueWarSelectRival : View

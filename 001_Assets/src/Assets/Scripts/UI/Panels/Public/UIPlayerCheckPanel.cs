@@ -6,7 +6,6 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using cfg;
-using cfg.League;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Protocol.Chat;
 using GameServer.Proto.Protocol.Friends;

@@ -1,6 +1,4 @@
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.Common.ResMgr;
-using Assets.Scripts.Common.Utils;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;

@@ -7,7 +7,6 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.Equipment.Remould;
 using Assets.Scripts.Guide;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;

@@ -5,7 +5,6 @@ using Assets.Scripts.Equipment;
 using System.Linq;
 using GameServer.Proto.Public;
 using Assets.Scripts.Public;
-using GameDataAnalyze;
 using cfg;
 
 namespace Assets.Scripts.Card

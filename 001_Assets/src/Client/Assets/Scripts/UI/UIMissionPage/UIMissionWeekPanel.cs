@@ -5,8 +5,6 @@ using GameServer.Proto.Public;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.UI;
 using cfg;
-using Assets.Scripts.Public.Effect;
-using Assets.Scripts.Effect;
 using Assets.Scripts.Dungeon;
 
 

@@ -3,7 +3,6 @@ using Assets.Scripts.BattleView;
 using UnityEngine;
 using System.Collections.Generic;
 using Apex.Steering;
-using GameServer.Proto.Message;
 using Assets.Scripts.Guide;
 using Assets.Scripts.Render;
 using Assets.Scripts.Setting;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Common.SDK;
 
 namespace Assets.Scripts.Chat
 {

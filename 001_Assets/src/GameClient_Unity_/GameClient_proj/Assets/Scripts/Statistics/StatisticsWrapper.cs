@@ -2,8 +2,6 @@ using System;
 using GameServer.Proto.Commom;
 using Umeng;
 using UnityEngine;
-using GameServer.Proto.Protocol.BasePLatform;
-using Assets.Scripts.Csv;
 
 
 namespace Assets.Scripts.Statistics

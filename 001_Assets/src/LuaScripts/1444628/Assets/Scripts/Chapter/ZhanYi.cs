@@ -1,7 +1,6 @@
 #region using
 
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Sound;
 using Assets.Scripts.Resource;
 using Assets.Scripts.UI;
 using UnityEngine;

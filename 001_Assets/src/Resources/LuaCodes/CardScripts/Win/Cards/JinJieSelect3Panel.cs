@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Common;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Unit;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 using UnityEngine;

@@ -2,8 +2,6 @@ using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.ClientCfg;
 using Assets.Scripts.Guide;
-using Assets.Scripts.Guide.Behavior;
-using Assets.Scripts.Guide.Behavior.Arg;
 using Assets.Scripts.Role;
 using Assets.Scripts.Public;
 using UnityEngine;

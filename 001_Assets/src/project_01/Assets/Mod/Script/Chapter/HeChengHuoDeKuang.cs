@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Chapter.UI;
 using Assets.Scripts.UI;
 using System.Collections.Generic;
 

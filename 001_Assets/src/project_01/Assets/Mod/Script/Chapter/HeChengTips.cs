@@ -1,6 +1,4 @@
 using Assets.Scripts.Audio;
-using Assets.Scripts.Chapter.UI;
-using Assets.Scripts.Player;
 using Assets.Scripts.UI;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Chapter.UI;
 
 namespace Assets.Scripts.Chapter
 {

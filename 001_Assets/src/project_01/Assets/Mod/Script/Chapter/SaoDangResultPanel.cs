@@ -6,7 +6,6 @@ using GameServer.Proto.Commom;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Public;
 using Assets.Scripts.Role;
-using Assets.Scripts.Chapter.UI;
 
 namespace Assets.Scripts.Chapter
 {

@@ -10,16 +10,10 @@ using Assets.Scripts.Public;
 using Assets.Scripts.Resource;
 using Assets.Scripts.Role;
 using Assets.Scripts.Tips;
-using Assets.Scripts.Tools.Net;
 using Assets.Scripts.BuZhen;
-using Assets.Scripts.Intro;
-using Assets.Scripts.Thallo;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.Configs;
 using GameServer.Proto;
-using Assets.Scripts.GA;
 using Assets.Scripts.Friend;
-using UMGameAnalyticsLibForAndroid;
 
 public class UIBeginWar : View
 {

@@ -3,19 +3,11 @@ using System.Linq;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Public;
-using Assets.Scripts.Public.Hall;
-using Assets.Scripts.Public.Mission;
-using Assets.Scripts.PublicEnum;
-using Assets.Scripts.Reward;
 using Assets.Scripts.Role;
-using Assets.Scripts.Talk;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Cell;
-using Assets.Scripts.WenDingRewardContext;
 using cfg;
 using GameServer.Proto.Protocol.Rank;
 using UnityEngine;
-using Public.Guide;
 using Random = UnityEngine.Random;
 
 namespace Assets.Scripts.Chapter

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Resource;
 using cfg;
-using cfg.Commom;
 using UnityEngine;
 using System.Linq;
 using Assets.Scripts.UI;
 
-using Assets.Scripts.WenDingRewardContext;
 
 
 namespace Assets.Scripts.Chapter
