@@ -8,7 +8,6 @@ using GameServer.Proto.Protocol;
 using Assets.Scripts.Equipment;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Claim;
 using cfg;
 namespace Assets.Scripts.Backpack
 {

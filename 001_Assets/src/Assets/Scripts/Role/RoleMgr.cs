@@ -7,28 +7,21 @@ using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Equipment;
-using Assets.Scripts.Equipment.GemDlgGem;
 using Assets.Scripts.Factory;
 using Assets.Scripts.Resource;
 using Assets.Scripts.Load;
 
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.NetMsg.Equip;
 using Assets.Scripts.Public;
 using Assets.Scripts.UI;
-using Assets.Scripts.SocialGroup;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using UnityEngine;
 using System.Reflection;
 using Assets.Scripts.NetMsg.Shop;
-using Assets.Scripts.NetMsg.VIPs;
-using Ext;
 using Assets.Scripts.NetMsg.Online;
-using Assets.Scripts.NetMsg.Fashion;
 using Assets.Scripts.Role;
 using Assets.Scripts.NetMsg.LoginExt;
-using Assets.Scripts.NetMsg.Resets;
 using Assets.Scripts.NetMsg.Activities;
 using Assets.Scripts.NetMsg.Role;
 
@@ -45,6 +38,10 @@ using SAllGuides = GameServer.Proto.Protocol.Guide.SAllGuides;
 using SGuideComplete = GameServer.Proto.Protocol.Guide.SGuideComplete;
 using SItemDayMaxOutput = GameServer.Proto.Protocol.Rewards.SItemDayMaxOutput;
 using SResets = GameServer.Proto.Protocol.Resets.SResets;
+using SPack = GameServer.Proto.Protocol.SPack;
+using SChangeSex = GameServer.Proto.Protocol.SChangeSex;
+using SUpdateRoleProperty = GameServer.Proto.Protocol.SUpdateRoleProperty;
+using SUpdatePropertyReset = GameServer.Proto.Protocol.SUpdatePropertyReset;
 
 namespace Assets.Scripts.Role
 {

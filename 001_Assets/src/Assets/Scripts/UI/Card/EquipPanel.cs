@@ -11,7 +11,6 @@ using UnityEngine;
 
 using GameServer.Proto.Protocol;
 
-using Assets.Scripts.Utils;
 
 using Assets.Scripts.Audio;
 
@@ -19,7 +18,6 @@ using Assets.Scripts.BuZhen;
 
 using Assets.Scripts.Card;
 
-using Assets.Scripts.Public.Widget;
 
 using Assets.Scripts.Equipment;
 
