@@ -143,13 +143,19 @@ namespace UnityEngine
         public static bool Call(MonoBehaviour b, string name, object arg, out object result)
         {
             result = null;
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(b.GetType(), name);
+            // 有参数时优先取一个参数的重载, 否则取无参的
+            int want = arg == null ? 0 : 1;
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(b.GetType(), name + "/" + want);
             MethodInfo m;
             if (!sMethods.TryGetValue(key, out m))
             {
                 for (Type t = b.GetType(); m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (MethodInfo mi in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.ContainsGenericParameters && (m == null || m.GetParameters().Length > 0)) m = mi;
+                    {
+                        ParameterInfo[] p = mi.GetParameters();
+                        if (mi.Name != name || p.Length > 1 || mi.ContainsGenericParameters || (p.Length == 1 && arg != null && !p[0].ParameterType.IsInstanceOfType(arg))) continue;
+                        if (m == null || p.Length == want) m = mi;
+                    }
                 sMethods[key] = m;
             }
             if (m == null) return false;
@@ -222,6 +228,11 @@ namespace UnityEngine
         internal static Coroutine StartRoutine(MonoBehaviour b, IEnumerator e)
         {
             if (e == null) return null;
+            if (!b.mGo.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
+                return null;
+            }
             string n = e.GetType().Name;
             int k = n.IndexOf('>');
             Coroutine c = new Coroutine { mOwner = b, mRoutine = e, mName = n.StartsWith("<") && k > 0 ? n.Substring(1, k - 1) : n };
