@@ -171,6 +171,7 @@ namespace UnityEngine
         {
             bool any = false;
             object r;
+            if (!g.activeInHierarchy) return false;
             foreach (Component c in g.mComps.ToArray())
                 if (c is MonoBehaviour && !c.mDead) any |= Call((MonoBehaviour)c, name, value, out r);
             return any;
@@ -352,6 +353,13 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(src, null, map);
             copy.name = src.name + "(Clone)";
+            if (src.transform.mParent != null)
+            {
+                // 克隆体在根上, 保持原物体的世界位置、旋转和缩放
+                copy.transform.localPosition = src.transform.position;
+                copy.transform.localRotation = src.transform.rotation;
+                copy.transform.localScale = src.transform.lossyScale;
+            }
             foreach (KeyValuePair<Object, Object> p in map)
                 if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map);
             if (copy.activeInHierarchy) Activate(copy, true);

@@ -179,7 +179,7 @@ namespace UnityEngine
         internal GameObject mGo;
         public GameObject gameObject { get { return mGo; } }
         public Transform transform { get { return mGo.transform; } }
-        public override string name { get { return mGo.name; } set { mGo.name = value; } }
+        public override string name { get { return mGo != null ? mGo.name : base.name; } set { mGo.name = value; } }
         public string tag { get { return mGo.tag; } set { mGo.tag = value; } }
         public bool CompareTag(string t) { return mGo.tag == t; }
 
