@@ -37,7 +37,7 @@ namespace UnityEngine
         static string Up(string dir)
         {
             for (; dir != null; dir = Path.GetDirectoryName(dir))
-                if (Directory.Exists(Path.Combine(dir, "001_Assets", "Resources"))) return Path.Combine(dir, "001_Assets", "Resources");
+                if (Directory.Exists(Path.Combine(dir, "001_Assets"))) return Path.Combine(dir, "001_Assets", "Resources");
             return null;
         }
 
