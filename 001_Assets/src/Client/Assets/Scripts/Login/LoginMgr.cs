@@ -11,11 +11,11 @@ using GameServer.Proto.Protocol;
 using UnityEngine;
 using GameServer.Proto.Protocol.LoginExt;
 using System;
-using Assets.Scripts.Public.Utils;
+using static Assets.Scripts.Public.Utils;
 
 namespace Assets.Scripts.Login
 {
-    public class LoginEvent
+    public class UpdateEvent
     {
         #region 更新文件的回调
 
