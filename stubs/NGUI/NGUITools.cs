@@ -89,13 +89,13 @@ public static class NGUIMath
     }
 
     // 按毫秒逐步衰减速度, 返回这段时间的位移
-    public static Vector3 SpringDampen(ref Vector3 velocity, float strength, float deltaTime)
+    public static Vector2 SpringDampen(ref Vector2 velocity, float strength, float deltaTime)
     {
         if (deltaTime > 1f) deltaTime = 1f;
         float dampeningFactor = 1f - strength * 0.001f;
         int ms = (int)System.Math.Round(deltaTime * 1000f);
         float totalDampening = (float)System.Math.Pow(dampeningFactor, ms);
-        Vector3 vTotal = velocity * ((totalDampening - 1f) / (float)System.Math.Log(dampeningFactor));
+        Vector2 vTotal = velocity * ((totalDampening - 1f) / (float)System.Math.Log(dampeningFactor));
         velocity = velocity * totalDampening;
         return vTotal * 0.06f;
     }
