@@ -3,6 +3,7 @@ using cfg;
 using GameServer.Proto.Cfg;
 using GameServer.Proto.Cfg.Servant;
 using Assets.Scripts.ClientCfg;
+using Assets.Scripts.Load;
 
 namespace Assets.Scripts.ClientCfg
 {

@@ -5,7 +5,6 @@ using Assets.Scripts.Guide;
 using UnityEngine.Events;
 using GameServer.Proto;
 using Assets.Scripts.UI;
-using Assets.Scripts.GUI.CommonUITemplate;
 using cfg;
 using Assets.Scripts.Resource;
 
