@@ -24,7 +24,6 @@ namespace UnityEngine
             if (o) sCache[key] = o;
             return o;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         // 有文件的文本资源是 TextAsset; 其余 (预制体、图集、贴图、音效) 是空白占位
         static Object Make(string path, Type type)
@@ -48,8 +47,6 @@ namespace UnityEngine
             return o;
         }
 
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static Object[] LoadAll(string path, Type type) { return new Object[0]; }
         public static void UnloadAsset(Object asset) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
         public static Object[] FindObjectsOfTypeAll(Type type) { return Host.FindAll(type, true); }
@@ -91,7 +88,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -127,29 +123,13 @@ namespace UnityEngine
 
         public bool isDone { get { return mDone; } }
         public float progress { get { return mDone ? 1f : 0f; } }
-        public float uploadProgress { get { return mDone ? 1f : 0f; } }
         public string error { get { return mDone ? mError : null; } }
         public byte[] bytes { get { return mDone ? mBytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return TextAsset.Utf8(bytes); } }
         public Dictionary<string, string> responseHeaders { get { return mHeaders; } }
         public AssetBundle assetBundle { get { return new AssetBundle { name = Path.GetFileNameWithoutExtension(url) }; } }
         public Texture2D texture { get { return new Texture2D(2, 2); } }
-        public AudioClip audioClip { get { return new AudioClip(); } }
-        public AudioClip GetAudioClip(bool threeD) { return audioClip; }
-        public void LoadImageIntoTexture(Texture2D tex) { }
         public void Dispose() { }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-    }
-
-    public class WWWForm
-    {
-        readonly List<string> mFields = new List<string>();
-        public void AddField(string key, string value) { mFields.Add(Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(value)); }
-        public void AddField(string key, int value) { AddField(key, value.ToString()); }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", mFields)); } }
     }
 
     // 资源包: 主资源是空白占位预制体
@@ -165,18 +145,11 @@ namespace UnityEngine
             }
         }
         public static AssetBundle CreateFromFile(string path) { return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) }; }
-        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest(); }
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(); }
         public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type) { return type.IsInstanceOfType(mainAsset) ? mainAsset : null; }
-        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type) }; }
-        public Object[] LoadAll() { return new[] { mainAsset }; }
-        public bool Contains(string name) { return true; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle = new AssetBundle(); }
-    public class AssetBundleRequest : AsyncOperation { public Object asset; }
 
     // 存档: 一个文本文件, 每行 类型\t键\t值 (Host.PlayerPrefsPath)
     public static class PlayerPrefs
@@ -201,12 +174,9 @@ namespace UnityEngine
         }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
         public static void DeleteKey(string key) { Data.Remove(key); }
-        public static void DeleteAll() { Data.Clear(); }
         public static void SetInt(string key, int value) { Data[key] = value; }
-        public static void SetFloat(string key, float value) { Data[key] = value; }
         public static void SetString(string key, string value) { Data[key] = value ?? ""; }
         public static int GetInt(string key, int defaultValue = 0) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void Save()
         {
@@ -226,33 +196,18 @@ namespace UnityEngine
         [ThreadStatic] static bool sInLog;
 
         public static string persistentDataPath { get { Directory.CreateDirectory(Host.PersistentDataPath); return Host.PersistentDataPath; } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
         public static string dataPath { get { return Path.GetDirectoryName(Host.ResourcesRoot ?? "."); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isEditor { get; set; }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static string loadedLevelName { get; set; } = "";
-        public static int loadedLevel { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string version { get; set; } = "1.0";
-        public static string unityVersion { get { return "4.6.9f1"; } }
-        public static string bundleIdentifier { get; set; } = "com.game.sanguo";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Quit() { Host.Quit(); }
-        public static void OpenURL(string url) { }
         // 场景是美术资源, 这里只记下名字
         public static void LoadLevel(string name) { loadedLevelName = name; Time.timeSinceLevelLoad = 0f; }
-        public static void LoadLevel(int index) { loadedLevel = index; Time.timeSinceLevelLoad = 0f; }
-        public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
-        public static void LoadLevelAdditive(string name) { }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { return new AsyncOperation(); }
         public static void RegisterLogCallback(LogCallback handler) { sLog = handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { sLog = handler; }
 
         internal static void Log(string condition, string stackTrace, LogType type)
         {
@@ -265,21 +220,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write(LogType.Log, message, ""); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, ""); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message, Environment.StackTrace); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? ""); }
         public static void LogException(Exception e, Object context) { LogException(e); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
 
         static void Write(LogType type, object message, string stack)
         {
@@ -303,26 +252,13 @@ namespace UnityEngine
                 return Convert.ToHexString(h).ToLowerInvariant();
             }
         }
-        public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int graphicsMemorySize { get { return 512; } }
-        public static string graphicsDeviceName { get { return "None"; } }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1136;
         public static int height { get; set; } = 640;
-        public static float dpi { get; set; } = 160f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SleepTimeout
@@ -338,55 +274,27 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int i) { return touches[i]; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey { get { return keys.Count > 0 || mouseButtons.Count > 0; } }
-        public static bool anyKeyDown { get { return false; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool GetMouseButton(int b) { return mouseButtons.Contains(b); }
         public static bool GetMouseButtonDown(int b) { return false; }
         public static bool GetMouseButtonUp(int b) { return false; }
         public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return false; }
         public static bool GetKeyUp(KeyCode k) { return false; }
-        public static bool GetKey(string name) { return false; }
-        public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(string name) { return false; }
-        public static bool GetButton(string name) { return false; }
-        public static bool GetButtonDown(string name) { return false; }
-        public static bool GetButtonUp(string name) { return false; }
-        public static float GetAxis(string name) { return 0f; }
-        public static float GetAxisRaw(string name) { return 0f; }
     }
 
     public struct Touch
     {
-        public int fingerId, tapCount;
-        public Vector2 position, deltaPosition, rawPosition;
-        public float deltaTime;
-        public TouchPhase phase;
+        public Vector2 position, deltaPosition;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum LogType { Error, Assert, Warning, Log, Exception }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2, Menu = 319
+        None = 0, Tab = 9, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 }

@@ -49,8 +49,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
             Time.realtimeSinceStartup += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -124,7 +122,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in Roots) DestroyNow(g);
             Objects.Clear(); sBehaviours.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
+            Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             QuitRequested = false;
@@ -296,7 +294,6 @@ namespace UnityEngine
             sInvokes.Add(new Inv { b = b, name = name, at = Time.time + time, rate = rate });
         }
         internal static void CancelInvoke(MonoBehaviour b, string name) { sInvokes.RemoveAll(i => i.b == (object)b && (name == null || i.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour b, string name) { return sInvokes.Exists(i => i.b == (object)b && (name == null || i.name == name)); }
 
         // 销毁
         internal static void DestroyLater(Object o, float t) { sDestroys.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
@@ -368,7 +365,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject g = new GameObject(s.name) { layer = s.layer, tag = s.tag, isStatic = s.isStatic, hideFlags = s.hideFlags };
+            GameObject g = new GameObject(s.name) { layer = s.layer, tag = s.tag, hideFlags = s.hideFlags };
             g.mActive = s.mActive;
             g.mPlaceholder = s.mPlaceholder;
             Transform t = g.transform, st = s.transform;

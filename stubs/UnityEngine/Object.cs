@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return mName; } set { mName = value; } }
         internal Object Copy() { Object a = (Object)MemberwiseClone(); a.mId = ++sNextId; return a; }
-        public int GetInstanceID() { return mId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return mId; }
         public override bool Equals(object o) { return o == null ? mDead : o is Object && this == (Object)o; }
@@ -37,12 +36,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { if (obj) Host.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
-        public static void DestroyObject(Object obj) { Destroy(obj); }
         public static void DontDestroyOnLoad(Object obj) { }
-        public static Object[] FindObjectsOfType(Type type) { return Host.FindAll(type, false); }
-        public static Object FindObjectOfType(Type type) { Object[] a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
     }
 
     public sealed class GameObject : Object
@@ -52,7 +46,6 @@ namespace UnityEngine
         readonly Transform mTrans;
         public int layer;
         public string tag = "Untagged";
-        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -77,8 +70,6 @@ namespace UnityEngine
             mActive = value;
             if (was != activeInHierarchy) Host.Activate(this, !was);
         }
-        public void SetActiveRecursively(bool value) { foreach (Transform t in Host.Tree(this)) t.gameObject.mActive = value; Host.Activate(this, activeInHierarchy); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type)
         {
@@ -119,23 +110,8 @@ namespace UnityEngine
             return l.ToArray();
         }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component GetComponentInChildren(Type type) { Component[] a = GetComponentsInChildren(type); return a.Length > 0 ? a[0] : null; }
         public T GetComponentInChildren<T>() { return GetComponentInChildren(typeof(T)) is T r ? r : default(T); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = mTrans; t != null; t = t.mParent)
-                if (t.gameObject.activeInHierarchy) { Component c = t.gameObject.GetComponent(type, false); if (c != null) return c; }
-            return null;
-        }
-        public T GetComponentInParent<T>() { return GetComponentInParent(typeof(T)) is T r ? r : default(T); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> l = new List<T>();
-            for (Transform t = mTrans; t != null; t = t.mParent)
-                if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-            return l.ToArray();
-        }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -152,13 +128,6 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (Transform t in Host.Tree(this)) if (t.gameObject.activeInHierarchy) any |= Host.Send(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
@@ -171,7 +140,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.Objects.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-        public static GameObject CreatePrimitive(PrimitiveType type) { GameObject g = new GameObject(type.ToString()); g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>(); return g; }
     }
 
     public class Component : Object
@@ -181,7 +149,6 @@ namespace UnityEngine
         public Transform transform { get { return mGo.transform; } }
         public override string name { get { return mGo != null ? mGo.name : base.name; } set { mGo.name = value; } }
         public string tag { get { return mGo.tag; } set { mGo.tag = value; } }
-        public bool CompareTag(string t) { return mGo.tag == t; }
 
         public Component GetComponent(Type type) { return mGo.GetComponent(type); }
         public T GetComponent<T>() { return mGo.GetComponent<T>(); }
@@ -192,10 +159,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return mGo.GetComponentInChildren<T>(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return mGo.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGo.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { mGo.GetComponentsInChildren(includeInactive, result); }
-        public Component GetComponentInParent(Type type) { return mGo.GetComponentInParent(type); }
-        public T GetComponentInParent<T>() { return mGo.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return mGo.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { mGo.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { mGo.SendMessage(methodName, value); }
@@ -203,8 +166,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { mGo.SendMessage(methodName, value, options); }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { mGo.SendMessageUpwards(methodName, value, options); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { mGo.SendMessageUpwards(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { mGo.BroadcastMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { mGo.BroadcastMessage(methodName, null, options); }
 
         public Renderer renderer { get { return mGo.renderer; } }
         public Camera camera { get { return mGo.camera; } }
@@ -222,7 +183,6 @@ namespace UnityEngine
             get { return mEnabled; }
             set { if (mEnabled != value) { mEnabled = value; Host.EnabledChanged(this); } }
         }
-        public bool isActiveAndEnabled { get { return mEnabled && mGo.activeInHierarchy; } }
     }
 
     public class Transform : Component, IEnumerable
@@ -315,25 +275,10 @@ namespace UnityEngine
             g.transform.SetParent(this, false);
             return g.transform;
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
         public void DetachChildren() { foreach (Transform k in mKids.ToArray()) k.parent = null; }
-        public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mKids.IndexOf(this); }
-        public void SetSiblingIndex(int i) { if (mParent != null) { mParent.mKids.Remove(this); mParent.mKids.Insert(Math.Max(0, Math.Min(i, mParent.mKids.Count)), this); } }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public IEnumerator GetEnumerator() { return mKids.ToArray().GetEnumerator(); }
 
-        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
-        public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
         public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(euler);
@@ -344,12 +289,6 @@ namespace UnityEngine
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) mRot = mRot * q; else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
