@@ -49,6 +49,7 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             Time.frameCount++;
+            Time.unscaledDeltaTime = dt;
             Time.realtimeSinceStartup += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;

@@ -56,6 +56,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
+        public static float unscaledDeltaTime { get; internal set; } = 0.02f;
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static float fixedTime { get; internal set; }
