@@ -9,6 +9,8 @@ using Assets.Scripts.Public;
 using Assets.Scripts.Role;
 using UnityEngine;
 using cfg;
+using SJiYiData = GameServer.Proto.Protocol.JiYiSuo.SJiYiData;
+using SJiYiUpgrade = GameServer.Proto.Protocol.JiYiSuo.SJiYiUpgrade;
 
 
 namespace Assets.Scripts.JiYiSuo

@@ -7,6 +7,20 @@ using Assets.Scripts.Role;
 using GameServer.Proto;
 using GameServer.Proto.Protocol.JJC;
 using UnityEngine;
+using SJjcInfo = GameServer.Proto.Protocol.JJC.SJjcInfo;
+using SJjcInfoBase = GameServer.Proto.Protocol.JJC.SJjcInfoBase;
+using SJjcInfoLogs = GameServer.Proto.Protocol.JJC.SJjcInfoLogs;
+using SJjcInfoOpponents = GameServer.Proto.Protocol.JJC.SJjcInfoOpponents;
+using SJjcOpponentIntro = GameServer.Proto.Protocol.JJC.SJjcOpponentIntro;
+using SRanking = GameServer.Proto.Protocol.JJC.SRanking;
+using SJjcPurchaseChances = GameServer.Proto.Protocol.JJC.SJjcPurchaseChances;
+using CJjcInfo = GameServer.Proto.Protocol.JJC.CJjcInfo;
+using CJjcOpponentIntro = GameServer.Proto.Protocol.JJC.CJjcOpponentIntro;
+using CRanking = GameServer.Proto.Protocol.JJC.CRanking;
+using CJjcPurchaseChances = GameServer.Proto.Protocol.JJC.CJjcPurchaseChances;
+using CJjcInfoBase = GameServer.Proto.Protocol.JJC.CJjcInfoBase;
+using CJjcInfoLogs = GameServer.Proto.Protocol.JJC.CJjcInfoLogs;
+using CJjcInfoOpponents = GameServer.Proto.Protocol.JJC.CJjcInfoOpponents;
 
 namespace Assets.Scripts.JJC
 {

@@ -9,5 +9,9 @@ namespace GameServer.Proto.Commom
 		ZhanYi,
 		RobFactory,
 		ClansBattle,
+		normal = Stage,
+		diff_chapter = DifficultStage,
+		NORMAL = Stage,
+		DIFFCULT = DifficultStage,
 	}
 }

@@ -45,5 +45,14 @@ namespace GameServer.Proto.Commom
 		AddShangHaiJianMian = 8,
 
 		JiYiMaxTypeNum = 9,
+		GONG_JI = AddAttack,
+		FANG_YU = AddDefense,
+		SHENG_MING = AddHp,
+		BAO_JI = AddBaoJi,
+		EnumJiYiTypeBaoJi = AddBaoJi,
+		MING_ZHONG = AddShot,
+		SHAN_BI = AddDodge,
+		TU_SHA_JIA_SHEN = AddShangHaiJiaShen,
+		TU_SHA_JIANG_MIAN = AddShangHaiJianMian,
 	}
 }

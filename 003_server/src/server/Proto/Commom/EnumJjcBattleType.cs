@@ -6,5 +6,9 @@ namespace GameServer.Proto.Commom
 		Defend,
 		FightBack,
 		OpponentFightBack,
+		EJBT_ATTACK_SMART = Attack,
+		EJBT_ATTACK_SPECIFIED = Defend,
+		EJBT_FIGHT_BACK = FightBack,
+		EJBT_DEFEND_SPECIFIED = OpponentFightBack,
 	}
 }

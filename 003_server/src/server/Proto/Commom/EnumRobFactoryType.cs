@@ -4,5 +4,6 @@ namespace GameServer.Proto.Commom
 	{
 		Rob,
 		Revenge,
+		NORMAL = Rob,
 	}
 }

@@ -4,7 +4,7 @@ namespace Assets.Scripts.NetMsg.factory
     public class SFactoryUpgrade : MsgEx<GameServer.Proto.Protocol.Factory.SFactoryUpgrade> { public SFactoryUpgrade() { _type = 11301; } }
     public class CFactoryPlaceHero : MsgEx<GameServer.Proto.Protocol.Factory.CFactoryPlaceHero> { public CFactoryPlaceHero() { _type = 11302; } }
     public class SFactoryPlaceHero : MsgEx<GameServer.Proto.Protocol.Factory.SFactoryPlaceHero> { public SFactoryPlaceHero() { _type = 11303; } }
-    public class CFactoryHavest : MsgEx<GameServer.Proto.Protocol.Factory.CFactoryHavest> { public CFactoryHavest() { _type = 11304; } }
+    public class CFactoryHavest : MsgEx<GameServer.Proto.Protocol.Factory.CFactoryHarvest> { public CFactoryHavest() { _type = 11304; } }
     public class SFactoryHavest : MsgEx<GameServer.Proto.Protocol.Factory.SFactoryHavest> { public SFactoryHavest() { _type = 11305; } }
     public class CFactoryRob : MsgEx<GameServer.Proto.Protocol.Factory.CFactoryRob> { public CFactoryRob() { _type = 11306; } }
     public class SFactoryRob : MsgEx<GameServer.Proto.Protocol.Factory.SFactoryRob> { public SFactoryRob() { _type = 11307; } }

@@ -59,3 +59,21 @@ namespace GameServer.Proto.Protocol.JiYiSuo
 
     }
 }
+
+namespace GameServer.Proto.Protocol.JiYiSuo
+{
+    [ProtoContract]
+    public class CJiYiData
+    {
+        [ProtoMember(1)]
+        public long RoleId { get; set; }
+    }
+
+    //JiYiId = 10000 + 类型*100 + 目标等级
+    [ProtoContract]
+    public class CJiYiUpgrade
+    {
+        [ProtoMember(1)]
+        public int JiYiId { get; set; }
+    }
+}
