@@ -5,6 +5,11 @@ using GameServer.Proto.Protocol;
 using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
 using cfg;
+using SDungeonCancel = GameServer.Proto.Protocol.SDungeonCancel;
+using SDungeonGetList = GameServer.Proto.Protocol.SDungeonGetList;
+using SDungeonResult = GameServer.Proto.Protocol.SDungeonResult;
+using SDungeonSelStage = GameServer.Proto.Protocol.SDungeonSelStage;
+using SDungeonUpdatePlan = GameServer.Proto.Protocol.SDungeonUpdatePlan;
 namespace Assets.Scripts.Dungeon
 {
     public class DungeonMgr : Singleton<DungeonMgr>

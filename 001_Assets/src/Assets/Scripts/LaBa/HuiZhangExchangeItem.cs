@@ -1,10 +1,7 @@
 using UnityEngine;
 using Assets.Scripts.UI;
 using cfg;
-using Lib;
 using Object = UnityEngine.Object;
-using SGameRequest = GameServer.Proto.Request;
-using SGameResponse = GameServer.Proto.Response;
 
 
 namespace Assets.Scripts.JJC

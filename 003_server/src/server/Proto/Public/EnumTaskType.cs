@@ -7,5 +7,8 @@ namespace GameServer.Proto.Public
         eAchievement = 2,           // 成就任务
         eActivity = 3,              // 运营活动任务
         eAll = 4,                   //所有任务
+        Enum_TASKTYPE_DAY = eDay,
+        EnumTaskTypeWeek = eWeek,
+        spdsTaskLink = eAchievement,
     }
 }

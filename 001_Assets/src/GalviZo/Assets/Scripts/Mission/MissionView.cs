@@ -14,8 +14,6 @@ using Assets.Scripts.Tips;
 using Assets.Scripts.Role;
 using Assets.Scripts.MsgAlert;
 using System;
-using Assets.Scripts.Guild;
-using GameServer.Proto.Guild;
 
 namespace Assets.Scripts.Mission
 {

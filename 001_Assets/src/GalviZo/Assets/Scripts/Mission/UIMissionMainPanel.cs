@@ -7,9 +7,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
-using Assets.Scripts.Guild;
-using Guild.Proto.Guild;
-using GameServer.Proto.Guild;
 
 namespace Assets.Scripts.Mission
 {

@@ -13,5 +13,8 @@ namespace GameServer.Proto.Protocol.Rank
         /// 困难关卡排行榜类型
         /// </summary>
         RankTypeDifficultStage = 2,
+
+        Combat1 = RankTypeNormalStage,
+        Combat2 = RankTypeDifficultStage,
     }
 }

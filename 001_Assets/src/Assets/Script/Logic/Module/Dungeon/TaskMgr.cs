@@ -1,5 +1,4 @@
 using Assets.Scripts.Dungeon;
-using Assets.Scripts.Public.UI;
 using static Assets.Scripts.Public.Utils;
 #region
 using System.Collections.Generic;
@@ -8,13 +7,8 @@ using Assets.Scripts.NetMsg;
 using Assets.Scripts.NetMsg.Online;
 using cfg;
 using GameServer.Proto.Protocol;
-using MUnity;
-using Assets.Scripts.Item;
-using Assets.Scripts.NetMsg.Handlers;
-using Assets.Scripts.Module;
 using GameServer.Proto.Public;
 using Assets.Scripts.UI;
-using Assets.Scripts.Offline;
 using CTaskGetReward = Assets.Scripts.NetMsg.Task.CTaskGetReward;
 #endregion
 
