@@ -50,12 +50,7 @@ namespace GameServer.Proto.Protocol
         public bool bPass { get; set; }
     }
 
-    [ProtoContract]
-    public class CDungeonSelStage
-    {
-        [ProtoMember(1)]
-        public MsgTBattleStageSave StageInfo { get; set; }
-    }
+    //CDungeonSelStage 在 CBtStart.cs (branch battle)
 
     //放弃(重置)战役
     [ProtoContract]
