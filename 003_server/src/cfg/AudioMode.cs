@@ -71,6 +71,9 @@ public enum HuiZhangGoodsType
     Hero        = 1,
     Equipment   = 2,
     Others      = 3,
+    HUI_ZHANG_GOODS_TYPE_WUJIANG = Hero, HUIZHANG_CARD = Hero,
+    HUI_ZHANG_GOODS_TYPE_ZHUANGBEI = Equipment, HUIZHANG_EQUIPMENT = Equipment,
+    HUI_ZHANG_GOODS_TYPE_QITA = Others, HUIZHANG_TOKEN = Others,
 }
 }
 
