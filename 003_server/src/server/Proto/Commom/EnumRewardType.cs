@@ -47,6 +47,15 @@ namespace GameServer.Proto.Commom
         /// <summary>
         /// 奖励角色经验
         /// </summary>
-        RoleExp
+        RoleExp,
+
+        //其他版本的名字 (商店、扫荡、战役、任务)
+        Hero = Card, RT_Hero = Card, Role = Card, ENUM_Card = Card,
+        HeroRecover = HeroDna, RT_Fashion = HeroDna, Piece = HeroDna, ENUM_CardDebris = HeroDna,
+        Equip = Equipment, RT_Weapon = Equipment, equipment = Equipment, ENUM_Exp = Equipment,
+        EquipRecover = EquipPiece, RT_Prop = EquipPiece, materieral = EquipPiece, Item = EquipPiece,
+        EquipUpgradeItem = Goods, ENUM_Package = Goods,
+        ENUM_Silver = HuoBi, ENUM_Gold = EquipPiece, ENUM_Prestige = Avatar, ENUM_Phy_robot = Other,
+        ENUMREWARDTYPE_NONE = None, ENUMREWARDTYPE_HUOYUE = Other,
     }
 }
