@@ -2,8 +2,6 @@ using UnityEngine;
 using Assets.Scripts.UI;
 using cfg;
 using Object = UnityEngine.Object;
-using SGameRequest = GameServer.Proto.Request;
-using SGameResponse = GameServer.Proto.Response;
 
 
 namespace Assets.Scripts.JJC
