@@ -8,10 +8,7 @@ using GameServer.Proto.Protocol;
 using Assets.Scripts.Equipment;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Audio;
-using LC.Time;
 using cfg;
-using LC.Tab;
-using Google2u;
 namespace Assets.Scripts.Backpack
 {
     public class BackpackGoodsPanel: BackpackView

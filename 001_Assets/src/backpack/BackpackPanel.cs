@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameServer.Proto.Protocol;
-using LC.Share;
 using Assets.Scripts.Equipment;
 using cfg;
 namespace Assets.Scripts.Backpack

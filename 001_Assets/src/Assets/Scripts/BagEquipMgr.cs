@@ -5,8 +5,6 @@ using Assets.Scripts.Equipment;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto.Protocol;
-using Message = GameServer.Proto.Message;
-using LogManager = Common.LogManager;
 
 public class BagEquipInfo
 {

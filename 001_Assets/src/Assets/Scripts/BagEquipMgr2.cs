@@ -6,8 +6,6 @@ using Assets.Scripts.Equipment;
 using Assets.Scripts.UI;
 using cfg;
 using GameServer.Proto.Protocol;
-using Message = GameServer.Proto.Message;
-using LogManager = Common.LogManager;
 using Object = UnityEngine.Object;
 
 public class BagEquipMgr2 : MonoBehaviour

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.GameSystem;
-using Assets.Scripts.Icon;
-using Assets.Scripts.Model;
-using Assets.Scripts.Player;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.BackUps;

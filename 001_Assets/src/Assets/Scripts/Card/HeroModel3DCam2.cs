@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class HeroModel3DCam2 : MonoBehaviour
+public class HeroModel3DCam : MonoBehaviour
 {
+    public static System.Action MHeroCreated; //模型创建完成
     const float MRotateSpeed = 50;
     const float MMaxSpace = 5;
 
@@ -69,6 +70,7 @@ public class HeroModel3DCam2 : MonoBehaviour
         _mCurAnimation = null;
         _mCurAnimation = _mHeroModelObj.GetComponent<Animation>();
         GetModelAnisNameList(_mCurAnimation);
+        if (MHeroCreated != null) MHeroCreated();
     }
 
     void InitHero3DObj()

@@ -7,6 +7,15 @@ using GameServer.Proto.Protocol;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.NetMsg.Online;
+using SAddEquipPieces = GameServer.Proto.Protocol.SAddEquipPieces;
+using SAddEquipment = GameServer.Proto.Protocol.SAddEquipment;
+using SAllEquipments = GameServer.Proto.Protocol.SAllEquipments;
+using SEquipAdvance = GameServer.Proto.Protocol.SEquipAdvance;
+using SEquipDismantle = GameServer.Proto.Protocol.SEquipDismantle;
+using SEquipRecycle = GameServer.Proto.Protocol.SEquipRecycle;
+using SEquipStatusChange = GameServer.Proto.Protocol.SEquipStatusChange;
+using SEquipUpgrade = GameServer.Proto.Protocol.SEquipUpgrade;
+using SPieceMake = GameServer.Proto.Protocol.SPieceMake;
 
 namespace Assets.Scripts.Equipment {
     #region 装备管理器

@@ -11,6 +11,7 @@ using cfg;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using UnityEngine;
+using SCardFenJie = GameServer.Proto.Protocol.SCardFenJie;
 
 public class BagPanel : View
 {

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.NetMsg.Hero;
 using Assets.Scripts.NetMsg.Online;
+using SCardShengJi = GameServer.Proto.Protocol.SCardShengJi;
 
 namespace Assets.Scripts.Card
 {

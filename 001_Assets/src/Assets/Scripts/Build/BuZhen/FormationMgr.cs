@@ -10,6 +10,10 @@ using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Cfg.Servant;
 using GameServer.Proto.Commom;
+using SFormation = GameServer.Proto.Protocol.SFormation;
+using SFormationExtraChange = GameServer.Proto.Protocol.SFormationExtraChange;
+using SSetHero = GameServer.Proto.Protocol.SSetHero;
+using STroopChange = GameServer.Proto.Protocol.STroopChange;
 using UnityEngine;
 
 namespace Assets.Scripts.BuZhen

@@ -1,5 +1,4 @@
 using cfg;
-using Common.ResCache;
 using GameServer.Proto.Public;
 using UnityEngine;
 

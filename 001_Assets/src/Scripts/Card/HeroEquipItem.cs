@@ -1,0 +1,29 @@
+using Assets.Scripts.BuZhen;
+using GameServer.Proto.Commom;
+
+namespace Assets.Scripts.Card
+{
+    /// <summary>
+    /// 上阵界面武将的一个装备栏：显示该武将在此栏位穿戴的装备
+    /// </summary>
+    public class HeroEquipItem : EquipCell
+    {
+        public long HeroId;
+        public EnumItemType EquipType;
+        public long ItemId;
+
+        public void Init(long heroId, EnumItemType equipType)
+        {
+            HeroId = heroId;
+            EquipType = equipType;
+            var equip = FormationMgr.Instance.GetEquipmentByWuJiangId(heroId, equipType);
+            ItemId = equip == null ? 0 : equip.Id;
+            Init(false, equip);
+        }
+
+        public void ResetItemId()
+        {
+            ItemId = 0;
+        }
+    }
+}
