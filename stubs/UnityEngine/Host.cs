@@ -37,7 +37,7 @@ namespace UnityEngine
         static string Up(string dir)
         {
             for (; dir != null; dir = Path.GetDirectoryName(dir))
-                if (Directory.Exists(Path.Combine(dir, "001_Assets", "Resources"))) return Path.Combine(dir, "001_Assets", "Resources");
+                if (Directory.Exists(Path.Combine(dir, "001_Assets"))) return Path.Combine(dir, "001_Assets", "Resources");
             return null;
         }
 
@@ -49,8 +49,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
             Time.realtimeSinceStartup += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -124,7 +122,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in Roots) DestroyNow(g);
             Objects.Clear(); sBehaviours.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
+            Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             QuitRequested = false;
@@ -143,13 +141,19 @@ namespace UnityEngine
         public static bool Call(MonoBehaviour b, string name, object arg, out object result)
         {
             result = null;
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(b.GetType(), name);
+            // 有参数时优先取一个参数的重载, 否则取无参的
+            int want = arg == null ? 0 : 1;
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(b.GetType(), name + "/" + want);
             MethodInfo m;
             if (!sMethods.TryGetValue(key, out m))
             {
                 for (Type t = b.GetType(); m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (MethodInfo mi in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.ContainsGenericParameters && (m == null || m.GetParameters().Length > 0)) m = mi;
+                    {
+                        ParameterInfo[] p = mi.GetParameters();
+                        if (mi.Name != name || p.Length > 1 || mi.ContainsGenericParameters || (p.Length == 1 && arg != null && !p[0].ParameterType.IsInstanceOfType(arg))) continue;
+                        if (m == null || p.Length == want) m = mi;
+                    }
                 sMethods[key] = m;
             }
             if (m == null) return false;
@@ -165,6 +169,7 @@ namespace UnityEngine
         {
             bool any = false;
             object r;
+            if (!g.activeInHierarchy) return false;
             foreach (Component c in g.mComps.ToArray())
                 if (c is MonoBehaviour && !c.mDead) any |= Call((MonoBehaviour)c, name, value, out r);
             return any;
@@ -222,6 +227,11 @@ namespace UnityEngine
         internal static Coroutine StartRoutine(MonoBehaviour b, IEnumerator e)
         {
             if (e == null) return null;
+            if (!b.mGo.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
+                return null;
+            }
             string n = e.GetType().Name;
             int k = n.IndexOf('>');
             Coroutine c = new Coroutine { mOwner = b, mRoutine = e, mName = n.StartsWith("<") && k > 0 ? n.Substring(1, k - 1) : n };
@@ -284,7 +294,6 @@ namespace UnityEngine
             sInvokes.Add(new Inv { b = b, name = name, at = Time.time + time, rate = rate });
         }
         internal static void CancelInvoke(MonoBehaviour b, string name) { sInvokes.RemoveAll(i => i.b == (object)b && (name == null || i.name == name)); }
-        internal static bool IsInvoking(MonoBehaviour b, string name) { return sInvokes.Exists(i => i.b == (object)b && (name == null || i.name == name)); }
 
         // 销毁
         internal static void DestroyLater(Object o, float t) { sDestroys.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
@@ -341,6 +350,13 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(src, null, map);
             copy.name = src.name + "(Clone)";
+            if (src.transform.mParent != null)
+            {
+                // 克隆体在根上, 保持原物体的世界位置、旋转和缩放
+                copy.transform.localPosition = src.transform.position;
+                copy.transform.localRotation = src.transform.rotation;
+                copy.transform.localScale = src.transform.lossyScale;
+            }
             foreach (KeyValuePair<Object, Object> p in map)
                 if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map);
             if (copy.activeInHierarchy) Activate(copy, true);
@@ -349,7 +365,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject g = new GameObject(s.name) { layer = s.layer, tag = s.tag, isStatic = s.isStatic, hideFlags = s.hideFlags };
+            GameObject g = new GameObject(s.name) { layer = s.layer, tag = s.tag, hideFlags = s.hideFlags };
             g.mActive = s.mActive;
             g.mPlaceholder = s.mPlaceholder;
             Transform t = g.transform, st = s.transform;
