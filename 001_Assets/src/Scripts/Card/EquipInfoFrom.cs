@@ -1,7 +1,7 @@
-//装备信息从哪个界面打开
+//装备信息从哪个界面打开（值同 EquipInfoPanel2 内的私有枚举）
 public enum EquipInfoFrom
 {
-    EquipBag,
-    ShangZhen,
-    ZhanYi,
+    ShangZhen = 0,
+    EquipBag = 1,
+    ZhanYi = 2,
 }
