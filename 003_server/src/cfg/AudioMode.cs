@@ -23,6 +23,7 @@ public enum BackupsAppearMode
     None, // 没有BOSS的小怪副本
     Remain,  // 打死所有J不出现BOSS
     Time,    // 时间一到BOSS出现
+    HasDead = Remain, // 己方剩余不多于参数时援军出现
 }
 }
 
@@ -31,6 +32,7 @@ public enum BuffType
 {
     Buff     = 0,
     Debuff   = 1,
+    BUFF = Buff, UNBUFF = Debuff,
 }
 }
 
@@ -101,6 +103,7 @@ public enum SkillActionEffect
     Normal      = 0,    // 正常模式
     Flick       = 1,    // 布丁拉伸效果
     Pull        = 2,    // 反布丁压缩效果
+    FlickerAttack = Flick, PullAttack = Pull,
 }
 }
 
@@ -123,6 +126,10 @@ public enum SkillRangeType
     Rectangle,     //矩形
     Circle,     //圆形
     Ring,   //环形
+    // 战斗代码的叫法: CIRCLE/One/None=单体, RING=以目标为圆心的圆, ANNULAR=环
+    None = Single, One = Single, CIRCLE = Single, kSelf = Single, SECTOR = Sector,
+    RECT = Rectangle, RectangleArea = Rectangle, RANGE_TYPE_RECTANGLE = Rectangle, LineY = Rectangle,
+    RING = Circle, ANNULAR = Ring,
 }
 }
 
@@ -133,6 +140,7 @@ public enum SkillTargetArmyType
     Hero     = 0,  // 英雄
     Soldier  = 1,  // 士兵
     All      = 2,  // 英雄+士兵
+    HERO = Hero, SOLDIER = Soldier, ALL = All,
 }
 }
 

@@ -17,6 +17,7 @@ using GameServer.Proto.Public;
 using GameServer.Proto.Protocol;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
+using Hero = Assets.Scripts.NetMsg.Battle.Msg.Hero;
 using Assets.Scripts.Statistics;
 using Assets.Scripts.Friend;
 using Assets.Scripts.JJC;
@@ -174,7 +175,7 @@ namespace Assets.Scripts.Battle
             List<Army> allArmies = GetAllArmiesAtBattle();
             foreach (var army in allArmies)
             {
-                army.SwitchStatus((int)MonsterStatus.STANDBY);
+                army.SwitchStatus((int)MonsterStatus.STANDBY, null);
             }
         }
         public void Close()

@@ -29,7 +29,6 @@ using Assets.Scripts.Role;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
-using BSkillData = cfg.BSkillData;
 
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;

@@ -9,5 +9,10 @@ namespace GameServer.Proto.Commom
 		ZhanYi,
 		RobFactory,
 		ClansBattle,
+		_7T7, // 新手7v7演示战
+		NormalChanpter = Stage, BattleType_Chapter = Stage, ZhouBenFuBen = Stage,
+		DifficultChanpter = DifficultStage, BattleType_DifficultChapter = DifficultStage,
+		Friend = FriendEx, FriendCome = FriendEx, BT_JJC = Jjc, TelvarelJiChang = Jjc,
+		BT_FactoryRobBt = RobFactory, ClanBattle = ClansBattle, BattleType_Expedition = ZhanYi,
 	}
 }
