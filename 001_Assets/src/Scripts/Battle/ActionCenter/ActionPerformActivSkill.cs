@@ -8,8 +8,7 @@ using Assets.Scripts.Public;
 
 using System;
 using Battle = Assets.Scripts.Battle.Battle;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
-using ArmyState = Assets.Scripts.Battle.BattleLogic.Army.ArmyState;
+using Skill = Assets.Scripts.Battle.Skill;
 using System.Collections;
 using System.Collections.Generic;
 using cfg;

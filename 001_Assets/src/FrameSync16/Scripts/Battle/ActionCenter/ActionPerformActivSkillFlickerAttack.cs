@@ -5,7 +5,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Action
 {

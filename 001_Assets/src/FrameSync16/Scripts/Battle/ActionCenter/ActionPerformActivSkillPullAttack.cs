@@ -4,7 +4,7 @@ using GameDebug = GameDebug;
 using System;
 using System.Collections;
 using UnityEngine;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Action
 {

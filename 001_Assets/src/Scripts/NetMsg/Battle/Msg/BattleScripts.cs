@@ -31,14 +31,6 @@ namespace Assets.Scripts.NetMsg.Battle.Msg
         public const int BattleScriptType_SkillCoolEnd = 25;
     }
 
-    public enum DamageType
-    {
-        DamageTypeHit,
-        DamageTypeBaoJiTarget,
-        DamageTypeDodge,
-        DamageTypeImmune,
-    }
-
     /// <summary>
     /// 进程内的战斗脚本记录, 不上网络
     /// </summary>
@@ -120,6 +112,12 @@ namespace Assets.Scripts.NetMsg.Battle.Msg
 
     public class PerformSkillBaseResult : BattleRecord
     {
+        public enum DamageType
+        {
+            DamageTypeHit,
+            DamageTypeBaoJiTarget,
+        }
+
         public long Id;
         public DamageType Result;
         public int SkillBaseOrBuffBaseCfgId;

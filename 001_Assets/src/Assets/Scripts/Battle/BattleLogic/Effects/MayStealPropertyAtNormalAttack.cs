@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameServer.Proto.Commom;
+using Assets.Scripts.Battle.BattleLogic;
 using UnityEngine;
 
 namespace Assets.Scripts.Battle.Effects

@@ -4,7 +4,7 @@ using GameServer.Proto.Commom;
 using GameServer.Proto.Public;
 using System;
 using System.Collections.Generic;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Effects
 {

@@ -4,7 +4,7 @@ using Assets.Scripts.Battle.BattleLogic;
 using cfg;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Public;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Effects
 {

@@ -5,7 +5,7 @@ using cfg;
 using GameServer.Proto.Public;
 using System;
 using System.Collections.Generic;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Effects
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Assets.Scripts.Battle.BattleLogic;
 using GameServer.Proto.Public;
 using System.Collections.Generic;
-using Skill = Assets.Scripts.Battle.BattleLogic.Skill;
+using Skill = Assets.Scripts.Battle.Skill;
 
 namespace Assets.Scripts.Battle.Effects
 {
