@@ -129,5 +129,13 @@ namespace GameServer.Proto.Commom
 		/// 购买体力总次数
 		/// </summary>
 		BuyEnergyDayCount,
+
+		DAILY_FREE_TIMES = OrdinaryPick,
+		JJC_CHANCES_PURCHASE_TIMES = JjcChancesPurchaseTimes,
+		ROLE_BUY_CRYSTAL = BuyCrystalDayCount,
+		ROLE_BUY_ENERGY = BuyEnergyDayCount,
+		JJC_ROB_TIMES_BUY = RobTimesBuyTimes,
+		ZHAN_YI_TIMES = ZhanYiTimes,
+		FriendGetJunLingCount = AcceptJunLing,
 	}
 }

@@ -30,6 +30,21 @@ namespace GameServer.Proto.Public
         eFriendShipAgree = 109,
         eFriendShipBroadcastAgree,
         eFriendShipReject,
+
+        Null = eNull,
+        ClanCreated = eCreate,
+        ClanWarehouseLvUp = eUpLeave,
+        ClanMemberJoined = eJoin,
+        ClanOfficialUp = eOfficialAdd,
+        ClanOfficialDown = eOfficialReduce,
+        ClanMemberLeft = eLeave,
+        ClanLeaderKickout = eRemove,
+        ClanLeaderTransfermembership = eTransferMaster,
+        ClanLeaderAutoTransfer = eAutoTransferMaster,
+        ClanStrongholdUpdateOfficial = eCBStrongholdCampChange,
+        FriendMarrAccept = eMarriageAgree,
+        FriendMarrEnd = eMarriageBroadcastAgree,
+        FriendMarrRefuse = eMarriageReject,
     }
 
 }
