@@ -79,6 +79,7 @@ namespace GameServer.Proto.Commom
         QingYiDian = 20,
 
         // 各版本客户端里的别名
+        AssetCoin = YuanBao,
         ROLE_PROP_LEVEL = Level,
         ROLE_PROP_CRYSTAL = YuanBao,
         ROLE_PROP_SILVER = YinBi,
