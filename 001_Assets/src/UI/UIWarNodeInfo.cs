@@ -1,18 +1,11 @@
 using System;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
 using Assets.Scripts.UI;
-using Assets.Scripts.Common;
-using Assets.Scripts.Item;
 using Assets.Scripts.League;
 using static Assets.Scripts.Public.Utils;
 using GameServer.Proto;
 using Assets.Scripts.MsgAlert;
-using Assets.Scripts.League.Network;
-using Assets.Scripts.Util;
 using GameServer.Proto.Public;
-using GameServer.Proto.Lobby;
 
 public class UIWarNodeInfo : Assets.Scripts.UI.View
 {

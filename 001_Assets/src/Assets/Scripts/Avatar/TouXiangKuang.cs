@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using cfg;
 using GameServer.Proto;
+using Protocol = GameServer.Proto.Protocol;
 using Assets.Scripts.Resource;
 using Assets.Scripts.UI;
 

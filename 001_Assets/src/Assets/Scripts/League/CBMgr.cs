@@ -11,6 +11,17 @@ using Debug = UnityEngine.Debug;
 using System;
 using Assets.Scripts.MsgAlert;
 using UnityEngine.SocialPlatforms.GameCenter;
+using SCBAllData = GameServer.Proto.Protocol.SCBAllData;
+using SCBGetClanLog = GameServer.Proto.Protocol.SCBGetClanLog;
+using SCBGetStrongholdData = GameServer.Proto.Protocol.SCBGetStrongholdData;
+using SCBJoin = GameServer.Proto.Protocol.SCBJoin;
+using SCBMove = GameServer.Proto.Protocol.SCBMove;
+using SCBRanking = GameServer.Proto.Protocol.SCBRanking;
+using SCBRevive = GameServer.Proto.Protocol.SCBRevive;
+using SCBSelfData = GameServer.Proto.Protocol.SCBSelfData;
+using SCBStateChange = GameServer.Proto.Protocol.SCBStateChange;
+using SCBStrongholdCamp = GameServer.Proto.Protocol.SCBStrongholdCamp;
+using SCBTitleChange = GameServer.Proto.Protocol.SCBTitleChange;
 
 namespace Assets.Scripts.League
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Assets.Scripts.UI;
 using cfg;
 using System;
-using Assets.Scripts.Item;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Role;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol;
 using cfg;
-using Assets.Scripts.Item;
 
 namespace Assets.Scripts.League
 {

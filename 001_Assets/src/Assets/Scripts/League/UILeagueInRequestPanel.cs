@@ -3,7 +3,6 @@ using System.Linq;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Role;
-using UApis;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.UI;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Text;
 using GameServer.Proto;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;
-using UApis;
 using Assets.Scripts.Role;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Public;

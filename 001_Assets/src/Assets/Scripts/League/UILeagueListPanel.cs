@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameServer.Proto.Public;
 using GameServer.Proto;
-using UApis;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.UI;

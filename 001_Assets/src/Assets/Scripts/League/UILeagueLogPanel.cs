@@ -6,7 +6,6 @@ using Assets.Scripts.Chat;
 using Assets.Scripts.League;
 using Assets.Scripts.UI;
 using cfg;
-using UApis;
 using UnityEngine;
 public class UILeagueLogPanel : Assets.Scripts.UI.View
 {

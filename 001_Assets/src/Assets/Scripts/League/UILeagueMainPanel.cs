@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Chat;
-using UApis;
 using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Assets.Scripts.UI;
-using Assets.Scripts.Item;
 
 namespace Assets.Scripts.League
 {

@@ -6,6 +6,11 @@ using Assets.Scripts.NetMsg.Mail;
 using Assets.Scripts.NetMsg.Online;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.Mail;
+using SAllMails = GameServer.Proto.Protocol.Mail.SAllMails;
+using SDelMail = GameServer.Proto.Protocol.Mail.SDelMail;
+using SNewMail = GameServer.Proto.Protocol.Mail.SNewMail;
+using SReadMail = GameServer.Proto.Protocol.Mail.SReadMail;
+using SReadOnly = GameServer.Proto.Protocol.Mail.SReadOnly;
 
 namespace Assets.Scripts.Mail
 {

@@ -14,6 +14,14 @@ using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;
 using GameServer.Proto.Public;
+using SMarriageAllData = GameServer.Proto.Protocol.SMarriageAllData;
+using SMarriageDivorce = GameServer.Proto.Protocol.SMarriageDivorce;
+using SMarriageProposal = GameServer.Proto.Protocol.SMarriageProposal;
+using SMarriageProposalAgree = GameServer.Proto.Protocol.SMarriageProposalAgree;
+using SMarriageProposalReject = GameServer.Proto.Protocol.SMarriageProposalReject;
+using SMarriageRefresh = GameServer.Proto.Protocol.SMarriageRefresh;
+using SMarriageSendGift = GameServer.Proto.Protocol.SMarriageSendGift;
+using SMarriageUpdateLovePoint = GameServer.Proto.Protocol.SMarriageUpdateLovePoint;
 namespace Assets.Scripts.MarriageMgr
 {
     public class MarriageMgr : Singleton<MarriageMgr>

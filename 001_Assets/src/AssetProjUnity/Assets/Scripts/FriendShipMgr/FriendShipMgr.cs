@@ -16,6 +16,14 @@ namespace Assets.Scripts.FriendShipMgr
     using GameServer.Proto.Protocol;
     using GameServer.Proto.Protocol.Friends;
     using UnityEngine;
+    using SFriendShipAllData = GameServer.Proto.Protocol.SFriendShipAllData;
+    using SFriendShipDivorce = GameServer.Proto.Protocol.SFriendShipDivorce;
+    using SFriendShipProposal = GameServer.Proto.Protocol.SFriendShipProposal;
+    using SFriendShipProposalAgree = GameServer.Proto.Protocol.SFriendShipProposalAgree;
+    using SFriendShipProposalReject = GameServer.Proto.Protocol.SFriendShipProposalReject;
+    using SFriendShipRefresh = GameServer.Proto.Protocol.SFriendShipRefresh;
+    using SFriendShipSendGift = GameServer.Proto.Protocol.SFriendShipSendGift;
+    using SFriendShipUpdateLovePoint = GameServer.Proto.Protocol.SFriendShipUpdateLovePoint;
     
     public class FriendShipMgr : Singleton<FriendShipMgr>
     {

@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
-using ScanCode;
 using Assets.Scripts.UI;
 using ProtoBuf.Meta;
 using ProtoBuf;
 using Assets.Scripts.Avatar;
 using Assets.Scripts.Role;
-using Assets.Scripts.Item;
 using Assets.Scripts.Public;
 using System.Linq;
 using Assets.Scripts.Friend;

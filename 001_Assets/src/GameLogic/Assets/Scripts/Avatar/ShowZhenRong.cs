@@ -1,6 +1,7 @@
 using UnityEngine;
 using cfg;
 using GameServer.Proto;
+using Protocol = GameServer.Proto.Protocol;
 using Assets.Scripts.UI;
 
 namespace Assets.Scripts.Avatar

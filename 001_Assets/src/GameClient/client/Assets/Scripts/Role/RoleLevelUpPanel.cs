@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.UI;
 using cfg;
-using GameCore.Util;
 using UnityEngine;
 
 public class RoleLevelUp

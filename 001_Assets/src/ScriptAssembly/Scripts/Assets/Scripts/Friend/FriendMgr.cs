@@ -13,6 +13,19 @@ using cfg;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;
+using SAddFriend = GameServer.Proto.Protocol.Friends.SAddFriend;
+using SAgreeFriend = GameServer.Proto.Protocol.Friends.SAgreeFriend;
+using SAllFriendsInfo = GameServer.Proto.Protocol.Friends.SAllFriendsInfo;
+using SAsyncRecvJunLing = GameServer.Proto.Protocol.Friends.SAsyncRecvJunLing;
+using SCanChallenge = GameServer.Proto.Protocol.Friends.SCanChallenge;
+using SDelFriend = GameServer.Proto.Protocol.Friends.SDelFriend;
+using SFriendAsk = GameServer.Proto.Protocol.Friends.SFriendAsk;
+using SFriendGetJunLing = GameServer.Proto.Protocol.Friends.SFriendGetJunLing;
+using SFriendStatusChange = GameServer.Proto.Protocol.Friends.SFriendStatusChange;
+using SNewFriend = GameServer.Proto.Protocol.Friends.SNewFriend;
+using SRemoveFriends = GameServer.Proto.Protocol.Friends.SRemoveFriends;
+using SSearchFriend = GameServer.Proto.Protocol.Friends.SSearchFriend;
+using SSendJunLing = GameServer.Proto.Protocol.Friends.SSendJunLing;
 
 namespace Assets.Scripts.Friend
 {
