@@ -24,5 +24,9 @@ namespace GameServer.Proto.Commom
         /// 公会消息
         /// </summary>
         Association,
+
+        //客户端用的名字
+        World = WorldChat, Asso = Association, Friend = Whisper,
+        EnumChatTypeSys = System, EnumChatTypeMsg = WorldChat, EnumChatTypeWhisper = Whisper, EnumChatTypeBroadcast = Association
     }
 }

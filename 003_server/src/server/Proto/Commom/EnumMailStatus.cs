@@ -24,5 +24,10 @@ namespace GameServer.Proto.Commom
         /// 附件已领取 (已读或未读皆可领取)
         /// </summary>
         Received,
+
+        //客户端用的名字
+        UNREAD = UnRead, MailStatusNotRead = UnRead, EnumMailStatus_New = UnRead,
+        READ = ReadOnly, EnumMailStatusRead = ReadOnly, UNRECEIVED = HalfReceive,
+        RECEIVED = Received, MailStatusPicked = Received, EEnd = Received
     }
 }

@@ -5,5 +5,8 @@ namespace GameServer.Proto.Public
         eDie = 0,
         eExist,
         eDef,
+
+        //客户端用的名字
+        DEAD = eDie, ECBAS_DEAD = eDie
     }
 }

@@ -14,5 +14,9 @@ namespace GameServer.Proto.Public
         Battle,
         WarReport,
         Preparing,
+
+        //客户端用的名字
+        CBStateNone = eClose, ECBS_CLOSE = eClose, CBStateReady = eJoin, CBStateMatching = eMatching,
+        CBStateWaitBegin = eReadly, CBStateBegin = eStart, CBState_Casting = eStart, CBStateClosing = eWait
     }
 }

@@ -6,5 +6,9 @@ namespace GameServer.Proto.Public
         eNeedQuest,
         eRejectJoin,
         Max,
+
+        //客户端用的名字
+        Allow = eNoCondition, EnumClanJoinCondition_allowApply = eNoCondition, Apply = eNeedQuest,
+        EnumClanJoinCondition_needApply = eNeedQuest, Refuse = eRejectJoin, EnumClanJoinCondition_refuse = eRejectJoin
     }
 }

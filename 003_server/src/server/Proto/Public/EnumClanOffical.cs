@@ -7,5 +7,9 @@ namespace GameServer.Proto.Public
         eXiaoGuan,
         eJiangJun,
         Max,
+
+        //客户端用的名字
+        NotMember = -1, Memeber0 = eShiBing, EnumClanOfficial_Normal = eShiBing, WarOfficial = eShiBing, WarChear = eWeiGuan,
+        WarMinister = eXiaoGuan, ViceCaptain = eXiaoGuan, Marshal = eJiangJun, General = eJiangJun, ClanGenerals = eJiangJun, Leader3 = eJiangJun
     }
 }

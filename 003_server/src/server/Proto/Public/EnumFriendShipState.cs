@@ -7,5 +7,7 @@ namespace GameServer.Proto.Public
         eProposal = 2,
         eMarried = 3,
 
+        //客户端用的名字
+        EnumFriendShipState_Single = eIndoorsman, EnumFriendShipState_Proposaling = eProposal, EnumFriendShipState_Mated = eMarried
     }
 }

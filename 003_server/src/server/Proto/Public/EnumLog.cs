@@ -30,6 +30,12 @@ namespace GameServer.Proto.Public
         eFriendShipAgree = 109,
         eFriendShipBroadcastAgree,
         eFriendShipReject,
+
+        //客户端用的名字
+        Null = eNull, ClanCreated = eCreate, ClanWarehouseLvUp = eUpLeave, ClanMemberJoined = eJoin,
+        ClanOfficialUp = eOfficialAdd, ClanOfficialDown = eOfficialReduce, ClanMemberLeft = eLeave, ClanLeaderKickout = eRemove,
+        ClanLeaderTransfermembership = eTransferMaster, ClanLeaderAutoTransfer = eAutoTransferMaster, ClanStrongholdUpdateOfficial = eCBTitleChange,
+        FriendMarrAccept = eMarriageAgree, FriendMarrEnd = eMarriageBroadcastAgree, FriendMarrRefuse = eMarriageReject
     }
 
 }

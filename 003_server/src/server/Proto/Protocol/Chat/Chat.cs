@@ -11,5 +11,8 @@ namespace GameServer.Proto.Protocol.Chat
         SoummonHero, // 招募英雄
         ZhuangBeiHeCheng, // 装备合成
         ZhuangBeiJinJie, // 装备进阶
-}
+
+        //客户端用的名字
+        JinJieCard = UpgradeCard, SummonHero = SoummonHero
+    }
 }

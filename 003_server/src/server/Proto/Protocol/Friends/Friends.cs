@@ -20,6 +20,9 @@ namespace GameServer.Proto.Protocol.Friends
         /// <summary>
         /// 已领取
         /// </summary>
-        eGet
+        eGet,
+
+        //客户端用的名字
+        StateCanGet = eNoGet, CanGet = eNoGet, StateGeted = eGet, HasGot = eGet
     }
 }

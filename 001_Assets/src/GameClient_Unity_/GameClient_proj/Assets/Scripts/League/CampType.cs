@@ -12,5 +12,8 @@ namespace Assets.Scripts.League
         /// 复仇
         /// </summary>
         Revenge = 1,
+
+        //本方联盟一侧
+        Type_Alliance = Justice,
     }
 }

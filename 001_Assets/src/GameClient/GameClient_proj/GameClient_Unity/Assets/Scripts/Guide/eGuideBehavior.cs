@@ -15,5 +15,8 @@ namespace Assets.Scripts.Guide
         gSlider = 10,
         
         gSpecial01 = 20,    // 反击战，单行布阵
+
+        //客户端用的名字
+        gNone = None
     }
 }
