@@ -231,7 +231,7 @@ public class UILeagueWarMap:View
             else
             {
                 CancelInvoke("OnDieRevivingCountDown");
-                CBMgr.Instance.CCBRevive();
+                CBMgr.Instance.CCBRevive(false);
             }
         }
     }
@@ -259,7 +259,7 @@ public class UILeagueWarMap:View
         if (mRevivingCountDown <= 0)
         {
             CancelInvoke("OnDieRevivingCountDown");
-            CBMgr.Instance.CCBRevive();
+            CBMgr.Instance.CCBRevive(false);
         }
         ShowRevivingCountDown();
     }
