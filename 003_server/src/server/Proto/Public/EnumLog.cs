@@ -31,20 +31,11 @@ namespace GameServer.Proto.Public
         eFriendShipBroadcastAgree,
         eFriendShipReject,
 
-        Null = eNull,
-        ClanCreated = eCreate,
-        ClanWarehouseLvUp = eUpLeave,
-        ClanMemberJoined = eJoin,
-        ClanOfficialUp = eOfficialAdd,
-        ClanOfficialDown = eOfficialReduce,
-        ClanMemberLeft = eLeave,
-        ClanLeaderKickout = eRemove,
-        ClanLeaderTransfermembership = eTransferMaster,
-        ClanLeaderAutoTransfer = eAutoTransferMaster,
-        ClanStrongholdUpdateOfficial = eCBStrongholdCampChange,
-        FriendMarrAccept = eMarriageAgree,
-        FriendMarrEnd = eMarriageBroadcastAgree,
-        FriendMarrRefuse = eMarriageReject,
+        //客户端用的名字
+        Null = eNull, ClanCreated = eCreate, ClanWarehouseLvUp = eUpLeave, ClanMemberJoined = eJoin,
+        ClanOfficialUp = eOfficialAdd, ClanOfficialDown = eOfficialReduce, ClanMemberLeft = eLeave, ClanLeaderKickout = eRemove,
+        ClanLeaderTransfermembership = eTransferMaster, ClanLeaderAutoTransfer = eAutoTransferMaster, ClanStrongholdUpdateOfficial = eCBTitleChange,
+        FriendMarrAccept = eMarriageAgree, FriendMarrEnd = eMarriageBroadcastAgree, FriendMarrRefuse = eMarriageReject
     }
 
 }

@@ -29,13 +29,9 @@ namespace GameServer.Proto.Protocol.Activities
         /// </summary>
         ActivationCodeOnlyGetOnce,
 
-        ActivationCodeError_CodeNotExists = ActivationCodeError,
-        ActivationCodeError_ExpiredCode = ActivationCodeInvalid,
-        ActivationCodeError_UsedCode = ActivationCodeUsed,
-        ActivationCodeError_PickedGift = ActivationCodeOnlyGetOnce,
-        ERROR = ActivationCodeError,
-        PASS_DATE = ActivationCodeInvalid,
-        USED = ActivationCodeUsed,
-        HAVE_BEEN_PICKED = ActivationCodeOnlyGetOnce,
+        //客户端用的名字
+        ERROR = ActivationCodeError, PASS_DATE = ActivationCodeInvalid, USED = ActivationCodeUsed, HAVE_BEEN_PICKED = ActivationCodeOnlyGetOnce,
+        ActivationCodeError_CodeNotExists = ActivationCodeError, ActivationCodeError_ExpiredCode = ActivationCodeInvalid,
+        ActivationCodeError_UsedCode = ActivationCodeUsed, ActivationCodeError_PickedGift = ActivationCodeOnlyGetOnce
     }
 }
