@@ -15,6 +15,11 @@ namespace cfg
     {
         #region cfg wrapper
         public const string Path = "GuideItemCfg.CSV";
+
+        public static GuideItemCfg Get(int id)
+        {
+            return CfgGenericity<GuideItemCfg>.Get(id);
+        }
         #endregion
 
         int _mGroupId = -1;

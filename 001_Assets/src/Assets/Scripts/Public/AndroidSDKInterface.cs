@@ -12,6 +12,11 @@ namespace Assets.Scripts.Public
         {
         }
 
+        /// <summary> 友盟用户反馈，桌面版没有 </summary>
+        public void StartFeedbackAgent()
+        {
+        }
+
         /// <summary> 0 无网络，1 wifi，2 wap，3 net </summary>
         public int getNetworkType()
         {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class StringUtil
 {
-    public static string GetString(int id, params object[] args)
+    public static string GetString(this int id, params object[] args)
     {
         return Utils.GetString(id, args);
     }

@@ -1432,7 +1432,7 @@ namespace Assets.Scripts.Role
             {
                 strMessage
             };
-            Assets.Scripts.MsgAlert.Common.ShowMany(listMsg);
+            global::Common.ShowMany(listMsg);
         }
 
         /// <summary>

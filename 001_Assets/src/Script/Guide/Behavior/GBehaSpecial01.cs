@@ -8,6 +8,11 @@ namespace Assets.Scripts.Guide
         public View ViewPanel;
         public int _Type = 0;
 
+        public enum E_MY_TYPE
+        {
+            far_major = 1,  // 招募
+        }
+
         protected override void OnBeginBehavior(string eventCode, object args)
         {
             base.OnBeginBehavior(eventCode, args);

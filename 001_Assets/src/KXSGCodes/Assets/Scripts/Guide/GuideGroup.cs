@@ -5,6 +5,7 @@ using Assets.Scripts.BattleView;
 using Assets.Scripts.ClientCfg;
 using Assets.Scripts.Mail;
 using static Assets.Scripts.Public.Utils;
+using Utils = Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Statistics;
 using cfg;
