@@ -189,6 +189,8 @@ namespace UnityEngine
         }
     }
 
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -203,6 +205,8 @@ namespace UnityEngine
         public static string loadedLevelName { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
         public static string version { get; set; } = "1.0";
+        public static string identifier { get; set; } = "com.game.sanguo";
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Quit() { Host.Quit(); }
         // 场景是美术资源, 这里只记下名字

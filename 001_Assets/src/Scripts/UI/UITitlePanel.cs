@@ -613,7 +613,7 @@ namespace Assets.Scripts.UI
                     p.fromWhich = FromWhichPanel.MainUIPanel;
                 }
 
-                ViewManager.GetInstance().ShowView<UIMissionMainPanel>(order: 10, param: p);
+                ViewManager.GetInstance().ShowView<UIMissionMainPanel>(layer: 10, param: p);
 
                 if (_mParentGameObjectName.Equals("MainUIPanel"))
                 {
