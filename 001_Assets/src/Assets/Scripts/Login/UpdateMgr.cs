@@ -66,7 +66,7 @@ namespace Assets.Scripts.Login
         private void OnGetServerListError(string strPath, string strError, object context)
         {
             GameDebug.LogError("错误:获取服务器列表失败");
-            GameObject mConfirmWnd = ViewManager.Ins.GetView<NetErrorTips>();
+            NetErrorTips mConfirmWnd = ViewManager.Ins.GetView<NetErrorTips>();
             if (((UnityEngine.Object)mConfirmWnd) == null)
             {
                 ViewManager.Ins.ShowView<NetErrorTips>(-1);

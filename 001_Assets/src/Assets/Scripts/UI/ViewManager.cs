@@ -22,6 +22,7 @@ namespace Assets.Scripts.UI
         }
 
         public static ViewManager Ins = new ViewManager();
+        public static ViewManager Instance { get { return Ins; } }
         private TypeDelegate mOnHideEvent = null;
         private readonly Dictionary<Type, TypeDelegate> mDicOnHideEvent = new Dictionary<Type, TypeDelegate>();
         private TypeDelegate mOnShowEvent = null;
