@@ -61,6 +61,7 @@ namespace UnityEngine
     }
     public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
     public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+    public class TerrainCollider : Collider { }
 
     public static class Physics
     {

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.Scripts.Public;
+using Assets.Scripts.UI;
 using UnityEngine;
 
 /// <summary>
@@ -42,5 +44,35 @@ public static class GameObjectExtension
     public static void AttachButtonAnimation(this GameObject go, List<EventDelegate> events)
     {
         go.GetComponent<UIPlayAnimation>().onFinished = events;
+    }
+
+    public static Transform RecursiveFindGameObject(this Transform trans, string name)
+    {
+        return FindChildTransform(trans, name);
+    }
+
+    public static void SetLabelText(this GameObject go, string text)
+    {
+        View.SetLabelText(go, text);
+    }
+
+    public static void HideTeXiao(this GameObject go)
+    {
+        View.HideTeXiao(go);
+    }
+
+    public static void ShowDetialTips<T>(this GameObject button) where T : View
+    {
+        PublicFunExt.ShowDetialTips<T>(button);
+    }
+
+    public static void ShowTextAsPinZhi(this UILabel label, string content, int pinZhi)
+    {
+        Common.ShowTextAsPinZhi(label, content, pinZhi);
+    }
+
+    public static void SetSprite(this UISprite sprite, string atlasName, string spriteName)
+    {
+        Utils.SetSprite(sprite, atlasName, spriteName);
     }
 }

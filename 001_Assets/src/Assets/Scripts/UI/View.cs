@@ -145,7 +145,7 @@ namespace Assets.Scripts.UI
             Transform mask = transform.Find(MODAL_MASK_NAME);
             if (modal && mask == null)
             {
-                GameObject go = AddUiBoxCollider(gameObject, -1);
+                GameObject go = AddUiBoxCollider(gameObject, -1).gameObject;
                 go.name = MODAL_MASK_NAME;
             }
             else if (mask != null)
@@ -163,13 +163,13 @@ namespace Assets.Scripts.UI
         }
 
         /// <summary> 在 parent 下加一个全屏大小、指定 depth 的碰撞体（挡住下层点击） </summary>
-        public static GameObject AddUiBoxCollider(GameObject parent, int depth)
+        public static BoxCollider AddUiBoxCollider(GameObject parent, int depth)
         {
             return AddUiBoxCollider(parent, new Vector3(Screen.width * 2, Screen.height * 2, depth));
         }
 
         /// <summary> sizeAndDepth: x,y 为大小，z 为 depth </summary>
-        public static GameObject AddUiBoxCollider(GameObject parent, Vector3 sizeAndDepth)
+        public static BoxCollider AddUiBoxCollider(GameObject parent, Vector3 sizeAndDepth)
         {
             var go = new GameObject("UiBoxCollider");
             go.transform.parent = parent.transform;
@@ -180,8 +180,9 @@ namespace Assets.Scripts.UI
             widget.width = (int)sizeAndDepth.x;
             widget.height = (int)sizeAndDepth.y;
             widget.depth = (int)sizeAndDepth.z;
-            go.AddComponent<BoxCollider>().size = new Vector3(sizeAndDepth.x, sizeAndDepth.y, 1);
-            return go;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.size = new Vector3(sizeAndDepth.x, sizeAndDepth.y, 1);
+            return box;
         }
 
         public static void SetLabelText(GameObject go, string text)
