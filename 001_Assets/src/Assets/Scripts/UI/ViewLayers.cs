@@ -1,0 +1,13 @@
+namespace Assets.Scripts.UI
+{
+    /// <summary> 各界面显示时用的层级（UIPanel depth） </summary>
+    public static class UIViews
+    {
+        public const int UIGoodsTips = 800;
+    }
+
+    public static class ViewName
+    {
+        public const int HeroexchangePanel = 30;
+    }
+}
