@@ -46,11 +46,6 @@ public static class GameObjectExtension
         go.GetComponent<UIPlayAnimation>().onFinished = events;
     }
 
-    public static Transform RecursiveFindGameObject(this Transform trans, string name)
-    {
-        return FindChildTransform(trans, name);
-    }
-
     public static void SetLabelText(this GameObject go, string text)
     {
         View.SetLabelText(go, text);

@@ -94,10 +94,10 @@ namespace Assets.Scripts.Guide
                 float interval = Singleton<ArmyUtils>.Instance.ArmysInterval;
 
                 Vector3 hitPosition = new Vector3(hit.point.x, 0, hit.point.z);
-                idx = PublicFunExt.GetIdxFromWorldCoordinates(hitPosition, lb, interval, interval, Singleton<ArmyUtils>.Instance.MaxRow);
+                idx = hitPosition.GetIdxFromWorldCoordinates(lb, interval, interval, Singleton<ArmyUtils>.Instance.MaxRow);
 
                 List<int> armysPosIdx = new List<int>(Singleton<Battle.Battle>.Instance.GetAttackerArmies().Count);
-                PublicFunExt.GetArmysPosIdx(lb, armysPosIdx, interval, interval);
+                lb.GetArmysPosIdx(armysPosIdx, interval, interval);
                 for (int i = 0; i < armysPosIdx.Count; i++)
                 {
                     if (idx == armysPosIdx[i])
@@ -106,8 +106,8 @@ namespace Assets.Scripts.Guide
                     }
                 }
 
-                var row = PublicFunExt.GetRowFromPosition(hitPosition, lb, interval);
-                int maxRow = PublicFunExt.GetArmysMaxRow(lb, interval);
+                var row = hitPosition.GetRowFromPosition(lb, interval);
+                int maxRow = lb.GetArmysMaxRow(interval);
                 if (row > maxRow)
                 {
                     GameDebug.LogError("put backup pos error. pos: " + idx);
