@@ -31,11 +31,21 @@ namespace GameServer.Proto.Protocol
     [ProtoContract]
     public class CModifyPwd
     {
+        [ProtoMember(1)]
+        public string Account { get; set; }
+
+        [ProtoMember(2)]
+        public string OldPwd { get; set; }
+
+        [ProtoMember(3)]
+        public string NewPwd { get; set; }
     }
 
     [ProtoContract]
     public class SModifyPwd
     {
+        [ProtoMember(1)]
+        public bool IsSuccess { get; set; }
     }
 
     // 服务端错误码
