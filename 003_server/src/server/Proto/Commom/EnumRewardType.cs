@@ -57,5 +57,26 @@ namespace GameServer.Proto.Commom
         EquipUpgradeItem = Goods, ENUM_Package = Goods,
         ENUM_Silver = HuoBi, ENUM_Gold = EquipPiece, ENUM_Prestige = Avatar, ENUM_Phy_robot = Other,
         ENUMREWARDTYPE_NONE = None, ENUMREWARDTYPE_HUOYUE = Other,
+        kNull = None, kCurrency = HuoBi, kHero = Card, kEquip = Equipment, kEquipPiece = EquipPiece, kAvatar = Avatar,
+        kHeroDNA = HeroDna, kProp = Goods, kExp = RoleExp,
+        RewardType_Invalid = None, RewardType_Condition = Other, RewardType_Currency = HuoBi, RewardType_Army = Card,
+        RewardType_Equipment = Equipment, RewardType_Synthetic = EquipPiece, RewardType_HeadIcon = Avatar,
+        RewardType_HeroDNA = HeroDna, RewardType_Goods = Goods,
+        EnumRewardItem = HuoBi, EnumRewardHero = Card, EnumRewardEquip = Equipment, EnumRewardshipsCount = EquipPiece, ExchangeItem = HeroDna,
+        RewardHero = Card, RewardCard = HeroDna, RewardTypeHero = Card, RewardTypeGoods = Goods,
+        CARD = Card, PIECE = EquipPiece, EQUIP = Equipment, PROPERTY = HuoBi,
+        HERO = Card, GOOD = HeroDna, FRAG = EquipPiece, TOOL = Goods, COIN = HuoBi,
+        RWTGoods = Goods, RWTEquip = Equipment, RWTEquipFrag = EquipPiece, ET_RType_Debirs = EquipPiece,
+        Money = HuoBi, GameMoney = HuoBi, Crrenty = HuoBi,
+
+        //漫画图片
+        kManhuaPic = RoleExp + 1,
+        //圣魂石
+        ShengHunShi,
+        //符文
+        Rune,
+        //金币(聊天广播)
+        Coin,
+        STONE = ShengHunShi,
     }
 }

@@ -77,5 +77,21 @@ namespace GameServer.Proto.Commom
 
         [EnumDesc("情义点")]
         QingYiDian = 20,
+
+        //其他版本的名字
+        ROLE_PROP_LEVEL = Level, ROLE_PROP_CRYSTAL = YuanBao, ROLE_PROP_SILVER = YinBi, ROLE_PROP_GOLD = JinBi,
+        ROLE_PROP_DIAMOND = ZuanShi, ROLE_PROP_HONOR = MingWang, ROLE_PROP_FOOD = LiangShi, ROLE_PROP_ENERGY = JunLing,
+        ROLE_PROP_FOOD_MAX = LiangShiMax, ROLE_PROP_EXPERIENCE = Exp, ROLE_PROP_VIP = VipLevel, ROLE_PROP_TOTAL_PAY_IN = TotalPay,
+        ROLE_PROP_HUIZHANG = HuiZhang, ROLE_PROP_POWER_CONSUME_TIMES = RmbConsumeTimes, ROLLPROP_HISTORY_CONTRIBUTE = FriendShipVal,
+        ROLE_PROP_HAMMER = Hammer, ROLE_PROP_SOARING = JjcPoints, ROLE_PROP_GONGJIYINGXUN = LiangShi,
+        GAME_TYPE_YUANBAO = YuanBao, GAME_TYPE_YINBI = YinBi, GAME_TYPE_JINBI = JinBi, GAME_TYPE_ZUANSHI = ZuanShi,
+        GAME_TYPE_MINGWANG = MingWang, GAME_TYPE_LIANGSHI = LiangShi, GAME_TYPE_JUNLING = JunLing,
+        kBook = YuanBao, kJiangHun = YinBi, kJinBi = JinBi, kLingShi = ZuanShi, kRenown = MingWang, kLiangShi = LiangShi,
+        kPower = JunLing, kMonenyNum = HuiZhang,
+        RP_YuanBao = YuanBao, RP_LiangShi = LiangShi, RolePropertysType_Yuanbao = YuanBao, RolePropertysType_HuoBi_2 = LiangShi,
+        jianshaBing = LiangShi, ladaoQiGongJi = YuanBao,
+        AssetCoin = YuanBao, Gold = YuanBao, Honour = HuiZhang, RPT_CASH = YuanBao, RPT_BADGE = HuiZhang,
+        enDiamond = YuanBao, enHuiZhang = HuiZhang, ROLE_PROP_MONEY = YuanBao, ROLE_PROP_HONOUR = HuiZhang,
+        Role_Property_Diamond = YuanBao, Role_Property_HuiZhang = HuiZhang,
     }
 }
