@@ -76,6 +76,7 @@ public enum HuiZhangGoodsType
     HUI_ZHANG_GOODS_TYPE_WUJIANG = Hero, HUIZHANG_CARD = Hero,
     HUI_ZHANG_GOODS_TYPE_ZHUANGBEI = Equipment, HUIZHANG_EQUIPMENT = Equipment,
     HUI_ZHANG_GOODS_TYPE_QITA = Others, HUIZHANG_TOKEN = Others,
+    CARD = Hero, IMG_CARD = Hero, Equip = Equipment, IMG_WEAPON = Equipment, BAG_ITEM = Others, IMG_EQUIP = Others,
 }
 }
 

@@ -6,6 +6,9 @@ public enum FromWhichPanel
     HeroInfoPanel = 2,        //從buff詳情】進入強化界面
     FuJiangPanel = 3,         //从“副将更换界面”进入强化界面     
     BackpackPanel = 4,        //從“背包進入”進入強化界面
+    //其他界面
+    MainUIPanel, KuangChangPanel, GuanQiaJieMianPanel, BattleResultPanel, BuZhenJieMianPanel, UIShop, LeagueHeroRentPanel, UIMarriageLevelConfirm, TelvarelJiChangPanel, BackpackEquipPanel, BackpackDNAPanel, UIShopMilitary, UIMarriageConfirm, UILeagueMyPanel, UIFriendshipSendGift, UIFriendshipLevelConfirm, UIFriendshipConfirm, SettingMainPanel, HeroCell, EquipmentInfoPanel, DrunkeryCell,
+    BuZhenJieMainPanel = BuZhenJieMianPanel,
 }
 
 public class HeroQiangHuaInfo

@@ -30,5 +30,13 @@ namespace GameServer.Proto.Commom
 		/// </summary>
 		Hire,
 
+        //其他版本的名字
+        Xiazhen = Idle, Ready = Idle, NONE = Idle, Idel = Idle, HeroStatusNone = Idle, Normal = Idle, NotShangZhen = Idle,
+        RUN = Idle, ENUMHEROSTATUS_WAITING = Idle,
+        Dapeizhan = ShangZhen, YiShangZhen = ShangZhen, InArmy = ShangZhen, Main = ShangZhen, HeroStatusSendTavern = ShangZhen,
+        Fujiang = FuJiang, Assist = FuJiang, Judge = FuJiang,
+        ENUMHEROSTATUS_INFACTORY = FactoryManager, JianZaoChang = FactoryManager,
+        HireOut = Hire,
+
 	}
 }

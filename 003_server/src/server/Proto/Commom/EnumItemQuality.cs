@@ -13,5 +13,7 @@ namespace GameServer.Proto.Commom
         /// 钻石/暗金
         /// </summary>
         Diamond = 7,
+
+        QUALITY_WHITE = White, purple = Purple,
     }
 }

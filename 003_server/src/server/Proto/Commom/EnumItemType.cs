@@ -23,5 +23,12 @@ namespace GameServer.Proto.Commom
 
         [EnumOrder(6)]
         Horse = 6,
+
+        //其他版本的名字 (0 = 全部装备; 武器/盔甲/兵符三个装备位)
+        kNone = Default, Equipment = Default, ET_Item_All = Default, EIT_EQUIP = Default,
+        kWQ = Weapon, EnumItemType_Weapon = Weapon, weapon = Weapon,
+        kKJ = Clothes, Armour = Clothes, EnumItemType_Defense = Clothes, amour = Clothes,
+        kBF = Rune, Decoration = Rune, EnumItemType_Decoration = Rune, WingSet = Rune,
+        kQJ = ArmyFlag, kSJ = Books, ZQ = Horse, horse = Horse,
     }
 }

@@ -129,5 +129,9 @@ namespace GameServer.Proto.Commom
 		/// 购买体力总次数
 		/// </summary>
 		BuyEnergyDayCount,
+
+        //其他版本的名字
+        DAILY_FREE_TIMES = OrdinaryPick, JJC_CHANCES_PURCHASE_TIMES = JjcChancesPurchaseTimes, FriendGetJunLingCount = AcceptJunLing,
+        ZHAN_YI_TIMES = ZhanYiTimes, JJC_ROB_TIMES_BUY = RobTimesBuyTimes, ROLE_BUY_CRYSTAL = BuyCrystalDayCount, ROLE_BUY_ENERGY = BuyEnergyDayCount,
 	}
 }

@@ -61,5 +61,13 @@ namespace GameServer.Proto.Public
         /// 货币类型
         /// </summary>
         currency,
+
+        //其他版本的名字
+        None = NULL, HuoBi = currency, Dna = dna, ShengHunShi = dna, Suipian = material, Rune = material,
+        GoodsEquip = equip, HeroCard = hero, Diamond = crystal, Gold = YuanBao,
+        //矿石
+        Mineral = currency + 1,
+        //货币物品
+        GoodsMoney,
     }
 }

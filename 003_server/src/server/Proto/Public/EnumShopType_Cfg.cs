@@ -12,5 +12,6 @@ namespace GameServer.Proto.Public
         kMartialArts = eHuiZhang, EnumShopTypeMedal = eHuiZhang, ST_Medal = eHuiZhang, SHOP_JJC = eHuiZhang,
         EnumShop_Clan = eClanShop,
         kMiltaryExploit = eMunitions, Munitions = eMunitions, ST_MILITARY = eMunitions, ShopArms = eMunitions,
+        Common = eCommon, Gold = eCommon, ShopDiamond = eCommon, NormalGoodsBuy = eCommon, spdsTrade = eCommon, ESHOP_EXCHANGEABLE = eCommon,
     }
 }

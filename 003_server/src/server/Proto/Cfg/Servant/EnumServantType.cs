@@ -10,6 +10,12 @@ namespace GameServer.Proto.Cfg.Servant
         Pioneer,
 
         Adviser,
-        Maid
+        Maid,
+
+        //其他版本的名字 (攻击/防御/生命/士气)
+        EnumServantType_Sword = General, QuanShu = General, ShenYi = General, FuJiangShaBing = General,
+        EnumServantType_Bow = Pioneer, WuSheng = Pioneer, XunNv = Pioneer, FuJiangGongBing = Pioneer,
+        EnumServantType_Horse = Adviser, ZhiMou = Adviser, ZhongCheng = Adviser, FuJiangQiBing = Adviser,
+        EnumServantType_Strategy = Maid, ShiQi = Maid, ShiNv = Maid, FuJiangNvJiang = Maid,
     }
 }
