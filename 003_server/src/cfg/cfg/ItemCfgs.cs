@@ -249,6 +249,31 @@ namespace cfg
         }
     }
 
+    public static class CfgGoods
+    {
+        public static GoodsCfg Get(int id) { return CfgGenericity<GoodsCfg>.Get(id); }
+    }
+
+    public static class CfgEquipment
+    {
+        public static EquipmentCfg Get(int id) { return CfgGenericity<EquipmentCfg>.Get(id); }
+    }
+
+    public static class CfgHero
+    {
+        public static HeroCfg Get(int id) { return CfgGenericity<HeroCfg>.Get(id); }
+    }
+
+    public static class CfgMoneyDesc
+    {
+        public static MoneyDescCfg Get(int id) { return CfgGenericity<MoneyDescCfg>.Get(id); }
+    }
+
+    public static class CfgJiYi
+    {
+        public static JiYiCfg Get(int id) { return CfgGenericity<JiYiCfg>.Get(id); }
+    }
+
     public static class MoneyIconCfgs
     {
         public static MoneyIconCfg Get(int id)

@@ -11,6 +11,14 @@ public enum FromWhichPanel
     BuZhenJieMainPanel = BuZhenJieMianPanel,
 }
 
+//强化界面的页签 (WhichTab)
+public enum HeroQiangHuaType
+{
+    ShengJi = 1,    //升级
+    JinJie = 2,     //进阶
+    FuJiang = 3,    //副将
+}
+
 public class HeroQiangHuaInfo
 {
     public FromWhichPanel FromWhich;

@@ -16,6 +16,9 @@ namespace Assets.Scripts.UI
         public const int LAYER_WAITTING = 600;
         public const int LAYER_TOPPEST = 800;
         public const int LAYER_SPLASH = 1000;
+        //武将头像框：图集与精灵名前缀 (WuJiang + 品质)
+        public const string HeadFrameAtlas = "KuangAtlas";
+        public const string HeadFrame = "WuJiang";
 
         private const string MODAL_MASK_NAME = "ModalMask";
 

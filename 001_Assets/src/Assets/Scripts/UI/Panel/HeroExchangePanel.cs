@@ -18,7 +18,7 @@ using UnityEngine;
 public class HeroExchangePanel : View
 {
     private const int MaxOptionCount = 6;
-    private HeroExchangeInfo _mHeroExchangeInfo;
+    private HeroExchangeInfo2 _mHeroExchangeInfo;
 
     private List<HeroInfo> _mNotBattleInfosList = new List<HeroInfo>();
 
@@ -48,7 +48,7 @@ public class HeroExchangePanel : View
         Singleton<GuideEvent>.Instance.HeroExchangeOnShow();
         if (param != null)
         {
-            _mHeroExchangeInfo = (HeroExchangeInfo) param;
+            _mHeroExchangeInfo = (HeroExchangeInfo2) param;
             _mSelectOption = -1;
             Init();
         }
