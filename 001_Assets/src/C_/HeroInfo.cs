@@ -406,6 +406,14 @@ public class HeroInfo : ArmyBase
         }
     }
 
+    //基础卡牌数据(旧版本写作 hero.Base.Xxx)
+    public HeroInfo Base { get { return this; } }
+
+    public string GetPrintInfo()
+    {
+        return string.Format("id:{0} cfgId:{1} name:{2} lv:{3} status:{4}", Id, CfgId, Name, Level, Status);
+    }
+
     public int NextDNANum
     {
         get
