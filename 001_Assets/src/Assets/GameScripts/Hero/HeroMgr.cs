@@ -31,6 +31,7 @@ public class HeroMgr : Singleton<HeroMgr>
         ShangZhen = 1,
         DaiJi = 2,
         ShouJi = 3,
+        Invalid = -1,
     }
 
     public event System.Action<SCardShengJi> SCardShengJiEvent;
