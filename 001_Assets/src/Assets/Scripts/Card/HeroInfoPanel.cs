@@ -16,6 +16,7 @@ using GameServer.Proto.Public;
 
 namespace Assets.Scripts.Card
 {
+    using Equipment = Assets.Scripts.Equipment.Equipment;
     /// <summary>
     /// 英雄信息界面
     /// </summary>

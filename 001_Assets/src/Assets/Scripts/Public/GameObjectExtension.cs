@@ -27,6 +27,17 @@ public static class GameObjectExtension
         return ret == null ? null : ret.gameObject;
     }
 
+    public static void SetLabelText(this GameObject go, string text)
+    {
+        Assets.Scripts.UI.View.SetLabelText(go, text);
+    }
+
+    /// <summary> 按品质颜色显示文字 </summary>
+    public static void ShowTextAsPinZhi(this UILabel label, string content, int pinZhi)
+    {
+        Common.ShowTextAsPinZhi(label, content, pinZhi);
+    }
+
     public static GameObject FindChildGameObject(this GameObject go, string name)
     {
         return FindChildGameObject(go.transform, name);
