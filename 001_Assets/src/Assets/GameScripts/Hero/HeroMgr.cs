@@ -921,7 +921,7 @@ public class HeroMgr : Singleton<HeroMgr>
 
     public void DumpInfo()
     {
-        string str = ColorDef.Get("---  Hero Mgr ---\n", ColorDef.cFrameYellow);
+        string str = Utils.GetColorLog("---  Hero Mgr ---\n", Color.yellow);
         foreach (KeyValuePair<long, HeroInfo> pair in _mHeros)
         {
             str += pair.Value.GetPrintInfo() + "\n";

@@ -55,16 +55,16 @@ namespace Assets.Scripts.Card
             string sprite = modelCfg.headSprite;
             string name = showHeroCfg.Name;
             string descStr = string.Empty;
-            name = Common.Common.GetColorStringAsPinZhi(showHeroCfg.Quality, name);
+            name = Common.GetColorStringAsPinZhi(showHeroCfg.Quality, name);
             if (context.PropertyType != ArmyPropertyType.APT_Init_Hp1)
             {
                 descStr = string.Format(
-                "和{0}一同出战\n{1}  [33cd62]+{2}%[-]", name, Common.Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
+                "和{0}一同出战\n{1}  [33cd62]+{2}%[-]", name, Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
             }
             else
             {
                 descStr = string.Format(
-                 "和{0}一同出战\n{1}  [33cd62]+{2}[-]", name, Common.Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
+                 "和{0}一同出战\n{1}  [33cd62]+{2}[-]", name, Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
             }
             View.SetLabelText(Desc, descStr);
             View.SetUISpriteName(HeadFrame, bgAltas, bgSprite, false, false);
@@ -208,10 +208,10 @@ namespace Assets.Scripts.Card
                 UIEventListener.Get(go).onClick = OnClickItem;
                 HeroCfg hero = HeroCfg.Get(heroCfgIds[i]);
                 string nameStr = hero.Name;
-                nameStr = Common.Common.GetColorStringAsPinZhi(hero.Quality, nameStr);
+                nameStr = Common.GetColorStringAsPinZhi(hero.Quality, nameStr);
                 go.transform.Find("CombineHero").GetComponent<UILabel>().text = string.Format("和 {0} 一同上阵", nameStr);
                 cfg.CombineHeroContext context = hero.CombineHeroContexts.Find(t => t.HeroGroupId == meHeroCfg.GroupId);
-                go.transform.Find("AddDesc").GetComponent<UILabel>().text = string.Format("{0} {1}", Common.Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
+                go.transform.Find("AddDesc").GetComponent<UILabel>().text = string.Format("{0} {1}", Common.GetArmyPropertyTypeName(context.PropertyType), context.PropertyAdd);
             }
             mTableItems.Reposition();
             mScrollView.ResetPosition();

@@ -27,6 +27,12 @@ public static class GameObjectExtension
         return ret == null ? null : ret.gameObject;
     }
 
+    /// <summary> UIContext.Attach 挂在物体上的数据 </summary>
+    public static T Get<T>(this GameObject go)
+    {
+        return Assets.Scripts.UI.UIContext.Get<T>(go);
+    }
+
     public static void SetLabelText(this GameObject go, string text)
     {
         Assets.Scripts.UI.View.SetLabelText(go, text);

@@ -19,6 +19,9 @@ namespace Assets.Scripts.UI
         //武将头像框：图集与精灵名前缀 (WuJiang + 品质)
         public const string HeadFrameAtlas = "KuangAtlas";
         public const string HeadFrame = "WuJiang";
+        //未激活(灰)/激活(白)的文字颜色
+        public static readonly Color GrayFontColor = new Color(0.5f, 0.5f, 0.5f);
+        public static readonly Color WhiteFontColor = Color.white;
 
         private const string MODAL_MASK_NAME = "ModalMask";
 

@@ -640,7 +640,7 @@ public class HeroExchangePanel2 : View
             SetUISpriteName(QualityBox1, HeadFrameAtlas, "WuJiang" + hero.Base.Cfg.Quality );
 
             oneHero.transform.Find("subd_button_Item/buttonBkItem/subd_HeroIcon/txt_DengJi").GetComponent<UILabel>().text = hero.Base.Level.ToString();
-            oneHero.transform.Find("subd_button_Item/buttonBkItem/subd_HeroIcon/StarIcon").gameObject.AddComponent<StarShowControl>().SetNum(hero.Base.Cfg.StarLevel);
+            oneHero.transform.Find("subd_button_Item/buttonBkItem/subd_HeroIcon/StarIcon").gameObject.AddComponent<StarSet>().SetNum(hero.Base.Cfg.StarLevel);
             oneHero.transform.Find("subd_button_Item/buttonBkItem/subd_yi/txt_Name").GetComponent<UILabel>().text = hero.Base.Name;
 
             oneHero.transform.Find("subd_button_Item/buttonBkItem/subd_yi/txt_ZDL").GetComponent<UILabel>().text =

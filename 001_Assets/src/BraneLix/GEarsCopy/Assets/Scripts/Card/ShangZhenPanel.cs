@@ -302,7 +302,7 @@ namespace Assets.Scripts.Card
         //检测当前解锁的武将数量并刷新2~5个小锁的状态
         private void CheckIsHerosOpen()
         {
-            PlayerAccounts _playerAccount = PlayerAccountsMgr.GetPlayerCurAccount();
+            string _playerAccount = PlayerAccountsMgr.GetPlayerCurAccount();
             for (int i = 2; i <= FormationMgr.Instance.MaxHeroNum; i++) //!!!!再改动此处需要改动VerticalShangZhenPanelUITroopInfo中的条件
             {
                 if (PlayerAccountsMgr.IsFristOpenHero(i))
