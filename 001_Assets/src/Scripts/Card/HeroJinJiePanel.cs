@@ -2,6 +2,7 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
 using Assets.Scripts.MsgAlert;
+using Assets.Scripts.Public;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
 using Assets.Scripts.Shop;
@@ -623,7 +624,7 @@ public class HeroJinJiePanel : MonoBehaviour
             MessageBoxShort.Show("水晶不足，是否购买？", delegate() {
                 ViewManager.Ins.ShowView<UIShopBuyCurrency>(500,UIShopBuyCurrency.CurrencyType.Crystal);
 
-            }, isMask: true);
+            });
             return;
         }
 

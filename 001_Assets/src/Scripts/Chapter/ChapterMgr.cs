@@ -521,7 +521,7 @@ namespace Assets.Scripts.Chapter
             ZhanYiInfos = new Dictionary<int, bool>();
             zhanyiCfg.ForEach(s =>
             {
-                ZhanYiInfos[s.Id] = false;
+                ZhanYiInfos[s.CfgId] = false;
             });
         }
 

@@ -467,7 +467,7 @@ namespace Assets.Scripts.Backpack
             #region  扩展[OCT,25,2016]
             foreach (Troop troops in FormationMgr.Instance.Formation.Troops)
             {
-                List<Equipment.Equipment> wujiangList = FormationMgr.Instance.GetEquipByWuJiangId(troops.HeroId);
+                List<Equipment.Equipment> wujiangList = new List<Equipment.Equipment>(FormationMgr.Instance.GetEquipByWuJiangId(troops.HeroId));
                 foreach (var item in wujiangList)
                 {
                     if (item.CfgId == equipId)
@@ -514,7 +514,7 @@ namespace Assets.Scripts.Backpack
             List<EventDelegate> btnClickEvent = new List<EventDelegate>();
             btnClickEvent.Add(new EventDelegate(() =>
             {
-                ViewManager.Ins.ShowView<BackpackSellPanel>(50, data: sellInfo, isModal: true);
+                ViewManager.Ins.ShowView<BackpackSellPanel>(50, param: sellInfo, modal: true);
             }));
             _btnSell.AttachButtonAnimation(btnClickEvent);
             #endregion

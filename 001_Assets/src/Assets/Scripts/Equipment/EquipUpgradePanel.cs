@@ -356,7 +356,7 @@ namespace Assets.Scripts.Equipment
 
         private void OnRecastTipsClick(GameObject obj)
         {
-            ViewManager.Ins.ShowView<PanelTips>(info: new PanelTipsInfo
+            ViewManager.Ins.ShowView<PanelTips>(param: new PanelTipsInfo
             {
                 Height = 359,
                 Width = 501,
@@ -712,12 +712,12 @@ namespace Assets.Scripts.Equipment
         private void OnAddClick(GameObject obj)
         {
             ViewManager.Ins.Destroy<EquipUpgradePanel>();
-            ViewManager.Ins.ShowView<EquipUpgradeSelectPanel>(info: _info);
+            ViewManager.Ins.ShowView<EquipUpgradeSelectPanel>(param: _info);
         }
 
         private void OnTipClick(GameObject obj)
         {
-            ViewManager.Ins.ShowView<PanelTips>(info: new PanelTipsInfo
+            ViewManager.Ins.ShowView<PanelTips>(param: new PanelTipsInfo
             {
                 Width = 660,
                 Height = 595,

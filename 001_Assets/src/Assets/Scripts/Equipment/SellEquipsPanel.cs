@@ -238,7 +238,7 @@ public class SellEquipsPanel : View
         }
         else
         {
-            MsgAlert.AlertBox.Show(Utils.GetString(11500));
+            Assets.Scripts.MsgAlert.AlertBox.Show(Utils.GetString(11500));
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using cfg;
 using Assets.Scripts.UI;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Public;

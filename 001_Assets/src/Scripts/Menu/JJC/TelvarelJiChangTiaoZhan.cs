@@ -93,7 +93,7 @@ namespace Assets.Scripts.JJC
             float fPercent = 0f;
             _zhanDouLi = oppInfo.ZhanDouLi;
             _playerId = oppInfo.Id;
-            RoleMgr.Instance.GetLevelFromZhanLi(_zhanDouLi, out mLevel, out bigLevel, out fPercent);
+            RoleMgr.Instance.GetLevelFromZhanLi(_zhanDouLi, ref mLevel, ref bigLevel, ref fPercent);
             SetUISpriteName(BigLevel, AtlasStr, RoleMgr.Instance.GetTileSprText(bigLevel), false, false);
             SetUISpriteName(SmallLevel, AtlasStr, RoleMgr.Instance.GetTileLevelSprText(mLevel), false, false);
             for (int i = 0; i < OppPlayerCount; i++)

@@ -761,7 +761,7 @@ namespace Assets.Scripts.Card
             UIWordsTips.InParam param = new UIWordsTips.InParam();
             param.title = UIWordsTips.TitleEnum.Upgrade;
             param.values = new string[] { add_dengji, add_gongji, add_fangyu, add_xueliang };
-            ViewManager.Ins.ShowView<UIWordsTips>(cachemode: 800, param: param, isESC: false);
+            ViewManager.Ins.ShowView<UIWordsTips>(800, param);
         }
 
         private IEnumerator DelayObjState(GameObject obj, float delayTime, bool setActive)

@@ -48,6 +48,11 @@ public partial class EquipInfoPanel2 : Assets.Scripts.UI.View
        };      
     }
 
+    //关闭按钮已在 FindObjs 中注册，本面板没有其他按钮
+    private void AddDelegate()
+    {
+    }
+
     protected override void Start()
     {
         base.Start();

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
+using cfg;
 
 
 using GameServer.Proto.Protocol;

@@ -201,7 +201,7 @@ namespace Assets.Scripts.Card
       pickHeroContext.IsTenTime = isTenTimePick;
       this.Release();
       ViewManager.GetInstance().ShowView<RecruitPanel>(param: ((object) pickHeroContext));
-      ViewManager.GetInstance().HideView<DrunkeryPanel>((System.Type) null);
+      ViewManager.GetInstance().HideView<DrunkeryPanel>();
     }
 
     private void Destroy()
