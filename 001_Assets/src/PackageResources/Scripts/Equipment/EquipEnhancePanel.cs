@@ -1,5 +1,6 @@
 using GameServer.Proto;
 using GameServer.Proto.Cfg.Equip;
+using EQuality = GameServer.Proto.Commom.EnumItemQuality;
 using GameServer.Proto.Protocol;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Card;

@@ -17,6 +17,7 @@ using UnityEngine;
 using Assets.Scripts.NetMsg.Hero;
 using Assets.Scripts.NetMsg.Online;
 using SCardShengJi = GameServer.Proto.Protocol.SCardShengJi;
+using CCardShengJi = Assets.Scripts.NetMsg.Hero.CCardShengJi;
 
 namespace Assets.Scripts.Card
 {

@@ -14,6 +14,6 @@ namespace GameServer.Proto.Commom
         /// </summary>
         Diamond = 7,
 
-        QUALITY_WHITE = White, purple = Purple,
+        QUALITY_WHITE = White, purple = Purple, EQ_VINCARNATUM = Red,
     }
 }

@@ -269,7 +269,7 @@ namespace Assets.Scripts.Mission
         {
             EnumTaskType taskType = (EnumTaskType)args[0];
             int itemId = (int)args[1];
-            TaskMgr.GetInstance().QuestGetReward(taskType, itemId);
+            TaskMgr.Instance.QuestGetReward(taskType, itemId);
             GameDebug.Log("## Task Alarm CallBack Done!".GetColorLog(Color.yellow));
         }
 
