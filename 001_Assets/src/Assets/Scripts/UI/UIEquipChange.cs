@@ -252,7 +252,7 @@ public class UIEquipChange : View
     {
         mListEquipment = Singleton<EquipmentMgr>.Instance.Equipments.Where(s => s.Type == inParam.equipInfo.HeroEquipType).ToList();
         mListEquipment = mListEquipment.OrderByDescending(s => Singleton<EquipmentMgr>.Instance.IsEquipmentUsing(s))
-        .ThenByDescending(s => s.PrivilegeHero != 0)
+        .ThenByDescending(s => s.EquipmentCfg.PrivilegeHeroId != 0)
         .ThenByDescending(s => Equipment.PropAtLevel(s)).ToList();
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using cfg;
-using GameDebug = GameDebug;
 using Assets.Scripts.UI;
 using Assets.Scripts.Role;
 using Assets.Scripts.ShopMunitions;

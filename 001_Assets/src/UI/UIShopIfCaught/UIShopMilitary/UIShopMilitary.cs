@@ -6,7 +6,6 @@ using Assets.Scripts.Role;
 using Assets.Scripts.ShopMunitions;
 using Assets.Scripts.UI;
 using cfg;
-using Common = cfg.Common;
 using GameServer.Proto.Commom;
 using GameServer.Proto.Protocol;
 using GameServer.Proto.Public;

@@ -141,7 +141,7 @@ namespace Assets.Scripts.KuangChang
 
         private void AddButtonEvent()
         {
-            _btnDetial.ShowDetialTips<KuangChangTIPS>();
+            PublicFunExt.ShowDetialTips<KuangChangTIPS>(_btnDetial);
             UIEventListener.Get(_btnRevenage.gameObject).onClick = this.OnClickRevenge;
             UIEventListener.Get(_btnGoHeist.gameObject).onClick = this.OnClickHeist;
             UIEventListener.Get(_btnAddHeistNum.gameObject).onClick = this.OnClicAddkHeist;
