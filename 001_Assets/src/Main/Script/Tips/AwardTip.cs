@@ -1,10 +1,6 @@
 using System;
 using Assets.Scripts.UI;
 using UnityEngine;
-using UI;
-using Assets.Scripts.Item;
-using Assets.Scripts.Pet;
-using Assets.Scripts.Pet.PetData;
 using Assets.Scripts.Tips;
 using cfg;
 using GameServer.Proto.Protocol;
