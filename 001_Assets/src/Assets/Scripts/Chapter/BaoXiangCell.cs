@@ -48,7 +48,7 @@ namespace Assets.Scripts.Chapter
             var ft = -2;
             var bboxSize = new Vector3(spriteSize.x, spriteSize.y, ft);
             var collider = View.AddUiBoxCollider(Root, bboxSize);
-            collider.enabled = true;
+            collider.GetComponent<BoxCollider>().enabled = true;
             UpdateRateRewardButtonsStatus(index, curRate, chapterId);
 
             _mChapterId = chapterId;

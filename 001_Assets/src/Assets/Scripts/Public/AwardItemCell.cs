@@ -51,7 +51,7 @@ namespace Assets.Scripts.Public
 
             int depth = -2;
             var bc = View.AddUiBoxCollider(WuPingKuang, depth);
-            bc.enabled = true;
+            bc.GetComponent<BoxCollider>().enabled = true;
 
             UIEventListener.Get(WuPingKuang).onClick = OnClickItem;
         }
