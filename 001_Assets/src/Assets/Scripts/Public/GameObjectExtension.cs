@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Public;
-using Assets.Scripts.UI;
 using UnityEngine;
 
 /// <summary>
@@ -29,6 +27,23 @@ public static class GameObjectExtension
         return ret == null ? null : ret.gameObject;
     }
 
+    /// <summary> UIContext.Attach 挂在物体上的数据 </summary>
+    public static T Get<T>(this GameObject go)
+    {
+        return Assets.Scripts.UI.UIContext.Get<T>(go);
+    }
+
+    public static void SetLabelText(this GameObject go, string text)
+    {
+        Assets.Scripts.UI.View.SetLabelText(go, text);
+    }
+
+    /// <summary> 按品质颜色显示文字 </summary>
+    public static void ShowTextAsPinZhi(this UILabel label, string content, int pinZhi)
+    {
+        Common.ShowTextAsPinZhi(label, content, pinZhi);
+    }
+
     public static GameObject FindChildGameObject(this GameObject go, string name)
     {
         return FindChildGameObject(go.transform, name);
@@ -46,28 +61,13 @@ public static class GameObjectExtension
         go.GetComponent<UIPlayAnimation>().onFinished = events;
     }
 
-    public static void SetLabelText(this GameObject go, string text)
-    {
-        View.SetLabelText(go, text);
-    }
-
     public static void HideTeXiao(this GameObject go)
     {
-        View.HideTeXiao(go);
-    }
-
-    public static void ShowDetialTips<T>(this GameObject button) where T : View
-    {
-        PublicFunExt.ShowDetialTips<T>(button);
-    }
-
-    public static void ShowTextAsPinZhi(this UILabel label, string content, int pinZhi)
-    {
-        Common.ShowTextAsPinZhi(label, content, pinZhi);
+        Assets.Scripts.UI.View.HideTeXiao(go);
     }
 
     public static void SetSprite(this UISprite sprite, string atlasName, string spriteName)
     {
-        Utils.SetSprite(sprite, atlasName, spriteName);
+        Assets.Scripts.Public.Utils.SetSprite(sprite, atlasName, spriteName);
     }
 }

@@ -16,6 +16,12 @@ namespace Assets.Scripts.UI
         public const int LAYER_WAITTING = 600;
         public const int LAYER_TOPPEST = 800;
         public const int LAYER_SPLASH = 1000;
+        //武将头像框：图集与精灵名前缀 (WuJiang + 品质)
+        public const string HeadFrameAtlas = "KuangAtlas";
+        public const string HeadFrame = "WuJiang";
+        //未激活(灰)/激活(白)的文字颜色
+        public static readonly Color GrayFontColor = new Color(0.5f, 0.5f, 0.5f);
+        public static readonly Color WhiteFontColor = Color.white;
 
         private const string MODAL_MASK_NAME = "ModalMask";
 
@@ -145,7 +151,7 @@ namespace Assets.Scripts.UI
             Transform mask = transform.Find(MODAL_MASK_NAME);
             if (modal && mask == null)
             {
-                GameObject go = AddUiBoxCollider(gameObject, -1).gameObject;
+                GameObject go = AddUiBoxCollider(gameObject, -1);
                 go.name = MODAL_MASK_NAME;
             }
             else if (mask != null)
@@ -163,13 +169,13 @@ namespace Assets.Scripts.UI
         }
 
         /// <summary> 在 parent 下加一个全屏大小、指定 depth 的碰撞体（挡住下层点击） </summary>
-        public static BoxCollider AddUiBoxCollider(GameObject parent, int depth)
+        public static GameObject AddUiBoxCollider(GameObject parent, int depth)
         {
             return AddUiBoxCollider(parent, new Vector3(Screen.width * 2, Screen.height * 2, depth));
         }
 
         /// <summary> sizeAndDepth: x,y 为大小，z 为 depth </summary>
-        public static BoxCollider AddUiBoxCollider(GameObject parent, Vector3 sizeAndDepth)
+        public static GameObject AddUiBoxCollider(GameObject parent, Vector3 sizeAndDepth)
         {
             var go = new GameObject("UiBoxCollider");
             go.transform.parent = parent.transform;
@@ -180,9 +186,8 @@ namespace Assets.Scripts.UI
             widget.width = (int)sizeAndDepth.x;
             widget.height = (int)sizeAndDepth.y;
             widget.depth = (int)sizeAndDepth.z;
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.size = new Vector3(sizeAndDepth.x, sizeAndDepth.y, 1);
-            return box;
+            go.AddComponent<BoxCollider>().size = new Vector3(sizeAndDepth.x, sizeAndDepth.y, 1);
+            return go;
         }
 
         public static void SetLabelText(GameObject go, string text)

@@ -63,12 +63,6 @@ namespace Assets.Scripts.UI
             grid.Reposition();
         }
 
-        // 品质框图集与图片名前缀（ZhuangBei1..n）
-        public const string HeadFrameAtlas = "KuangAtlas";
-        public const string HeadFrame = "ZhuangBei";
-        public static readonly Color GrayFontColor = new Color(0.5f, 0.5f, 0.5f);
-        public static readonly Color WhiteFontColor = Color.white;
-
         public static void ShowNotEnoughEnergy(int need = 0)
         {
             AlertBox.Show(StringsConst.JUN_LING_NOT_ENNOUGH);
@@ -86,7 +80,7 @@ namespace Assets.Scripts.UI
 
         public static void SetAwardItemFrame(UISprite frame, AwardItem item)
         {
-            string atlasName = HeadFrameAtlas, spriteName = HeadFrame + 1;
+            string atlasName = "KuangAtlas", spriteName = GetItemQualityFrame(1);
             Common.GetAwardItemFrameAtlasAndSprite(item, ref atlasName, ref spriteName);
             SetUiSpriteName(frame, atlasName, spriteName);
         }

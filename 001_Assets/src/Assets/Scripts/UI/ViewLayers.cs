@@ -5,9 +5,4 @@ namespace Assets.Scripts.UI
     {
         public const int UIGoodsTips = 800;
     }
-
-    public static class ViewName
-    {
-        public const int HeroexchangePanel = 30;
-    }
 }

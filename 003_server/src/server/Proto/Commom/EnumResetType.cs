@@ -130,12 +130,8 @@ namespace GameServer.Proto.Commom
 		/// </summary>
 		BuyEnergyDayCount,
 
-		DAILY_FREE_TIMES = OrdinaryPick,
-		JJC_CHANCES_PURCHASE_TIMES = JjcChancesPurchaseTimes,
-		ROLE_BUY_CRYSTAL = BuyCrystalDayCount,
-		ROLE_BUY_ENERGY = BuyEnergyDayCount,
-		JJC_ROB_TIMES_BUY = RobTimesBuyTimes,
-		ZHAN_YI_TIMES = ZhanYiTimes,
-		FriendGetJunLingCount = AcceptJunLing,
+        //其他版本的名字
+        DAILY_FREE_TIMES = OrdinaryPick, JJC_CHANCES_PURCHASE_TIMES = JjcChancesPurchaseTimes, FriendGetJunLingCount = AcceptJunLing,
+        ZHAN_YI_TIMES = ZhanYiTimes, JJC_ROB_TIMES_BUY = RobTimesBuyTimes, ROLE_BUY_CRYSTAL = BuyCrystalDayCount, ROLE_BUY_ENERGY = BuyEnergyDayCount,
 	}
 }
