@@ -4,6 +4,7 @@ using cfg;
 using UnityEngine;
 using System.Collections.Generic;
 using AudioType = cfg.AudioType;
+using LoadTask = Assets.Scripts.Load.LoadTask;
 
 namespace Assets.Scripts.Audio
 {
