@@ -7,6 +7,7 @@ using Assets.Scripts.Role;
 using Assets.Scripts.Shop;
 using Assets.Scripts.UI;
 using cfg;
+using GameServer.Proto.Commom;
 using GameServer.Proto.Cfg.Servant;
 using System.Collections;
 using System.Collections.Generic;

@@ -34,7 +34,8 @@ namespace GameServer.Proto
             var objs = type.GetCustomAttributes(typeof (EnumDesc), false);
             if (!objs.Any())
             {
-                var field = type.GetField(obj.ToString());
+                // 同值的别名(其他版本的名字)没有EnumDesc, 取带EnumDesc的那个
+                var field = type.GetFields().FirstOrDefault(f => f.IsStatic && f.IsDefined(typeof (EnumDesc), false) && f.GetValue(null).Equals(obj)) ?? type.GetField(obj.ToString());
                 if (field == null) return string.Empty;
                 var objss = field.GetCustomAttributes(typeof (EnumDesc), false).FirstOrDefault();
                 var enumdss = objss as EnumDesc;

@@ -94,5 +94,33 @@ namespace GameServer.Proto.Commom
         NormalAttackDamage = 23,
         [EnumDesc("属性最大值")]
         ArmyBasePropertyMaxNum = 24,
+        // 其他版本的名字(同一属性)
+        ATK = Attack, Atk = Attack, ARMY_ATK = Attack, ARMY_VALUE_ATTACK = Attack, ARMY_PROP_TYPE_ATTACK = Attack, ARMY_PROPERTY_ATTACK = Attack, ATTACK_VALUE = Attack, ArmyPropertyAttack = Attack, ArmyPropertyType_HeroAttack = Attack, AttrAttack = Attack, GONGJI = Attack, HEAL = Attack, kATT = Attack, PROPERTY_ATTACK = Attack, PhyAttack = Attack, sldGongJi = Attack, gongGongJi = Attack, qiGongJi = Attack,
+        ARMOR = Defense, Def = Defense, ARMY_DEF = Defense, ARMY_VALUE_DEFENCE = Defense, ARMY_PROP_TYPE_DEFENCE = Defense, ARMY_PROPERTY_DEFENSE = Defense, DEFENCE_VALUE = Defense, ArmyPropertyDefense = Defense, ArmyPropertyType_HeroDefense = Defense, AttrDefense = Defense, FANGYU = Defense, DEF = Defense, kDEF = Defense, PROPERTY_DEFENSE = Defense, PhyDefense = Defense, Defend = Defense, PHYSICS_DEFENCE = Defense, _1110_def = Defense,
+        ARMY_HP = Hp, ArmyPropertyType_HeroHp = Hp, ArmyPropertyHp = Hp, APT_CommanderCap = Hp, APT_Init_Hp1 = Hp, AttrPower = Hp, ARMY_PROPERTY_SOLDIER = Hp, PROPERTY_TROOP = Hp, TROOPS_NUM = Hp, SoulPower = Hp, SHENGMING = Hp, HP = Hp, kHP = Hp, Life = Hp, MAX_MORALE = Hp,
+        AtkDistance = AttackRadius, ATTACKDIST = AttackRadius, kAttackRange = AttackRadius,
+        AtkSpeed = AttackSpeed, NORMALATTACKSPEED = AttackSpeed, kAttackSpeed = AttackSpeed,
+        MOVE_SPEED = Speed, SPEED = Speed, kMoveSpeed = Speed,
+        Miss = Dodge, DODGE = Dodge, kAvoidduck = Dodge, ARMY_PRECENT_DODGE = Dodge, ARMY_VALUE_DODGE = Dodge, ApDodge_Pierce = Dodge,
+        Cri = BaoJi, CIRTICALRATE = BaoJi, kCrit = BaoJi, ARMY_PRECENT_CRI = BaoJi,
+        HitProb = Shot, ACCURACY = Shot, kAttack = Shot, ARMY_PRECENT_HIT = Shot, ARMY_VALUE_HIT = Shot,
+        CriDamage = BaoJiShangHai, CRITICALSTRENGTH = BaoJiShangHai, kCritDemage = BaoJiShangHai, ARMY_VALUE_CRI_DAMAGE = BaoJiShangHai, ArmyPropertyCrit = BaoJiShangHai,
+        FightReduceDamageRatio = ShangHaiJianMian, INJURYPCT = ShangHaiJianMian, kDemageAbsord = ShangHaiJianMian, ARMY_PRECENT_OHTER_DECRE = ShangHaiJianMian, ArmyPropertyDefReduce = ShangHaiJianMian, Dikang = ShangHaiJianMian,
+        FightAddHpRatio = ZhiLiaoZengJia, HEALADD = ZhiLiaoZengJia, kCure = ZhiLiaoZengJia, ARMY_PRECENT_CURE = ZhiLiaoZengJia, ArmyPropertyRewardIncrease = ZhiLiaoZengJia, Zhiyu = ZhiLiaoZengJia,
+        SheHpRatio = ZhiLiaoJianShao, HEALSUBTRACT = ZhiLiaoJianShao, kCurecut = ZhiLiaoJianShao, ARMY_PRECENT_CURE_DERATE = ZhiLiaoJianShao,
+        AumCd = NormalCoolCd, NormalAttackRate = NormalCoolCd, CoolCdPercent = NormalCoolCd, STARTMORALE = NormalCoolCd, kMorale = NormalCoolCd, ShiqiCdEfVal = NormalCoolCd, SHIQI = NormalCoolCd,
+        ReduceShiQiRatio = XiXue, STOLENLIFEVAL = XiXue, kAbsorbBlood = XiXue,
+        ShiQiRatio = ShangHaiJiaShen, INJURYADD = ShangHaiJiaShen, kDamageAandD = ShangHaiJiaShen, ArmyPropertyAtkIncrease = ShangHaiJiaShen, Kezhi = ShangHaiJiaShen,
+        FightValue = ZhanLi, ARMY_ZHANLI = ZhanLi, ARMY_PROPERTY_FIGHTVALUE = ZhanLi, APT_Fight = ZhanLi, FIGHTINGPOWER = ZhanLi, FightingPower = ZhanLi, GS_Power = ZhanLi, BattlePower = ZhanLi, zhanDouLi = ZhanLi, kTotalAbility = ZhanLi, Power = ZhanLi, ArmyPropertyPower = ZhanLi, IRONVALUE = ZhanLi, Score = ZhanLi, Floor = ZhanLi,
+        MAXHP = HpMax, MAX_HP = HpMax, _1101_hpMax = HpMax, ArmyPropertyHPMax = HpMax,
+        ImmuneDefence = IgnoreDefense, ARMY_PRECENT_ATTACK_COEFF = IgnoreDefense,
+        BdCd = SkillCoolCd,
+        DamageResult = FinalSkillDamageScale, ARMY_PROPERTY_TYPE_FINAL_DAMAGE_SCALE = FinalSkillDamageScale,
+        SkillDamageResult = NormalAttackDamage, ARMY_PAGODA_LIFE = NormalAttackDamage,
+        ARMY_COUNTBER = ArmyBasePropertyMaxNum,
+        // 新属性
+        ArmyPropertyTypeRelease = 25,
+        ARMYPROPERTYTYPE_GOLDORESTEALPCT = 26,
+
     }
 }

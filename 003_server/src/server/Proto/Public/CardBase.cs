@@ -14,7 +14,7 @@ namespace GameServer.Proto.Public
 
         //每级成长(占1级属性的比例)
         public const float LevelGrowth = 0.1f;
-        const int Num = (int)ArmyPropertyType.ArmyBasePropertyMaxNum + 1;
+        static readonly int Num = System.Linq.Enumerable.Max((int[])System.Enum.GetValues(typeof(ArmyPropertyType))) + 1; // 含其他版本新加的属性
 
         public float[] BaseValue = new float[Num];
         public float[] FixedAdd = new float[Num];
