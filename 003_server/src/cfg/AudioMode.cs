@@ -172,6 +172,7 @@ public enum BulletTypeEnum
     BulletTypeNormal5 = 5,
     //特效
     BulletTypeNormal6 = 6,
+    _1 = BulletTypeNormal1, _2 = BulletTypeNormal2, _3 = BulletTypeNormal3, _4 = BulletTypeNormal4, _5 = BulletTypeNormal5, _6 = BulletTypeNormal6,
 }
 }
 

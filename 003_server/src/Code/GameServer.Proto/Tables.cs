@@ -53,5 +53,8 @@ namespace cfg
         kEnemyAll = AllEnemies, kSelf = AllOur, kSelfExceptSelf = AllFriendsExceptSelf, kExceptTarget = AllEnemiessExceptTarget,
         kEnemyHorse = RenZuEnemies, kEnemyShooter = ShenZuEnemies, kEnemySicker = ChongZuEnemies,
         kSelfHorse = RenZuOur, kSelfShooter = ShenZuOur, kSelfSicker = ChongZuOur,
+        AllFriends = AllOur,
+        // PublicFunExt.AdjustSelectCondition 敌我互换用
+        RandomEnemy = 13, RandomFriend, MinHpEnemies, MinHpFriends, LowestBasicAttributeEnemies, LowestBasicAttributeFriends, SelfNormalTarget,
     }
 }

@@ -9,6 +9,12 @@ public struct SVector2
     public float x;
     public float y;
 
+    public SVector2(float x, float y)
+    {
+        this.x = x;
+        this.y = y;
+    }
+
     public override string ToString()
     {
         return "(" + x + ", " + y + ")";

@@ -35,6 +35,7 @@ namespace Assets.Scripts.Battle
             TestDemo,//Demo战斗(1V1)
             SevVsSev,//Demo战斗(7V7)
             TestDemo2,//Demo可手动战斗(1V1)
+            Plot = Normal,//剧情/正常战斗: 发送战斗结果
         }
         public delegate void Ticker(float time);
 

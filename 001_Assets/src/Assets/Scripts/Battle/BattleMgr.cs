@@ -38,6 +38,7 @@ using Assets.Scripts.Battle.BattleLogic;
 using Action = Assets.Scripts.Battle.Action.Action;
 using SBtResult = GameServer.Proto.Protocol.SBtResult;
 using SBtStart = GameServer.Proto.Protocol.SBtStart;
+using CBtResult = Assets.Scripts.NetMsg.Battle.MsgEx.CBtResult;
 
 namespace Assets.Scripts.BattleView
 {

@@ -4,5 +4,8 @@ namespace GameServer.Proto.Commom
 	{
 		NearAttack,
 		FarAttack,
+		Near = NearAttack, Long = FarAttack,
+		// BingZhongCreater: 远程(弓兵) / 近战(枪兵)
+		OFFENSE = FarAttack, DEFENSE = NearAttack,
 	}
 }

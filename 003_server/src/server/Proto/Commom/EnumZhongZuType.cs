@@ -24,5 +24,8 @@ namespace GameServer.Proto.Commom
 		/// 全兵种
 		/// </summary>
 		All,
+
+		Human = RenZu, Body = ShenZu, Worm = ChongZu,
+		EnumZhongZuTypeRen = RenZu, EnumZhongZuTypeShen = ShenZu, EnumZhongZuTypeChong = ChongZu,
 	}
 }

@@ -1388,7 +1388,7 @@ namespace Assets.Scripts.Battle.BattleLogic
             Singleton<Assets.Scripts.BattleView.BattleMgr>.Instance.ShowHpChanged(Id, change, null, false);
         }
 
-        public static Army CreateArmy(GameServer.Proto.Protocol.BattleArmyInfo info, bool isAttacker, bool isBackup)
+        public static Army CreateArmy(GameServer.Proto.Protocol.BattleArmyInfo info, bool isAttacker, bool isBackup = false)
         {
             if (info.IsHero)
             {

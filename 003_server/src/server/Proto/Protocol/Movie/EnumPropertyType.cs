@@ -10,5 +10,6 @@ namespace GameServer.Proto.Protocol
         eHeadId,
         ePower,
         eSurplusContriBute,
+        Level = eRoleLv, Name = eRoleNickName, Sex = eRoleSex, VipLevel = eRoleVipLv, Avatar = eHeadId, Power = ePower, ClanContributeCount = eSurplusContriBute,
     }
 }

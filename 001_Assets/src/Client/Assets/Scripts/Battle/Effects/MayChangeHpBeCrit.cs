@@ -1,4 +1,5 @@
 using Assets.Scripts.Public;
+using CampaignMode = Assets.Scripts.Battle;
 
 namespace Assets.Scripts.Battle.Effects
 {

@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Public;
+using CampaignMode = Assets.Scripts.Battle;
 
 namespace Assets.Scripts.Battle.Effects
 {
