@@ -59,7 +59,7 @@ namespace Assets.Scripts.BattleView
         public void Instantiate(ArmyView3D armyView3D, GameObject root, HeroModelCfg heroModelCfg, BulletTypeEnum bulletType, bool isHero)
         {
             mArmyView3D = armyView3D;
-            HostArmy = armyView3D.HostArmy;
+            HostArmy = armyView3D.GetHostArmy();
             BulletType = bulletType;
             BulletGameObjectRoot = root;
             IsOptimizer = heroModelCfg.IsOptimizer;
@@ -70,7 +70,7 @@ namespace Assets.Scripts.BattleView
         {
         }
 
-        public virtual void Tick()
+        public virtual void Tick(float deltaTime)
         {
         }
 
@@ -131,6 +131,14 @@ namespace Assets.Scripts.BattleView
         public string GetAnimationName_NormalAttack() { return ActionAttackResName; }
         public float GetAnimationDuration_NormalAttack() { return Mathf.Min(_normalAttackCd, 1f); }
         public float GetAnimationDuration_ActiveSkill() { return 1f; }
+
+        //普攻动画的三段(1倍速的秒数): 出手前, 子弹/光束, 收招
+        protected float Stage1 { get { return GetAnimationDuration_NormalAttack() * 0.3f; } }
+        protected float Stage2 { get { return GetAnimationDuration_NormalAttack() * 0.4f; } }
+        protected float Stage3 { get { return GetAnimationDuration_NormalAttack() * 0.3f; } }
+        protected float NormalAttackDuration { get { return GetAnimationDuration_NormalAttack(); } }
+        //子弹速度, 与ArrowRendererMgr的箭一致
+        protected float _bulletSpeed = 120f;
 
         //被普攻时的受击点(身体中部)
         public Vector3 GetBeNormalAttackPosition() { return Position + Vector3.up; }

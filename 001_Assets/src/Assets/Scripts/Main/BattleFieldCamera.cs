@@ -13,6 +13,8 @@ public class BattleFieldCamera : Singleton<BattleFieldCamera>
         public Quaternion Rotation;
     }
 
+    //默认机位: 战场中心(原点)加远景跟随偏移
+    public static readonly Vector3 DefaultCameraPosition = BattleFieldCameraArgs.FollowCameraOffsetFar;
     private Camera _mCamera;
     private Rect _mClampRect;
     private EmptyComponent _mEmptyComponent;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.NetMsg.Battle.Msg;
-using GameDebug = GameDebug;
 using Assets.Scripts.Setting;
 using UnityEngine;
 using Assets.Scripts.Public;

@@ -6,7 +6,6 @@ using UnityEngine;
 using System;
 using Battle = Assets.Scripts.Battle.Battle;
 using Skill = Assets.Scripts.Battle.Skill;
-using GameDebug = GameDebug;
 using Assets.Scripts.Setting;
 using Assets.Scripts.Battle.BattleLogic;
 using cfg;

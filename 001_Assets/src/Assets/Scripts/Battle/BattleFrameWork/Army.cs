@@ -382,6 +382,8 @@ namespace Assets.Scripts.Battle.BattleLogic
             return null;
         }
 
+        public Vector3 Position { get { return GetPosition(); } }
+
         public Vector3 GetPosition()
         {
             if (_ArmyView3D != null)

@@ -1,6 +1,5 @@
 using Assets.Scripts.Battle.BattleLogic;
 using Assets.Scripts.NetMsg.Battle.Msg;
-using GameDebug = GameDebug;
 using System;
 using System.Collections;
 using System.Linq;
