@@ -164,6 +164,11 @@ namespace cfg
 
 		public BuffType buffType;
 
+        public static SkillBuffCfg Get(int id)
+        {
+            return CfgGenericity<SkillBuffCfg>.Get(id);
+        }
+
 		public override void String2Item(string[] strArray, ref int idx)
         {
             CfgId = PublicFun.ToInt32(strArray[idx++]);

@@ -19,6 +19,9 @@ namespace cfg
         public float SecondStageEffectDuration;
         public bool Direction;
         public bool IsFirstPositionShowEffect;
+        //表里没有的两列(ActionPerformActivSkill): 技能名提示的额外时长, 第二段特效的开始偏移
+        public float PromptTime;
+        public float SecondStageEffectPlayTime;
 
         public override void String2Item(string[] strArray, ref int idx)
         {

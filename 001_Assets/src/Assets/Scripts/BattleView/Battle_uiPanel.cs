@@ -19,6 +19,7 @@ using Assets.Scripts.Battle;
 using Assets.Scripts.Battle.BattleLogic;
 using Assets.Scripts.NetMsg.Battle.Msg;
 using Assets.Scripts.Guide;
+using MonsterCfg = cfg.MonsterCfg;
 
 namespace Assets.Scripts.BattleView
 {

@@ -23,6 +23,7 @@ using GameServer.Proto.Protocol.Factory;
 using UnityEngine;
 using EnumBattleType = GameServer.Proto.Commom.EnumBattleType;
 using Troop = GameServer.Proto.Protocol.Troop;
+using ZhanYi = GameServer.Proto.Protocol.ZhanYi;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Chat;
 using Assets.Scripts.Dungeon;

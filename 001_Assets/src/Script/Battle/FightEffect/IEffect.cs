@@ -74,6 +74,7 @@ namespace Assets.Scripts.Battle
             AtSexAttack,
             BeAexAttack,
             AtDie,
+            EventPerformNormalSkillBefore = AtNormalAttack,
         }
 
         public enum SkillActionMoment

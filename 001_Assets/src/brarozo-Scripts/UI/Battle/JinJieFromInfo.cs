@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameServer.Proto;
+using JinJieFrom = FromWhichPanel;
 
 
 class JinJieFromInfo

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using static Assets.Scripts.Public.Utils;
+using Utils = Assets.Scripts.Public.Utils;
 using Assets.Scripts.Render;
 using Assets.Scripts.BattleView;
 using System;
