@@ -45,6 +45,11 @@ namespace Assets.Scripts.BattleView
             if (_panel != null) _panel.depth = depth;
         }
 
+        public void ChangeHp(float hpPercent)
+        {
+            if (_hp != null) _hp.value = hpPercent;
+        }
+
         public void ShowArrows(bool show)
         {
             if (_arrows != null) _arrows.SetActive(show);

@@ -1,7 +1,6 @@
 using Assets.Scripts.UI;
 using UnityEngine;
 using Assets.Scripts.BattleView;
-using Logic;
 
 namespace Assets.Scripts.BattlePrompt
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Game;
 using UnityEngine;
-using Logic;
 using Object = UnityEngine.Object;
 
 namespace Assets.Scripts.BattlePrompt

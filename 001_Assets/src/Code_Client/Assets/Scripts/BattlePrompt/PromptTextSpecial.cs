@@ -1,7 +1,6 @@
 using Assets.Scripts.BattleView;
 using Assets.Scripts.UI;
 using UnityEngine;
-using Logic;
 
 namespace Assets.Scripts.BattlePrompt
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Game;
 using UnityEngine;
-using Logic;
 
 namespace Assets.Scripts.BattlePrompt
 {
