@@ -54,6 +54,8 @@ namespace GameServer.Proto.Public
             BaseValue[(int)ArmyPropertyType.AttackRadius] = cardCfg.AttackRadius;
             BaseValue[(int)ArmyPropertyType.Speed] = 1f;
             BaseValue[(int)ArmyPropertyType.AttackSpeed] = 1f;
+            //普攻伤害倍率(DamageCalcUtils.CalcNormalAttackDamage 乘上它), 默认100%
+            BaseValue[(int)ArmyPropertyType.NormalAttackDamage] = 1f;
             InitEquipmentProperty();
             InitServantAdds();
             if (jiYi != null)
