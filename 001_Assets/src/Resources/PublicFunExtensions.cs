@@ -15,6 +15,26 @@ public static class PublicFunExtensions
         return PublicFunExt.GetDirectionFromAttackInfo(isAttacker);
     }
 
+    public static void GetArmysPosIdx(this SVector2 leftBottomPos, System.Collections.Generic.List<int> indexRowCol, float intervalX, float intervalZ)
+    {
+        PublicFunExt.GetArmysPosIdx(leftBottomPos, indexRowCol, intervalX, intervalZ);
+    }
+
+    public static int GetArmysMaxRow(this SVector2 leftBottomPos, float intervalZ)
+    {
+        return PublicFunExt.GetArmysMaxRow(leftBottomPos, intervalZ);
+    }
+
+    public static int GetIdxFromWorldCoordinates(this Vector3 v3, SVector2 leftBottomPos, float intervalX, float intervalZ, int currentMaxRow)
+    {
+        return PublicFunExt.GetIdxFromWorldCoordinates(v3, leftBottomPos, intervalX, intervalZ, currentMaxRow);
+    }
+
+    public static int GetRowFromPosition(this Vector3 position, SVector2 leftBottomPos, float armysInterval)
+    {
+        return PublicFunExt.GetRowFromPosition(position, leftBottomPos, armysInterval);
+    }
+
     public static int GetIndexFromMousePosition(this Camera currentCamera, float intervalX, float intervalZ, SVector2 leftBottomPos)
     {
         return PublicFunExt.GetIndexFromMousePosition(currentCamera, intervalX, intervalZ, leftBottomPos);
