@@ -382,6 +382,8 @@ namespace Assets.Scripts.Battle.BattleLogic
             return null;
         }
 
+        public Vector3 Position { get { return GetPosition(); } }
+
         public Vector3 GetPosition()
         {
             if (_ArmyView3D != null)
@@ -1388,7 +1390,7 @@ namespace Assets.Scripts.Battle.BattleLogic
             Singleton<Assets.Scripts.BattleView.BattleMgr>.Instance.ShowHpChanged(Id, change, null, false);
         }
 
-        public static Army CreateArmy(GameServer.Proto.Protocol.BattleArmyInfo info, bool isAttacker, bool isBackup)
+        public static Army CreateArmy(GameServer.Proto.Protocol.BattleArmyInfo info, bool isAttacker, bool isBackup = false)
         {
             if (info.IsHero)
             {
