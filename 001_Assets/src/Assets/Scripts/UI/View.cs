@@ -114,6 +114,12 @@ namespace Assets.Scripts.UI
             ViewManager.Ins.HideView(GetType());
         }
 
+        /// <summary> 通过 ViewManager 销毁自己 </summary>
+        public void Destroy()
+        {
+            ViewManager.Ins.Destroy(GetType());
+        }
+
         /// <summary> 只显示/隐藏物体，不改变 ViewManager 中的状态 </summary>
         public void SetVisible(bool visible)
         {
@@ -300,7 +306,7 @@ namespace Assets.Scripts.UI
         }
 
         /// <summary> 同 ShowListInGrid，每帧填一个 </summary>
-        public static IEnumerator IEShowListInGrid<T>(GameObject grid, IList<T> list, Action<GameObject, T> loadElement, UIEventListener.VoidDelegate onClick = null)
+        public static IEnumerator IEShowListInGrid<T>(GameObject grid, IList<T> list, Action<GameObject, T> loadElement, UIEventListener.VoidDelegate onClick = null, Action onFinished = null)
         {
             HideGridElements(grid, 0);
             for (int i = 0; i < list.Count; i++)
@@ -308,6 +314,10 @@ namespace Assets.Scripts.UI
                 loadElement(GetGridElement(grid, i, onClick), list[i]);
                 RepositionGrid(grid);
                 yield return null;
+            }
+            if (onFinished != null)
+            {
+                onFinished();
             }
         }
 
