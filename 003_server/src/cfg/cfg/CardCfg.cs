@@ -235,6 +235,7 @@ namespace cfg
         public int SoundNormalAttack2;
         public int SoundDie;
         public int SoundBackup;
+        public string card;
 
         public override void String2Item(string[] strArray, ref int idx)
         {
@@ -264,6 +265,7 @@ namespace cfg
             SoundNormalAttack2 = PublicFun.ToInt32(strArray[idx++]);
             SoundDie = PublicFun.ToInt32(strArray[idx++]);
             SoundBackup = PublicFun.ToInt32(strArray[idx++]);
+            card = PublicFun.ToString(strArray[idx++]);
         }
 
         public static HeroModelCfg Get(int id)

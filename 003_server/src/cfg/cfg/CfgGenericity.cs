@@ -14,7 +14,7 @@ namespace cfg
 
         public static List<T> AllList { get { return mAllList; } }
 
-        public static List<T> All { get { return mAllList; } }
+        public static Dictionary<int, T> All { get { return mAll; } }
 
         public static T Get(int id)
         {

@@ -140,7 +140,7 @@ namespace cfg
     {
         public const string Path = "CClanStrongholdCfg.CSV";
         public string Name;
-        public float Rate;
+        public int Rate;
         public int ProduceCount;
         public List<int> MoveId;
 
@@ -148,7 +148,7 @@ namespace cfg
         {
             CfgId = PublicFun.ToInt32(strArray[idx++]);
             Name = PublicFun.ToString(strArray[idx++]);
-            Rate = PublicFun.ToFloat(strArray[idx++]);
+            Rate = PublicFun.ToInt32(strArray[idx++]);
             ProduceCount = PublicFun.ToInt32(strArray[idx++]);
             MoveId = CfgRead.Ints(strArray[idx++]);
         }

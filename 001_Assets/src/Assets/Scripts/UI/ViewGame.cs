@@ -203,5 +203,26 @@ namespace Assets.Scripts.UI
                     break;
             }
         }
+
+        //打开头像选择界面，选中后回调
+        public static void ShowIconSelectPanel(Type parentView, Utils.IntDelegate onSelected)
+        {
+            UISelectIconPanel.IconCallbackMsg = onSelected;
+            ViewManager.GetInstance().ShowView<UISelectIconPanel>();
+        }
+
+        public static void EnableButton(GameObject button, bool enable)
+        {
+            UIButton btn = button.GetComponent<UIButton>();
+            if (btn != null)
+            {
+                btn.isEnabled = enable;
+            }
+            Collider col = button.GetComponent<Collider>();
+            if (col != null)
+            {
+                col.enabled = enable;
+            }
+        }
     }
 }

@@ -23,5 +23,13 @@ namespace GameServer.Proto.Protocol
         //被租用次数
         [ProtoMember(5)]
         public int HireCount { get; set; }
+
+        //获得奖励次数
+        [ProtoMember(6)]
+        public int GetRewardCount { get; set; }
+
+        //赚取的联盟贡献
+        [ProtoMember(7)]
+        public int GetContributionCount { get; set; }
     }
 }

@@ -381,7 +381,7 @@ namespace Assets.Scripts.Mail
             int type = 0;
             if (mitem.MailAwardItem.AwardType == GameServer.Proto.Commom.EnumRewardType.RWTGoods || mitem.MailAwardItem.AwardType == GameServer.Proto.Commom.EnumRewardType.RWTEquip)
             {
-                var cfg = Assets.Scripts.cfg.CfgGenericity<Assets.Scripts.cfg.GoodsCfg>.Get(mitem.MailAwardItem.CfgId);
+                var cfg = global::cfg.CfgGenericity<global::cfg.GoodsCfg>.Get(mitem.MailAwardItem.CfgId);
                 type = cfg.MainType;
             }
             DNASign.SetActive(type == 3);

@@ -106,7 +106,7 @@ namespace Assets.Scripts.Chat
                 BattleMgr.Instance.Context.UserData = battleData;
                 BattleMgr.Instance.Context.Type = BattleContext.BattleType.Chat;
 
-                ViewManager.GetInstance().ShowView<BuZhenJieMianPanel>(unionContext: context);
+                ViewManager.GetInstance().ShowView<BuZhenJieMianPanel>(param: context);
 
                 var friendMainPanel = GameObject.Find("UIFriendMainPanel");
                 if (friendMainPanel != null)

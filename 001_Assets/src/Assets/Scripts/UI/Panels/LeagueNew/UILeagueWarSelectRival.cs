@@ -8,6 +8,7 @@ using Assets.Scripts.League;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.BuZhen;
 using System.Linq;
+using cfg;
 
 public class UILeagueWarSelectRival : View
 {
