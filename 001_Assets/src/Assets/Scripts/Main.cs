@@ -69,7 +69,7 @@ public class Main : MonoBehaviour
 
     private int csvFinishTotal = CfgManager.GetAll().Count;
 
-    private float initStartTime = Time.time;
+    private float initStartTime;
 
     private void Awake()
     {
