@@ -109,9 +109,10 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            if (QuitRequested) return;   // OnApplicationQuit 里再调 Application.Quit 时不重入
+            QuitRequested = true;
             foreach (MonoBehaviour b in Behaviours) Call(b, "OnApplicationQuit");
             PlayerPrefs.Save();
-            QuitRequested = true;
         }
 
         public static void Focus(bool focus)
