@@ -27,16 +27,6 @@ namespace GameServer.Proto.Protocol.Activities
         /// <summary>
         /// 兑换此礼包的物品只能兑换一次，这类型激活码用户类型与过期时间均无效
         /// </summary>
-        ActivationCodeOnlyGetOnce ,
-
-        // 其他版本客户端使用的名字
-        ERROR = ActivationCodeError,
-        PASS_DATE = ActivationCodeInvalid,
-        USED = ActivationCodeUsed,
-        HAVE_BEEN_PICKED = ActivationCodeOnlyGetOnce,
-        ActivationCodeError_CodeNotExists = ActivationCodeError,
-        ActivationCodeError_ExpiredCode = ActivationCodeInvalid,
-        ActivationCodeError_UsedCode = ActivationCodeUsed,
-        ActivationCodeError_PickedGift = ActivationCodeOnlyGetOnce
+        ActivationCodeOnlyGetOnce 
     }
 }
