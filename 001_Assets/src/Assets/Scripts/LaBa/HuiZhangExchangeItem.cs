@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.UI;
 using cfg;
-using Lib;
 using Object = UnityEngine.Object;
 using SGameRequest = GameServer.Proto.Request;
 using SGameResponse = GameServer.Proto.Response;
