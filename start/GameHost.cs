@@ -76,16 +76,23 @@ namespace Start
         {
             if (!t.gameObject.activeSelf) return;
             sb.Append(' ', depth * 2).Append(t.name);
-            UILabel label = t.GetComponent<UILabel>();
+            UILabel label = Peek<UILabel>(t);
             if (label != null) sb.Append(" \"").Append(label.text).Append('"');
-            UISprite sprite = t.GetComponent<UISprite>();
+            UISprite sprite = Peek<UISprite>(t);
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append(" [").Append(sprite.spriteName).Append(']');
-            UIToggle toggle = t.GetComponent<UIToggle>();
+            UIToggle toggle = Peek<UIToggle>(t);
             if (toggle != null) sb.Append(toggle.value ? " (on)" : " (off)");
-            UIInput input = t.GetComponent<UIInput>();
+            UIInput input = Peek<UIInput>(t);
             if (input != null) sb.Append(" <").Append(input.value).Append('>');
             sb.Append('\n');
             for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1, sb);
+        }
+
+        // 只看不加：占位物体上的 GetComponent 会补上组件
+        static T Peek<T>(Transform t) where T : class
+        {
+            T[] all = t.GetComponents<T>();
+            return all.Length > 0 ? all[0] : null;
         }
 
         /// <summary> 执行一条命令；quit 返回 false </summary>

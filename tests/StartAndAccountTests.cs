@@ -22,7 +22,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => NoticeMgr.Ins.Notice == g.Server.Notice), "notice");
                 Assert.Single(ServerMgr.Instance.GetServerList());   // 列表下载了两次，不重复
                 Assert.Equal(g.Server.Port, ServerMgr.Instance.GetServerList()[0].Port);
-                Assert.Equal("1.0", UpdateMgr.Instance.RemoteClientVersion);
+                Assert.Equal("1.0.0", UpdateMgr.Instance.RemoteClientVersion);
                 Assert.True(g.RunUntil(() => g.Shows<GongGaoPanel>()), "GongGaoPanel\n" + g.Host.Screen());
             }
         }

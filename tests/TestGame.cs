@@ -17,20 +17,21 @@ namespace Tests
 {
     public sealed class TestGame : IDisposable
     {
-        public readonly GameServer Server;
+        public readonly GameServerStandIn.GameServer Server;
         public readonly GameHost Host;
         readonly string mDir;
+        static readonly string RealResources = UnityEngine.Host.ResourcesRoot;
 
         public TestGame()
         {
             UnityEngine.Host.Reset();
             ResetSingletons();
             LoginMgr.CanLogin = false;
-            Server = new GameServer(0) { Verbose = false };
+            Server = new GameServerStandIn.GameServer(0) { Verbose = false };
             mDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             string res = Path.Combine(mDir, "Resources");
             Directory.CreateDirectory(res);
-            string src = UnityEngine.Host.ResourcesRoot ?? throw new InvalidOperationException("001_Assets/Resources not found");
+            string src = RealResources ?? throw new InvalidOperationException("001_Assets/Resources not found");
             foreach (string e in Directory.GetFileSystemEntries(src))
             {
                 string name = Path.GetFileName(e);

@@ -204,7 +204,7 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static string loadedLevelName { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get; set; } = "1.0";
+        public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.game.sanguo";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 

@@ -49,6 +49,7 @@ namespace Assets.Scripts.Load
             {
                 Begin(task);
             }
+            task.beginFrame = Time.frameCount;
             mLoading.Add(task);
         }
 
@@ -143,6 +144,8 @@ namespace Assets.Scripts.Load
             for (int i = 0; i < mLoading.Count; i++)
             {
                 LoadTask task = mLoading[i];
+                //异步加载：最早在发起后的第二帧完成
+                if (Time.frameCount - task.beginFrame < 2) continue;
                 if (task.www != null)
                 {
                     if (!task.www.isDone) continue;

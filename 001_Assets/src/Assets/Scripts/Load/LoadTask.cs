@@ -41,6 +41,7 @@ namespace Assets.Scripts.Load
         public bool isDone;
 
         internal WWW www;
+        internal int beginFrame;
 
         public Coroutine Wait()
         {
