@@ -1,6 +1,6 @@
 // The start: does the host's part of Unity and no more. Builds the scene objects Main and ViewManager.Init look
 // up ("UI Root" with Main and UIRoot; its children "Camera" with Camera/UICamera/UIPanel and "NeedDeleteBG";
-// "Main Camera"), runs the frame loop, and runs the typed commands (click, type, wait, screen, quit).
+// "Main Camera"; the main scene's model root "scenes" as a placeholder), runs the frame loop, and runs the typed commands (click, type, wait, screen, quit).
 using System;
 using System.IO;
 using System.Text;
@@ -31,6 +31,8 @@ namespace Start
             cam.AddComponent<UICamera>();
             cam.AddComponent<UIPanel>();
             new GameObject("NeedDeleteBG").transform.parent = UIRootGo.transform;
+            // 主城场景的模型根（场景是美术资源：空白占位，子物体按查找补上）
+            ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/scenes"))).name = "scenes";
             Main = UIRootGo.AddComponent<Main>();
         }
 

@@ -61,7 +61,11 @@ namespace Tests
             {
                 if (!t.ContainsGenericParameters)
                     foreach (FieldInfo f in t.GetFields(S))
+                    {
                         if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
+                        // 自带的单例（如 ViewManager.Ins = new ViewManager()）也重新创建
+                        else if (f.FieldType == t && !f.IsInitOnly && f.GetValue(null) != null && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(null, Activator.CreateInstance(t));
+                    }
                 for (Type b = t.BaseType; b != null; b = b.BaseType)
                 {
                     if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>) && b.GetGenericArguments()[0] == t)

@@ -34,10 +34,17 @@ namespace GameServerStandIn
             lock (this) return Players[account] = NewPlayer(account, pwd);
         }
 
+        /// <summary> 各模块给新角色补的初始数据（在各自的 Register...() 里登记） </summary>
+        protected readonly List<System.Action<Player>> Seeders = new List<System.Action<Player>>();
+        /// <summary> 各模块填自己那部分登录数据包（在各自的 Register...() 里登记） </summary>
+        protected readonly List<System.Action<Player, P.SPack>> PackParts = new List<System.Action<Player, P.SPack>>();
+
         Player NewPlayer(string account, string pwd)
         {
             long id = mNextRoleId++;
-            return Player.Seed(id, account, pwd, "玩家" + id);
+            Player p = Player.Seed(id, account, pwd, "玩家" + id);
+            foreach (System.Action<Player> seed in Seeders) seed(p);
+            return p;
         }
 
         void OnLogin(Client c, CLoginExternData m)
@@ -80,7 +87,19 @@ namespace GameServerStandIn
                 AllHeroes = new P.SAllHeroes { Heroes = p.Heroes },
                 Formation = new P.SFormation { Formation = p.Formation },
                 AllGood = new P.SCreateGood { Items = p.Items },
+                JiYiData = new P.JiYiSuo.SJiYiData { TechLevels = p.TechLevels },
+                AllGuides = new P.Guide.SAllGuides { Infos = p.Guides },
+                AllTask = new P.STaskGetList { Items = { { 0, new P.MsgTTaskMgr() }, { 1, new P.MsgTTaskMgr() }, { 2, new P.MsgTTaskMgr() } } },
             };
+            foreach (System.Action<Player, P.SPack> part in PackParts) part(p, d);
+            // 其余模块：空数据（不是 null），如真服务器下发的新角色
+            foreach (System.Reflection.PropertyInfo pi in typeof(P.SPack).GetProperties())
+            {
+                if (pi.GetValue(d) == null && pi.CanWrite && pi.PropertyType.IsClass && pi.PropertyType.GetConstructor(System.Type.EmptyTypes) != null)
+                {
+                    pi.SetValue(d, System.Activator.CreateInstance(pi.PropertyType));
+                }
+            }
             return new SPack { Data = d };
         }
     }

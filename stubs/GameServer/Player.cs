@@ -6,7 +6,7 @@ using GameServer.Proto.Protocol;
 
 namespace GameServerStandIn
 {
-    public class Player
+    public partial class Player
     {
         public string Account;
         public string Pwd;
@@ -14,6 +14,9 @@ namespace GameServerStandIn
         public List<Hero> Heroes = new List<Hero>();
         public Formation Formation = new Formation();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
+        /// <summary> 引导组 → 是否完成（老玩家：全部完成） </summary>
+        public Dictionary<int, bool> Guides = new Dictionary<int, bool>();
+        public Dictionary<EnumJiYiType, int> TechLevels = new Dictionary<EnumJiYiType, int>();
 
         public int this[RolePropertysType t]
         {
@@ -30,7 +33,7 @@ namespace GameServerStandIn
                 Id = id, Name = name, AvatarId = 1, Lv = 1, LoginTime = DateTime.Now.Ticks,
                 AllResetTime = new SRoleResetTime(), AllAvatar = new List<int> { 1 },
                 ItemsClanSkill = new Dictionary<int, int>(), RoleResets = new Dictionary<int, int>(),
-                Propertys = new int[Enum.GetValues(typeof(RolePropertysType)).Length + 8]
+                Propertys = new int[Enum.GetValues(typeof(RolePropertysType)).Length]
             };
             p[RolePropertysType.Level] = 1;
             p[RolePropertysType.YuanBao] = 1000;
@@ -46,6 +49,14 @@ namespace GameServerStandIn
                 p.Heroes.Add(h);
                 p.Formation.Troops.Add(new Troop { HeroId = h.HeroId, CfgId = typeId, Level = 1, PositionId = pos, PositionBuZhen = pos, Skills = new List<int>(), ItemIds = new List<long>(), IsMain = pos == 0 });
                 pos++;
+            }
+            foreach (EnumJiYiType t in new[] { EnumJiYiType.GONG_JI, EnumJiYiType.FANG_YU, EnumJiYiType.SHENG_MING, EnumJiYiType.BAO_JI, EnumJiYiType.MING_ZHONG, EnumJiYiType.SHAN_BI, EnumJiYiType.TU_SHA_JIA_SHEN, EnumJiYiType.TU_SHA_JIANG_MIAN })
+            {
+                p.TechLevels[t] = 0;
+            }
+            foreach (string line in System.IO.File.ReadAllLines(System.IO.Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/GuideGroupCfg.CSV")))
+            {
+                if (line.Length > 0 && line[0] != '#') p.Guides[int.Parse(line.Split(',')[0])] = true;
             }
             p.Items[3001] = 5;
             p.Items[3002] = 3;

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>();
         static readonly string[] sText = { ".txt", ".csv", ".xml", ".json", ".bytes", ".html", ".htm", ".yaml", ".fnt" };
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }

@@ -123,7 +123,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject g in Roots) DestroyNow(g);
-            Objects.Clear(); sBehaviours.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
+            Objects.Clear(); Resources.sCache.Clear(); sBehaviours.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
             Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -436,6 +436,15 @@ namespace UnityEngine
                 int i = parts.Length - 1;
                 while (i > 0 && t.mParent != null && t.mParent.name == parts[i - 1]) { t = t.mParent; i--; }
                 if (i == 0 && (!path.StartsWith("/") || t.mParent == null)) return g;
+            }
+            // 占位根物体下的路径：按查找补上子物体
+            foreach (GameObject g in Objects.ToArray())
+            {
+                if (parts.Length > 1 && g.mPlaceholder && !g.mDead && g.activeInHierarchy && g.transform.mParent == null && g.name == parts[0])
+                {
+                    Transform c = g.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
+                    if (c != null) return c.gameObject;
+                }
             }
             return null;
         }

@@ -36,15 +36,15 @@ namespace GameServer.Proto.Protocol
         public int Quality { get; set; }
 
         [ProtoMember(9)]
-        public List<int> Skills { get; set; }
+        public List<int> Skills { get; set; } = new List<int>();
 
         //装备加成
         [ProtoMember(10)]
-        public Dictionary<ArmyPropertyType, int> EquipAdds { get; set; }
+        public Dictionary<ArmyPropertyType, int> EquipAdds { get; set; } = new Dictionary<ArmyPropertyType, int>();
 
         //副将加成
         [ProtoMember(11)]
-        public Dictionary<ArmyPropertyType, int> ServantAdds { get; set; }
+        public Dictionary<ArmyPropertyType, int> ServantAdds { get; set; } = new Dictionary<ArmyPropertyType, int>();
 
         public BattleArmyInfo()
         {

@@ -11,7 +11,7 @@ namespace GameServer.Proto.Protocol
     public class CBtResult
     {
         [ProtoMember(1)]
-        public List<RunSkillInfo> RunSkillInfos { get; set; }
+        public List<RunSkillInfo> RunSkillInfos { get; set; } = new List<RunSkillInfo>();
 
         [ProtoMember(2)]
         public bool AttackerWin { get; set; }
@@ -68,7 +68,7 @@ namespace GameServer.Proto.Protocol
         public float Time { get; set; }
 
         [ProtoMember(4)]
-        public List<long> Targets { get; set; }
+        public List<long> Targets { get; set; } = new List<long>();
     }
 
     //战役结果：武将剩余血量

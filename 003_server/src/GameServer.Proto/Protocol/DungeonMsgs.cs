@@ -23,11 +23,11 @@ namespace GameServer.Proto.Protocol
 
         //进行中的战役
         [ProtoMember(4)]
-        public Dictionary<int, MsgTBattleStageSave> Items { get; set; }
+        public Dictionary<int, MsgTBattleStageSave> Items { get; set; } = new Dictionary<int, MsgTBattleStageSave>();
 
         //所有战役的历史进度
         [ProtoMember(5)]
-        public Dictionary<int, MsgTBattleStageInfo> AllStagePlan { get; set; }
+        public Dictionary<int, MsgTBattleStageInfo> AllStagePlan { get; set; } = new Dictionary<int, MsgTBattleStageInfo>();
 
         public SDungeonGetList()
         {

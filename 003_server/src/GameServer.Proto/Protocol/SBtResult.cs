@@ -31,7 +31,7 @@ namespace GameServer.Proto.Protocol
 
         //奖励：类型 -> 奖励列表
         [ProtoMember(6)]
-        public Dictionary<EnumRewardType, List<AwardItem>> AwardItems { get; set; }
+        public Dictionary<EnumRewardType, List<AwardItem>> AwardItems { get; set; } = new Dictionary<EnumRewardType, List<AwardItem>>();
 
         [ProtoMember(7)]
         public RoleLevelUpContext RoleLevelUpContext { get; set; }

@@ -32,7 +32,7 @@ namespace GameServer.Proto.Protocol
 
         //武将 -> 血量快照
         [ProtoMember(3)]
-        public Dictionary<int, MsgTBattleHeroSnapshoot> heros { get; set; }
+        public Dictionary<int, MsgTBattleHeroSnapshoot> heros { get; set; } = new Dictionary<int, MsgTBattleHeroSnapshoot>();
 
         public MsgTBattleStageSave()
         {

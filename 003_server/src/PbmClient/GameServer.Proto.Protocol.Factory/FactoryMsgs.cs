@@ -67,7 +67,7 @@ namespace GameServer.Proto.Protocol.Factory
         public long NewHeroId { get; set; }
 
         [ProtoMember(4)]
-        public Dictionary<int, long> FactoryHeroManager { get; set; }
+        public Dictionary<int, long> FactoryHeroManager { get; set; } = new Dictionary<int, long>();
 
         public SFactoryPlaceHero()
         {
@@ -160,7 +160,7 @@ namespace GameServer.Proto.Protocol.Factory
         public int RobeeFightValue { get; set; }
 
         [ProtoMember(4)]
-        public List<SRobeeHero> RobeeHeros { get; set; }
+        public List<SRobeeHero> RobeeHeros { get; set; } = new List<SRobeeHero>();
 
         [ProtoMember(5)]
         public int RobGainAmount { get; set; }
@@ -208,7 +208,7 @@ namespace GameServer.Proto.Protocol.Factory
         public int RobeeFightValue { get; set; }
 
         [ProtoMember(4)]
-        public List<SRobeeHero> RobeeHeros { get; set; }
+        public List<SRobeeHero> RobeeHeros { get; set; } = new List<SRobeeHero>();
 
         [ProtoMember(5)]
         public int RobGainAmount { get; set; }

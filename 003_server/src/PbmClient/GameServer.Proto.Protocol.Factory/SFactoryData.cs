@@ -11,11 +11,11 @@ namespace GameServer.Proto.Protocol.Factory
     {
         //矿场索引 -> 矿场
         [ProtoMember(1)]
-        public Dictionary<int, SFactoryItem> FactoryItems { get; set; }
+        public Dictionary<int, SFactoryItem> FactoryItems { get; set; } = new Dictionary<int, SFactoryItem>();
 
         //管理者位置 -> 武将ID
         [ProtoMember(2)]
-        public Dictionary<int, long> FactoryHeroManager { get; set; }
+        public Dictionary<int, long> FactoryHeroManager { get; set; } = new Dictionary<int, long>();
 
         //今日剩余免费掠夺次数
         [ProtoMember(3)]
@@ -34,7 +34,7 @@ namespace GameServer.Proto.Protocol.Factory
 
         //复仇列表
         [ProtoMember(7)]
-        public List<SRevengerInfo> RevengerInfos { get; set; }
+        public List<SRevengerInfo> RevengerInfos { get; set; } = new List<SRevengerInfo>();
 
         public SFactoryData()
         {

@@ -44,7 +44,7 @@ namespace GameServer.Proto.Protocol
 
         //联盟技能：技能ID -> 等级
         [ProtoMember(11)]
-        public Dictionary<int, int> ItemsClanSkill { get; set; }
+        public Dictionary<int, int> ItemsClanSkill { get; set; } = new Dictionary<int, int>();
 
         [ProtoMember(12)]
         public SRoleResetTime AllResetTime { get; set; }
@@ -54,7 +54,7 @@ namespace GameServer.Proto.Protocol
         public int ChangeFlag { get; set; }
 
         [ProtoMember(14)]
-        public List<int> AllAvatar { get; set; }
+        public List<int> AllAvatar { get; set; } = new List<int>();
 
         //角色属性，下标为 RolePropertysType
         [ProtoMember(15)]
@@ -68,7 +68,7 @@ namespace GameServer.Proto.Protocol
 
         //每日重置数据：EnumResetType -> 值
         [ProtoMember(18)]
-        public Dictionary<int, int> RoleResets { get; set; }
+        public Dictionary<int, int> RoleResets { get; set; } = new Dictionary<int, int>();
     }
 
     //各类重置的时间
@@ -76,7 +76,7 @@ namespace GameServer.Proto.Protocol
     public class SRoleResetTime
     {
         [ProtoMember(1)]
-        public Dictionary<int, DateTime> ResetTime { get; set; }
+        public Dictionary<int, DateTime> ResetTime { get; set; } = new Dictionary<int, DateTime>();
 
         public SRoleResetTime()
         {

@@ -42,11 +42,11 @@ namespace GameServer.Proto.Protocol
 
         //成员
         [ProtoMember(10)]
-        public Dictionary<long, MsgItemClanMember> Items { get; set; }
+        public Dictionary<long, MsgItemClanMember> Items { get; set; } = new Dictionary<long, MsgItemClanMember>();
 
         //申请加入列表
         [ProtoMember(11)]
-        public Dictionary<long, MsgItemUserSnapshot> QuestList { get; set; }
+        public Dictionary<long, MsgItemUserSnapshot> QuestList { get; set; } = new Dictionary<long, MsgItemUserSnapshot>();
 
         //联盟战阵营
         [ProtoMember(12)]

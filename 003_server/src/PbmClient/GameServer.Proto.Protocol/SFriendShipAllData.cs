@@ -35,7 +35,7 @@ namespace GameServer.Proto.Protocol
 
         //收到的请求：发起者ID -> 目标ID
         [ProtoMember(8)]
-        public Dictionary<long, long> QuestList { get; set; }
+        public Dictionary<long, long> QuestList { get; set; } = new Dictionary<long, long>();
 
         public SFriendShipAllData()
         {

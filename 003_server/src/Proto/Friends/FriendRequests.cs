@@ -56,7 +56,7 @@ namespace GameServer.Proto.Protocol.Friends
     public class CSendJunLing
     {
         [ProtoMember(1)]
-        public List<long> Ids { get; set; }
+        public List<long> Ids { get; set; } = new List<long>();
     }
 
     [ProtoContract]
@@ -66,10 +66,10 @@ namespace GameServer.Proto.Protocol.Friends
         public bool IsSuccess { get; set; }
 
         [ProtoMember(2)]
-        public List<long> Ids { get; set; }
+        public List<long> Ids { get; set; } = new List<long>();
 
         [ProtoMember(3)]
-        public List<long> Fails { get; set; }
+        public List<long> Fails { get; set; } = new List<long>();
     }
 
     //领取好友赠送的军令
@@ -77,7 +77,7 @@ namespace GameServer.Proto.Protocol.Friends
     public class CFriendGetJunLing
     {
         [ProtoMember(1)]
-        public List<long> Ids { get; set; }
+        public List<long> Ids { get; set; } = new List<long>();
     }
 
     [ProtoContract]
@@ -87,7 +87,7 @@ namespace GameServer.Proto.Protocol.Friends
         public bool IsSuccess { get; set; }
 
         [ProtoMember(2)]
-        public List<long> Ids { get; set; }
+        public List<long> Ids { get; set; } = new List<long>();
     }
 
     //收到好友赠送的军令

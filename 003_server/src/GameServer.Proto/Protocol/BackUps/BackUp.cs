@@ -46,7 +46,7 @@ namespace GameServer.Proto.Protocol.BackUps
     public class SGetBackUp
     {
         [ProtoMember(1)]
-        public List<BackUpInfo> BackUpInfos { get; set; }
+        public List<BackUpInfo> BackUpInfos { get; set; } = new List<BackUpInfo>();
     }
 
     //自动援军

@@ -42,7 +42,7 @@ namespace GameServer.Proto.Protocol.JJC
     public class SJjcInfoLogs
     {
         [ProtoMember(1)]
-        public List<SBattleLog> BattleLogs { get; set; }
+        public List<SBattleLog> BattleLogs { get; set; } = new List<SBattleLog>();
     }
 
     [ProtoContract]
@@ -60,7 +60,7 @@ namespace GameServer.Proto.Protocol.JJC
     public class SJjcInfoOpponents
     {
         [ProtoMember(1)]
-        public List<SOpponent> Opponents { get; set; }
+        public List<SOpponent> Opponents { get; set; } = new List<SOpponent>();
     }
 
     [ProtoContract]
@@ -144,7 +144,7 @@ namespace GameServer.Proto.Protocol.JJC
 
         //上阵武将
         [ProtoMember(5)]
-        public List<Intro> Intros { get; set; }
+        public List<Intro> Intros { get; set; } = new List<Intro>();
 
         public SJjcOpponentIntro()
         {
@@ -179,7 +179,7 @@ namespace GameServer.Proto.Protocol.JJC
     public class SRanking
     {
         [ProtoMember(1)]
-        public List<SRankItem> Items { get; set; }
+        public List<SRankItem> Items { get; set; } = new List<SRankItem>();
 
         [ProtoMember(2)]
         public SRankItem Self { get; set; }

@@ -35,7 +35,7 @@ namespace GameServer.Proto.Protocol.Mail
 
         //附件
         [ProtoMember(8)]
-        public List<MailItems> Itemses { get; set; }
+        public List<MailItems> Itemses { get; set; } = new List<MailItems>();
     }
 
     //邮件附件

@@ -14,7 +14,7 @@ namespace GameServer.Proto.Protocol.Mail
         public string Id { get; set; }
 
         [ProtoMember(3)]
-        public List<string> PickedItems { get; set; }
+        public List<string> PickedItems { get; set; } = new List<string>();
     }
 
     [ProtoContract]

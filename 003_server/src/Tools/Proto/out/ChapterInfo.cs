@@ -22,10 +22,10 @@ namespace GameServer.Proto.Protocol
 
         //宝箱是否已领取
         [ProtoMember(4)]
-        public Dictionary<int, bool> BonusRewarded { get; set; }
+        public Dictionary<int, bool> BonusRewarded { get; set; } = new Dictionary<int, bool>();
 
         [ProtoMember(5)]
-        public List<ChapterStageInfo> Stages { get; set; }
+        public List<ChapterStageInfo> Stages { get; set; } = new List<ChapterStageInfo>();
 
         public ChapterInfo()
         {

@@ -205,7 +205,7 @@ namespace Assets.Scripts.NetMsg.Online
             }
             catch (Exception e)
             {
-                GameDebug.LogError("OnlineMgr: handle " + msg.GetType().Name + " failed: " + e);
+                Debug.LogError("OnlineMgr: handle " + msg.GetType().Name + " failed: " + e);
             }
         }
 

@@ -8,7 +8,7 @@ namespace GameServer.Proto.Protocol
     public class CTakeOnEquip
     {
         [ProtoMember(1)] public long HeroId { get; set; }
-        [ProtoMember(2)] public List<long> Equips { get; set; }
+        [ProtoMember(2)] public List<long> Equips { get; set; } = new List<long>();
         public CTakeOnEquip() { Equips = new List<long>(); }
     }
 
@@ -16,7 +16,7 @@ namespace GameServer.Proto.Protocol
     public class TakeOnEquipItem
     {
         [ProtoMember(1)] public long Id { get; set; }
-        [ProtoMember(2)] public List<int> PassSkills { get; set; } //特权技能
+        [ProtoMember(2)] public List<int> PassSkills { get; set; } = new List<int>(); //特权技能
     }
 
     [ProtoContract]
@@ -24,8 +24,8 @@ namespace GameServer.Proto.Protocol
     {
         [ProtoMember(1)] public long HeroId { get; set; }
         [ProtoMember(2)] public bool Result { get; set; }
-        [ProtoMember(3)] public List<long> TakeOffEquips { get; set; }
-        [ProtoMember(4)] public List<TakeOnEquipItem> TakeOnEquips { get; set; }
+        [ProtoMember(3)] public List<long> TakeOffEquips { get; set; } = new List<long>();
+        [ProtoMember(4)] public List<TakeOnEquipItem> TakeOnEquips { get; set; } = new List<TakeOnEquipItem>();
     }
 
     [ProtoContract]
@@ -79,7 +79,7 @@ namespace GameServer.Proto.Protocol
     [ProtoContract]
     public class CEquipDismantle
     {
-        [ProtoMember(1)] public List<long> Ids { get; set; }
+        [ProtoMember(1)] public List<long> Ids { get; set; } = new List<long>();
         public IEnumerable<long> EuqipList { get { return Ids; } set { Ids = value == null ? null : value.ToList(); } }
     }
 
@@ -87,20 +87,20 @@ namespace GameServer.Proto.Protocol
     public class SEquipDismantle
     {
         [ProtoMember(1)] public bool IsSuccess { get; set; }
-        [ProtoMember(2)] public Dictionary<int, int> PiecesAdd { get; set; } //碎片ID、数量
-        [ProtoMember(3)] public List<long> Equips { get; set; }
+        [ProtoMember(2)] public Dictionary<int, int> PiecesAdd { get; set; } = new Dictionary<int, int>(); //碎片ID、数量
+        [ProtoMember(3)] public List<long> Equips { get; set; } = new List<long>();
     }
 
     [ProtoContract]
     public class CEquipRecycle
     {
-        [ProtoMember(1)] public List<long> Ids { get; set; }
+        [ProtoMember(1)] public List<long> Ids { get; set; } = new List<long>();
     }
 
     [ProtoContract]
     public class SEquipRecycle
     {
-        [ProtoMember(1)] public List<long> Ids { get; set; }
+        [ProtoMember(1)] public List<long> Ids { get; set; } = new List<long>();
         [ProtoMember(2)] public bool Result { get; set; }
     }
 
@@ -130,6 +130,6 @@ namespace GameServer.Proto.Protocol
     [ProtoContract]
     public class SAddEquipPieces
     {
-        [ProtoMember(1)] public Dictionary<int, int> Items { get; set; }
+        [ProtoMember(1)] public Dictionary<int, int> Items { get; set; } = new Dictionary<int, int>();
     }
 }

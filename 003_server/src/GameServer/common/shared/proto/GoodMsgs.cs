@@ -52,7 +52,7 @@ namespace GameServer.Proto.Protocol
     public class SUseGood
     {
         [ProtoMember(1)] public int GoodID { get; set; }
-        [ProtoMember(2)] public List<GoodDes> lstGetGood { get; set; }
+        [ProtoMember(2)] public List<GoodDes> lstGetGood { get; set; } = new List<GoodDes>();
         public SUseGood() { lstGetGood = new List<GoodDes>(); }
     }
 

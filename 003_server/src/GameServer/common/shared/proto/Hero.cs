@@ -23,7 +23,7 @@ namespace GameServer.Proto.Protocol
         public int Level { get; set; }
 
         [ProtoMember(5)]
-        public List<int> Skills { get; set; }
+        public List<int> Skills { get; set; } = new List<int>();
 
         //部队等级
         [ProtoMember(6)]

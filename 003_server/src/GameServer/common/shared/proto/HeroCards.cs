@@ -39,14 +39,14 @@ namespace GameServer.Proto.Protocol
     [ProtoContract]
     public class CCardFenJie
     {
-        [ProtoMember(1)] public List<long> Ids { get; set; }
+        [ProtoMember(1)] public List<long> Ids { get; set; } = new List<long>();
     }
 
     [ProtoContract]
     public class SCardFenJie
     {
         [ProtoMember(1)] public bool IsSuccess { get; set; }
-        [ProtoMember(2)] public List<long> Ids { get; set; }
+        [ProtoMember(2)] public List<long> Ids { get; set; } = new List<long>();
     }
 
     //部队升级
@@ -92,7 +92,7 @@ namespace GameServer.Proto.Protocol
     [ProtoContract]
     public class CChangePosition
     {
-        [ProtoMember(1)] public List<Detail> Data { get; set; }
+        [ProtoMember(1)] public List<Detail> Data { get; set; } = new List<Detail>();
     }
 
     //武将装备变化
@@ -100,6 +100,6 @@ namespace GameServer.Proto.Protocol
     public class SHeroEquipsChange
     {
         [ProtoMember(1)] public int PositionId { get; set; }
-        [ProtoMember(2)] public List<long> Items { get; set; }
+        [ProtoMember(2)] public List<long> Items { get; set; } = new List<long>();
     }
 }

@@ -30,7 +30,7 @@ namespace GameServer.Proto.Protocol
         public int PrivilegeId { get; set; }
 
         [ProtoMember(7)]
-        public List<SItemProperty> ItemProperties { get; set; }
+        public List<SItemProperty> ItemProperties { get; set; } = new List<SItemProperty>();
 
         [ProtoMember(8)]
         public int CurrentExp { get; set; }

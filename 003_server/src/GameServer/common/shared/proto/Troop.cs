@@ -20,7 +20,7 @@ namespace GameServer.Proto.Protocol
         public int Level { get; set; }
 
         [ProtoMember(4)]
-        public List<int> Skills { get; set; }
+        public List<int> Skills { get; set; } = new List<int>();
 
         /// <summary>
         /// [1~12]
@@ -39,11 +39,11 @@ namespace GameServer.Proto.Protocol
 
         //穿戴的装备ID
         [ProtoMember(8)]
-        public List<long> ItemIds { get; set; }
+        public List<long> ItemIds { get; set; } = new List<long>();
 
         //副将：类型 -> 武将ID
         [ProtoMember(9)]
-        public Dictionary<EnumServantType, long> Servants { get; set; }
+        public Dictionary<EnumServantType, long> Servants { get; set; } = new Dictionary<EnumServantType, long>();
 
         //0 主力，1 援军
         [ProtoMember(10)]

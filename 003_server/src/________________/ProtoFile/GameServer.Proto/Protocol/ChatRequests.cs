@@ -50,10 +50,10 @@ namespace GameServer.Proto.Protocol.Chat
 
         //科技等级
         [ProtoMember(7)]
-        public Dictionary<int, int> Techs { get; set; }
+        public Dictionary<int, int> Techs { get; set; } = new Dictionary<int, int>();
 
         [ProtoMember(8)]
-        public List<Troop> Troops { get; set; }
+        public List<Troop> Troops { get; set; } = new List<Troop>();
     }
 
     //切磋

@@ -15,7 +15,7 @@ namespace GameServer.Proto.Protocol.Rank
     public class SCommandRank
     {
         [ProtoMember(1)]
-        public List<SCommonRankItem> Items { get; set; }
+        public List<SCommonRankItem> Items { get; set; } = new List<SCommonRankItem>();
 
         //自己的排名
         [ProtoMember(2)]
