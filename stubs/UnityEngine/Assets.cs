@@ -39,6 +39,9 @@ namespace UnityEngine
             {
                 GameObject g = new GameObject(name);
                 g.mAsset = g.mPlaceholder = true;
+                // 预制体里按序号取的子物体（GetChild(i)/childCount）：<path>.layout 每行一个子路径
+                string layout = Path.Combine(Host.ResourcesRoot ?? ".", path + ".layout");
+                if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) g.transform.Find(l.Trim());
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)g : g.GetComponent(type);
             }
             if (type == typeof(TextAsset) || type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
