@@ -43,5 +43,34 @@ namespace Tests
                 Assert.Equal(5, g.Server.Clans[104].Items.Count);
             }
         }
+
+        [Fact]
+        public void G2_CreateClanRefusesTakenNameThenCreatesAndPays()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                ClickLeagueBuilding(g);
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>()), "list\n" + g.Host.Screen());
+                g.Click<UILeagueMainPanel>("Obj/Taps/Tap_1");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueCreatePanel>()), "create\n" + g.Host.Screen());
+                int yuanbao = RoleMgr.Instance.Yuanbao;
+                foreach (string name in new[] { "曹魏", "桃园" })
+                {
+                    Assert.True(g.Host.Type(g.PathIn<UILeagueCreatePanel>("txt_Input"), name));
+                    g.Click<UILeagueCreatePanel>("btn_Create");
+                    Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                    g.Click<MessageBoxShort>("btn_Confirm");
+                    g.Wait(1f);
+                    // 第一次：名字已被占用，服务器拒绝，界面给出代码里的提示，不扣钱
+                    if (name == "曹魏") Assert.True(g.Host.Screen().Contains("该联盟名字已经存在") && RoleMgr.Instance.Yuanbao == yuanbao, g.Host.Screen());
+                }
+                Assert.Equal(1, g.Server.Clans.Values.Count(c => c.Name == "曹魏"));
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                Assert.Equal("桃园", ClanMgr.Instance.ClanData.Name);
+                Assert.Contains("联盟成员：1/30", g.Host.Screen());
+                Assert.Equal(yuanbao - 500, RoleMgr.Instance.Yuanbao);
+            }
+        }
     }
 }
