@@ -64,7 +64,7 @@ namespace Tests
                     {
                         if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
                         // 自带的单例（如 ViewManager.Ins = new ViewManager()）也重新创建
-                        else if (f.FieldType == t && !f.IsInitOnly && f.GetValue(null) != null && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(null, Activator.CreateInstance(t));
+                        else if (f.FieldType == t && !f.IsInitOnly && f.GetValue(null) != null && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) f.SetValue(null, Activator.CreateInstance(t, true));
                     }
                 for (Type b = t.BaseType; b != null; b = b.BaseType)
                 {
