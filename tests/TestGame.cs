@@ -43,7 +43,8 @@ namespace Tests
             File.WriteAllText(Path.Combine(res, "config.txt"), File.ReadAllText(Path.Combine(src, "config.txt")).Replace("http://127.0.0.1:" + ConfigPort(src), url));
             UnityEngine.Host.PersistentDataPath = Path.Combine(mDir, "persistent");
             UnityEngine.Host.PlayerPrefsPath = Path.Combine(mDir, "PlayerPrefs.txt");
-            UnityEngine.Host.LogToConsole = false;
+            UnityEngine.Host.FrameSleepMs = 2;
+            UnityEngine.Host.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
             Host = new GameHost(res);
             Host.Start();
         }

@@ -22,6 +22,7 @@ namespace UnityEngine
         }
         public static float Step = 1f / 30f;   // RunFor/RunUntil 的帧长
         public static bool Realtime;           // true: 每帧按 dt 真实等待 (交互运行)
+        public static int FrameSleepMs;        // 非 Realtime 时每帧让出的毫秒数 (测试: 让网络线程跟上游戏时间)
         public static bool QuitRequested;
         public static bool LogToConsole = true;   // Debug.* 输出到控制台
 
@@ -104,6 +105,7 @@ namespace UnityEngine
         {
             Frame(Step);
             if (Realtime) Thread.Sleep((int)(Step * 1000f));
+            else if (FrameSleepMs > 0) Thread.Sleep(FrameSleepMs);
         }
 
         public static void Quit()
