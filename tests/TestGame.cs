@@ -43,7 +43,8 @@ namespace Tests
             File.WriteAllText(Path.Combine(res, "config.txt"), File.ReadAllText(Path.Combine(src, "config.txt")).Replace("http://127.0.0.1:" + ConfigPort(src), url));
             UnityEngine.Host.PersistentDataPath = Path.Combine(mDir, "persistent");
             UnityEngine.Host.PlayerPrefsPath = Path.Combine(mDir, "PlayerPrefs.txt");
-            UnityEngine.Host.LogToConsole = false;
+            UnityEngine.Host.FrameSleepMs = 2;
+            UnityEngine.Host.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
             Host = new GameHost(res);
             Host.Start();
         }
@@ -64,7 +65,7 @@ namespace Tests
                     {
                         if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral) f.SetValue(null, null);
                         // 自带的单例（如 ViewManager.Ins = new ViewManager()）也重新创建
-                        else if (f.FieldType == t && !f.IsInitOnly && f.GetValue(null) != null && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(null, Activator.CreateInstance(t));
+                        else if (f.FieldType == t && !f.IsInitOnly && f.GetValue(null) != null && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) f.SetValue(null, Activator.CreateInstance(t, true));
                     }
                 for (Type b = t.BaseType; b != null; b = b.BaseType)
                 {
