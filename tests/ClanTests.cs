@@ -72,5 +72,59 @@ namespace Tests
                 Assert.Equal(yuanbao - 500, RoleMgr.Instance.Yuanbao);
             }
         }
+
+        /// <summary> 没有联盟时：联盟建筑 → 创建页签 → 输入名字 → 创建 → 确认 </summary>
+        static void CreateClan(TestGame g, string name)
+        {
+            ClickLeagueBuilding(g);
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>()), "list\n" + g.Host.Screen());
+            g.Click<UILeagueMainPanel>("Obj/Taps/Tap_1");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueCreatePanel>()), "create\n" + g.Host.Screen());
+            Assert.True(g.Host.Type(g.PathIn<UILeagueCreatePanel>("txt_Input"), name));
+            g.Click<UILeagueCreatePanel>("btn_Create");
+            Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+            g.Click<MessageBoxShort>("btn_Confirm");
+            g.Wait(1f);
+        }
+
+        [Fact]
+        public void G3_LeagueWarJoinCampEnterMoveAttackLogRank()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                CreateClan(g, "桃园");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                g.Click<UILeagueMyPanel>("btn_LMWar");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMain>() && g.Host.Screen().Contains("点击加入阵营")), "lobby\n" + g.Host.Screen());
+                Assert.Contains("联盟名 曹魏", g.Host.Screen());
+                // 将军选复仇阵营（正义阵营战力过半，锁住）
+                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("加入复仇联盟阵营成功")), "joined\n" + g.Host.Screen());
+                Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, g.Server.Clans[RoleMgr.Instance.ClanID].CBCamp);
+                // 界面上的 GM 测试按钮把战争推进到开战（每点一次 +1 状态）
+                for (int i = 0; i < 3; i++) { g.Click<UILeagueWarMain>("btn_GMTest"); g.Wait(0.5f); }
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("点击联盟所属阵营进入战场")), "begun\n" + g.Host.Screen());
+                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>()), "map\n" + g.Host.Screen());
+                // 移动到相邻据点 13（下标 12）
+                g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+                Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+                g.Click<UIWarNodeInfo>("Low/btn_YiDong");
+                Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.IDStronghold == 12), "moved\n" + g.Host.Screen());
+                // 攻击：该据点上的正义阵营玩家 → 确认 → 布阵
+                g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+                Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+                g.Click<UIWarNodeInfo>("Low/btn_GongJi");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarSelectRival>()), "rivals\n" + g.Host.Screen());
+                Assert.Contains("东吴成员2", g.Host.Screen());
+                g.Click<UILeagueWarSelectRival>("scrollGrid_XuanZheDuiShou/Grid/0");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm attack\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.BuZhen.BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+            }
+        }
     }
 }

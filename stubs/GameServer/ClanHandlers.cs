@@ -332,5 +332,151 @@ namespace GameServerStandIn
             p.Role.ClanLastLeave = DateTime.Now.Ticks;
             p.HeroesInClan.Clear();
         }
+
+        #region 联盟战（一场战争：状态、阵营、据点、每个参战者的位置与状态）
+
+        public long CBBattleID = 1;
+        public EnumCBState CBState = EnumCBState.CBStateReady;
+        /// <summary> 16 个据点（14 个 + 两个复活点）的归属 </summary>
+        public readonly EnumCBCamp[] CBNodes = new EnumCBCamp[16];
+        /// <summary> 参战者 id → 位置、状态、贡献 </summary>
+        public readonly Dictionary<long, P.SCBSelfData> CBActors = new Dictionary<long, P.SCBSelfData>();
+        public readonly List<P.MsgCLogInfo> CBLogs = new List<P.MsgCLogInfo>();
+
+        P.SCBSelfData CBSelf(long userId, EnumCBCamp camp)
+        {
+            P.SCBSelfData d;
+            if (!CBActors.TryGetValue(userId, out d)) CBActors[userId] = d = new P.SCBSelfData { eState = EnumCBActorState.eExist, IDStronghold = camp == EnumCBCamp.eB ? 13 : 0 };
+            return d;
+        }
+
+        P.SCBAllData CBAll()
+        {
+            P.SCBAllData d = new P.SCBAllData { BattleID = CBBattleID, eState = CBState };
+            for (int camp = 0; camp < 3; camp++)
+            {
+                P.MsgCampClanList l = new P.MsgCampClanList();
+                foreach (P.SClanAllData c in Clans.Values.Where(k => k.CBLastBattleID == CBBattleID && (int)k.CBCamp == camp))
+                    l.Items[c.ClanID] = new P.SClanSnapshot { IDClan = c.ClanID, Name = c.Name, Power = c.Items.Values.Sum(m => m.Power) };
+                d.itemsClan.Add(l);
+                d.itemsPower.Add(l.Items.Values.Sum(k => (long)k.Power));
+            }
+            for (int n = 0; n < CBNodes.Length; n++)
+            {
+                P.MsgItemCBStronghold node = new P.MsgItemCBStronghold { eCamp = CBNodes[n] };
+                for (int camp = 0; camp < 3; camp++)
+                {
+                    P.MsgCampActorSnapshotList l = new P.MsgCampActorSnapshotList();
+                    foreach (P.SClanAllData c in Clans.Values.Where(k => k.CBLastBattleID == CBBattleID && (int)k.CBCamp == camp))
+                        foreach (P.MsgItemClanMember m in c.Items.Values)
+                            if (CBActors.ContainsKey(m.UserID) && CBActors[m.UserID].IDStronghold == n) l.Items[m.UserID] = m;
+                    node.ItemsCamp.Add(l);
+                    node.lstPower.Add(l.Items.Values.Sum(k => (long)k.Power));
+                }
+                d.itemsStronghold.Add(node);
+            }
+            return d;
+        }
+
+        void RegisterClanWar()
+        {
+            CBNodes[0] = CBNodes[14] = EnumCBCamp.eA;
+            CBNodes[13] = CBNodes[15] = EnumCBCamp.eB;
+            // 种子：曹魏在复仇阵营，东吴在正义阵营，都已报名；成员站在几个据点上
+            foreach (P.SClanAllData c in Clans.Values.Where(k => k.Name == "曹魏" || k.Name == "东吴"))
+            {
+                c.CBCamp = c.Name == "曹魏" ? EnumCBCamp.eB : EnumCBCamp.eA;
+                c.CBLastBattleID = CBBattleID;
+                int j = 0;
+                foreach (P.MsgItemClanMember m in c.Items.Values)
+                {
+                    m.Power = 1000 + 100 * j;
+                    P.SCBSelfData a = CBSelf(m.UserID, c.CBCamp);
+                    a.IDStronghold = c.CBCamp == EnumCBCamp.eB ? 13 - 12 * (j % 2) : 12 * (j % 2);
+                    a.CBContribution = 10 * ++j;
+                }
+                CBLogs.Add(new P.MsgCLogInfo(string.Join("$$", 1, c.Items.Values.First().UserID, 1, c.Items.Values.First().NickName, 1, 10, 0, 1)));
+            }
+            On(new W.CCBAllData(), (c, m) =>
+            {
+                P.SClanAllData clan = MyClan(c.Player);
+                Reply(c, new W.SCBAllData(), CBAll());
+                if (clan != null && clan.CBLastBattleID == CBBattleID) Reply(c, new W.SCBSelfData(), CBSelf(c.Player.Role.Id, clan.CBCamp));
+            });
+            On(new W.CCBJoin(), (c, m) =>
+            {
+                P.SClanAllData clan = MyClan(c.Player);
+                bool ok = Officer(c.Player) && CBState == EnumCBState.CBStateReady && clan.CBLastBattleID != CBBattleID && (m.eCamp == EnumCBCamp.eA || m.eCamp == EnumCBCamp.eB);
+                if (ok)
+                {
+                    clan.CBCamp = m.eCamp;
+                    clan.CBLastBattleID = CBBattleID;
+                    Reply(c, new W.SCBSelfData(), CBSelf(c.Player.Role.Id, clan.CBCamp));
+                    Reply(c, new W.SCBAllData(), CBAll());
+                }
+                Reply(c, new W.SCBJoin(), new P.SCBJoin { bSuccess = ok, CBLastBattleID = ok ? CBBattleID : 0, eCamp = m.eCamp });
+            });
+            On(new W.CCBMove(), (c, m) =>
+            {
+                P.SClanAllData clan = MyClan(c.Player);
+                P.SCBSelfData me = clan != null && clan.CBLastBattleID == CBBattleID ? CBSelf(c.Player.Role.Id, clan.CBCamp) : null;
+                const int cost = 1; // cfg.Consts.CBRefreshMoveCost（代码里的常量，不在表里）
+                bool ok = me != null && CBState == EnumCBState.CBStateBegin && me.eState != EnumCBActorState.eDie && m.IDStronghold >= 0 && m.IDStronghold < 14 && (!m.bCost || c.Player[RolePropertysType.YuanBao] >= cost);
+                int from = me == null ? 0 : me.IDStronghold;
+                if (ok)
+                {
+                    if (m.bCost) { c.Player[RolePropertysType.YuanBao] -= cost; SendProperty(c, RolePropertysType.YuanBao); }
+                    me.IDStronghold = m.IDStronghold;
+                    me.LastMove = DateTime.Now.Ticks;
+                    me.bFastMove = m.bCost;
+                    Reply(c, new W.SCBAllData(), CBAll());
+                    Reply(c, new W.SCBSelfData(), me);
+                }
+                Reply(c, new W.SCBMove(), new P.SCBMove { bSuccess = ok, IDStrongholdSour = from, IDStrongholdTarget = m.IDStronghold });
+            });
+            On(new W.CCBRevive(), (c, m) =>
+            {
+                P.SClanAllData clan = MyClan(c.Player);
+                P.SCBSelfData me = clan != null && clan.CBLastBattleID == CBBattleID ? CBSelf(c.Player.Role.Id, clan.CBCamp) : null;
+                const int cd = 10; // cfg.Consts.CBReviveCD
+                bool ok = me != null && me.eState == EnumCBActorState.eDie && (m.bCost ? c.Player[RolePropertysType.YuanBao] >= 1 : DateTime.Now.Ticks - me.LastDieTime >= cd * TimeSpan.TicksPerSecond);
+                if (ok)
+                {
+                    if (m.bCost) { c.Player[RolePropertysType.YuanBao] -= 1; SendProperty(c, RolePropertysType.YuanBao); }
+                    me.eState = EnumCBActorState.eExist;
+                    me.IDStronghold = clan.CBCamp == EnumCBCamp.eB ? 13 : 0;
+                    Reply(c, new W.SCBSelfData(), me);
+                }
+                Reply(c, new W.SCBRevive(), new P.SCBRevive { bSuccess = ok });
+            });
+            On(new W.CCBGetClanLog(), (c, m) =>
+            {
+                List<P.MsgCLogInfo> logs = CBLogs.Where(l => l.TimeWrite > m.LastLogTime).ToList();
+                Reply(c, new W.SCBGetClanLog(), new P.SCBGetClanLog { bSuccess = logs.Count > 0, LastLogTime = logs.Count > 0 ? logs.Max(l => l.TimeWrite) : m.LastLogTime, logs = logs });
+            });
+            On(new W.CCBRanking(), (c, m) =>
+            {
+                List<P.SCBRankItem> all = Clans.Values.Where(k => k.CBLastBattleID == CBBattleID && k.CBCamp == m.eCamp).SelectMany(k => k.Items.Values)
+                    .OrderByDescending(u => CBSelf(u.UserID, m.eCamp).CBContribution)
+                    .Select((u, i) => new P.SCBRankItem { Position = i + 1, RankValue = CBActors[u.UserID].CBContribution, ItemSnapshot = u }).ToList();
+                P.SCBRankItem self = all.FirstOrDefault(k => k.ItemSnapshot.UserID == c.Player.Role.Id) ?? new P.SCBRankItem { ItemSnapshot = new P.MsgItemUserSnapshot { UserID = c.Player.Role.Id, NickName = c.Player.Role.Name } };
+                Reply(c, new W.SCBRanking(), new P.SCBRanking { eCamp = m.eCamp, Items = all.Skip(m.PageIndex * m.PageSize).Take(m.PageSize).ToList(), Self = self });
+            });
+            // GM：联盟战界面的测试按钮发 "SuperCmd <id> CB -SS <状态>"
+            On(new Assets.Scripts.NetMsg.GM.CGmCmd(), (c, m) =>
+            {
+                string[] a = (m.Cmd ?? "").Split(' ');
+                int st;
+                bool ok = a.Length == 5 && a[0] == "SuperCmd" && a[2] == "CB" && a[3] == "-SS" && int.TryParse(a[4], out st) && Enum.IsDefined(typeof(EnumCBState), st);
+                if (ok)
+                {
+                    CBState = (EnumCBState)int.Parse(a[4]);
+                    lock (mClients) foreach (Client o in mClients) if (o.Player != null) o.Send(Wrap(new W.SCBStateChange(), new P.SCBStateChange { BattleID = CBBattleID, eState = CBState }));
+                }
+                Reply(c, new Assets.Scripts.NetMsg.GM.SGmCmd(), new P.SGmCmd { Result = ok, Data = System.Text.Encoding.UTF8.GetBytes(ok ? "CB state " + CBState : "unknown command") });
+            });
+        }
+
+        #endregion
     }
 }
