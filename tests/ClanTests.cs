@@ -109,6 +109,13 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("点击联盟所属阵营进入战场")), "begun\n" + g.Host.Screen());
                 g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>()), "map\n" + g.Host.Screen());
+                // 战报与排行
+                g.Click<UILeagueWarMap>("Up/btn_LMZRiZhi");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarLog>() && g.Host.Screen().Contains("曹魏成员1")), "log\n" + g.Host.Screen());
+                g.Click<UILeagueWarLog>("Up/btn_Close");
+                g.Click<UILeagueWarMap>("RightLow/btn_PaiHangBang");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarRank>() && g.Host.Screen().Contains("东吴成员4")), "rank\n" + g.Host.Screen());
+                g.Click<UILeagueWarRank>("Up/btn_Close");
                 // 移动到相邻据点 13（下标 12）
                 g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
                 Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
