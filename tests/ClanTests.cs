@@ -50,21 +50,11 @@ namespace Tests
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
-                ClickLeagueBuilding(g);
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>()), "list\n" + g.Host.Screen());
-                g.Click<UILeagueMainPanel>("Obj/Taps/Tap_1");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueCreatePanel>()), "create\n" + g.Host.Screen());
                 int yuanbao = RoleMgr.Instance.Yuanbao;
-                foreach (string name in new[] { "曹魏", "桃园" })
-                {
-                    Assert.True(g.Host.Type(g.PathIn<UILeagueCreatePanel>("txt_Input"), name));
-                    g.Click<UILeagueCreatePanel>("btn_Create");
-                    Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
-                    g.Click<MessageBoxShort>("btn_Confirm");
-                    g.Wait(1f);
-                    // 第一次：名字已被占用，服务器拒绝，界面给出代码里的提示，不扣钱
-                    if (name == "曹魏") Assert.True(g.Host.Screen().Contains("该联盟名字已经存在") && RoleMgr.Instance.Yuanbao == yuanbao, g.Host.Screen());
-                }
+                // 名字已被占用：服务器拒绝，界面给出代码里的提示，不扣钱
+                CreateClan(g, "曹魏");
+                Assert.True(g.Host.Screen().Contains("该联盟名字已经存在") && RoleMgr.Instance.Yuanbao == yuanbao, g.Host.Screen());
+                CreateClan(g, "桃园");
                 Assert.Equal(1, g.Server.Clans.Values.Count(c => c.Name == "曹魏"));
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
                 Assert.Equal("桃园", ClanMgr.Instance.ClanData.Name);
@@ -131,6 +121,45 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm attack\n" + g.Host.Screen());
                 g.Click<MessageBoxShort>("btn_Confirm");
                 Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.BuZhen.BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void G2_MyClanDonateRefusedWhenShortThenTechLogStation()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                CreateClan(g, "桃园");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                long id = RoleMgr.Instance.ClanID;
+                // 捐献：水晶不够的一档被服务器拒绝；元宝一档成功
+                g.Click<UILeagueMyPanel>("btn_LeagueContribute");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueContributePanel>()), "donate\n" + g.Host.Screen());
+                g.Click<UILeagueContributePanel>("Contributes/1/Toggle");
+                g.Click<UILeagueContributePanel>("btn_Contribute");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("捐献失败")), "refused\n" + g.Host.Screen());
+                Assert.Equal(0, ClanMgr.Instance.ClanData.Money);
+                g.Click<UILeagueContributePanel>("Contributes/2/Toggle");
+                g.Click<UILeagueContributePanel>("btn_Contribute");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("成功捐献")), "donated\n" + g.Host.Screen());
+                Assert.Equal(30, ClanMgr.Instance.ClanData.Money);
+                Assert.Equal(30, g.Server.Clans[id].Money);
+                // 科技
+                g.Click<UILeagueMyPanel>("btn_LMTech");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueTechPanel>()), "tech\n" + g.Host.Screen());
+                g.Click<UILeagueTechPanel>("TechTree/Techs/Tech_Item1");
+                g.Click<UILeagueTechPanel>("btn_Learn");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("升级成功")), "learned\n" + g.Host.Screen());
+                Assert.Equal(1, RoleMgr.Instance.ItemsClanSkill[1]);
+                g.Click<UILeagueTechPanel>("btn_Close");
+                // 日志
+                g.Click<UILeagueMyPanel>("btn_LMLog");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueLogPanel>() && g.Host.Screen().Contains("创建了联盟")), "log\n" + g.Host.Screen());
+                g.Click<UILeagueLogPanel>("btn_Close");
+                // 派遣武将
+                g.Click<UILeagueMyPanel>("btn_Camp");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueHeroRentPanel>()), "station\n" + g.Host.Screen());
             }
         }
     }

@@ -41,11 +41,13 @@ namespace GameServerStandIn
             P.SClanAllData c = new P.SClanAllData { ClanID = mNextClanId++, Name = name, Level = 1, ImageID = image, StrNotice = name + "欢迎你", CBCamp = EnumCBCamp.eNull };
             foreach (P.MsgItemClanMember m in members) c.Items[m.UserID] = m;
             Clans[c.ClanID] = c;
-            ClanLogs[c.ClanID] = new List<P.MsgCLogInfo> { new P.MsgCLogInfo(members[0].NickName + "创建了联盟") };
+            ClanLogs[c.ClanID] = new List<P.MsgCLogInfo>();
+            ClanLog(c, EnumLog.ClanCreated, members[0].NickName);
             return c;
         }
 
-        void ClanLog(P.SClanAllData c, string s) { ClanLogs[c.ClanID].Add(new P.MsgCLogInfo(s)); }
+        /// <summary> 联盟日志：客户端 ChatMgr.ParseCommonMessage 的格式 "类型$$参数$$..." </summary>
+        void ClanLog(P.SClanAllData c, EnumLog e, params object[] args) { ClanLogs[c.ClanID].Add(new P.MsgCLogInfo(string.Join("$$", new object[] { (int)e }.Concat(args)))); }
 
         /// <summary> 给在线的本联盟成员发消息 </summary>
         void ToClan(P.SClanAllData clan, Message msg)
@@ -119,7 +121,7 @@ namespace GameServerStandIn
                 ToClan(clan, Wrap(new W.SClanMemData(), new P.SClanMemData { Item = mem }));
                 clan.Items[p.Role.Id] = mem;
                 p.Role.ClanID = clan.ClanID;
-                ClanLog(clan, p.Role.Name + "加入了联盟");
+                ClanLog(clan, EnumLog.ClanMemberJoined, p.Role.Name);
                 Reply(c, new W.SClanAllData(), clan);
                 Reply(c, new W.SClanQuestJoin(), new P.SClanQuestJoin { bSuccess = true });
                 Reply(c, new W.SClanAgreeJoin(), new P.SClanAgreeJoin { bSuccess = true, UserTarget = p.Role.Id });
@@ -143,7 +145,6 @@ namespace GameServerStandIn
                     p.Role.SurplusContriBute = me.SurplusContriBute;
                     p.Role.HisClanContriBute = me.HisContriBute;
                     clan.Money += d[3];
-                    ClanLog(clan, p.Role.Name + "捐献了" + d[3]);
                 }
                 P.SClanDonate r = new P.SClanDonate { bSuccess = ok, UserTarget = p.Role.Id, ClanMoney = clan == null ? 0 : clan.Money };
                 if (me != null) { r.CurContriBute = me.CurContriBute; r.HisContriBute = me.HisContriBute; r.SurplusContriBute = me.SurplusContriBute; r.LastContributeTime = me.LastContributeTime; }
@@ -159,7 +160,7 @@ namespace GameServerStandIn
                 ToClan(clan, Wrap(new W.SClanLeaveClan(), r));
                 clan.Items.Remove(p.Role.Id);
                 LeftClan(p);
-                ClanLog(clan, p.Role.Name + "退出了联盟");
+                ClanLog(clan, EnumLog.ClanMemberLeft, (int)EnumClanOfficial.Memeber0, p.Role.Name);
             });
             On(new W.CClanDissolve(), (c, m) =>
             {
@@ -174,7 +175,8 @@ namespace GameServerStandIn
                 Player p = c.Player;
                 int lv;
                 p.Role.ItemsClanSkill.TryGetValue(m.IDSkill, out lv);
-                int[] s = Csv("ClanSkillCfg.CSV", 9).FirstOrDefault(k => k[0] == m.IDSkill && k[1] == lv + 1); // typeId,level,..,contriCost(6),currencyType1,buyPrice1
+                // typeId,level,..,contriCost(6),currencyType1,buyPrice1：按客户端的读法，学下一级花当前等级那一行的价
+                int[] s = Csv("ClanSkillCfg.CSV", 9).Any(k => k[0] == m.IDSkill && k[1] == lv + 1) ? Csv("ClanSkillCfg.CSV", 9).FirstOrDefault(k => k[0] == m.IDSkill && k[1] == lv) : null;
                 RolePropertysType cur = s == null ? RolePropertysType.YuanBao : (RolePropertysType)s[7];
                 bool ok = MyClan(p) != null && s != null && p.Role.SurplusContriBute >= s[6] && p[cur] >= s[8];
                 if (ok)
@@ -226,7 +228,7 @@ namespace GameServerStandIn
                 clan.QuestList.Remove(m.UserTarget);
                 clan.Items[m.UserTarget] = mem;
                 if (target != null) target.Role.ClanID = clan.ClanID;
-                ClanLog(clan, mem.NickName + "加入了联盟");
+                ClanLog(clan, EnumLog.ClanMemberJoined, mem.NickName);
             });
             On(new W.CClanRejectJion(), (c, m) =>
             {
@@ -243,7 +245,6 @@ namespace GameServerStandIn
             On(new W.CClanSendMail(), (c, m) =>
             {
                 bool ok = Officer(c.Player) && !string.IsNullOrEmpty(m.strTitle);
-                if (ok) ClanLog(MyClan(c.Player), c.Player.Role.Name + "发送了联盟邮件：" + m.strTitle);
                 Reply(c, new W.SClanSendMail(), new P.SClanSendMail { bSuccess = ok });
             });
             On(new W.CClanChangeSetup(), (c, m) =>
@@ -288,7 +289,7 @@ namespace GameServerStandIn
                 clan.Items.Remove(m.UserTarget);
                 Player target = Players.Values.FirstOrDefault(k => k.Role.Id == m.UserTarget);
                 if (target != null) LeftClan(target);
-                ClanLog(clan, t.NickName + "被" + c.Player.Role.Name + "踢出了联盟");
+                ClanLog(clan, EnumLog.ClanLeaderKickout, c.Player.Role.Name, t.NickName);
             });
             On(new W.CClanUpLevel(), (c, m) =>
             {
@@ -301,7 +302,7 @@ namespace GameServerStandIn
                     clan.Money -= lv[3];
                     clan.Level++;
                     clan.LastUpLevelTime = DateTime.Now.Ticks;
-                    ClanLog(clan, "联盟升到了" + clan.Level + "级");
+                    ClanLog(clan, EnumLog.ClanWarehouseLvUp, clan.Level);
                 }
                 P.SClanUpLevel r = new P.SClanUpLevel { bSuccess = ok, Money = clan == null ? 0 : clan.Money, level = clan == null ? 0 : clan.Level, LastUpLevelTime = clan == null ? 0 : clan.LastUpLevelTime };
                 if (ok) ToClan(clan, Wrap(new W.SClanUpLevel(), r)); else Reply(c, new W.SClanUpLevel(), r);

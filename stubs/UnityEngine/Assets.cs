@@ -39,15 +39,31 @@ namespace UnityEngine
             {
                 GameObject g = new GameObject(name);
                 g.mAsset = g.mPlaceholder = true;
-                // 预制体里按序号取的子物体（GetChild(i)/childCount）：<path>.layout 每行一个子路径
+                // 预制体里按序号取的子物体（GetChild(i)/childCount）与预制体上的设置：<path>.layout 每行一个子路径，
+                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2）
                 string layout = Path.Combine(Host.ResourcesRoot ?? ".", path + ".layout");
-                if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) g.transform.Find(l.Trim());
+                if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) Preset(g.transform.Find(l.Trim().Split(' ')[0]), l.Trim().Split(' '));
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)g : g.GetComponent(type);
             }
             if (type == typeof(TextAsset) || type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o = (Object)Activator.CreateInstance(type, true);
             o.name = name;
             return o;
+        }
+
+        static void Preset(Transform t, string[] sets)
+        {
+            for (int i = 1; i < sets.Length; i++)
+            {
+                string[] kv = sets[i].Split('=');
+                string[] cf = kv[0].Split('.');
+                Type ct = null;
+                foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) ct = ct ?? a.GetType(cf[0]);
+                Component c = t.gameObject.GetComponent(ct);
+                System.Reflection.FieldInfo fi = ct.GetField(cf[1]);
+                if (fi != null) fi.SetValue(c, Convert.ChangeType(kv[1], fi.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                else ct.GetProperty(cf[1]).SetValue(c, Convert.ChangeType(kv[1], ct.GetProperty(cf[1]).PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
 
         public static void UnloadAsset(Object asset) { }

@@ -75,7 +75,7 @@ public class UILeagueLogPanel : Assets.Scripts.UI.View
     {
         UIEventListener.Get(_btnClose).onClick = (obj) =>
         {
-            ViewManager.Ins.Destroy<UILeagueLogPanel>();
+            ViewManager.Ins.DestroyThenShowParent(typeof(UILeagueLogPanel));
         };
     }
     #endregion

@@ -76,7 +76,7 @@ public class UILeagueTechPanel : Assets.Scripts.UI.View
     {
         UIEventListener.Get(_btnClose).onClick = (GameObject btn) =>
         {
-            Assets.Scripts.UI.ViewManager.Ins.Destroy<UILeagueTechPanel>();
+            Assets.Scripts.UI.ViewManager.Ins.DestroyThenShowParent(typeof(UILeagueTechPanel));
         };
     }
     #endregion
