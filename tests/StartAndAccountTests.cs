@@ -20,6 +20,8 @@ namespace Tests
             {
                 g.StartToLoginButtons();
                 Assert.True(g.RunUntil(() => NoticeMgr.Ins.Notice == g.Server.Notice), "notice");
+                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
+                g.Wait(1f);
                 Assert.Single(ServerMgr.Instance.GetServerList());   // 列表下载了两次，不重复
                 Assert.Equal(g.Server.Port, ServerMgr.Instance.GetServerList()[0].Port);
                 Assert.Equal("1.0.0", UpdateMgr.Instance.RemoteClientVersion);
@@ -35,6 +37,7 @@ namespace Tests
                 g.StartToLoginButtons();
                 g.Click<LoginPanel>("Login/ibtn_FuWuQiAnNiu");
                 Assert.True(g.RunUntil(() => g.Shows<ServersPanel>()), "ServersPanel\n" + g.Host.Screen());
+                g.Wait(0.1f);   // Start 里建列表
                 g.Click<ServersPanel>("AllServers/Grid/Server0");
                 Assert.Equal(1, PlayerPrefs.GetInt("server_id"));
                 Assert.Equal(1, ServerMgr.Instance.GetCurrentServerId());
@@ -47,14 +50,15 @@ namespace Tests
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
+                g.Wait(1f);
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
                 Assert.Equal(p.Role.Id, RoleMgr.Instance.RoleId);
                 Assert.Equal(p.Role.Name, RoleMgr.Instance.RoleName);
                 Assert.Equal(OnlineMgr.EnumOnlineStatus.Online, OnlineMgr.Ins.OnlineStatus);
                 string screen = g.Host.Screen();
                 Assert.Contains("MainUIPanel", screen);
-                Assert.Contains(p.Role.Name, screen);
-                Assert.Contains(RoleMgr.Instance.ZuanShi.ToString(), screen);
+                Assert.Contains("txt_DengJi \"1\"", screen);   // 主界面显示等级与货币（角色名在个人设置界面）
+                Assert.Contains("txt_ZuanShiShu \"" + RoleMgr.Instance.Yuanbao + "\"", screen);
             }
         }
 

@@ -77,7 +77,16 @@ namespace Tests
             }
         }
 
-        public bool RunUntil(Func<bool> done, float seconds = 30f) { return UnityEngine.Host.RunUntil(done, seconds); }
+        /// <summary> 跑帧直到 done；游戏时间用完且真实时间也过了 seconds/10 才算超时（网络回复是真实时间） </summary>
+        public bool RunUntil(Func<bool> done, float seconds = 30f)
+        {
+            System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+            while (!UnityEngine.Host.RunUntil(done, seconds))
+            {
+                if (real.Elapsed.TotalSeconds > seconds / 10) return false;
+            }
+            return true;
+        }
 
         public void Wait(float seconds) { Host.Frames(seconds); }
 
@@ -101,7 +110,7 @@ namespace Tests
         /// <summary> 启动到登录按钮出现（A1 的终点） </summary>
         public void StartToLoginButtons()
         {
-            Assert.True(RunUntil(() => Shows<LoginPanel>() && Host.Find(PathIn<LoginPanel>("Login")).activeInHierarchy, 60f), "login buttons\n" + Host.Screen());
+            Assert.True(RunUntil(() => LoginMgr.CanLogin && Shows<LoginPanel>(), 60f), "login buttons\n" + Host.Screen());   // 按钮出现时 LoginInit 置 CanLogin
         }
 
         /// <summary> 快速进入，直到主界面 </summary>
