@@ -156,10 +156,4 @@ namespace Assets.Scripts.BattleView
 
         protected void HideNormalAttackEffect3() { if (NormalAttackEffect3 != null) NormalAttackEffect3.SetActive(false); }
     }
-
-    //Forge3D 光束特效组件(插件)的替身: 只保存光束长度
-    public class F3DBeam : MonoBehaviour
-    {
-        public float MaxBeamLength;
-    }
 }
