@@ -12,9 +12,13 @@ namespace Assets.Scripts.Login
 
         public string Notice { get; private set; }
 
+        // 公告可能在各模块初始化之前已经下载完成：不清掉
         public void Init()
         {
-            Notice = string.Empty;
+            if (Notice == null)
+            {
+                Notice = string.Empty;
+            }
         }
 
         public void ShowNoticePanel(string url)
