@@ -26,6 +26,10 @@ namespace Tests
                 Assert.Equal(g.Server.Port, ServerMgr.Instance.GetServerList()[0].Port);
                 Assert.Equal("1.0.0", UpdateMgr.Instance.RemoteClientVersion);
                 Assert.True(g.RunUntil(() => g.Shows<GongGaoPanel>()), "GongGaoPanel\n" + g.Host.Screen());
+                // 预加载经程序自己的加载器读完了表：行可读回
+                Assert.Equal("关羽", cfg.CfgGenericity<cfg.HeroCfg>.Get(1011).Name);
+                Assert.NotEmpty(cfg.CfgGenericity<cfg.StageCfg>.GetAllList());
+                Assert.NotEmpty(cfg.CfgGenericity<cfg.Consts>.Get(30012).content);
             }
         }
 
