@@ -22,7 +22,8 @@ namespace Start
 
         public void Start()
         {
-            new GameObject("Main Camera").AddComponent<Camera>();
+            GameObject mainCam = new GameObject("Main Camera") { tag = "MainCamera" };
+            mainCam.AddComponent<Camera>();
             UIRootGo = new GameObject("UI Root");
             UIRootGo.AddComponent<UIRoot>();
             GameObject cam = new GameObject("Camera");
@@ -43,6 +44,7 @@ namespace Start
         /// <summary> 路径相对 UI Root，如 Camera/LoginPanel/btn_Start </summary>
         public GameObject Find(string path)
         {
+            if (path.StartsWith("/")) return GameObject.Find(path.Substring(1));
             Transform t = UIRootGo.transform.Find(path);
             return t != null ? t.gameObject : null;
         }
@@ -51,6 +53,11 @@ namespace Start
         {
             GameObject go = Find(path);
             if (go == null) { Out.WriteLine("no object " + path); return false; }
+            if (path.StartsWith("/"))
+            {
+                Host.Touch(go);   // 场景里的 3D 物体（如主城建筑 /scenes/scene/ObjColliders/zhucheng_cz）
+                return true;
+            }
             bool ok = UICamera.Click(go);
             Host.RunFor(Host.Step);
             return ok;

@@ -279,8 +279,9 @@ namespace UnityEngine
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
         public static bool GetMouseButton(int b) { return mouseButtons.Contains(b); }
-        public static bool GetMouseButtonDown(int b) { return false; }
-        public static bool GetMouseButtonUp(int b) { return false; }
+        internal static int sDownFrame = -1, sUpFrame = -1;   // Host.Touch: 按下、抬起的帧
+        public static bool GetMouseButtonDown(int b) { return b == 0 && Time.frameCount == sDownFrame; }
+        public static bool GetMouseButtonUp(int b) { return b == 0 && Time.frameCount == sUpFrame; }
         public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return false; }
         public static bool GetKeyUp(KeyCode k) { return false; }

@@ -108,6 +108,18 @@ namespace UnityEngine
             else if (FrameSleepMs > 0) Thread.Sleep(FrameSleepMs);
         }
 
+        /// <summary> 手指点场景里的 3D 物体：下一帧按下、再下一帧抬起，其间射线射中它的碰撞体 </summary>
+        public static void Touch(GameObject go)
+        {
+            Collider c = go.GetComponent<Collider>();
+            Physics.sTouched = c != null ? c : go.AddComponent<BoxCollider>();
+            Input.sDownFrame = Time.frameCount + 1;
+            Input.sUpFrame = Time.frameCount + 2;
+            OneFrame();
+            OneFrame();
+            Physics.sTouched = null;
+        }
+
         public static void Quit()
         {
             if (QuitRequested) return;   // OnApplicationQuit 里再调 Application.Quit 时不重入
