@@ -78,7 +78,7 @@ namespace GameServerStandIn
                 bool diff = m.BtType == EnumBattleType.diff_chapter;
                 string key = (diff ? "d" : "n") + m.ChapterId + ":" + m.Level;
                 int stars = c.Player.StageStars.Where(s => IsDiffStage(s.Key) == diff && Csv("StageCfg").Any(st => st[0] == s.Key.ToString() && st[1] == m.ChapterId.ToString())).Sum(s => s.Value);
-                string[] chest = Csv("ChapterBaoXiangRewardsCfg").Where(b => b[1] == m.ChapterId.ToString()).ElementAtOrDefault(m.Level);
+                string[] chest = Csv("ChapterBaoXiangRewardsCfg").Where(b => b[1] == m.ChapterId.ToString()).OrderBy(b => int.Parse(b[2])).ElementAtOrDefault(m.Level);
                 bool ok = chest != null && stars >= int.Parse(chest[2]) && c.Player.ChapterBonus.Add(key);
                 c.Send(new SGetChapterBonus { Data = { IsSuccess = ok, ChapterId = m.ChapterId, Level = m.Level, BtType = m.BtType } });
             });
