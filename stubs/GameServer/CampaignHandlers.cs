@@ -27,9 +27,10 @@ namespace GameServerStandIn
         {
             Seeders.Add(p =>
             {
-                // 已打过第一关（3 星）与第二关（2 星）；战役 1 打到第 1 关；当天出征任务已完成
+                // 第一章已通关（8 星）；战役 1 打到第 1 关；当天出征任务已完成
                 p.StageStars[1] = 3;
                 p.StageStars[2] = 2;
+                p.StageStars[3] = 3;
                 p.Items[9001] = 5;
                 p.Dungeons[1] = new P.MsgTBattleStageSave { ID = 1, IndexCur = 1 };
                 foreach (var h in p.Heroes) p.Dungeons[1].heros[(int)h.HeroId] = new P.MsgTBattleHeroSnapshoot { HeroID = (int)h.HeroId, Blood = 0.5f };
@@ -40,7 +41,7 @@ namespace GameServerStandIn
                     if (!p.Tasks.ContainsKey(group)) p.Tasks[group] = new P.MsgTTaskMgr();
                     p.Tasks[group].Items[id] = new P.MsgTTaskLink { IDLink = id };
                 }
-                SetTaskProgress(p, 1, p.StageStars.Count + 1);
+                SetTaskProgress(p, 1, p.StageStars.Count);
             });
             PackParts.Add((p, pack) =>
             {
