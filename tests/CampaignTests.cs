@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.MsgAlert;
+using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -51,6 +52,67 @@ namespace Tests
                 Assert.Contains("txt_MeiRi \"每日掉落\"", s);
                 Assert.Contains("txt_TiLinergy \"6\"", s);
                 System.IO.File.WriteAllText("/tmp/jc/screen.txt", g.Host.Screen());
+            }
+        }
+    
+        [Fact]
+        public void C2_SweepClearedStage()
+        {
+            using (TestGame g = new TestGame())
+            {
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("ZY/btn_Previous");
+                g.Wait(0.2f);
+                g.Click<GuanQiaJieMianPanel>("Bk/GuanKaIcon(Clone)/GuanKa/GuanQiaiIcon/HeadIcon");
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_ShaoDang");
+                Assert.True(g.RunUntil(() => g.Shows<SaoDangPanel>()), "SaoDangPanel\n" + g.Host.Screen());
+                Assert.Contains("txt_CiShu \"5\"", g.Host.Screen());   // 5 张扫荡符
+                g.Click<SaoDangPanel>("MidUp/btn_Add");
+                Assert.Contains("扫荡符只够扫荡5次", g.Host.Screen());
+                g.Click<AlertBox>("m_alert/m_bg");
+                g.Click<SaoDangPanel>("MidUp/btn_minus");
+                Assert.Contains("txt_NeLiangXH \"消耗能量： 24\"", g.Host.Screen());
+                g.Click<SaoDangPanel>("btn_QueDing");
+                Assert.True(g.RunUntil(() => g.Shows<SaoDangResultPanel>()), "SaoDangResultPanel\n" + g.Host.Screen());
+                g.Wait(0.2f);
+                string s = g.Host.Screen();
+                Assert.Contains("txt_TelvarelYanZhi \"24\"", s);   // 4 次 × 6 经验
+                Assert.Contains("Icon [dna_1]", s);                  // 第一关的掉落
+                Assert.Equal(1, g.Server.Players.Values.Single().Items[9001]);
+            }
+        }
+
+        [Fact]
+        public void C3_ClaimChapterStarChest()
+        {
+            using (TestGame g = new TestGame())
+            {
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("ZY/btn_Previous");
+                g.Wait(0.2f);
+                g.Click<GuanQiaJieMianPanel>("Left/LowLeft/BuJiXiang/ChuJiBXIcon");
+                Assert.True(g.RunUntil(() => g.Shows<BaoXiangAwardPanel>()), "BaoXiangAwardPanel\n" + g.Host.Screen());
+                Assert.Contains("txt_ShuLiang \"500\"", g.Host.Screen());   // 3 星宝箱
+                g.Click<BaoXiangAwardPanel>("btn_LingQu");
+                Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
+                Assert.Contains("Num \"500\"", g.Host.Screen());
+                Assert.True(ChapterMgr.Instance.GetChapter(1, false).Rewards[0]);
+                Assert.False(ChapterMgr.Instance.GetChapter(1, false).Rewards[2]);
+            }
+        }
+
+        [Fact]
+        public void C4_StarRanking()
+        {
+            using (TestGame g = new TestGame())
+            {
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Left/XingJiBang/btn_PuTongBang");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("txt_XXShuLiang \"8\"")), "StarRankPanel\n" + g.Host.Screen());
+                Assert.Contains("txt_playerName \"" + RoleMgr.Instance.RoleName + "\"", g.Host.Screen());
+                g.Click<StarRankPanel>("Above/btn_PMJiangLi");   // 排名奖励表
+                Assert.True(g.RunUntil(() => g.Shows<StarRankHelpPanel>()), "StarRankHelpPanel\n" + g.Host.Screen());
+                Assert.Contains("第1至10名可领奖励", g.Host.Screen());
             }
         }
     }

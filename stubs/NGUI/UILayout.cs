@@ -39,6 +39,7 @@ public class UIGrid : MonoBehaviour
     public Transform GetChild(int index)
     {
         List<Transform> list = GetChildList();
+        if (index >= list.Count && index == transform.childCount) return transform.Find(index.ToString()); // 占位预制体：如 Transform.GetChild 补出空子物体
         return (index < list.Count) ? list[index] : null;
     }
 
