@@ -2,7 +2,9 @@
 using System.Collections;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
+using Assets.Scripts.Dungeon;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
@@ -113,6 +115,28 @@ namespace Tests
                 g.Click<StarRankPanel>("Above/btn_PMJiangLi");   // 排名奖励表
                 Assert.True(g.RunUntil(() => g.Shows<StarRankHelpPanel>()), "StarRankHelpPanel\n" + g.Host.Screen());
                 Assert.Contains("第1至10名可领奖励", g.Host.Screen());
+            }
+        }
+    
+        [Fact]
+        public void C5_DungeonListFightAndReset()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TouchBuilding(g, "zhucheng_zy");
+                Assert.True(g.RunUntil(() => g.Shows<UIBeginWar>() && DungeonMgr.Instance.Items.Count > 0), "UIBeginWar\n" + g.Host.Screen());
+                g.Wait(0.2f);
+                Assert.Contains("txt_GuanKaMing \"平定黄巾\"", g.Host.Screen());
+                Assert.Contains("txt_GuanShu \"2/3\"", g.Host.Screen());   // 打到第 2 关
+                g.Click<UIBeginWar>("GuanKaIcon/Note1/0/bnt_Jian");           // 重置进度
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "MessageBoxShort\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => DungeonMgr.Instance.Items.Count == 0), "reset");
+                Assert.Empty(g.Server.Players.Values.Single().Dungeons);
+                g.Click<UIBeginWar>("Right/Bottom Right/bnt_ChuZheng");       // 打下一关：布阵
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhenJieMianPanel\n" + g.Host.Screen());
+                System.IO.File.WriteAllText("/tmp/jc/screen.txt", g.Host.Screen());
             }
         }
     }
