@@ -5,8 +5,11 @@ using System.Reflection;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Dungeon;
+using Assets.Scripts.Login;
+using Assets.Scripts.Mission;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
+using Assets.Scripts.Server;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -32,6 +35,12 @@ namespace Tests
             g.Wait(0.5f);
         }
 
+        /// <summary> 界面预制体（占位）：代码按序号取的子物体在这里先按预制体的样子放好 </summary>
+        static Transform Prefab(string view)
+        {
+            return ((GameObject)Resources.Load(ViewManager.VIEW_PREFAB_PATH + "/" + view, typeof(GameObject))).transform;
+        }
+
         [Fact]
         public void C1_CampaignMap()
         {
@@ -53,7 +62,6 @@ namespace Tests
                 Assert.Contains("txt_ZhanLveQianYan \"黄巾前哨\"", s);
                 Assert.Contains("txt_MeiRi \"每日掉落\"", s);
                 Assert.Contains("txt_TiLinergy \"6\"", s);
-                System.IO.File.WriteAllText("/tmp/jc/screen.txt", g.Host.Screen());
             }
         }
     
@@ -136,7 +144,43 @@ namespace Tests
                 Assert.Empty(g.Server.Players.Values.Single().Dungeons);
                 g.Click<UIBeginWar>("Right/Bottom Right/bnt_ChuZheng");       // 打下一关：布阵
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhenJieMianPanel\n" + g.Host.Screen());
-                System.IO.File.WriteAllText("/tmp/jc/screen.txt", g.Host.Screen());
+            }
+        }
+    
+        [Fact]
+        public void C6_TasksClaimAndGoto()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 任务 10 级开放：本机已存的账号是个 10 级角色
+                PlayerPrefs.SetString("KxrAccount", "zhugeliang");
+                PlayerPrefs.SetString("KxrPwd", "1");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhugeliang", "1");
+                p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 10;
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
+                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
+                g.QuickEnter();
+                // 任务界面预制体的页签（代码逐个取 Marginbutton 的子物体，按名字首位数字对应页签）
+                foreach (string tab in new[] { "0", "1ckb_Day", "2ckb_Week", "3ckb_Achievement" })
+                    Prefab("UIMissionMainPanel").Find("Obj/Marginbutton/" + tab);
+                foreach (string list in new[] { "UIMissionDayPanel", "UIMissionWeekPanel" })
+                    Prefab(list).Find("scrollGrid_ScrollView/grid_Grid/0/RewardsList/0");   // 列表的第一个任务条与其奖励格
+                g.Click<MainUIPanel>("UITitlePanel/QB/btn_XiaLa");   // 下拉菜单
+                g.Wait(0.5f);
+                g.Click<MainUIPanel>("UITitlePanel/QB/Border/btn_RW");
+                Assert.True(g.RunUntil(() => g.Shows<UIMissionDayPanel>()), "UIMissionDayPanel\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Contains("txt_Title \"日常出征\"", g.Host.Screen());
+                g.Click<UIMissionDayPanel>("scrollGrid_ScrollView/grid_Grid/1/bnt_Get");   // 领奖
+                Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
+                Assert.Contains("Num \"200\"", g.Host.Screen());
+                Assert.Equal(2, TaskMgr.Instance.Items[0].Items[1].eState);   // 已领取
+                Assert.DoesNotContain("日常出征", g.Host.Screen());
+                g.Click<UIMissionMainPanel>("Obj/Marginbutton/2ckb_Week");   // 每周任务：前往出征
+                Assert.True(g.RunUntil(() => g.Shows<UIMissionWeekPanel>()), "UIMissionWeekPanel\n" + g.Host.Screen());
+                g.Click<UIMissionWeekPanel>("scrollGrid_ScrollView/grid_Grid/11/bnt_Goto");
+                Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
             }
         }
     }

@@ -644,6 +644,7 @@ namespace Assets.Scripts.UI
         void OnClickMenu(GameObject go)
         {
             _mIsPopDown = !_mIsPopDown;
+            ShowPopdownMenu();
             ShowTiShi();
 
         }
