@@ -89,6 +89,7 @@ namespace Tests
                 Assert.Contains("txt_TelvarelYanZhi \"24\"", s);   // 4 次 × 6 经验
                 Assert.Contains("Icon [dna_1]", s);                  // 第一关的掉落
                 Assert.Equal(1, g.Server.Players.Values.Single().Items[9001]);
+                Assert.Equal(60 - 24, RoleMgr.Instance.JunLing);
             }
         }
 

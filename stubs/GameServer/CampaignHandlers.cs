@@ -60,6 +60,7 @@ namespace GameServerStandIn
                 {
                     c.Player[RolePropertysType.JunLing] -= cost;
                     c.Player.Items[9001] = tickets - m.Count;
+                    c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = c.Player[RolePropertysType.JunLing] } } } });
                     for (int i = 0; i < m.Count; i++)
                     {
                         P.SBtResult bt = new P.SBtResult { Type = m.BattleType, IsWin = true, Rate = c.Player.StageStars[m.StageId], RoleExp = int.Parse(stage[3]),
