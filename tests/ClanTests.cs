@@ -11,11 +11,10 @@ namespace Tests
 {
     public class ClanTests
     {
-        /// <summary> 主界面点 联盟 建筑（建筑的点击由射线触发，这里调它登记的处理） </summary>
+        /// <summary> 主城点 联盟 建筑（场景里的 3D 物体） </summary>
         static void ClickLeagueBuilding(TestGame g)
         {
-            MainUIPanel main = g.View<MainUIPanel>();
-            main.BuildingBaseInfos["zhucheng_xjlm"](new GameObject("zhucheng_xjlm"));
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xjlm"));
             g.Wait(0.5f);
         }
 
@@ -54,7 +53,7 @@ namespace Tests
                 // 名字已被占用：服务器拒绝，界面给出代码里的提示，不扣钱
                 CreateClan(g, "曹魏");
                 Assert.True(g.Host.Screen().Contains("该联盟名字已经存在") && RoleMgr.Instance.Yuanbao == yuanbao, g.Host.Screen());
-                CreateClan(g, "桃园");
+                SubmitCreate(g, "桃园");
                 Assert.Equal(1, g.Server.Clans.Values.Count(c => c.Name == "曹魏"));
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
                 Assert.Equal("桃园", ClanMgr.Instance.ClanData.Name);
@@ -70,6 +69,11 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>()), "list\n" + g.Host.Screen());
             g.Click<UILeagueMainPanel>("Obj/Taps/Tap_1");
             Assert.True(g.RunUntil(() => g.Shows<UILeagueCreatePanel>()), "create\n" + g.Host.Screen());
+            SubmitCreate(g, name);
+        }
+
+        static void SubmitCreate(TestGame g, string name)
+        {
             Assert.True(g.Host.Type(g.PathIn<UILeagueCreatePanel>("txt_Input"), name));
             g.Click<UILeagueCreatePanel>("btn_Create");
             Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
