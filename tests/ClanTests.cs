@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G2_MyClanDonateRefusedWhenShortThenTechLogStation()
+        public void G2_MyClanDonateTechLogNoticeStation_DonateRefusedWhenShort()
         {
             using (TestGame g = new TestGame())
             {
@@ -161,6 +161,17 @@ namespace Tests
                 g.Click<UILeagueMyPanel>("btn_LMLog");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueLogPanel>() && g.Host.Screen().Contains("创建了联盟")), "log\n" + g.Host.Screen());
                 g.Click<UILeagueLogPanel>("btn_Close");
+                // 管理：改公告
+                g.Click<UILeagueMyPanel>("btn_LeagueManage");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInMainPanel>()), "manage\n" + g.Host.Screen());
+                g.Click<UILeagueInMainPanel>("Taps/Tap_1");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInNoticePanel>()), "notice\n" + g.Host.Screen());
+                Assert.True(g.Host.Type(g.PathIn<UILeagueInNoticePanel>("txt_Input"), "周六集合"));
+                g.Click<UILeagueInNoticePanel>("btn_Save");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("修改成功")), "saved\n" + g.Host.Screen());
+                Assert.Equal("周六集合", g.Server.Clans[id].StrNotice);
+                g.Click<UILeagueInMainPanel>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "back\n" + g.Host.Screen());
                 // 派遣武将
                 g.Click<UILeagueMyPanel>("btn_Camp");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueHeroRentPanel>()), "station\n" + g.Host.Screen());
