@@ -19,11 +19,10 @@ namespace Tests
     public class CampaignTests
     {
         /// <summary> 点主城里的建筑（场景里的 3D 物体，没有 UI 路径）：做射线命中后 MainUIPanel 做的事 </summary>
+        /// <summary> 手指点主城的建筑（场景里的 3D 碰撞体） </summary>
         static void TouchBuilding(TestGame g, string name)
         {
-            MainUIPanel main = g.View<MainUIPanel>();
-            object info = ((IDictionary)typeof(MainUIPanel).GetField("_buildingInfos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main))[name];
-            main.StartCoroutine((IEnumerator)typeof(MainUIPanel).GetMethod("CoroutineClickEffect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new[] { info }));
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/" + name), name);
         }
 
         /// <summary> 主城点出征：关卡界面（当前章） </summary>
