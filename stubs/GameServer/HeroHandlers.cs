@@ -1,0 +1,154 @@
+// Stand-in game server, job D (heroes, formation, items): level up, advance, summon from DNA, decompose, formation,
+// servants, troop level-up, tavern data. Replies are built from the request and the player's state.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.NetMsg.Hero;
+using Assets.Scripts.NetMsg.Formation;
+using Assets.Scripts.NetMsg.Servant;
+using Assets.Scripts.NetMsg.Backpack;
+using P = GameServer.Proto.Protocol;
+using EnumServantType = GameServer.Proto.Cfg.Servant.EnumServantType;
+using SGoodSynthetic = Assets.Scripts.NetMsg.Equipment.SGoodSynthetic;
+using CGoodSynthetic = Assets.Scripts.NetMsg.Equipment.CGoodSynthetic;
+using CDrunkeryData = Assets.Scripts.NetMsg.drunkery.CDrunkeryData;
+using SDrunkeryData = Assets.Scripts.NetMsg.drunkery.SDrunkeryData;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        /// <summary> 表中的行（跳过 '#' 表头），按第一列的 id </summary>
+        static Dictionary<int, string[]> Csv(string name)
+        {
+            return File.ReadAllLines(Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + name + ".CSV"))
+                .Where(l => l.Length > 0 && l[0] != '#').Select(l => l.Split(',')).ToDictionary(c => int.Parse(c[0]));
+        }
+
+        void RegisterHero()
+        {
+            Seeders.Add(p =>
+            {
+                p.NextHeroId = p.Role.Id * 100 + 1;
+                p.AddHero(1031);
+                p.AddHero(1041).Level = 5;
+                p.Items[3003] = 12;
+                p.Items[9000] = 20;
+            });
+            PackParts.Add((p, pack) => pack.DrunkeryData = Drunkery(p));
+
+            On(new CCardShengJi(), (c, m) =>
+            {
+                P.Hero h = c.Player.Hero(m.Id);
+                if (h != null) h.Level += m.Lv;
+                c.Send(new SCardShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.Level : 0 } });
+            });
+            On(new CCardShengPin(), (c, m) =>
+            {
+                P.Hero h = c.Player.Hero(m.Id);
+                Dictionary<int, string[]> heroes = Csv("HeroCfg");
+                string[] cur = h != null ? heroes[h.TypeId] : null;
+                string[] next = cur == null ? null : heroes.Values.FirstOrDefault(r => r[3] == cur[3] && int.Parse(r[4]) == int.Parse(cur[4]) + 1);
+                int dna;
+                c.Player.Items.TryGetValue(m.DNAId, out dna);
+                bool ok = next != null && dna >= m.DNACost;
+                if (ok)
+                {
+                    h.TypeId = int.Parse(next[0]);
+                    GoodCount(c, m.DNAId, dna - m.DNACost);
+                    c.Send(new SUpdateRoleCards { Data = { Heroes = new List<P.Hero> { h } } });
+                }
+                c.Send(new SCardShengPin { Data = { IsSuccess = ok, Id = m.Id } });
+            });
+            On(new CCardFenJie(), (c, m) =>
+            {
+                List<long> ids = m.Ids.Where(id => c.Player.Hero(id) != null && !c.Player.Formation.Troops.Any(t => t.HeroId == id)).ToList();
+                c.Player.Heroes.RemoveAll(h => ids.Contains(h.HeroId));
+                c.Send(new SCardFenJie { Data = { IsSuccess = ids.Count > 0, Ids = ids } });
+            });
+            On(new CGoodSynthetic(), (c, m) =>
+            {
+                string[] good;
+                int have, made = 0;
+                c.Player.Items.TryGetValue(m.GoodID, out have);
+                if (Csv("GoodsCfg").TryGetValue(m.GoodID, out good) && good[10] == "1")
+                {
+                    string[] s = good[11].Split('|');
+                    int need = int.Parse(s[2]);
+                    for (int i = 0; i < m.Count && have >= need; i++, have -= need, made++)
+                        c.Send(new SAddHero { Data = { Hero = c.Player.AddHero(int.Parse(s[1])) } });
+                    if (made > 0) GoodCount(c, m.GoodID, have);
+                }
+                c.Send(new SGoodSynthetic { Data = { GoodID = made > 0 ? m.GoodID : 0 } });
+            });
+            On(new CSetHero(), OnSetHero);
+            On(new CGetOnServant(), (c, m) =>
+            {
+                P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == m.MasterId);
+                bool ok = t != null && c.Player.Hero(m.ServantId) != null;
+                if (ok) t.Servants[m.ServantType] = m.ServantId;
+                c.Send(new SGetOnServant { Data = { IsSuccess = ok, MasterId = m.MasterId, ServantId = m.ServantId, ServantType = m.ServantType, ErrorInfo = ok ? "" : "主将不在阵上" } });
+            });
+            On(new CReplaceServant(), (c, m) =>
+            {
+                P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == m.MasterId);
+                long old = 0;
+                if (t != null && t.Servants.TryGetValue(m.ServantType, out old)) t.Servants[m.ServantType] = m.ServantId;
+                c.Send(new SReplaceServant { Data = { MasterId = old != 0 ? m.MasterId : 0, NewServantId = m.ServantId, OldServantId = old, ServantType = m.ServantType } });
+            });
+            On(new CGetOffServant(), (c, m) =>
+            {
+                P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == m.MasterId);
+                bool ok = t != null && t.Servants.Remove(m.ServantType);
+                c.Send(new SGetOffServant { Data = { IsSuccess = ok, MasterId = m.MasterId, ServantType = m.ServantType } });
+            });
+            On(new CBuDuiShengJi(), (c, m) =>
+            {
+                P.Hero h = c.Player.Hero(m.Id);
+                if (h != null) h.ArmyLevel += m.Lv;
+                c.Send(new SBuDuiShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
+            });
+            On(new CDrunkeryData(), (c, m) => c.Send(new SDrunkeryData { Data = Drunkery(c.Player) }));
+        }
+
+        static P.Drunkery.SDrunkeryData Drunkery(Player p)
+        {
+            return new P.Drunkery.SDrunkeryData
+            {
+                IsSuccess = true, SingleChuJiDailyFreeTimes = p.ChuJiFreeTimes, MaxSingleChuJiDailyFreeTimes = p.ChuJiMaxFreeTimes,
+                GaoJiZheYueFreeTime = p.GaoJiFreeTime, ChuJiSinglePickLoopTimesPerTen = p.ChuJiLoop, GaoJiSinglePickLoopTimesPerTen = p.GaoJiLoop
+            };
+        }
+
+        static void GoodCount(Client c, int id, int count)
+        {
+            if (count > 0) c.Player.Items[id] = count;
+            else c.Player.Items.Remove(id);
+            c.Send(new SUpdateGoodCount { Data = { GoodID = id, Count = count } });
+        }
+
+        /// <summary> 上阵（替换该位置的武将）/ 下阵（HeroId = 0） </summary>
+        void OnSetHero(Client c, P.CSetHero m)
+        {
+            Player p = c.Player;
+            P.Troop old = p.TroopAt(m.PositionId);
+            P.Hero h = p.Hero(m.HeroId);
+            if (h == null)
+            {
+                if (old == null) return;
+                p.Formation.Troops.Remove(old);
+                c.Send(new SSetHero { Data = { HeroId = old.HeroId, OriginalHeroId = old.HeroId, PositionId = m.PositionId, PositionBuZhen = old.PositionBuZhen, bFirst = true } });
+                return;
+            }
+            p.Formation.Troops.RemoveAll(t => t.HeroId == h.HeroId);
+            if (old != null) p.Formation.Troops.Remove(old);
+            P.Troop troop = new P.Troop
+            {
+                HeroId = h.HeroId, CfgId = h.TypeId, Level = h.Level, PositionId = m.PositionId, Skills = new List<int>(), ItemIds = new List<long>(),
+                PositionBuZhen = old != null ? old.PositionBuZhen : m.PositionId, Servants = old != null ? old.Servants : new Dictionary<EnumServantType, long>(), IsMain = old == null || old.IsMain
+            };
+            p.Formation.Troops.Add(troop);
+            c.Send(new SSetHero { Data = { HeroId = h.HeroId, OriginalHeroId = old != null ? old.HeroId : 0, NewTroop = troop, PositionId = m.PositionId, PositionBuZhen = troop.PositionBuZhen, bFirst = true } });
+        }
+    }
+}

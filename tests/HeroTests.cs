@@ -1,0 +1,50 @@
+// Jobs D1-D8 (JOBS.md): heroes, formation, items, each from the start through the screens, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.Card;
+using Assets.Scripts.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class HeroTests
+    {
+        const string Menu = "UITitlePanel/QB/";
+
+        /// <summary> 点在界面里名字标签为 name 的格子上（格子是复制出的同名物体，按显示的名字找） </summary>
+        static void ClickCell<TView>(TestGame g, string name) where TView : View
+        {
+            UILabel l = g.View<TView>().GetComponentsInChildren<UILabel>().First(x => x.text == name && x.gameObject.activeInHierarchy);
+            Assert.True(UICamera.Click(l.transform.parent.gameObject), "click " + name);
+            g.Wait(0.1f);
+        }
+
+        [Fact]
+        public void D1_D2_BrowseHeroesOpenInfoAndLevelUp()
+        {
+            using (TestGame g = new TestGame())
+            {
+                UnityEngine.Host.LogToConsole = true; g.Server.Verbose = true;
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel\n" + g.Host.Screen());
+                string screen = g.Host.Screen();
+                foreach (string s in new[] { "上阵", "待机", "关羽", "诸葛亮", "赵云", "黄忠" }) Assert.Contains("\"" + s + "\"", screen);
+
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel\n" + g.Host.Screen());
+                Assert.Equal("关羽", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
+
+                g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
+                Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel\n" + g.Host.Screen());
+                g.Click<HeroQiangHuaPanel>("ShengJi/ShengJiBtn");
+                long id = p.Heroes[0].HeroId;
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).Level == 2), "level up\n" + g.Host.Screen());
+                Assert.Equal(2, p.Hero(id).Level);
+                Assert.Contains("Lv:2", g.Host.Screen());
+            }
+        }
+    }
+}
