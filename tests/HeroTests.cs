@@ -7,9 +7,14 @@ using Xunit;
 
 namespace Tests
 {
-    public class HeroTests
+    public class HeroTests : System.IDisposable
     {
         const string Menu = "UITitlePanel/QB/";
+
+        // 服务器在另一线程作答：帧按真实时间跑，等回复的时限才不会在回复到达前用完
+        public HeroTests() { UnityEngine.Host.Realtime = true; }
+
+        public void Dispose() { UnityEngine.Host.Realtime = false; }
 
         /// <summary> 点在界面里名字标签为 name 的格子上（格子是复制出的同名物体，按显示的名字找） </summary>
         static void ClickCell<TView>(TestGame g, string name) where TView : View
@@ -24,7 +29,6 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                UnityEngine.Host.LogToConsole = true; g.Server.Verbose = true;
                 g.QuickEnter();
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");

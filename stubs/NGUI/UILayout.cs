@@ -39,7 +39,8 @@ public class UIGrid : MonoBehaviour
     public Transform GetChild(int index)
     {
         List<Transform> list = GetChildList();
-        return (index < list.Count) ? list[index] : null;
+        // 占位 prefab 的空网格：按名字查找时才生成其模板子物体（真实对象上 Find 找不到则为 null）
+        return (index < list.Count) ? list[index] : (transform.childCount == 0 ? transform.Find(index.ToString()) : null);
     }
 
     public void AddChild(Transform trans)
