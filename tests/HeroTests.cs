@@ -1,6 +1,8 @@
 // Jobs D1-D8 (JOBS.md): heroes, formation, items, each from the start through the screens, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
+using GameServer.Proto.Commom;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -19,8 +21,9 @@ namespace Tests
         /// <summary> 点在界面里名字标签为 name 的格子上（格子是复制出的同名物体，按显示的名字找） </summary>
         static void ClickCell<TView>(TestGame g, string name) where TView : View
         {
-            UILabel l = g.View<TView>().GetComponentsInChildren<UILabel>().First(x => x.text == name && x.gameObject.activeInHierarchy);
-            Assert.True(UICamera.Click(l.transform.parent.gameObject), "click " + name);
+            Transform t = g.View<TView>().GetComponentsInChildren<UILabel>().First(x => x.text == name && x.gameObject.activeInHierarchy).transform;
+            while (!t.gameObject.GetComponents<UIEventListener>().Any(e => e.onClick != null)) t = t.parent;
+            Assert.True(UICamera.Click(t.gameObject), "click " + name);
             g.Wait(0.1f);
         }
 
@@ -48,6 +51,36 @@ namespace Tests
                 Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).Level == 2), "level up\n" + g.Host.Screen());
                 Assert.Equal(2, p.Hero(id).Level);
                 Assert.Contains("Lv:2", g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void D3_FormationSwapAndTakeOut()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "first hero selected");
+                // 1 号位的关羽换成赵云
+                g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2\n" + g.Host.Screen());
+                ClickCell<HeroExchangePanel2>(g, "赵云");
+                long zhaoYun = p.Heroes.First(h => h.TypeId == 1031).HeroId;
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == zhaoYun), "swap " + string.Join(",", FormationMgr.Instance.FormationTroopDic) + " server " + string.Join(",", p.Formation.Troops.Select(t => t.PositionId + ":" + t.HeroId)));
+                Assert.Equal(zhaoYun, p.TroopAt(1).HeroId);
+                Assert.Equal(EnumHeroStatus.Dapeizhan, HeroMgr.Instance.GetHero(zhaoYun).Status);
+                Assert.Equal(EnumHeroStatus.Xiazhen, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Status);
+                // 再下阵
+                g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2 again");
+                Assert.True(UICamera.Click(g.Host.Find(g.PathIn<HeroExchangePanel2>("ScrollView/subd_HeroList/XiaZheng"))), "XiaZheng");
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
+                Assert.Null(p.TroopAt(1));
+                Assert.Single(FormationMgr.Instance.Formation.Troops);
             }
         }
     }

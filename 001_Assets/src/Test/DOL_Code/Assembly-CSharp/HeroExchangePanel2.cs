@@ -587,8 +587,8 @@ public class HeroExchangePanel2 : View
         {
             DestroyImmediate(oneHero.gameObject);
         }
-        int i = 0;
-        while ((oneHero = mGoHeroGrid.transform.Find(i.ToString())) != null)
+        int i = 0, n = mGoHeroGrid.transform.childCount; // 只查已有的子物体数以内的名字
+        while (i < n && (oneHero = mGoHeroGrid.transform.Find(i.ToString())) != null)
         {
             DestroyImmediate(oneHero.gameObject);
             i++;

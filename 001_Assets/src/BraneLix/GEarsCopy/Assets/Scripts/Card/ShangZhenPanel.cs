@@ -496,6 +496,9 @@ namespace Assets.Scripts.Card
             };
             UIEventListener.Get(_mShengJiObj).onClick += OnClick_ShengJi;
             UIEventListener.Get(_mJinJieObj).onClick += OnClick_JinJie;
+            UIEventListener.Get(_mCurTrans.Find("HeroRightPanel/FuJiang").gameObject).onClick += go => OnClick_FuJiang();
+            UIEventListener.Get(_mCurTrans.Find("HeroRightPanel/ArmyUp").gameObject).onClick += OnArmyUp;
+            UIEventListener.Get(_mCurTrans.Find("HeroRightPanel/ArmyExpand").gameObject).onClick += OnArmyExpand;
 
             var buttonEvents = new List<EventDelegate>();
             buttonEvents.Add(new EventDelegate(OnClick_HeroExchange));
