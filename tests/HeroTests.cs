@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
+using Assets.Scripts.Login;
 using GameServer.Proto.Commom;
 using Assets.Scripts.UI;
 using UnityEngine;
@@ -81,6 +82,32 @@ namespace Tests
                 Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
                 Assert.Null(p.TroopAt(1));
                 Assert.Single(FormationMgr.Instance.Formation.Troops);
+            }
+        }
+
+        [Fact]
+        public void D2_LevelUpRefusedWhenCrystalShort()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
+                p[RolePropertysType.LiangShi] = 50;   // 1→2 级要 100 水晶
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
+                g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
+                Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel");
+                g.Click<HeroQiangHuaPanel>("ShengJi/ShengJiBtn");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("水晶不足")), "crystal short\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(1, p.Heroes[0].Level);
+                Assert.Equal(1, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level);
             }
         }
     }
