@@ -1,0 +1,114 @@
+// Jobs D1-D8 (JOBS.md): heroes, formation, items, each from the start through the screens, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.Card;
+using Assets.Scripts.Login;
+using GameServer.Proto.Commom;
+using Assets.Scripts.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class HeroTests : System.IDisposable
+    {
+        const string Menu = "UITitlePanel/QB/";
+
+        // 服务器在另一线程作答：帧按真实时间跑，等回复的时限才不会在回复到达前用完
+        public HeroTests() { UnityEngine.Host.Realtime = true; }
+
+        public void Dispose() { UnityEngine.Host.Realtime = false; }
+
+        /// <summary> 点在界面里名字标签为 name 的格子上（格子是复制出的同名物体，按显示的名字找） </summary>
+        static void ClickCell<TView>(TestGame g, string name) where TView : View
+        {
+            Transform t = g.View<TView>().GetComponentsInChildren<UILabel>().First(x => x.text == name && x.gameObject.activeInHierarchy).transform;
+            while (!t.gameObject.GetComponents<UIEventListener>().Any(e => e.onClick != null)) t = t.parent;
+            Assert.True(UICamera.Click(t.gameObject), "click " + name);
+            g.Wait(0.1f);
+        }
+
+        [Fact]
+        public void D1_D2_BrowseHeroesOpenInfoAndLevelUp()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel\n" + g.Host.Screen());
+                string screen = g.Host.Screen();
+                foreach (string s in new[] { "上阵", "待机", "关羽", "诸葛亮", "赵云", "黄忠" }) Assert.Contains("\"" + s + "\"", screen);
+
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel\n" + g.Host.Screen());
+                Assert.Equal("关羽", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
+
+                g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
+                Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel\n" + g.Host.Screen());
+                g.Click<HeroQiangHuaPanel>("ShengJi/ShengJiBtn");
+                long id = p.Heroes[0].HeroId;
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).Level == 2), "level up\n" + g.Host.Screen());
+                Assert.Equal(2, p.Hero(id).Level);
+                Assert.Contains("Lv:2", g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void D3_FormationSwapAndTakeOut()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "first hero selected");
+                // 1 号位的关羽换成赵云
+                g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2\n" + g.Host.Screen());
+                ClickCell<HeroExchangePanel2>(g, "赵云");
+                long zhaoYun = p.Heroes.First(h => h.TypeId == 1031).HeroId;
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == zhaoYun), "swap " + string.Join(",", FormationMgr.Instance.FormationTroopDic) + " server " + string.Join(",", p.Formation.Troops.Select(t => t.PositionId + ":" + t.HeroId)));
+                Assert.Equal(zhaoYun, p.TroopAt(1).HeroId);
+                Assert.Equal(EnumHeroStatus.Dapeizhan, HeroMgr.Instance.GetHero(zhaoYun).Status);
+                Assert.Equal(EnumHeroStatus.Xiazhen, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Status);
+                // 再下阵
+                g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2 again");
+                Assert.True(UICamera.Click(g.Host.Find(g.PathIn<HeroExchangePanel2>("ScrollView/subd_HeroList/XiaZheng"))), "XiaZheng");
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
+                Assert.Null(p.TroopAt(1));
+                Assert.Single(FormationMgr.Instance.Formation.Troops);
+            }
+        }
+
+        [Fact]
+        public void D2_LevelUpRefusedWhenCrystalShort()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
+                p[RolePropertysType.LiangShi] = 50;   // 1→2 级要 100 水晶
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
+                g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
+                Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel");
+                g.Click<HeroQiangHuaPanel>("ShengJi/ShengJiBtn");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("水晶不足")), "crystal short\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(1, p.Heroes[0].Level);
+                Assert.Equal(1, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level);
+            }
+        }
+    }
+}
