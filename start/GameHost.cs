@@ -22,7 +22,7 @@ namespace Start
 
         public void Start()
         {
-            new GameObject("Main Camera").AddComponent<Camera>();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             UIRootGo = new GameObject("UI Root");
             UIRootGo.AddComponent<UIRoot>();
             GameObject cam = new GameObject("Camera");
@@ -54,6 +54,21 @@ namespace Start
             bool ok = UICamera.Click(go);
             Host.RunFor(Host.Step);
             return ok;
+        }
+
+        /// <summary> 点场景里的物体（如 scenes/scene/ObjColliders/zhucheng_jjc）：一帧的按下与抬起，射线命中它 </summary>
+        public bool Tap(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null) { Out.WriteLine("no object " + path); return false; }
+            Physics.tapped = go.GetComponent<Collider>() ?? go.AddComponent<BoxCollider>();
+            Input.mouseButtonsDown.Add(0);
+            Input.mouseButtonsUp.Add(0);
+            Host.RunFor(Host.Step);
+            Physics.tapped = null;
+            Input.mouseButtonsDown.Clear();
+            Input.mouseButtonsUp.Clear();
+            return true;
         }
 
         public bool Type(string path, string text)
@@ -106,11 +121,12 @@ namespace Start
             switch (p[0])
             {
                 case "click": if (p.Length > 1) Click(line.Substring(6).Trim()); break;
+                case "tap": if (p.Length > 1) Tap(line.Substring(4).Trim()); break;
                 case "type": if (p.Length > 2) Type(p[1], p[2]); break;
                 case "wait": Frames(p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
                 case "screen": Out.Write(Screen()); break;
                 case "quit": Quit(); return false;
-                default: Out.WriteLine("commands: click <path>, type <path> <text>, wait <seconds>, screen, quit"); break;
+                default: Out.WriteLine("commands: click <path>, tap <scene path>, type <path> <text>, wait <seconds>, screen, quit"); break;
             }
             return !Host.QuitRequested;
         }

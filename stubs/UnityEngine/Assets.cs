@@ -279,8 +279,10 @@ namespace UnityEngine
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
         public static bool GetMouseButton(int b) { return mouseButtons.Contains(b); }
-        public static bool GetMouseButtonDown(int b) { return false; }
-        public static bool GetMouseButtonUp(int b) { return false; }
+        /// <summary> 这一帧按下/抬起的键（GameHost.Tap 设一帧） </summary>
+        public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>(), mouseButtonsUp = new HashSet<int>();
+        public static bool GetMouseButtonDown(int b) { return mouseButtonsDown.Contains(b); }
+        public static bool GetMouseButtonUp(int b) { return mouseButtonsUp.Contains(b); }
         public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return false; }
         public static bool GetKeyUp(KeyCode k) { return false; }
