@@ -23,10 +23,14 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                UnityEngine.Host.LogToConsole = true; g.Server.Verbose = true;
                 g.QuickEnter();
                 TapBuilding<JiYiSuoPanel>(g, "zhucheng_kj");
-                System.IO.File.WriteAllText("/tmp/jobE/e5.txt", g.Host.Screen());
+                Assert.Contains("txt_KeJiDianShuLiang \"x100\"", g.Host.Screen());
+                g.Click<JiYiSuoPanel>("Bg/QB/scrollGrid_KeJi/grid_Keji/item(Clone)/bnt_ShengJi");   // 第一格：攻击
+                Assert.True(g.RunUntil(() => JiYiSuoMgr.Instance.GetJiYiLevel(EnumJiYiType.GONG_JI) == 1), "level\n" + g.Host.Screen());
+                Assert.Equal(100 - 20, RoleMgr.Instance.Hammers);   // JiYiCfg 10101 的 costAmount
+                g.Wait(1f);
+                Assert.Contains("txt_KeJiDianShuLiang \"x80\"", g.Host.Screen());
             }
         }
     }
