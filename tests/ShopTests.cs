@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.JiYiSuo;
 using Assets.Scripts.Role;
+using Assets.Scripts.ShopMunitions;
 using GameServer.Proto.Commom;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,62 @@ namespace Tests
             g.Wait(1f);
             Assert.True(g.Host.Tap("scenes/scene/ObjColliders/" + building), building);
             Assert.True(g.RunUntil(() => g.Shows<T>(), 20f), typeof(T).Name + "\n" + g.Host.Screen());
+        }
+
+        [Fact]
+        public void E1_StoreBuy()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/UpButton/btn_ShangCheng");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "UIShop\n" + g.Host.Screen());
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // ShopCommonCfg 1：道具 9000，10 钻石
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
+                g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买成功")), "bought\n" + g.Host.Screen());
+                Assert.Equal(990, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, g.Server.Players.Values.Single().Items[9000]);
+            }
+        }
+
+        [Fact]
+        public void E2_MunitionsListBuyRefresh()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<UIShopMilitary>(g, "zhucheng_sd");
+                Assert.True(g.RunUntil(() => ShopMunitions.Instance.ShopListGoods.Count() == 4), "list");
+                g.Click<UIShopMilitary>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // 道具 9000，100 水晶
+                Assert.True(g.RunUntil(() => g.Shows<UIShopMilitaryBuyGoods>()), "buy panel\n" + g.Host.Screen());
+                g.Click<UIShopMilitaryBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => !ShopMunitions.Instance.GetSelItem(0).IsExist), "bought");
+                Assert.Equal(20, RoleMgr.Instance.LiangShi);
+                g.Click<UIShopMilitary>("Obj/below/bnt_ShuaXin");   // 第 1 次刷新 10 钻石
+                Assert.True(g.RunUntil(() => ShopMunitions.Instance.costRefreeshCount == 1), "refresh");
+                Assert.Equal(990, RoleMgr.Instance.Yuanbao);
+                Assert.True(ShopMunitions.Instance.ShopListGoods.All(x => x.IsExist));
+                Assert.Contains("txt_ShuL \"20\"", g.Host.Screen());   // 下次刷新的价格
+            }
+        }
+
+        [Fact]
+        public void E3_BuyCrystalAndTopUpNotOpen()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ShuiTelvarel/btn_AddShuiTelvarel");
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyCurrency>()), "UIShopBuyCurrency\n" + g.Host.Screen());
+                g.Click<UIShopBuyCurrency>("QB/btn/btn_sure");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买水晶成功！")), "bought\n" + g.Host.Screen());
+                Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
+                Assert.Equal(999, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, RoleMgr.Instance.BuyCrystalDayCount);
+                g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ZuanShi/btn_AddZuanShi");
+                Assert.Contains("暂不开放充值", g.Host.Screen());
+            }
         }
 
         [Fact]

@@ -5,8 +5,10 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.NetMsg.JiYiSuo;
 using Assets.Scripts.NetMsg.Role;
+using Assets.Scripts.NetMsg.Shop;
 using GameServer.Proto.Commom;
 using P = GameServer.Proto.Protocol;
+using EnumBuyOther = GameServer.Proto.Public.EnumBuyOther;
 
 namespace GameServerStandIn
 {
@@ -24,6 +26,78 @@ namespace GameServerStandIn
                 if (ok) c.Player.TechLevels[type] = lv;
                 c.Send(new SJiYiUpgrade { Data = { ActionResult = ok, JiYiId = m.JiYiId, CurrentLv = c.Player.TechLevels.ContainsKey(type) ? c.Player.TechLevels[type] : 0, JiYiType = type } });
             });
+
+            // E1 普通商店：ShopCommonCfg 行 = id,shopType,goodTypeMain,goodId,currencyType,buyPrice,discount,buyUnit,buyDayLimit
+            On(new CShopCommonBuyGood(), (c, m) =>
+            {
+                string[] row = ShopCsv("ShopCommonCfg").FirstOrDefault(r => r[0] == m.ShopIndex.ToString());
+                int bought;
+                c.Player.ShopBuyLog.TryGetValue(m.ShopIndex, out bought);
+                if (row == null || m.Count <= 0 || (int.Parse(row[8]) > 0 && bought + m.Count > int.Parse(row[8]))) return;
+                if (!ShopPay(c, (RolePropertysType)int.Parse(row[4]), int.Parse(row[5]) * m.Count)) return;
+                c.Player.ShopBuyLog[m.ShopIndex] = bought + m.Count;
+                ShopGive(c, int.Parse(row[2]), int.Parse(row[3]), int.Parse(row[7]) * m.Count);
+                c.Send(new SShopCommonBuyGood { Data = { ShopIndex = m.ShopIndex, BuyLogCount = bought + m.Count } });
+            });
+            // E2 军需商店：货架 = ShopMunitionsGoodCfg 的全部商品；刷新（付费）换一种排列，全部重新上架
+            Seeders.Add(p => p.Munitions = ShopCsv("ShopMunitionsGoodCfg").Select(r => new P.MsgGoodMunitions { IDMunitions = int.Parse(r[0]), IsExist = true, DisCount = 10 }).ToList());
+            On(new CGetShopMunitionList(), (c, m) => ShopSendMunitions(c));
+            On(new CRefreshShopMunition(), (c, m) =>
+            {
+                List<string[]> prizes = ShopCsv("ShopMunitionsPrizeCfg").ToList();
+                if (!ShopPay(c, RolePropertysType.YuanBao, int.Parse(prizes[Math.Min(c.Player.MunitionRefreshCount, prizes.Count - 1)][1]))) return;
+                c.Player.MunitionRefreshCount++;
+                List<P.MsgGoodMunitions> goods = c.Player.Munitions;
+                goods.Add(goods[0]);
+                goods.RemoveAt(0);
+                goods.ForEach(g => g.IsExist = true);
+                ShopSendMunitions(c);
+            });
+            On(new CBuyShopMunitionGood(), (c, m) =>
+            {
+                if (m.Index < 0 || m.Index >= c.Player.Munitions.Count || !c.Player.Munitions[m.Index].IsExist) return;
+                string[] row = ShopCsv("ShopMunitionsGoodCfg").First(r => r[0] == c.Player.Munitions[m.Index].IDMunitions.ToString());
+                if (!ShopPay(c, (RolePropertysType)int.Parse(row[2]), int.Parse(row[3]))) return;
+                string[] item = row[1].Split('*');
+                ShopGive(c, int.Parse(item[0]), int.Parse(item[1]), int.Parse(item[2]));
+                c.Player.Munitions[m.Index].IsExist = false;
+                c.Send(new SBuyShopMunitionGood { Data = { Index = m.Index } });
+            });
+            // E3 钻石买水晶 / 军令：价格 Consts 30003/30005 × 2^今日次数，得 30004/30006，每日上限 30013/30014
+            On(new CBuyOther(), (c, m) =>
+            {
+                bool crystal = m.eType == EnumBuyOther.Gold;
+                EnumResetType reset = crystal ? EnumResetType.ROLE_BUY_CRYSTAL : EnumResetType.ROLE_BUY_ENERGY;
+                int times;
+                c.Player.Role.RoleResets.TryGetValue((int)reset, out times);
+                bool ok = m.eType != EnumBuyOther.SaoDangFu && times < ShopCsvInt("ConstsCfg", crystal ? 30013 : 30014, 1)
+                    && ShopPay(c, RolePropertysType.YuanBao, ShopCsvInt("ConstsCfg", crystal ? 30003 : 30005, 1) << times);
+                if (ok)
+                {
+                    ShopPay(c, crystal ? RolePropertysType.RolePropertysType_HuoBi_2 : RolePropertysType.JunLing, -ShopCsvInt("ConstsCfg", crystal ? 30004 : 30006, 1));
+                    c.Player.Role.RoleResets[(int)reset] = times + 1;
+                    c.Send(new SUpdatePropertyReset { Data = { Data = new List<P.Reset> { new P.Reset { Id = (int)reset, Val = times + 1 } } } });
+                }
+                c.Send(new SBuyOther { Data = { bSuccess = ok, eType = m.eType } });
+            });
+        }
+
+        void ShopSendMunitions(Client c)
+        {
+            c.Send(new SGetShopMunitionList { Data = { CostRefreeshCount = c.Player.MunitionRefreshCount, CostRefreeshTime = DateTime.Now.Ticks,
+                lstGood = c.Player.Munitions, mapBuyLog = new Dictionary<int, int>() } });
+        }
+
+        /// <summary> 发放购买所得：货币加到属性，物品记入背包（EnumRewardType：1 货币，其余按物品 id 记数） </summary>
+        void ShopGive(Client c, int type, int id, int count)
+        {
+            if (type == (int)EnumRewardType.HuoBi) ShopPay(c, (RolePropertysType)id, -count);
+            else
+            {
+                int n;
+                c.Player.Items.TryGetValue(id, out n);
+                c.Player.Items[id] = n + count;
+            }
         }
 
         /// <summary> 扣（amount 为负则加）一种货币并推送 SUpdateRoleProperty；不够则不扣，返回 false </summary>

@@ -1,0 +1,15 @@
+// Stand-in game server: the player state of shops, mine and arena.
+using System.Collections.Generic;
+using GameServer.Proto.Protocol;
+
+namespace GameServerStandIn
+{
+    public partial class Player
+    {
+        /// <summary> 普通商店：ShopCommonCfg id → 今日已购买次数 </summary>
+        public Dictionary<int, int> ShopBuyLog = new Dictionary<int, int>();
+        /// <summary> 军需商店的货架与付费刷新次数 </summary>
+        public List<MsgGoodMunitions> Munitions = new List<MsgGoodMunitions>();
+        public int MunitionRefreshCount;
+    }
+}
