@@ -39,8 +39,8 @@ public class UIGrid : MonoBehaviour
     public Transform GetChild(int index)
     {
         List<Transform> list = GetChildList();
-        // 占位预制件（美术缺失）的空格子：模板子物体按查找补上（正常物体 Find 返回 null）
-        if (index >= list.Count && index >= transform.childCount) return transform.Find(index.ToString());
+        // 占位预制件（美术缺失）的空格子：模板子物体按查找补上，名为 item0（格子里的复制品常以序号命名）；正常物体 Find 返回 null
+        if (index >= list.Count && index >= transform.childCount) return transform.Find("item" + index);
         return (index < list.Count) ? list[index] : null;
     }
 
