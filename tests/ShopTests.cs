@@ -1,6 +1,8 @@
 // Jobs E1-E5 and G1 (JOBS.md): shops, mine, tech and arena, each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.JiYiSuo;
+using Assets.Scripts.JJC;
+using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.ShopMunitions;
 using GameServer.Proto.Commom;
@@ -72,6 +74,24 @@ namespace Tests
                 Assert.Equal(1, RoleMgr.Instance.BuyCrystalDayCount);
                 g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ZuanShi/btn_AddZuanShi");
                 Assert.Contains("暂不开放充值", g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void G1_ArenaOpenAndBuyChance()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("竞技对手1")), "opponents\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 10), "chances");
+                g.Click<TelvarelJiChangPanel>("Obj/ZengJiaTiaoZhanFuHao");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");   // 第 1 次：50 钻石
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 11), "bought\n" + g.Host.Screen());
+                Assert.Equal(950, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, RoleMgr.Instance.JjcChancesPurchaseTimes);
             }
         }
 

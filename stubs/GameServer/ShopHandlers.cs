@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.NetMsg.JiYiSuo;
+using Assets.Scripts.NetMsg.JJc;
+using J = GameServer.Proto.Protocol.JJC;
 using Assets.Scripts.NetMsg.Role;
 using Assets.Scripts.NetMsg.Shop;
 using GameServer.Proto.Commom;
@@ -80,6 +82,50 @@ namespace GameServerStandIn
                 }
                 c.Send(new SBuyOther { Data = { bSuccess = ok, eType = m.eType } });
             });
+        }
+
+        /// <summary> 竞技场里的其他玩家（对手、排行） </summary>
+        public readonly List<J.SOpponent> ArenaPlayers = Enumerable.Range(1, 12).Select(i => new J.SOpponent
+            { Id = 20000 + i, CfgId = i % 2 == 0 ? 1011 : 1021, Points = 1500 - i * 50, Quality = 1 + i % 4, NickName = "竞技对手" + i, Lv = 5 + i }).ToList();
+
+        void RegisterArena()
+        {
+            // G1 竞技场：5 名对手（换一批 = 名单里的下 5 名）、基本信息、战报、购买次数（价格同客户端：50 × 2^(n-1) 钻石）
+            On(new CJjcInfoOpponents(), (c, m) =>
+            {
+                if (m.IsRefresh) c.Player.JjcRefreshes++;
+                c.Send(new SJjcInfoOpponents { Data = { Opponents = Enumerable.Range(0, 5).Select(i => ArenaPlayers[(c.Player.JjcRefreshes * 5 + i) % ArenaPlayers.Count]).ToList() } });
+            });
+            On(new CJjcInfoBase(), (c, m) => c.Send(new SJjcInfoBase { Data = ArenaBase(c.Player) }));
+            On(new CJjcInfoLogs(), (c, m) => c.Send(new SJjcInfoLogs { Data = { BattleLogs = c.Player.JjcLogs } }));
+            On(new CJjcPurchaseChances(), (c, m) =>
+            {
+                int bought;
+                c.Player.Role.RoleResets.TryGetValue((int)EnumResetType.JJC_CHANCES_PURCHASE_TIMES, out bought);
+                bool ok = m.Times == bought + 1 && ShopPay(c, RolePropertysType.YuanBao, 50 << bought);
+                if (ok)
+                {
+                    c.Player.JjcChances++;
+                    c.Player.Role.RoleResets[(int)EnumResetType.JJC_CHANCES_PURCHASE_TIMES] = m.Times;
+                    c.Send(new SUpdatePropertyReset { Data = { Data = new List<P.Reset> { new P.Reset { Id = (int)EnumResetType.JJC_CHANCES_PURCHASE_TIMES, Val = m.Times } } } });
+                    c.Send(new SJjcInfoBase { Data = ArenaBase(c.Player) });
+                }
+                c.Send(new SJjcPurchaseChances { Data = { Result = ok } });
+            });
+            On(new CRanking(), (c, m) =>
+            {
+                List<J.SRankItem> all = ArenaPlayers.Select(o => new J.SRankItem { Id = o.Id, Name = o.NickName, Points = o.Points })
+                    .Concat(new[] { new J.SRankItem { Id = c.Player.Role.Id, Name = c.Player.Role.Name, Points = c.Player[RolePropertysType.JjcPoints] } })
+                    .OrderByDescending(r => r.Points).ToList();
+                for (int i = 0; i < all.Count; i++) all[i].Position = i + 1;
+                c.Send(new SRanking { Data = { Items = all.Skip(m.PageIndex * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
+            });
+        }
+
+        J.SJjcInfoBase ArenaBase(Player p)
+        {
+            int rank = ArenaPlayers.Count(o => o.Points > p[RolePropertysType.JjcPoints]) + 1;
+            return new J.SJjcInfoBase { Chances = p.JjcChances, Points = p[RolePropertysType.JjcPoints], RankIdx = rank };
         }
 
         void ShopSendMunitions(Client c)
