@@ -96,6 +96,27 @@ namespace Tests
         }
 
         [Fact]
+        public void G1_BuyChanceShortOfDiamondsIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Server.SetProperty(g.Server.Players.Values.Single(), RolePropertysType.YuanBao, 30);   // 第 1 次要 50
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == 30), "yuanbao");
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 10), "chances");
+                g.Click<TelvarelJiChangPanel>("Obj/ZengJiaTiaoZhanFuHao");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBox>()), "recharge box\n" + g.Host.Screen());
+                g.Click<MessageBox>("m_main_window/btn_ok");   // 去充值：未开放
+                Assert.Contains("暂不开放充值", g.Host.Screen());
+                Assert.Equal(30, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(10, JjcMgr.Instance.InfoBase.Chances);
+            }
+        }
+
+        [Fact]
         public void E5_TechUpgrade()
         {
             using (TestGame g = new TestGame())

@@ -146,6 +146,12 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary> 设一个玩家的某种货币并推送给他的客户端（测试用：如钻石不够时的拒绝） </summary>
+        public void SetProperty(Player p, RolePropertysType t, int value)
+        {
+            lock (mClients) foreach (Client c in mClients) if (c.Player == p) ShopPay(c, t, p[t] - value);
+        }
+
         /// <summary> 扣（amount 为负则加）一种货币并推送 SUpdateRoleProperty；不够则不扣，返回 false </summary>
         bool ShopPay(Client c, RolePropertysType t, int amount)
         {

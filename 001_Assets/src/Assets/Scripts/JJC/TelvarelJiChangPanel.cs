@@ -450,7 +450,7 @@ namespace Assets.Scripts.JJC
         private IEnumerator ShowMessageBoxCoroutine()
         {
             yield return new WaitForEndOfFrame();
-            ViewManager.GetInstance().GetView<MessageBox>().SetVisible(false);
+            ViewManager.GetInstance().GetView<MessageBox>()?.SetVisible(false);   // 确认框现为 MessageBoxShort（点确定已自行关闭）
             yield return new WaitForEndOfFrame();
             ShowChongZhiYuanBaoMessageBox();
         }
