@@ -1,7 +1,10 @@
 // Jobs E1-E5 and G1 (JOBS.md): shops, mine, tech and arena, each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.JiYiSuo;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.Factory;
 using Assets.Scripts.JJC;
+using Assets.Scripts.KuangChang;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.ShopMunitions;
@@ -74,6 +77,24 @@ namespace Tests
                 Assert.Equal(1, RoleMgr.Instance.BuyCrystalDayCount);
                 g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ZuanShi/btn_AddZuanShi");
                 Assert.Contains("暂不开放充值", g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void E4_MineOpenAndRob()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
+                Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿
+                g.Click<KuangChangPanel>("BtnHeist");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>()), "KuangChangHeist\n" + g.Host.Screen());
+                string robee = g.Server.ArenaPlayers[0].NickName;
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(robee)), "robee\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Heist");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+                Assert.Equal(2, FactoryMgr.Instance.FactoryInfo.DailyFreeRobTimes);
             }
         }
 

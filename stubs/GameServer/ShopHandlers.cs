@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using Assets.Scripts.NetMsg.JiYiSuo;
 using Assets.Scripts.NetMsg.JJc;
+using Assets.Scripts.NetMsg.factory;
+using F = GameServer.Proto.Protocol.Factory;
 using J = GameServer.Proto.Protocol.JJC;
 using Assets.Scripts.NetMsg.Role;
 using Assets.Scripts.NetMsg.Shop;
@@ -119,6 +121,65 @@ namespace GameServerStandIn
                     .OrderByDescending(r => r.Points).ToList();
                 for (int i = 0; i < all.Count; i++) all[i].Position = i + 1;
                 c.Send(new SRanking { Data = { Items = all.Skip(m.PageIndex * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
+            });
+        }
+
+        void RegisterMine()
+        {
+            // E4 矿场：1 号矿 1 级、已产出一小时；仇人 = 竞技场里的第一名其他玩家
+            Seeders.Add(p => p.Mine = new F.SFactoryData
+            {
+                FactoryItems = Enumerable.Range(1, 6).ToDictionary(i => i, i => new F.SFactoryItem { FactoryIndex = i, FactoryType = EnumFactoryType.ShuiTelvarel,
+                    FactoryLevel = i == 1 ? 1 : 0, IsProducing = i == 1, ProduceTime = i == 1 ? 3600 : 0, CurrentOutAmount = i == 1 ? ShopCsvInt("FactoryCfg", 11001, 1) : 0 }),
+                DailyFreeRobTimes = 3, DailyFreeChangeRobeeTimes = 3,
+                RevengerInfos = new List<F.SRevengerInfo> { new F.SRevengerInfo { RevengerId = ArenaPlayers[0].Id, RevengerLevel = ArenaPlayers[0].Lv, RobAmount = 50, RobTime = DateTime.Now.Ticks } },
+            });
+            PackParts.Add((p, pack) => pack.FactoryData = p.Mine);
+            On(new CFactorySync(), (c, m) => c.Send(new SFactorySync { Data = { IsSuceess = true, FactoryData = c.Player.Mine } }));
+            On(new CFactoryHavest(), (c, m) =>
+            {
+                F.SFactoryItem mine;
+                bool ok = c.Player.Mine.FactoryItems.TryGetValue(m.FactoryIndex, out mine) && mine.CurrentOutAmount > 0;
+                int amount = ok ? mine.CurrentOutAmount : 0;
+                if (ok)
+                {
+                    ShopPay(c, RolePropertysType.RolePropertysType_HuoBi_2, -amount);
+                    mine.CurrentOutAmount = 0;
+                    mine.ProduceTime = 0;
+                }
+                c.Send(new SFactoryHavest { Data = { IsSuceess = ok, HarvestAmount = amount, FactoryItem = mine } });
+            });
+            // 升级：FactoryUpgradeId = 下一级的配置 id；价格在 costDic（货币*数量|...）
+            On(new CFactoryUpgrade(), (c, m) =>
+            {
+                F.SFactoryItem mine;
+                string[] row = ShopCsv("FactoryCfg").FirstOrDefault(r => r[0] == m.FactoryUpgradeId.ToString());
+                string cost = row == null ? null : row[5].Split('|').FirstOrDefault(x => x.StartsWith((int)m.CostHuoBiType + "*"));
+                bool ok = c.Player.Mine.FactoryItems.TryGetValue(m.FactoryUpgradeId / 1000 % 10, out mine) && m.FactoryUpgradeId % 1000 == mine.FactoryLevel + 1
+                    && cost != null && ShopPay(c, m.CostHuoBiType, int.Parse(cost.Split('*')[1]));
+                if (ok) { mine.FactoryLevel++; mine.IsProducing = true; }
+                c.Send(new SFactoryUpgrade { Data = { IsSuceess = ok, FactoryItem = mine } });
+            });
+            // 掠夺对象：竞技场里的其他玩家，换一个 = 名单里的下一位
+            On(new CGetFactoryRobee(), (c, m) =>
+            {
+                if (m.ChangeRobee) c.Player.Mine.DailyFreeChangeRobeeTimes = Math.Max(0, c.Player.Mine.DailyFreeChangeRobeeTimes - 1);
+                J.SOpponent o = ArenaPlayers[(3 - c.Player.Mine.DailyFreeChangeRobeeTimes + ArenaPlayers.Count) % ArenaPlayers.Count];
+                c.Send(new SGetFactoryRobee { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = o.Lv * 10,
+                    RobeeHeros = new List<F.SRobeeHero> { new F.SRobeeHero { CfgId = o.CfgId, Level = o.Lv } }, RestChangeRobeeCount = c.Player.Mine.DailyFreeChangeRobeeTimes } });
+            });
+            On(new CGetRevengerInfo(), (c, m) =>
+            {
+                J.SOpponent o = ArenaPlayers.FirstOrDefault(x => x.Id == m.RobeeId);
+                if (o == null) return;
+                c.Send(new SGetRevengerInfo { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = o.Lv * 10,
+                    RobeeHeros = new List<F.SRobeeHero> { new F.SRobeeHero { CfgId = o.CfgId, Level = o.Lv } } } });
+            });
+            On(new CFactoryRob(), (c, m) =>
+            {
+                if (c.Player.Mine.DailyFreeRobTimes <= 0) return;
+                c.Player.Mine.DailyFreeRobTimes--;
+                c.Send(new SFactoryRob { Data = { RobeeId = m.RobeeId, DailyFreeRobTimes = c.Player.Mine.DailyFreeRobTimes } });
             });
         }
 
