@@ -113,6 +113,9 @@ namespace Tests
                 Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 11), "bought\n" + g.Host.Screen());
                 Assert.Equal(950, RoleMgr.Instance.Yuanbao);
                 Assert.Equal(1, RoleMgr.Instance.JjcChancesPurchaseTimes);
+                g.Click<TelvarelJiChangPanel>("Obj/WuJiangXuanZe1/Head");   // 挑战第一名对手：对手卡片，倒计时后布阵
+                Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangTiaoZhan>()), "opponent card\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
             }
         }
 

@@ -114,6 +114,13 @@ namespace GameServerStandIn
                 }
                 c.Send(new SJjcPurchaseChances { Data = { Result = ok } });
             });
+            On(new CJjcOpponentIntro(), (c, m) =>
+            {
+                J.SOpponent o = ArenaPlayers.FirstOrDefault(x => x.Id == m.OpponentId);
+                if (o == null) return;
+                c.Send(new SJjcOpponentIntro { Data = { Id = o.Id, Name = o.NickName, Points = o.Points, ZhanDouLi = o.Lv * 100,
+                    Intros = new List<J.Intro> { new J.Intro { CfgId = o.CfgId, Quality = o.Quality, Level = o.Lv } } } });
+            });
             On(new CRanking(), (c, m) =>
             {
                 List<J.SRankItem> all = ArenaPlayers.Select(o => new J.SRankItem { Id = o.Id, Name = o.NickName, Points = o.Points })
