@@ -120,6 +120,25 @@ namespace Tests
         }
 
         [Fact]
+        public void G1_BadgeShopAndPagedRanking()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                g.Click<TelvarelJiChangPanel>("Obj/HuiZhangShangDian");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "badge shop\n" + g.Host.Screen());
+                Assert.Equal(GameServer.Proto.Public.EnumShopType.eHuiZhang, g.View<UIShop>().CurShopType);
+                g.Click<UIShop>("UITitlePanel/QB/Up/btn_Return");   // 回竞技场
+                g.Click<TelvarelJiChangPanel>("Obj/PaiHangBang");
+                Assert.True(g.RunUntil(() => g.Shows<PaiHangBang>()), "ranking\n" + g.Host.Screen());
+                // 第 1 页 10 名，滚动加载第 2 页（共 12 名对手和自己）
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("竞技对手12")), "page 2\n" + g.Host.Screen());
+                Assert.Contains(RoleMgr.Instance.RoleName, g.Host.Screen());
+            }
+        }
+
+        [Fact]
         public void G1_BuyChanceShortOfDiamondsIsRefused()
         {
             using (TestGame g = new TestGame())

@@ -121,13 +121,14 @@ namespace GameServerStandIn
                 c.Send(new SJjcOpponentIntro { Data = { Id = o.Id, Name = o.NickName, Points = o.Points, ZhanDouLi = o.Lv * 100,
                     Intros = new List<J.Intro> { new J.Intro { CfgId = o.CfgId, Quality = o.Quality, Level = o.Lv } } } });
             });
+            // 排行：页号从 1 起（PaiHangBang.LoadRankings 先加一再发）
             On(new CRanking(), (c, m) =>
             {
                 List<J.SRankItem> all = ArenaPlayers.Select(o => new J.SRankItem { Id = o.Id, Name = o.NickName, Points = o.Points })
                     .Concat(new[] { new J.SRankItem { Id = c.Player.Role.Id, Name = c.Player.Role.Name, Points = c.Player[RolePropertysType.JjcPoints] } })
                     .OrderByDescending(r => r.Points).ToList();
                 for (int i = 0; i < all.Count; i++) all[i].Position = i + 1;
-                c.Send(new SRanking { Data = { Items = all.Skip(m.PageIndex * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
+                c.Send(new SRanking { Data = { Items = all.Skip((m.PageIndex - 1) * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
             });
         }
 
