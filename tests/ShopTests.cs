@@ -85,9 +85,21 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
+                // 矿场预制件（美术缺失）的布局：分矿物体名为 Mine1..Mine6（KuangChangPanel 从名字取序号）
+                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
+                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
                 g.QuickEnter();
                 TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
                 Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿
+                g.Click<KuangChangPanel>("Mines/Mine1/HarvestLight");   // 收获一小时的产出（FactoryCfg 11001：每小时 100）
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("收获水晶[00ff00]100[-]")), "harvest\n" + g.Host.Screen());
+                Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
+                g.Click<KuangChangPanel>("Mines/Mine1/BtnAdd");
+                Assert.True(g.RunUntil(() => g.Shows<KC_MineManagerPanel>()), "manager\n" + g.Host.Screen());
+                g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");   // 用钻石：FactoryCfg 11001 的 1*50
+                Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
+                Assert.Equal(950, RoleMgr.Instance.Yuanbao);
+                g.Click<KC_MineManagerPanel>("BtnClose");
                 g.Click<KuangChangPanel>("BtnHeist");
                 Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>()), "KuangChangHeist\n" + g.Host.Screen());
                 string robee = g.Server.ArenaPlayers[0].NickName;

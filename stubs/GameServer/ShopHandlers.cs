@@ -139,7 +139,7 @@ namespace GameServerStandIn
             {
                 FactoryItems = Enumerable.Range(1, 6).ToDictionary(i => i, i => new F.SFactoryItem { FactoryIndex = i, FactoryType = EnumFactoryType.ShuiTelvarel,
                     FactoryLevel = i == 1 ? 1 : 0, IsProducing = i == 1, ProduceTime = i == 1 ? 3600 : 0, CurrentOutAmount = i == 1 ? ShopCsvInt("FactoryCfg", 11001, 1) : 0 }),
-                DailyFreeRobTimes = 3, DailyFreeChangeRobeeTimes = 3,
+                FactoryHeroManager = new Dictionary<int, long> { { 0, 0 }, { 1, 0 } }, DailyFreeRobTimes = 3, DailyFreeChangeRobeeTimes = 3,
                 RevengerInfos = new List<F.SRevengerInfo> { new F.SRevengerInfo { RevengerId = ArenaPlayers[0].Id, RevengerLevel = ArenaPlayers[0].Lv, RobAmount = 50, RobTime = DateTime.Now.Ticks } },
             });
             PackParts.Add((p, pack) => pack.FactoryData = p.Mine);
@@ -157,11 +157,11 @@ namespace GameServerStandIn
                 }
                 c.Send(new SFactoryHavest { Data = { IsSuceess = ok, HarvestAmount = amount, FactoryItem = mine } });
             });
-            // 升级：FactoryUpgradeId = 下一级的配置 id；价格在 costDic（货币*数量|...）
+            // 升级：FactoryUpgradeId = 下一级的配置 id；价格在当前级的 costDic（货币*数量|...），同 KC_MineManagerPanel
             On(new CFactoryUpgrade(), (c, m) =>
             {
                 F.SFactoryItem mine;
-                string[] row = ShopCsv("FactoryCfg").FirstOrDefault(r => r[0] == m.FactoryUpgradeId.ToString());
+                string[] row = ShopCsvInt("FactoryCfg", m.FactoryUpgradeId, 0) < 0 ? null : ShopCsv("FactoryCfg").FirstOrDefault(r => r[0] == (m.FactoryUpgradeId - 1).ToString());
                 string cost = row == null ? null : row[5].Split('|').FirstOrDefault(x => x.StartsWith((int)m.CostHuoBiType + "*"));
                 bool ok = c.Player.Mine.FactoryItems.TryGetValue(m.FactoryUpgradeId / 1000 % 10, out mine) && m.FactoryUpgradeId % 1000 == mine.FactoryLevel + 1
                     && cost != null && ShopPay(c, m.CostHuoBiType, int.Parse(cost.Split('*')[1]));
