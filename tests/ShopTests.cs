@@ -100,6 +100,12 @@ namespace Tests
                 Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
                 Assert.Equal(950, RoleMgr.Instance.Yuanbao);
                 g.Click<KC_MineManagerPanel>("BtnClose");
+                g.Click<KuangChangPanel>("BtnRevenge");
+                Assert.True(g.RunUntil(() => g.Shows<KC_RevengePanel>()), "revenge list\n" + g.Host.Screen());
+                g.Click<KC_RevengePanel>("RevengeTargetList/0(Clone)/btn_GoRevenge");   // 仇人：竞技对手2
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>() && g.Host.Screen().Contains(g.Server.ArenaPlayers[1].NickName)), "revenge\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangPanel>()), "mine\n" + g.Host.Screen());
                 g.Click<KuangChangPanel>("BtnHeist");
                 Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>()), "KuangChangHeist\n" + g.Host.Screen());
                 string robee = g.Server.ArenaPlayers[0].NickName;

@@ -134,13 +134,13 @@ namespace GameServerStandIn
 
         void RegisterMine()
         {
-            // E4 矿场：1 号矿 1 级、已产出一小时；仇人 = 竞技场里的第一名其他玩家
+            // E4 矿场：1 号矿 1 级、已产出一小时；仇人 = 竞技场里的第二名其他玩家
             Seeders.Add(p => p.Mine = new F.SFactoryData
             {
                 FactoryItems = Enumerable.Range(1, 6).ToDictionary(i => i, i => new F.SFactoryItem { FactoryIndex = i, FactoryType = EnumFactoryType.ShuiTelvarel,
                     FactoryLevel = i == 1 ? 1 : 0, IsProducing = i == 1, ProduceTime = i == 1 ? 3600 : 0, CurrentOutAmount = i == 1 ? ShopCsvInt("FactoryCfg", 11001, 1) : 0 }),
                 FactoryHeroManager = new Dictionary<int, long> { { 0, 0 }, { 1, 0 } }, DailyFreeRobTimes = 3, DailyFreeChangeRobeeTimes = 3,
-                RevengerInfos = new List<F.SRevengerInfo> { new F.SRevengerInfo { RevengerId = ArenaPlayers[0].Id, RevengerLevel = ArenaPlayers[0].Lv, RobAmount = 50, RobTime = DateTime.Now.Ticks } },
+                RevengerInfos = new List<F.SRevengerInfo> { new F.SRevengerInfo { RevengerId = ArenaPlayers[1].Id, RevengerLevel = ArenaPlayers[1].Lv, RevengerFightValue = ArenaPlayers[1].Points, RobAmount = 50, RobTime = DateTime.Now.Ticks } },
             });
             PackParts.Add((p, pack) => pack.FactoryData = p.Mine);
             On(new CFactorySync(), (c, m) => c.Send(new SFactorySync { Data = { IsSuceess = true, FactoryData = c.Player.Mine } }));
