@@ -93,6 +93,9 @@ namespace GameServerStandIn
         void RegisterArena()
         {
             // G1 竞技场：5 名对手（换一批 = 名单里的下 5 名）、基本信息、战报、购买次数（价格同客户端：50 × 2^(n-1) 钻石）
+            // 一条战报：第三名其他玩家指定挑战了我并获胜（可反击）
+            Seeders.Add(p => p.JjcLogs.Add(new J.SBattleLog { Id = "log1", OpponentId = ArenaPlayers[2].Id, Name = ArenaPlayers[2].NickName, Points = 10,
+                IsAttack = EnumJjcBattleType.EJBT_ATTACK_SPECIFIED, IsWin = false }));
             On(new CJjcInfoOpponents(), (c, m) =>
             {
                 if (m.IsRefresh) c.Player.JjcRefreshes++;
