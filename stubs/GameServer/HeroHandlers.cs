@@ -18,11 +18,10 @@ namespace GameServerStandIn
 {
     public partial class GameServer
     {
-        /// <summary> 表中的行（跳过 '#' 表头），按第一列的 id </summary>
-        static Dictionary<int, string[]> Csv(string name)
+        /// <summary> 表中的行，按第一列的 id </summary>
+        static Dictionary<int, string[]> CsvById(string name)
         {
-            return File.ReadAllLines(Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + name + ".CSV"))
-                .Where(l => l.Length > 0 && l[0] != '#').Select(l => l.Split(',')).ToDictionary(c => int.Parse(c[0]));
+            return Csv(name).ToDictionary(c => int.Parse(c[0]));
         }
 
         void RegisterHero()
@@ -46,7 +45,7 @@ namespace GameServerStandIn
             On(new CCardShengPin(), (c, m) =>
             {
                 P.Hero h = c.Player.Hero(m.Id);
-                Dictionary<int, string[]> heroes = Csv("HeroCfg");
+                Dictionary<int, string[]> heroes = CsvById("HeroCfg");
                 string[] cur = h != null ? heroes[h.TypeId] : null;
                 string[] next = cur == null ? null : heroes.Values.FirstOrDefault(r => r[3] == cur[3] && int.Parse(r[4]) == int.Parse(cur[4]) + 1);
                 int dna;
@@ -71,7 +70,7 @@ namespace GameServerStandIn
                 string[] good;
                 int have, made = 0;
                 c.Player.Items.TryGetValue(m.GoodID, out have);
-                if (Csv("GoodsCfg").TryGetValue(m.GoodID, out good) && good[10] == "1")
+                if (CsvById("GoodsCfg").TryGetValue(m.GoodID, out good) && good[10] == "1")
                 {
                     string[] s = good[11].Split('|');
                     int need = int.Parse(s[2]);
