@@ -37,7 +37,7 @@ namespace Tests
                 g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买成功")), "bought\n" + g.Host.Screen());
                 Assert.Equal(990, RoleMgr.Instance.Yuanbao);
-                Assert.Equal(1, g.Server.Players.Values.Single().Items[9000]);
+                Assert.Equal(21, g.Server.Players.Values.Single().Items[9000]);   // 种子 20 + 1
             }
         }
 
