@@ -26,6 +26,7 @@ namespace Tests
         {
             UnityEngine.Host.Reset();
             ResetSingletons();
+            UIToggle.list.Clear();   // NGUI 的静态开关表（占位预制体上的开关不随场景清掉）
             LoginMgr.CanLogin = false;
             Server = new GameServerStandIn.GameServer(0) { Verbose = false };
             mDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
