@@ -160,6 +160,7 @@ namespace Tests
                 g.StartToLoginButtons();
                 Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
                 g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
+                g.Wait(1f);
                 g.QuickEnter();
                 // 任务界面预制体的页签（代码逐个取 Marginbutton 的子物体，按名字首位数字对应页签）
                 foreach (string tab in new[] { "0", "1ckb_Day", "2ckb_Week", "3ckb_Achievement" })
