@@ -1,0 +1,160 @@
+// Stand-in game server: battle (CBtStart → SBtStart, CBtResult → SBtResult), chapter progress in the login pack,
+// friend reinforcements (CGetBackUp) and the new role (CExistName, CCreateRoleExt).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.NetMsg.Battle.MsgEx;
+using Assets.Scripts.NetMsg.LoginExt;
+using GameServer.Proto.Commom;
+using P = GameServer.Proto.Protocol;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        readonly Random mRand = new Random();
+
+        /// <summary> 客户端的 CSV 表（首列为 id） </summary>
+        static Dictionary<int, string[]> Csv(string name)
+        {
+            Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
+            foreach (string line in File.ReadAllLines(Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + name + ".CSV")))
+            {
+                string[] cells = line.Split(',');
+                int id;
+                if (line.Length > 0 && line[0] != '#' && int.TryParse(cells[0], out id)) rows[id] = cells;
+            }
+            return rows;
+        }
+
+        /// <summary> "a*b*c|..." → 每项的整数组 </summary>
+        static IEnumerable<int[]> Parts(string cell)
+        {
+            return cell.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split('*').Select(int.Parse).ToArray());
+        }
+
+        void RegisterBattle()
+        {
+            PackParts.Add((p, pack) => pack.ChapterInfo = ChapterInfo(p));
+            On(new CBtStart(), OnBtStart);
+            On(new CBtResult(), OnBtResult);
+            On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = Players.Values.Any(p => p.Role.Id != 0 && p.Role.Name == m.Name) } }));
+            On(new CCreateRoleExt(), (c, m) =>
+            {
+                Player p = c.Player;
+                bool ok = p != null && p.Role.Id == 0 && !string.IsNullOrEmpty(m.Name) && !Players.Values.Any(o => o.Role.Id != 0 && o.Role.Name == m.Name);
+                if (ok)
+                {
+                    p.Role.Id = mNextRoleId++;
+                    p.Role.Name = m.Name;
+                    c.Send(Pack(p));
+                }
+                c.Send(new SCreateRoleExt { Data = { IsSuccess = ok, UserId = ok ? p.Role.Id : 0 } });
+            });
+        }
+
+        /// <summary> 章节进度：第一章开启；每章的当前关 = 第一个未胜的关，后一章在前一章全胜后开启 </summary>
+        static P.SChapterInfo ChapterInfo(Player p)
+        {
+            P.SChapterInfo info = new P.SChapterInfo { Info = new List<P.ChapterInfo>(), DifficultChapter = new List<P.ChapterInfo>(), ZhanYiProgress = new Dictionary<int, int>() };
+            foreach (bool diff in new[] { false, true })
+            {
+                bool open = true;
+                foreach (IGrouping<int, KeyValuePair<int, string[]>> chapter in Csv("StageCfg").Where(s => (s.Key > 10000) == diff).GroupBy(s => int.Parse(s.Value[1])).OrderBy(g => g.Key))
+                {
+                    P.ChapterInfo ci = new P.ChapterInfo { Id = chapter.Key, Open = open, Stage = -1 };
+                    foreach (int stage in chapter.Select(s => s.Key).OrderBy(s => s))
+                    {
+                        int stars, wins;
+                        bool passed = p.StageStars.TryGetValue(stage, out stars) && stars > 0;
+                        if (!passed && ci.Stage == -1) ci.Stage = stage;
+                        p.StageWinsToday.TryGetValue(stage, out wins);
+                        if (passed || ci.Stage == stage) ci.Stages.Add(new P.ChapterStageInfo { Id = stage, Rate = stars, Kill = wins, FirstPass = passed });
+                    }
+                    (diff ? info.DifficultChapter : info.Info).Add(ci);
+                    open = open && ci.Stage == -1;
+                }
+            }
+            return info;
+        }
+
+        void OnBtStart(Client c, P.CBtStart m)
+        {
+            Player p = c.Player;
+            int stageId = m.StageBt != null ? m.StageBt.StageId : m.DifficultStage != null ? m.DifficultStage.StageId : 0;
+            p.BattleStageId = stageId;
+            p.BattleBackUpId = m.StageBt != null ? m.StageBt.BackUpId : m.DifficultStage != null ? m.DifficultStage.BackUpId : 0;
+            bool auto = m.StageBt != null ? m.StageBt.IsAuto : m.DifficultStage != null && m.DifficultStage.IsAuto;
+            P.SBtStart s = new P.SBtStart
+            {
+                AttackerId = p.Role.Id, Attackers = new List<P.BattleArmyInfo>(), AttackerBackups = new List<P.BattleArmyInfo>(),
+                Defenders = new List<P.BattleArmyInfo>(), DefenderBackups = new List<P.BattleArmyInfo>(),
+                AttackerBackupArg = "", DefenderBackupArg = "", Rands = Enumerable.Range(0, 100).Select(i => mRand.Next(100)).ToList(),
+            };
+            foreach (P.Troop t in p.Formation.Troops)
+            {
+                P.Hero h = p.Heroes.First(x => x.HeroId == t.HeroId);
+                s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+            }
+            if (stageId != 0)
+            {
+                // 守方：关卡的怪物配置
+                string[] monster = Csv("MonsterCfg")[int.Parse(Csv("StageCfg")[stageId][4])];
+                Dictionary<int, string[]> npcs = Csv("NpcCfg");
+                s.MonsterId = int.Parse(monster[0]);
+                s.SceneId = Parts(monster[1]).First()[0];
+                s.DefenderBackupMode = byte.Parse(monster[4]);
+                s.DefenderBackupArg = monster[5];
+                long id = 1;
+                foreach (bool backup in new[] { false, true })
+                    foreach (int[] a in Parts(monster[backup ? 3 : 2]))
+                        (backup ? s.DefenderBackups : s.Defenders).Add(new P.BattleArmyInfo { Id = id++, CfgId = a[0], Lv = int.Parse(npcs[a[0]][12]), PositionBuZhen = a[1], ZhanFa = 1 });
+            }
+            c.Send(new SBtStart { Data = s });
+        }
+
+        void OnBtResult(Client c, P.CBtResult m)
+        {
+            Player p = c.Player;
+            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin };
+            int stageId = m.StageId != 0 ? m.StageId : p.BattleStageId;
+            if (stageId != 0 && (m.BattleType == EnumBattleType.Stage || m.BattleType == EnumBattleType.DifficultStage))
+            {
+                string[] stage = Csv("StageCfg")[stageId];
+                r.StageInfo = new P.StageInfoes { StageId = stageId, ChapteId = int.Parse(stage[1]) };
+                if (m.AttackerWin)
+                {
+                    int cost = int.Parse(stage[3]), old;
+                    // 评星：胜利、无阵亡、剩余血量过半
+                    r.RateSource = new[] { true, m.AttackerDie == 0, m.AttackerBlood >= 0.5f };
+                    r.Rate = r.RateSource.Count(b => b);
+                    r.RoleExp = cost;
+                    bool first = !p.StageStars.TryGetValue(stageId, out old) || old == 0;
+                    p.StageStars[stageId] = Math.Max(old, r.Rate);
+                    int wins;
+                    p.StageWinsToday.TryGetValue(stageId, out wins);
+                    p.StageWinsToday[stageId] = wins + 1;
+                    List<int[]> awards = Parts(Csv("DropCfg")[int.Parse(stage[11])][1]).ToList();
+                    string[] firstPass;
+                    if (first && Csv("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
+                    foreach (int[] a in awards)
+                    {
+                        List<P.AwardItem> list;
+                        if (!r.AwardItems.TryGetValue((EnumRewardType)a[0], out list)) r.AwardItems[(EnumRewardType)a[0]] = list = new List<P.AwardItem>();
+                        list.Add(new P.AwardItem { AwardType = (EnumRewardType)a[0], CfgId = a[1], AwardNum = a[2] });
+                        if ((EnumRewardType)a[0] == EnumRewardType.Goods || (EnumRewardType)a[0] == EnumRewardType.HeroDna) p.Items[a[1]] = (p.Items.ContainsKey(a[1]) ? p.Items[a[1]] : 0) + a[2];
+                        if ((EnumRewardType)a[0] == EnumRewardType.HuoBi) p.Role.Propertys[a[1]] += a[2];
+                    }
+                    p[RolePropertysType.JunLing] -= cost;
+                    p[RolePropertysType.Exp] += cost;
+                    c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> {
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = p[RolePropertysType.JunLing] },
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Exp, Value = p[RolePropertysType.Exp] } } } });
+                }
+            }
+            p.BattleStageId = 0;
+            c.Send(new SBtResult { Data = r });
+        }
+    }
+}
