@@ -21,6 +21,12 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
         }
 
+        /// <summary> 开战动画片尾的动画事件（替身引擎不播动画）：TellKaiZhanAniOver.TellKaiZhanOver </summary>
+        static void KaiZhanAnimationEnds(TestGame g)
+        {
+            g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
+        }
+
         [Fact]
         public void B1_FightChapterStageToResult()
         {
@@ -31,6 +37,8 @@ namespace Tests
                 g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 System.Console.WriteLine(g.Host.Screen());
             }

@@ -4,6 +4,6 @@ namespace Assets.Scripts.UI
 {
 	public class UIGameObjectList : MonoBehaviour
 	{
-		public GameObject[] Objects;
+		public GameObject[] Objects = new GameObject[0]; // 如 Unity 反序列化：数组不为 null
     }
 }

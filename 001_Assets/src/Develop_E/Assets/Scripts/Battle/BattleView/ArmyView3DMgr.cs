@@ -255,9 +255,10 @@ public class ArmyView3DMgr : Singleton<ArmyView3DMgr>
     public void AddModelRes(string resource, object obj, object context)
 	{
 		AssetBundle assetBundle = obj as AssetBundle;
-		if (assetBundle != null)
+		GameObject prefab = assetBundle != null ? assetBundle.mainAsset as GameObject : obj as GameObject; // 包内资源直接是预制体
+		if (prefab != null)
 		{
-			GameObject go = Object.Instantiate(assetBundle.mainAsset as GameObject) as GameObject;
+			GameObject go = Object.Instantiate(prefab) as GameObject;
 		    go.SetActive(false);
 		    _mDicModel[resource] = go;
 		}
