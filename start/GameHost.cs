@@ -22,7 +22,7 @@ namespace Start
 
         public void Start()
         {
-            new GameObject("Main Camera").AddComponent<Camera>();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             UIRootGo = new GameObject("UI Root");
             UIRootGo.AddComponent<UIRoot>();
             GameObject cam = new GameObject("Camera");

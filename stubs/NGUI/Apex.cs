@@ -170,6 +170,8 @@ namespace Apex.WorldGeometry
 
         public IGrid GetGrid(Vector3 position)
         {
+            // 战斗场景（美术资源）自带的 Apex 网格：场景里没有时补一个
+            if (grids.Count == 0) new GameObject("Game World").AddComponent<GridComponent>();
             foreach (GridComponent g in grids) if (g != null && g.Contains(position)) return g;
             return null;
         }

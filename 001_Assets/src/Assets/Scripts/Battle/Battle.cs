@@ -727,7 +727,7 @@ namespace Assets.Scripts.Battle
             }
             else
             {
-                return DurationTimeOfCombat >= Consts.MAX_FIGHT_TIME;
+                return DurationTimeOfCombat >= Consts.MaxFightTime;
             }
         }
 
