@@ -41,6 +41,7 @@ namespace Tests
                 KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 System.Console.WriteLine(g.Host.Screen());
+                Assert.False(true);
             }
         }
     }

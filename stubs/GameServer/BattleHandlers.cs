@@ -90,7 +90,7 @@ namespace GameServerStandIn
             {
                 AttackerId = p.Role.Id, Attackers = new List<P.BattleArmyInfo>(), AttackerBackups = new List<P.BattleArmyInfo>(),
                 Defenders = new List<P.BattleArmyInfo>(), DefenderBackups = new List<P.BattleArmyInfo>(),
-                AttackerBackupArg = "", DefenderBackupArg = "", Rands = Enumerable.Range(0, 100).Select(i => mRand.Next(100)).ToList(),
+                AttackerBackupArg = "", DefenderBackupArg = "", Rands = /* 每次判定 0..9999 */ Enumerable.Range(0, 100).Select(i => mRand.Next(10000)).ToList(),
             };
             foreach (P.Troop t in p.Formation.Troops)
             {
