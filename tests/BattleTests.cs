@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.Battle;
 using Assets.Scripts.BattleView;
+using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.BuZhen;
@@ -33,6 +34,7 @@ namespace Tests
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
+                int energy = RoleMgr.Instance.JunLing;
                 OpenCampaign(g);
                 g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
@@ -40,8 +42,19 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
                 KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
-                System.Console.WriteLine(g.Host.Screen());
-                Assert.False(true);
+                // 战斗打完：胜利、评星、经验与掉落上屏，关卡进度与军令记入
+                Assert.True(BattleMgr.Instance.Result.IsWin);
+                string screen = g.Host.Screen();
+                Assert.Contains("ShengLi", screen);
+                Assert.Contains("txt_ZhiHuiGuanTelvarelYanZhi \"6\"", screen);
+                Assert.Contains("Icon [yuanbao]", screen);   // 首通奖励
+                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(1, false).Stages[1].Rate);
+                Assert.True(ChapterMgr.Instance.GetChapter(1, false).Stages[2].IsOpen);
+                Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
+                // 返回关卡选择
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
+                Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>(), 30f), "back to the map\n" + g.Host.Screen());
             }
         }
     }

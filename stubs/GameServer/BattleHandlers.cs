@@ -117,7 +117,7 @@ namespace GameServerStandIn
         void OnBtResult(Client c, P.CBtResult m)
         {
             Player p = c.Player;
-            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin };
+            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin, RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv, NewLevel = p.Role.Lv } };
             int stageId = m.StageId != 0 ? m.StageId : p.BattleStageId;
             if (stageId != 0 && (m.BattleType == EnumBattleType.Stage || m.BattleType == EnumBattleType.DifficultStage))
             {
@@ -148,9 +148,20 @@ namespace GameServerStandIn
                     }
                     p[RolePropertysType.JunLing] -= cost;
                     p[RolePropertysType.Exp] += cost;
+                    // 升级：经验够本级所需即升一级（RoleUpLevelCfg）
+                    r.RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv };
+                    string[] lv;
+                    while (Csv("RoleUpLevelCfg").TryGetValue(p.Role.Lv, out lv) && Csv("RoleUpLevelCfg").ContainsKey(p.Role.Lv + 1) && p[RolePropertysType.Exp] >= int.Parse(lv[1]))
+                    {
+                        p[RolePropertysType.Exp] -= int.Parse(lv[1]);
+                        p[RolePropertysType.Level] = ++p.Role.Lv;
+                    }
+                    r.RoleLevelUpContext.NewLevel = p.Role.Lv;
+                    r.RoleLevelUpContext.IsLevelUp = p.Role.Lv > r.RoleLevelUpContext.OldLevel;
                     c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> {
                         new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = p[RolePropertysType.JunLing] },
-                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Exp, Value = p[RolePropertysType.Exp] } } } });
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Exp, Value = p[RolePropertysType.Exp] },
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Level, Value = p[RolePropertysType.Level] } } } });
                 }
             }
             p.BattleStageId = 0;
