@@ -4,6 +4,8 @@ using Assets.Scripts.Battle;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
+using Assets.Scripts.Login;
+using Assets.Scripts.Scenario;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.GameBattleResult;
@@ -55,6 +57,39 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
                 g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
                 Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>(), 30f), "back to the map\n" + g.Host.Screen());
+            }
+        }
+
+        /// <summary> 剧情：点到剧情面板关闭 </summary>
+        static void PlayScenario(TestGame g)
+        {
+            Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 60f), "ScenarioPanel\n" + g.Host.Screen());
+            string panel = g.PathIn<ScenarioPanel>("Bg").Replace("/Bg", "");
+            for (int i = 0; i < 20 && g.Shows<ScenarioPanel>(); i++) g.Host.Click(panel);
+            Assert.False(g.Shows<ScenarioPanel>());
+        }
+
+        [Fact]
+        public void A4_NewPlayerDemoBattleAndName()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.Server.NewAccountWithoutRole = true;
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin, 30f), "CanLogin");
+                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");
+                PlayScenario(g);
+                // 7v7 演示战在帧循环上打完，之后是第二段剧情
+                Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 300f), "after the demo battle\n" + g.Host.Screen());
+                PlayScenario(g);
+                Assert.True(g.RunUntil(() => g.Shows<SetPlayerNamePanel>(), 300f), "SetPlayerNamePanel\n" + g.Host.Screen());
+                g.Click<SetPlayerNamePanel>("ibtn_ShaiZi");
+                string name = g.View<SetPlayerNamePanel>().transform.Find("txt_Name").GetComponent<UIInput>().value;
+                Assert.False(string.IsNullOrEmpty(name));
+                g.Click<SetPlayerNamePanel>("ibtn_QueDing");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                Assert.Equal(name, RoleMgr.Instance.RoleName);
+                Assert.Equal(name, g.Server.Players.Values.Single().Role.Name);
             }
         }
     }
