@@ -3,6 +3,8 @@ using System.Linq;
 using Assets.Scripts.Battle;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.Role;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.UI;
 using Assets.Scripts.Login;
 using Assets.Scripts.Scenario;
@@ -57,6 +59,34 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
                 g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
                 Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>(), 30f), "back to the map\n" + g.Host.Screen());
+            }
+        }
+
+        /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
+        static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
+        {
+            setup(g.Server.AddAccount("zhaoyun", "pwd"));
+            g.StartToLoginButtons();
+            Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+            PlayerPrefs.SetString("KxrAccount", "zhaoyun");
+            PlayerPrefs.SetString("KxrPwd", "pwd");
+            LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pwd");
+            Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+        }
+
+        [Theory]
+        [InlineData(5, 0, "军令不足")]                 // 当前关（2）耗 6 军令
+        [InlineData(60, 5, "今日胜利次数已满")]        // 关 2 每日 5 胜
+        public void B1_FightRefusedWhenEnergyShortOrDailyWinsUsed(int energy, int winsToday, string alert)
+        {
+            using (TestGame g = new TestGame())
+            {
+                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageStars[1] = 3; p.StageWinsToday[2] = winsToday; });
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());
+                Assert.Contains(alert, g.Host.Screen());
+                Assert.False(g.Shows<BuZhenJieMianPanel>());
             }
         }
 
