@@ -7,6 +7,7 @@ using Assets.Scripts.MsgAlert;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.UI;
 using Assets.Scripts.Login;
+using Assets.Scripts.Friend;
 using Assets.Scripts.Scenario;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.BuZhen;
@@ -87,6 +88,55 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());
                 Assert.Contains(alert, g.Host.Screen());
                 Assert.False(g.Shows<BuZhenJieMianPanel>());
+            }
+        }
+
+        /// <summary> 带一位玩家（非好友）的援军打关 1：援军界面选他，开战，点头像后在战场放下援军，打到结算 </summary>
+        static GameServerStandIn.Player FightWithHelper(TestGame g)
+        {
+            GameServerStandIn.Player friend = g.Server.AddAccount("guanyu", "pwd");
+            EnterWith(g, p => { p.Role.Lv = 6; p[GameServer.Proto.Commom.RolePropertysType.Level] = 6; });   // 6 级开放援军
+            OpenCampaign(g);
+            g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+            g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<YuanJunJieMianPanel>() && g.Host.Screen().Contains(friend.Role.Name)), "helper listed\n" + g.Host.Screen());
+            g.Click<YuanJunJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+            KaiZhanAnimationEnds(g);
+            string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
+            Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleUiPanel>(head)).activeInHierarchy, 30f), "backup head\n" + g.Host.Screen());
+            // 点头像后在战场上点一个格子（替身引擎没有场景射线）：援军落在该格
+            Assert.True(Singleton<Battle>.Instance.PutAttackerBackup(friend.Heroes[0].HeroId, 1));
+            Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+            return friend;
+        }
+
+        [Fact]
+        public void B2_FriendReinforcementJoinsTheBattle()
+        {
+            using (TestGame g = new TestGame())
+            {
+                GameServerStandIn.Player friend = FightWithHelper(g);
+                Assert.Equal(friend.Role.Id, BattleMgr.Instance.FriendAmry.RoleId);
+                Assert.Equal(friend.Role.Id, g.Server.Players["guanyu"].Role.Id);
+                Assert.NotNull(Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId));
+                Assert.True(BattleMgr.Instance.Result.IsWin);
+            }
+        }
+
+        [Fact]
+        public void B4_FriendRequestToTheHelperAfterAWin()
+        {
+            using (TestGame g = new TestGame())
+            {
+                GameServerStandIn.Player friend = FightWithHelper(g);
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
+                Assert.True(g.RunUntil(() => g.Shows<FriendRequestPanel>(), 30f), "FriendRequestPanel\n" + g.Host.Screen());
+                Assert.Contains("是否申请[d8ce1a]" + friend.Role.Name, g.Host.Screen());
+                g.Click<FriendRequestPanel>("Di/ibtn_ShenQing");
+                Assert.True(g.RunUntil(() => !g.Shows<FriendRequestPanel>(), 10f), "closed\n" + g.Host.Screen());
             }
         }
 

@@ -39,6 +39,11 @@ namespace GameServerStandIn
             PackParts.Add((p, pack) => pack.ChapterInfo = ChapterInfo(p));
             On(new CBtStart(), OnBtStart);
             On(new CBtResult(), OnBtResult);
+            // 援军候选：其他有角色的玩家，各出其主将
+            On(new Assets.Scripts.NetMsg.Backup.CGetBackUp(), (c, m) => c.Send(new Assets.Scripts.NetMsg.Backup.SGetBackUp { Data = { BackUpInfos = Players.Values
+                .Where(o => o != c.Player && o.Role.Id != 0 && o.Formation.Troops.Count > 0)
+                .Select(o => new P.BackUps.BackUpInfo { Id = o.Role.Id, Name = o.Role.Name, Avatar = o.Role.AvatarId, Level = o.Role.Lv, HeroId = o.Formation.Troops[0].CfgId,
+                    HeroPower = o.Heroes.Count * 100, IsFriend = false, IsAvailable = true }).ToList() } }));
             On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = Players.Values.Any(p => p.Role.Id != 0 && p.Role.Name == m.Name) } }));
             On(new CCreateRoleExt(), (c, m) =>
             {
@@ -96,6 +101,15 @@ namespace GameServerStandIn
             {
                 P.Hero h = p.Heroes.First(x => x.HeroId == t.HeroId);
                 s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+            }
+            // 援军：所选玩家的主将
+            Player helper = Players.Values.FirstOrDefault(o => p.BattleBackUpId != 0 && o.Role.Id == p.BattleBackUpId);
+            if (helper != null)
+            {
+                P.Troop t = helper.Formation.Troops[0];
+                P.Hero h = helper.Heroes.First(x => x.HeroId == t.HeroId);
+                s.AttackerBackups.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+                s.AttackerBackupMode = 0;
             }
             if (stageId != 0)
             {
