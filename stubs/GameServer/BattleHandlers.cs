@@ -37,6 +37,8 @@ namespace GameServerStandIn
         void RegisterBattle()
         {
             PackParts.Add((p, pack) => pack.ChapterInfo = ChapterInfo(p));
+            // 好友上限（援军打完后可申请加好友）；好友模块若已填则不动
+            PackParts.Add((p, pack) => { if (pack.AllFriendsInfo == null) pack.AllFriendsInfo = new P.Friends.SAllFriendsInfo { Friends = new List<P.Friends.SFriend>(), MaxFriends = 50 }; });
             On(new CBtStart(), OnBtStart);
             On(new CBtResult(), OnBtResult);
             // 援军候选：其他有角色的玩家，各出其主将
