@@ -1,0 +1,196 @@
+// Jobs E1-E5 and G1 (JOBS.md): shops, mine, tech and arena, each from the start through the screens, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.JiYiSuo;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.Factory;
+using Assets.Scripts.JJC;
+using Assets.Scripts.KuangChang;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.Role;
+using Assets.Scripts.ShopMunitions;
+using GameServer.Proto.Commom;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ShopTests
+    {
+        /// <summary> 点主城建筑（场景里的碰撞体），直到 T 显示 </summary>
+        static void TapBuilding<T>(TestGame g, string building) where T : Assets.Scripts.UI.View
+        {
+            g.Wait(1f);
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/" + building), building);
+            Assert.True(g.RunUntil(() => g.Shows<T>(), 20f), typeof(T).Name + "\n" + g.Host.Screen());
+        }
+
+        [Fact]
+        public void E1_StoreBuy()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/UpButton/btn_ShangCheng");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "UIShop\n" + g.Host.Screen());
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // ShopCommonCfg 1：道具 9000，10 钻石
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
+                g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买成功")), "bought\n" + g.Host.Screen());
+                Assert.Equal(990, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, g.Server.Players.Values.Single().Items[9000]);
+            }
+        }
+
+        [Fact]
+        public void E2_MunitionsListBuyRefresh()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<UIShopMilitary>(g, "zhucheng_sd");
+                Assert.True(g.RunUntil(() => ShopMunitions.Instance.ShopListGoods.Count() == 4), "list");
+                g.Click<UIShopMilitary>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // 道具 9000，100 水晶
+                Assert.True(g.RunUntil(() => g.Shows<UIShopMilitaryBuyGoods>()), "buy panel\n" + g.Host.Screen());
+                g.Click<UIShopMilitaryBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => !ShopMunitions.Instance.GetSelItem(0).IsExist), "bought");
+                Assert.Equal(20, RoleMgr.Instance.LiangShi);
+                g.Click<UIShopMilitary>("Obj/below/bnt_ShuaXin");   // 第 1 次刷新 10 钻石
+                Assert.True(g.RunUntil(() => ShopMunitions.Instance.costRefreeshCount == 1), "refresh");
+                Assert.Equal(990, RoleMgr.Instance.Yuanbao);
+                Assert.True(ShopMunitions.Instance.ShopListGoods.All(x => x.IsExist));
+                Assert.Contains("txt_ShuL \"20\"", g.Host.Screen());   // 下次刷新的价格
+            }
+        }
+
+        [Fact]
+        public void E3_BuyCrystalAndTopUpNotOpen()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ShuiTelvarel/btn_AddShuiTelvarel");
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyCurrency>()), "UIShopBuyCurrency\n" + g.Host.Screen());
+                g.Click<UIShopBuyCurrency>("QB/btn/btn_sure");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买水晶成功！")), "bought\n" + g.Host.Screen());
+                Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
+                Assert.Equal(999, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, RoleMgr.Instance.BuyCrystalDayCount);
+                g.Click<MainUIPanel>("UITitlePanel/QB/Up/ZiYuanTuBiao/ZuanShi/btn_AddZuanShi");
+                Assert.Contains("暂不开放充值", g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void E4_MineOpenAndRob()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 矿场预制件（美术缺失）的布局：分矿物体名为 Mine1..Mine6（KuangChangPanel 从名字取序号）
+                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
+                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
+                g.QuickEnter();
+                TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
+                Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿
+                g.Click<KuangChangPanel>("Mines/Mine1/HarvestLight");   // 收获一小时的产出（FactoryCfg 11001：每小时 100）
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("收获水晶[00ff00]100[-]")), "harvest\n" + g.Host.Screen());
+                Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
+                g.Click<KuangChangPanel>("Mines/Mine1/BtnAdd");
+                Assert.True(g.RunUntil(() => g.Shows<KC_MineManagerPanel>()), "manager\n" + g.Host.Screen());
+                g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");   // 用钻石：FactoryCfg 11001 的 1*50
+                Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
+                Assert.Equal(950, RoleMgr.Instance.Yuanbao);
+                g.Click<KC_MineManagerPanel>("BtnClose");
+                g.Click<KuangChangPanel>("BtnRevenge");
+                Assert.True(g.RunUntil(() => g.Shows<KC_RevengePanel>()), "revenge list\n" + g.Host.Screen());
+                g.Click<KC_RevengePanel>("RevengeTargetList/0(Clone)/btn_GoRevenge");   // 仇人：竞技对手2
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>() && g.Host.Screen().Contains(g.Server.ArenaPlayers[1].NickName)), "revenge\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangPanel>()), "mine\n" + g.Host.Screen());
+                g.Click<KuangChangPanel>("BtnHeist");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>()), "KuangChangHeist\n" + g.Host.Screen());
+                string robee = g.Server.ArenaPlayers[0].NickName;
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(robee)), "robee\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Heist");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+                Assert.Equal(2, FactoryMgr.Instance.FactoryInfo.DailyFreeRobTimes);
+            }
+        }
+
+        [Fact]
+        public void G1_ArenaOpenAndBuyChance()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("竞技对手1")), "opponents\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 10), "chances");
+                g.Click<TelvarelJiChangPanel>("Obj/ZengJiaTiaoZhanFuHao");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");   // 第 1 次：50 钻石
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 11), "bought\n" + g.Host.Screen());
+                Assert.Equal(950, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(1, RoleMgr.Instance.JjcChancesPurchaseTimes);
+                g.Click<TelvarelJiChangPanel>("Obj/WuJiangXuanZe1/Head");   // 挑战第一名对手：对手卡片，倒计时后布阵
+                Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangTiaoZhan>()), "opponent card\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void G1_BadgeShopAndPagedRanking()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                g.Click<TelvarelJiChangPanel>("Obj/HuiZhangShangDian");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "badge shop\n" + g.Host.Screen());
+                Assert.Equal(GameServer.Proto.Public.EnumShopType.eHuiZhang, g.View<UIShop>().CurShopType);
+                g.Click<UIShop>("UITitlePanel/QB/Up/btn_Return");   // 回竞技场
+                g.Click<TelvarelJiChangPanel>("Obj/PaiHangBang");
+                Assert.True(g.RunUntil(() => g.Shows<PaiHangBang>()), "ranking\n" + g.Host.Screen());
+                // 第 1 页 10 名，滚动加载第 2 页（共 12 名对手和自己）
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("竞技对手12")), "page 2\n" + g.Host.Screen());
+                Assert.Contains(RoleMgr.Instance.RoleName, g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void G1_BuyChanceShortOfDiamondsIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Server.SetProperty(g.Server.Players.Values.Single(), RolePropertysType.YuanBao, 30);   // 第 1 次要 50
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == 30), "yuanbao");
+                TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Chances == 10), "chances");
+                g.Click<TelvarelJiChangPanel>("Obj/ZengJiaTiaoZhanFuHao");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBox>()), "recharge box\n" + g.Host.Screen());
+                g.Click<MessageBox>("m_main_window/btn_ok");   // 去充值：未开放
+                Assert.Contains("暂不开放充值", g.Host.Screen());
+                Assert.Equal(30, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(10, JjcMgr.Instance.InfoBase.Chances);
+            }
+        }
+
+        [Fact]
+        public void E5_TechUpgrade()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                TapBuilding<JiYiSuoPanel>(g, "zhucheng_kj");
+                Assert.Contains("txt_KeJiDianShuLiang \"x100\"", g.Host.Screen());
+                g.Click<JiYiSuoPanel>("Bg/QB/scrollGrid_KeJi/grid_Keji/item(Clone)/bnt_ShengJi");   // 第一格：攻击
+                Assert.True(g.RunUntil(() => JiYiSuoMgr.Instance.GetJiYiLevel(EnumJiYiType.GONG_JI) == 1), "level\n" + g.Host.Screen());
+                Assert.Equal(100 - 20, RoleMgr.Instance.Hammers);   // JiYiCfg 10101 的 costAmount
+                g.Wait(1f);
+                Assert.Contains("txt_KeJiDianShuLiang \"x80\"", g.Host.Screen());
+            }
+        }
+    }
+}
