@@ -1,4 +1,4 @@
-// Stand-in game server: battle (CBtStart → SBtStart, CBtResult → SBtResult), chapter progress in the login pack,
+// Stand-in game server: battle (CBtStart → SBtStart, CBtResult → SBtResult),
 // friend reinforcements (CGetBackUp) and the new role (CExistName, CCreateRoleExt).
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace GameServerStandIn
         readonly Random mRand = new Random();
 
         /// <summary> 客户端的 CSV 表（首列为 id） </summary>
-        static Dictionary<int, string[]> Csv(string name)
+        static Dictionary<int, string[]> Table(string name)
         {
             Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
             foreach (string line in File.ReadAllLines(Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + name + ".CSV")))
@@ -36,7 +36,6 @@ namespace GameServerStandIn
 
         void RegisterBattle()
         {
-            PackParts.Add((p, pack) => pack.ChapterInfo = ChapterInfo(p));
             // 好友上限（援军打完后可申请加好友）；好友模块若已填则不动
             PackParts.Add((p, pack) => { if (pack.AllFriendsInfo == null) pack.AllFriendsInfo = new P.Friends.SAllFriendsInfo { Friends = new List<P.Friends.SFriend>(), MaxFriends = 50 }; });
             On(new CBtStart(), OnBtStart);
@@ -59,31 +58,6 @@ namespace GameServerStandIn
                 }
                 c.Send(new SCreateRoleExt { Data = { IsSuccess = ok, UserId = ok ? p.Role.Id : 0 } });
             });
-        }
-
-        /// <summary> 章节进度：第一章开启；每章的当前关 = 第一个未胜的关，后一章在前一章全胜后开启 </summary>
-        static P.SChapterInfo ChapterInfo(Player p)
-        {
-            P.SChapterInfo info = new P.SChapterInfo { Info = new List<P.ChapterInfo>(), DifficultChapter = new List<P.ChapterInfo>(), ZhanYiProgress = new Dictionary<int, int>() };
-            foreach (bool diff in new[] { false, true })
-            {
-                bool open = true;
-                foreach (IGrouping<int, KeyValuePair<int, string[]>> chapter in Csv("StageCfg").Where(s => (s.Key > 10000) == diff).GroupBy(s => int.Parse(s.Value[1])).OrderBy(g => g.Key))
-                {
-                    P.ChapterInfo ci = new P.ChapterInfo { Id = chapter.Key, Open = open, Stage = -1 };
-                    foreach (int stage in chapter.Select(s => s.Key).OrderBy(s => s))
-                    {
-                        int stars, wins;
-                        bool passed = p.StageStars.TryGetValue(stage, out stars) && stars > 0;
-                        if (!passed && ci.Stage == -1) ci.Stage = stage;
-                        p.StageWinsToday.TryGetValue(stage, out wins);
-                        if (passed || ci.Stage == stage) ci.Stages.Add(new P.ChapterStageInfo { Id = stage, Rate = stars, Kill = wins, FirstPass = passed });
-                    }
-                    (diff ? info.DifficultChapter : info.Info).Add(ci);
-                    open = open && ci.Stage == -1;
-                }
-            }
-            return info;
         }
 
         void OnBtStart(Client c, P.CBtStart m)
@@ -116,8 +90,8 @@ namespace GameServerStandIn
             if (stageId != 0)
             {
                 // 守方：关卡的怪物配置
-                string[] monster = Csv("MonsterCfg")[int.Parse(Csv("StageCfg")[stageId][4])];
-                Dictionary<int, string[]> npcs = Csv("NpcCfg");
+                string[] monster = Table("MonsterCfg")[int.Parse(Table("StageCfg")[stageId][4])];
+                Dictionary<int, string[]> npcs = Table("NpcCfg");
                 s.MonsterId = int.Parse(monster[0]);
                 s.SceneId = Parts(monster[1]).First()[0];
                 s.DefenderBackupMode = byte.Parse(monster[4]);
@@ -137,7 +111,7 @@ namespace GameServerStandIn
             int stageId = m.StageId != 0 ? m.StageId : p.BattleStageId;
             if (stageId != 0 && (m.BattleType == EnumBattleType.Stage || m.BattleType == EnumBattleType.DifficultStage))
             {
-                string[] stage = Csv("StageCfg")[stageId];
+                string[] stage = Table("StageCfg")[stageId];
                 r.StageInfo = new P.StageInfoes { StageId = stageId, ChapteId = int.Parse(stage[1]) };
                 if (m.AttackerWin)
                 {
@@ -151,9 +125,9 @@ namespace GameServerStandIn
                     int wins;
                     p.StageWinsToday.TryGetValue(stageId, out wins);
                     p.StageWinsToday[stageId] = wins + 1;
-                    List<int[]> awards = Parts(Csv("DropCfg")[int.Parse(stage[11])][1]).ToList();
+                    List<int[]> awards = Parts(Table("DropCfg")[int.Parse(stage[11])][1]).ToList();
                     string[] firstPass;
-                    if (first && Csv("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
+                    if (first && Table("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
                     foreach (int[] a in awards)
                     {
                         List<P.AwardItem> list;
@@ -167,7 +141,7 @@ namespace GameServerStandIn
                     // 升级：经验够本级所需即升一级（RoleUpLevelCfg）
                     r.RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv };
                     string[] lv;
-                    while (Csv("RoleUpLevelCfg").TryGetValue(p.Role.Lv, out lv) && Csv("RoleUpLevelCfg").ContainsKey(p.Role.Lv + 1) && p[RolePropertysType.Exp] >= int.Parse(lv[1]))
+                    while (Table("RoleUpLevelCfg").TryGetValue(p.Role.Lv, out lv) && Table("RoleUpLevelCfg").ContainsKey(p.Role.Lv + 1) && p[RolePropertysType.Exp] >= int.Parse(lv[1]))
                     {
                         p[RolePropertysType.Exp] -= int.Parse(lv[1]);
                         p[RolePropertysType.Level] = ++p.Role.Lv;

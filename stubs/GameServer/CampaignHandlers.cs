@@ -165,7 +165,7 @@ namespace GameServerStandIn
                         bool cleared = p.StageStars.TryGetValue(id, out stars);
                         if (!open || (!cleared && ci.Stage != -1)) break;
                         if (!cleared) ci.Stage = id;
-                        ci.Stages.Add(new P.ChapterStageInfo { Id = id, Rate = stars, FirstPass = cleared });
+                        ci.Stages.Add(new P.ChapterStageInfo { Id = id, Rate = stars, FirstPass = cleared, Kill = p.StageWinsToday.ContainsKey(id) ? p.StageWinsToday[id] : 0 });
                     }
                     (byDiff.Key ? r.DifficultChapter : r.Info).Add(ci);
                     open = open && ci.Stage == -1;
