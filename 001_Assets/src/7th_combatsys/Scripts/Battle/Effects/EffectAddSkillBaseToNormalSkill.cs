@@ -17,9 +17,9 @@ namespace Assets.Scripts.Battle.Effects
             _arg0 = (int)args[0];
         }
 
-        public static AddSkillBaseToSkill CreateObject(List<float> args)
+        public static AddSkillBaseToNormalSkill CreateObject(List<float> args)
         {
-            return new AddSkillBaseToSkill(args);
+            return new AddSkillBaseToNormalSkill(args);
         }
 
         public override void Attach(Army releaser, Army target, Skill skill)
