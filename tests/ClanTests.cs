@@ -1,0 +1,181 @@
+// Jobs G2, G3, G4 (JOBS.md): clan and league war from the main UI's 联盟 building, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.League;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.Role;
+using Assets.Scripts.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ClanTests
+    {
+        /// <summary> 主城点 联盟 建筑（场景里的 3D 物体） </summary>
+        static void ClickLeagueBuilding(TestGame g)
+        {
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xjlm"));
+            g.Wait(0.5f);
+        }
+
+        [Fact]
+        public void G2_BrowseJoinAndQuitClan()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                ClickLeagueBuilding(g);
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>() && ClanMgr.Instance.ItemsClanList.Count == 4), "list\n" + g.Host.Screen());
+                Assert.Contains("群雄欢迎你", g.Host.Screen());
+                // 允许加入的联盟：直接加入，进入我的联盟
+                g.Click<UILeagueListPanel>("scrollGrid_LeagueList/Grid/104/btn_Join");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                Assert.Equal(104, RoleMgr.Instance.ClanID);
+                Assert.Contains("联盟成员：6/30", g.Host.Screen());
+                Assert.Equal(6, g.Server.Clans[104].Items.Count);
+                // 退出：确认后回到没有联盟
+                g.Click<UILeagueMyPanel>("btn_LeagueQuit");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => ClanMgr.Instance.ClanData.ClanID == 0), "quit\n" + g.Host.Screen());
+                Assert.Contains("退出成功", g.Host.Screen());
+                Assert.Equal(5, g.Server.Clans[104].Items.Count);
+            }
+        }
+
+        [Fact]
+        public void G2_CreateClanRefusesTakenNameThenCreatesAndPays()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                int yuanbao = RoleMgr.Instance.Yuanbao;
+                // 名字已被占用：服务器拒绝，界面给出代码里的提示，不扣钱
+                CreateClan(g, "曹魏");
+                Assert.True(g.Host.Screen().Contains("该联盟名字已经存在") && RoleMgr.Instance.Yuanbao == yuanbao, g.Host.Screen());
+                SubmitCreate(g, "桃园");
+                Assert.Equal(1, g.Server.Clans.Values.Count(c => c.Name == "曹魏"));
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                Assert.Equal("桃园", ClanMgr.Instance.ClanData.Name);
+                Assert.Contains("联盟成员：1/30", g.Host.Screen());
+                Assert.Equal(yuanbao - 500, RoleMgr.Instance.Yuanbao);
+            }
+        }
+
+        /// <summary> 没有联盟时：联盟建筑 → 创建页签 → 输入名字 → 创建 → 确认 </summary>
+        static void CreateClan(TestGame g, string name)
+        {
+            ClickLeagueBuilding(g);
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>()), "list\n" + g.Host.Screen());
+            g.Click<UILeagueMainPanel>("Obj/Taps/Tap_1");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueCreatePanel>()), "create\n" + g.Host.Screen());
+            SubmitCreate(g, name);
+        }
+
+        static void SubmitCreate(TestGame g, string name)
+        {
+            Assert.True(g.Host.Type(g.PathIn<UILeagueCreatePanel>("txt_Input"), name));
+            g.Click<UILeagueCreatePanel>("btn_Create");
+            Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+            g.Click<MessageBoxShort>("btn_Confirm");
+            g.Wait(1f);
+        }
+
+        [Fact]
+        public void G3_LeagueWarJoinCampEnterMoveAttackLogRank()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                CreateClan(g, "桃园");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                g.Click<UILeagueMyPanel>("btn_LMWar");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMain>() && g.Host.Screen().Contains("点击加入阵营")), "lobby\n" + g.Host.Screen());
+                Assert.Contains("联盟名 曹魏", g.Host.Screen());
+                // 将军选复仇阵营（正义阵营战力过半，锁住）
+                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("加入复仇联盟阵营成功")), "joined\n" + g.Host.Screen());
+                Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, g.Server.Clans[RoleMgr.Instance.ClanID].CBCamp);
+                // 界面上的 GM 测试按钮把战争推进到开战（每点一次 +1 状态）
+                for (int i = 0; i < 3; i++) { g.Click<UILeagueWarMain>("btn_GMTest"); g.Wait(0.5f); }
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("点击联盟所属阵营进入战场")), "begun\n" + g.Host.Screen());
+                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>()), "map\n" + g.Host.Screen());
+                // 战报与排行
+                g.Click<UILeagueWarMap>("Up/btn_LMZRiZhi");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarLog>() && g.Host.Screen().Contains("曹魏成员1")), "log\n" + g.Host.Screen());
+                g.Click<UILeagueWarLog>("Up/btn_Close");
+                g.Click<UILeagueWarMap>("RightLow/btn_PaiHangBang");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarRank>() && g.Host.Screen().Contains("东吴成员4")), "rank\n" + g.Host.Screen());
+                g.Click<UILeagueWarRank>("Up/btn_Close");
+                // 移动到相邻据点 13（下标 12）
+                g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+                Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+                g.Click<UIWarNodeInfo>("Low/btn_YiDong");
+                Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.IDStronghold == 12), "moved\n" + g.Host.Screen());
+                // 攻击：该据点上的正义阵营玩家 → 确认 → 布阵
+                g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+                Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+                g.Click<UIWarNodeInfo>("Low/btn_GongJi");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarSelectRival>()), "rivals\n" + g.Host.Screen());
+                Assert.Contains("东吴成员2", g.Host.Screen());
+                g.Click<UILeagueWarSelectRival>("scrollGrid_XuanZheDuiShou/Grid/0");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm attack\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.BuZhen.BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void G2_MyClanDonateTechLogNoticeStation_DonateRefusedWhenShort()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                CreateClan(g, "桃园");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                long id = RoleMgr.Instance.ClanID;
+                // 捐献：水晶不够的一档被服务器拒绝；元宝一档成功
+                g.Click<UILeagueMyPanel>("btn_LeagueContribute");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueContributePanel>()), "donate\n" + g.Host.Screen());
+                g.Click<UILeagueContributePanel>("Contributes/1/Toggle");
+                g.Click<UILeagueContributePanel>("btn_Contribute");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("捐献失败")), "refused\n" + g.Host.Screen());
+                Assert.Equal(0, ClanMgr.Instance.ClanData.Money);
+                g.Click<UILeagueContributePanel>("Contributes/2/Toggle");
+                g.Click<UILeagueContributePanel>("btn_Contribute");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("成功捐献")), "donated\n" + g.Host.Screen());
+                Assert.Equal(30, ClanMgr.Instance.ClanData.Money);
+                Assert.Equal(30, g.Server.Clans[id].Money);
+                // 科技
+                g.Click<UILeagueMyPanel>("btn_LMTech");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueTechPanel>()), "tech\n" + g.Host.Screen());
+                g.Click<UILeagueTechPanel>("TechTree/Techs/Tech_Item1");
+                g.Click<UILeagueTechPanel>("btn_Learn");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("升级成功")), "learned\n" + g.Host.Screen());
+                Assert.Equal(1, RoleMgr.Instance.ItemsClanSkill[1]);
+                g.Click<UILeagueTechPanel>("btn_Close");
+                // 日志
+                g.Click<UILeagueMyPanel>("btn_LMLog");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueLogPanel>() && g.Host.Screen().Contains("创建了联盟")), "log\n" + g.Host.Screen());
+                g.Click<UILeagueLogPanel>("btn_Close");
+                // 管理：改公告
+                g.Click<UILeagueMyPanel>("btn_LeagueManage");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInMainPanel>()), "manage\n" + g.Host.Screen());
+                g.Click<UILeagueInMainPanel>("Taps/Tap_1");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInNoticePanel>()), "notice\n" + g.Host.Screen());
+                Assert.True(g.Host.Type(g.PathIn<UILeagueInNoticePanel>("txt_Input"), "周六集合"));
+                g.Click<UILeagueInNoticePanel>("btn_Save");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("修改成功")), "saved\n" + g.Host.Screen());
+                Assert.Equal("周六集合", g.Server.Clans[id].StrNotice);
+                g.Click<UILeagueInMainPanel>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "back\n" + g.Host.Screen());
+                // 派遣武将
+                g.Click<UILeagueMyPanel>("btn_Camp");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueHeroRentPanel>()), "station\n" + g.Host.Screen());
+            }
+        }
+    }
+}
