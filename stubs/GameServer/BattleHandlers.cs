@@ -1,0 +1,161 @@
+// Stand-in game server: battle (CBtStart → SBtStart, CBtResult → SBtResult),
+// friend reinforcements (CGetBackUp) and the new role (CExistName, CCreateRoleExt).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.NetMsg.Battle.MsgEx;
+using Assets.Scripts.NetMsg.LoginExt;
+using GameServer.Proto.Commom;
+using P = GameServer.Proto.Protocol;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        readonly Random mRand = new Random();
+
+        /// <summary> 客户端的 CSV 表（首列为 id） </summary>
+        static Dictionary<int, string[]> Table(string name)
+        {
+            Dictionary<int, string[]> rows = new Dictionary<int, string[]>();
+            foreach (string line in File.ReadAllLines(Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + name + ".CSV")))
+            {
+                string[] cells = line.Split(',');
+                int id;
+                if (line.Length > 0 && line[0] != '#' && int.TryParse(cells[0], out id)) rows[id] = cells;
+            }
+            return rows;
+        }
+
+        /// <summary> "a*b*c|..." → 每项的整数组 </summary>
+        static IEnumerable<int[]> Parts(string cell)
+        {
+            return cell.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split('*').Select(int.Parse).ToArray());
+        }
+
+        void RegisterBattle()
+        {
+            // 好友上限（援军打完后可申请加好友）；好友模块若已填则不动
+            PackParts.Add((p, pack) => { if (pack.AllFriendsInfo == null) pack.AllFriendsInfo = new P.Friends.SAllFriendsInfo { Friends = new List<P.Friends.SFriend>(), MaxFriends = 50 }; });
+            On(new CBtStart(), OnBtStart);
+            On(new CBtResult(), OnBtResult);
+            // 援军候选：其他有角色的玩家，各出其主将
+            On(new Assets.Scripts.NetMsg.Backup.CGetBackUp(), (c, m) => c.Send(new Assets.Scripts.NetMsg.Backup.SGetBackUp { Data = { BackUpInfos = Players.Values
+                .Where(o => o != c.Player && o.Role.Id != 0 && o.Formation.Troops.Count > 0)
+                .Select(o => new P.BackUps.BackUpInfo { Id = o.Role.Id, Name = o.Role.Name, Avatar = o.Role.AvatarId, Level = o.Role.Lv, HeroId = o.Formation.Troops[0].CfgId,
+                    HeroPower = o.Heroes.Count * 100, IsFriend = false, IsAvailable = true }).ToList() } }));
+            On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = Players.Values.Any(p => p.Role.Id != 0 && p.Role.Name == m.Name) } }));
+            On(new CCreateRoleExt(), (c, m) =>
+            {
+                Player p = c.Player;
+                bool ok = p != null && p.Role.Id == 0 && !string.IsNullOrEmpty(m.Name) && !Players.Values.Any(o => o.Role.Id != 0 && o.Role.Name == m.Name);
+                if (ok)
+                {
+                    p.Role.Id = mNextRoleId++;
+                    p.Role.Name = m.Name;
+                    c.Send(Pack(p));
+                }
+                c.Send(new SCreateRoleExt { Data = { IsSuccess = ok, UserId = ok ? p.Role.Id : 0 } });
+            });
+        }
+
+        void OnBtStart(Client c, P.CBtStart m)
+        {
+            Player p = c.Player;
+            int stageId = m.StageBt != null ? m.StageBt.StageId : m.DifficultStage != null ? m.DifficultStage.StageId : 0;
+            p.BattleStageId = stageId;
+            p.BattleBackUpId = m.StageBt != null ? m.StageBt.BackUpId : m.DifficultStage != null ? m.DifficultStage.BackUpId : 0;
+            bool auto = m.StageBt != null ? m.StageBt.IsAuto : m.DifficultStage != null && m.DifficultStage.IsAuto;
+            P.SBtStart s = new P.SBtStart
+            {
+                AttackerId = p.Role.Id, Attackers = new List<P.BattleArmyInfo>(), AttackerBackups = new List<P.BattleArmyInfo>(),
+                Defenders = new List<P.BattleArmyInfo>(), DefenderBackups = new List<P.BattleArmyInfo>(),
+                AttackerBackupArg = "", DefenderBackupArg = "", Rands = /* 每次判定 0..9999 */ Enumerable.Range(0, 100).Select(i => mRand.Next(10000)).ToList(),
+            };
+            foreach (P.Troop t in p.Formation.Troops)
+            {
+                P.Hero h = p.Heroes.First(x => x.HeroId == t.HeroId);
+                s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+            }
+            // 援军：所选玩家的主将
+            Player helper = Players.Values.FirstOrDefault(o => p.BattleBackUpId != 0 && o.Role.Id == p.BattleBackUpId);
+            if (helper != null)
+            {
+                P.Troop t = helper.Formation.Troops[0];
+                P.Hero h = helper.Heroes.First(x => x.HeroId == t.HeroId);
+                s.AttackerBackups.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+                s.AttackerBackupMode = 0;
+            }
+            if (stageId != 0)
+            {
+                // 守方：关卡的怪物配置
+                string[] monster = Table("MonsterCfg")[int.Parse(Table("StageCfg")[stageId][4])];
+                Dictionary<int, string[]> npcs = Table("NpcCfg");
+                s.MonsterId = int.Parse(monster[0]);
+                s.SceneId = Parts(monster[1]).First()[0];
+                s.DefenderBackupMode = byte.Parse(monster[4]);
+                s.DefenderBackupArg = monster[5];
+                long id = 1;
+                foreach (bool backup in new[] { false, true })
+                    foreach (int[] a in Parts(monster[backup ? 3 : 2]))
+                        (backup ? s.DefenderBackups : s.Defenders).Add(new P.BattleArmyInfo { Id = id++, CfgId = a[0], Lv = int.Parse(npcs[a[0]][12]), PositionBuZhen = a[1], ZhanFa = 1 });
+            }
+            c.Send(new SBtStart { Data = s });
+        }
+
+        void OnBtResult(Client c, P.CBtResult m)
+        {
+            Player p = c.Player;
+            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin, RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv, NewLevel = p.Role.Lv } };
+            int stageId = m.StageId != 0 ? m.StageId : p.BattleStageId;
+            if (stageId != 0 && (m.BattleType == EnumBattleType.Stage || m.BattleType == EnumBattleType.DifficultStage))
+            {
+                string[] stage = Table("StageCfg")[stageId];
+                r.StageInfo = new P.StageInfoes { StageId = stageId, ChapteId = int.Parse(stage[1]) };
+                if (m.AttackerWin)
+                {
+                    int cost = int.Parse(stage[3]), old;
+                    // 评星：胜利、无阵亡、剩余血量过半
+                    r.RateSource = new[] { true, m.AttackerDie == 0, m.AttackerBlood >= 0.5f };
+                    r.Rate = r.RateSource.Count(b => b);
+                    r.RoleExp = cost;
+                    bool first = !p.StageStars.TryGetValue(stageId, out old) || old == 0;
+                    p.StageStars[stageId] = Math.Max(old, r.Rate);
+                    int wins;
+                    p.StageWinsToday.TryGetValue(stageId, out wins);
+                    p.StageWinsToday[stageId] = wins + 1;
+                    List<int[]> awards = Parts(Table("DropCfg")[int.Parse(stage[11])][1]).ToList();
+                    string[] firstPass;
+                    if (first && Table("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
+                    foreach (int[] a in awards)
+                    {
+                        List<P.AwardItem> list;
+                        if (!r.AwardItems.TryGetValue((EnumRewardType)a[0], out list)) r.AwardItems[(EnumRewardType)a[0]] = list = new List<P.AwardItem>();
+                        list.Add(new P.AwardItem { AwardType = (EnumRewardType)a[0], CfgId = a[1], AwardNum = a[2] });
+                        if ((EnumRewardType)a[0] == EnumRewardType.Goods || (EnumRewardType)a[0] == EnumRewardType.HeroDna) p.Items[a[1]] = (p.Items.ContainsKey(a[1]) ? p.Items[a[1]] : 0) + a[2];
+                        if ((EnumRewardType)a[0] == EnumRewardType.HuoBi) p.Role.Propertys[a[1]] += a[2];
+                    }
+                    p[RolePropertysType.JunLing] -= cost;
+                    p[RolePropertysType.Exp] += cost;
+                    // 升级：经验够本级所需即升一级（RoleUpLevelCfg）
+                    r.RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv };
+                    string[] lv;
+                    while (Table("RoleUpLevelCfg").TryGetValue(p.Role.Lv, out lv) && Table("RoleUpLevelCfg").ContainsKey(p.Role.Lv + 1) && p[RolePropertysType.Exp] >= int.Parse(lv[1]))
+                    {
+                        p[RolePropertysType.Exp] -= int.Parse(lv[1]);
+                        p[RolePropertysType.Level] = ++p.Role.Lv;
+                    }
+                    r.RoleLevelUpContext.NewLevel = p.Role.Lv;
+                    r.RoleLevelUpContext.IsLevelUp = p.Role.Lv > r.RoleLevelUpContext.OldLevel;
+                    c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> {
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = p[RolePropertysType.JunLing] },
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Exp, Value = p[RolePropertysType.Exp] },
+                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Level, Value = p[RolePropertysType.Level] } } } });
+                }
+            }
+            p.BattleStageId = 0;
+            c.Send(new SBtResult { Data = r });
+        }
+    }
+}
