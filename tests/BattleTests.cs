@@ -22,8 +22,7 @@ namespace Tests
         /// <summary> 主界面 → 出征（征战建筑）→ 关卡地图 </summary>
         static void OpenCampaign(TestGame g)
         {
-            MainUIPanel main = g.View<MainUIPanel>();
-            main.BuildingBaseInfos["zhucheng_cz"](g.Host.Find(g.PathIn<MainUIPanel>("zhucheng_cz")) ?? main.gameObject);
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_cz"));
             Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
         }
 
