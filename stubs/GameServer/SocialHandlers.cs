@@ -1,0 +1,159 @@
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar.
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.NetMsg.Friend;
+using SFriend = GameServer.Proto.Protocol.Friends.SFriend;
+using AgreeInfo = GameServer.Proto.Protocol.Friends.AgreeInfo;
+using AgreeDetail = GameServer.Proto.Protocol.Friends.AgreeDetail;
+using EnumFriendGetState = GameServer.Proto.Protocol.Friends.EnumFriendGetState;
+using ChatMsg = Assets.Scripts.NetMsg.Chat;
+using P = GameServer.Proto.Protocol;
+
+namespace GameServerStandIn
+{
+    public partial class GameServer
+    {
+        /// <summary> 其他玩家（不登录的角色：好友、申请人），按 Id </summary>
+        public readonly Dictionary<long, Player> Others = new Dictionary<long, Player>();
+        public int MaxFriends = 30;
+
+        void RegisterSocial()
+        {
+            foreach (string name in new[] { "关羽", "张飞", "赵云", "貂蝉" })
+            {
+                long id = mNextRoleId++;
+                Player o = Player.Seed(id, "npc" + id, "", name);
+                o.Power = 3000 + (int)(id % 10) * 500;
+                o.Sex = name != "貂蝉";
+                Others[id] = o;
+            }
+            Seeders.Add(p =>
+            {
+                Player[] o = Others.Values.ToArray();
+                Befriend(p, o[0]);
+                Befriend(p, o[1]);
+                p.Friends[o[0].Role.Id].Get = EnumFriendGetState.eNoGet; // 关羽今天送来了军令
+                o[0].Friends[p.Role.Id].Sent = true;
+                p.FriendAsks.Add(o[2].Role.Id);
+            });
+            PackParts.Add((p, pack) =>
+            {
+                pack.AllFriendsInfo = new P.Friends.SAllFriendsInfo { MaxFriends = MaxFriends, Friends = p.Friends.Keys.Select(id => FriendOf(p, id)).ToList() };
+                pack.FriendAsk = new P.Friends.SFriendAsk { Friends = p.FriendAsks.Select(id => FriendOf(p, id)).ToList() };
+            });
+            On(new CSearchFriend(), (c, m) => c.Send(new SSearchFriend { Data = { Friend = Find(m.Id) == null ? null : FriendOf(c.Player, m.Id) } }));
+            On(new CAddFriend(), (c, m) =>
+            {
+                Player t = Find(m.Id);
+                bool ok = t != null && t != c.Player && !t.FriendAsks.Contains(c.Player.Role.Id) && !t.Friends.ContainsKey(c.Player.Role.Id);
+                if (ok)
+                {
+                    t.FriendAsks.Add(c.Player.Role.Id);
+                    Push(t, new SFriendAsk { Data = { Friends = { FriendOf(t, c.Player.Role.Id) } } });
+                }
+                c.Send(new SAddFriend { Data = { Result = ok } });
+            });
+            On(new CAgreeFriend(), (c, m) =>
+            {
+                SAgreeFriend r = new SAgreeFriend { Data = { Details = new List<AgreeDetail>() } };
+                foreach (AgreeInfo a in m.Infos)
+                {
+                    Player t = Find(a.Id);
+                    if (t == null || !c.Player.FriendAsks.Remove(a.Id)) continue;
+                    if (a.IsAgree) Befriend(c.Player, t);
+                    r.Data.Details.Add(new AgreeDetail { Friend = FriendOf(c.Player, a.Id), IsAgree = a.IsAgree });
+                    Push(t, new SNewFriend { Data = { Friend = FriendOf(t, c.Player.Role.Id), IsAgree = a.IsAgree } });
+                }
+                c.Send(r);
+            });
+            On(new CDelFriend(), (c, m) =>
+            {
+                Player t = Find(m.Id);
+                bool ok = c.Player.Friends.Remove(m.Id);
+                if (ok && t != null && t.Friends.Remove(c.Player.Role.Id)) Push(t, new SRemoveFriends { Data = { Ids = { c.Player.Role.Id } } });
+                c.Send(new SDelFriend { Data = { Id = ok ? m.Id : 0 } });
+            });
+            On(new CSendJunLing(), (c, m) =>
+            {
+                SSendJunLing r = new SSendJunLing();
+                foreach (long id in m.Ids)
+                {
+                    Player.FriendLink l;
+                    Player t = Find(id);
+                    if (t == null || !c.Player.Friends.TryGetValue(id, out l) || l.Sent) { r.Data.Fails.Add(id); continue; }
+                    l.Sent = true;
+                    t.Friends[c.Player.Role.Id].Get = EnumFriendGetState.eNoGet;
+                    Push(t, new SAsyncRecvJunLing { Data = { Id = c.Player.Role.Id } });
+                    r.Data.Ids.Add(id);
+                }
+                r.Data.IsSuccess = r.Data.Ids.Count > 0;
+                c.Send(r);
+            });
+            On(new CFriendGetJunLing(), (c, m) =>
+            {
+                SFriendGetJunLing r = new SFriendGetJunLing();
+                foreach (long id in m.Ids)
+                {
+                    Player.FriendLink l;
+                    if (!c.Player.Friends.TryGetValue(id, out l) || l.Get != EnumFriendGetState.eNoGet) continue;
+                    l.Get = EnumFriendGetState.eGet;
+                    r.Data.Ids.Add(id);
+                }
+                r.Data.IsSuccess = r.Data.Ids.Count > 0;
+                c.Send(r);
+            });
+            On(new CCanChallenge(), (c, m) => c.Send(new SCanChallenge { Data = { IsCan = c.Player.Friends.ContainsKey(m.Id) && Find(m.Id) != null, Id = m.Id } }));
+            On(new ChatMsg.CGetInfo(), (c, m) =>
+            {
+                Player t = Find(m.Id);
+                if (t == null) return;
+                c.Send(new ChatMsg.SGetInfo { Data = { Id = t.Role.Id, Name = t.Role.Name, AvatarId = t.Role.AvatarId, Power = t.Power, Troops = t.Formation.Troops, Techs = t.TechLevels.ToDictionary(k => (int)k.Key, k => k.Value) } });
+            });
+        }
+
+        /// <summary> 按角色 Id 找玩家（账号玩家或其他玩家） </summary>
+        public Player Find(long id)
+        {
+            Player p;
+            if (Others.TryGetValue(id, out p)) return p;
+            return Players.Values.FirstOrDefault(q => q.Role.Id == id && id != 0);
+        }
+
+        static void Befriend(Player a, Player b)
+        {
+            a.Friends[b.Role.Id] = new Player.FriendLink();
+            b.Friends[a.Role.Id] = new Player.FriendLink();
+            a.FriendAsks.Remove(b.Role.Id);
+            b.FriendAsks.Remove(a.Role.Id);
+        }
+
+        /// <summary> 玩家 id 在 me 眼中的好友信息 </summary>
+        SFriend FriendOf(Player me, long id)
+        {
+            Player t = Find(id);
+            Player.FriendLink mine, theirs;
+            me.Friends.TryGetValue(id, out mine);
+            t.Friends.TryGetValue(me.Role.Id, out theirs);
+            return new SFriend
+            {
+                Id = id, Name = t.Role.Name, Avatar = t.Role.AvatarId, Level = t.Role.Lv, Sex = t.Sex, Power = t.Power,
+                IsOnline = ClientOf(t) != null, LogoutTime = t.Role.LoginTime,
+                CanRecvJunLing = mine != null && !mine.Sent,
+                IsRecv = mine != null && mine.Get != EnumFriendGetState.eNoRecv,
+                IsGet = mine == null ? EnumFriendGetState.eNoRecv : mine.Get,
+            };
+        }
+
+        Client ClientOf(Player p)
+        {
+            lock (mClients) return mClients.FirstOrDefault(c => c.Player == p);
+        }
+
+        /// <summary> 推送给在线的玩家 </summary>
+        void Push(Player p, Assets.Scripts.NetMsg.Online.Message msg)
+        {
+            Client c = ClientOf(p);
+            if (c != null) c.Send(msg);
+        }
+    }
+}
