@@ -1,7 +1,9 @@
 // Jobs F1-F8 and A5 (JOBS.md), each from the start through the screens, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.BuZhen;
 using Assets.Scripts.Friend;
 using Assets.Scripts.UI;
+using GameServer.Proto.Protocol.Friends;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +24,38 @@ namespace Tests
                 g.Click<UIFriendBuilding>("Obj/btn_Friends");
                 Assert.True(g.RunUntil(() => g.Shows<UIFriendMainPanel>()), "UIFriendMainPanel\n" + g.Host.Screen());
                 g.Wait(0.5f);
+                string row = "subd_MainWin/FriendListGrid/" + o[0].Role.Id;
+                Assert.Contains("关羽", g.Host.Screen());
+                g.Click<UIFriendMainPanel>(row + "/subd_button_btnReceiveGift/buttonBkVD");   // 收取关羽送的军令
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("领取成功")), "collect\n" + g.Host.Screen());
+                Assert.Equal(EnumFriendGetState.HasGot, FriendMgr.Instance.AllFriends.Find(f => f.Id == o[0].Role.Id).IsGet);
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnAutoGift/buttonBkVD");   // 一键赠送
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("礼物已送出")), "send\n" + g.Host.Screen());
+                Assert.True(o[0].Friends[me.Role.Id].Get == EnumFriendGetState.eNoGet && o[1].Friends[me.Role.Id].Get == EnumFriendGetState.eNoGet);
+                // 申请列表：同意赵云
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_FriendAdd/subd_button_btnAddFriend/buttonBkLD");
+                g.Wait(0.5f);
+                g.Click<UIFriendMainPanel>("subd_AddWin/FriendGrid/" + o[2].Role.Id + "/subd_button_Confirm/buttonBkLD");
+                Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.Count == 3 && FriendMgr.Instance.AllFriendsAsk.Count == 0), "agree\n" + g.Host.Screen());
+                // 按 Id 查找貂蝉并申请
+                g.Host.Type(g.PathIn<UIFriendMainPanel>("subd_AddWin/subd_AccountID/txt_ID"), o[3].Role.Id.ToString());
+                g.Click<UIFriendMainPanel>("subd_AddWin/subd_button_Find/buttonBkQD");
+                Assert.True(g.RunUntil(() => g.Shows<UIFindFriendResultPanel>()), "search\n" + g.Host.Screen());
+                Assert.Contains("貂蝉", g.Host.Screen());
+                g.Click<UIFindFriendResultPanel>("subd_button_Add/buttonBkLD");
+                Assert.True(g.RunUntil(() => o[3].FriendAsks.Contains(me.Role.Id)), "request\n" + g.Host.Screen());
+                // 回到好友列表，选中一行（行上的 UIToggle 属组 10，如预制体）：查看、切磋、删除
+                g.Click<UIFriendMainPanel>("btn_Return");
+                g.Wait(0.5f);
+                GameObject sel = g.Host.Find(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid")).transform.GetChild(1).gameObject;
+                sel.GetComponent<UIToggle>().group = 10;
+                g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + sel.name));
+                long id = long.Parse(sel.name);
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnDetail/buttonBkQD");
+                Assert.True(g.RunUntil(() => g.Shows<UICheckFriendInfo>()), "info\n" + g.Host.Screen());
+                Assert.Contains(g.Server.Find(id).Role.Name, g.Host.Screen());
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnFight/buttonBkQieChuo");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "spar\n" + g.Host.Screen());
                 System.Console.WriteLine(g.Host.Screen());
             }
         }
