@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Friend;
+using Assets.Scripts.MsgAlert;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;
@@ -11,12 +12,20 @@ namespace Tests
 {
     public class SocialTests
     {
+        /// <summary> 快速进入；登录等的是真实的网络（HTTP 服务器列表），机器忙时按真实时间走帧 </summary>
+        static void Enter(TestGame g)
+        {
+            UnityEngine.Host.Realtime = true;
+            try { g.QuickEnter(); }
+            finally { UnityEngine.Host.Realtime = false; }
+        }
+
         [Fact]
         public void F1_Friends()
         {
             using (TestGame g = new TestGame())
             {
-                g.QuickEnter();
+                Enter(g);
                 GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 GameServerStandIn.Player[] o = g.Server.Others.Values.ToArray();
                 g.Click<MainUIPanel>("QB/btn_Friends");
@@ -47,16 +56,23 @@ namespace Tests
                 // 回到好友列表，选中一行（行上的 UIToggle 属组 10，如预制体）：查看、切磋、删除
                 g.Click<UIFriendMainPanel>("btn_Return");
                 g.Wait(0.5f);
-                GameObject sel = g.Host.Find(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid")).transform.GetChild(1).gameObject;
-                sel.GetComponent<UIToggle>().group = 10;
+                Transform grid = g.Host.Find(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid")).transform;
+                for (int i = 0; i < grid.childCount; i++) grid.GetChild(i).GetComponent<UIToggle>().group = 10;
+                GameObject sel = grid.GetChild(1).gameObject;
                 g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + sel.name));
                 long id = long.Parse(sel.name);
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnDetail/buttonBkQD");
                 Assert.True(g.RunUntil(() => g.Shows<UICheckFriendInfo>()), "info\n" + g.Host.Screen());
                 Assert.Contains(g.Server.Find(id).Role.Name, g.Host.Screen());
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnRemove/buttonBkLD");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => !FriendMgr.Instance.AllFriends.Exists(f => f.Id == id)), "delete\n" + g.Host.Screen());
+                Assert.True(!me.Friends.ContainsKey(id) && FriendMgr.Instance.AllFriends.Count == 2);
+                g.Wait(0.5f);
+                g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + o[0].Role.Id));
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnFight/buttonBkQieChuo");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "spar\n" + g.Host.Screen());
-                System.Console.WriteLine(g.Host.Screen());
             }
         }
     }

@@ -61,8 +61,8 @@ namespace GameServerStandIn
                     Player t = Find(a.Id);
                     if (t == null || !c.Player.FriendAsks.Remove(a.Id)) continue;
                     if (a.IsAgree) Befriend(c.Player, t);
-                    r.Data.Details.Add(new AgreeDetail { Friend = FriendOf(c.Player, a.Id), IsAgree = a.IsAgree });
-                    Push(t, new SNewFriend { Data = { Friend = FriendOf(t, c.Player.Role.Id), IsAgree = a.IsAgree } });
+                    r.Data.Details.Add(new AgreeDetail { Friend = FriendOf(c.Player, a.Id), IsAgree = a.IsAgree, Greeting = Greeting(t, c.Player) });
+                    Push(t, new SNewFriend { Data = { Friend = FriendOf(t, c.Player.Role.Id), IsAgree = a.IsAgree, Greeting = Greeting(c.Player, t) } });
                 }
                 c.Send(r);
             });
@@ -142,6 +142,12 @@ namespace GameServerStandIn
                 IsRecv = mine != null && mine.Get != EnumFriendGetState.eNoRecv,
                 IsGet = mine == null ? EnumFriendGetState.eNoRecv : mine.Get,
             };
+        }
+
+        /// <summary> 加为好友时 from 对 to 的招呼（一条私聊） </summary>
+        static P.Chat.SChatData Greeting(Player from, Player to)
+        {
+            return new P.Chat.SChatData { Type = global::GameServer.Proto.Commom.EnumChatType.Whisper, Time = System.DateTime.Now, FromUserId = from.Role.Id, ToUserId = to.Role.Id, FromName = from.Role.Name, FromAvatarId = from.Role.AvatarId, Power = from.Power, Content = "我们已经是好友了！" };
         }
 
         Client ClientOf(Player p)
