@@ -1,7 +1,10 @@
 // Jobs F1-F8 and A5 (JOBS.md), each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.BuZhen;
+using Assets.Scripts.Equipment;
 using Assets.Scripts.Friend;
+using Assets.Scripts.Mail;
+using GameServer.Proto.Commom;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;
@@ -73,6 +76,36 @@ namespace Tests
                 g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + o[0].Role.Id));
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnFight/buttonBkQieChuo");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "spar\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void F4_MailReadAndTakeAttachments()
+        {
+            using (TestGame g = new TestGame())
+            {
+                Enter(g);
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 3), "mails " + me.Mails.Count + " " + MailMgr.Instance.AllMails.Count);
+                g.Click<MainUIPanel>("UITitlePanel/QB/btn_XiaLa");   // 下拉菜单 → 邮件
+                g.Click<MainUIPanel>("UITitlePanel/QB/Border/btn_YJ");
+                Assert.True(g.RunUntil(() => g.Shows<UIEmailPanel>()), "UIEmailPanel\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                string[] ids = me.Mails.Select(m => m.Id).ToArray();
+                Assert.Contains("讨伐奖励", g.Host.Screen());
+                g.Click<UIEmailPanel>("subd_EmailScroll/" + ids[1]);   // 读：内容显示，已读
+                Assert.True(g.RunUntil(() => me.Mails[1].Status == EnumMailStatus.ReadOnly && MailMgr.Instance.AllMails.Find(m => m.Id == ids[1]).Status == EnumMailStatus.ReadOnly), "read\n" + g.Host.Screen());
+                Assert.Contains("讨伐黄巾有功", g.Host.Screen());
+                g.Click<UIEmailPanel>("subd_Left/btn_Get");   // 领这封的附件：物品数量变了
+                Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[3002].Count == 8), "take\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("新手礼包")), "list\n" + g.Host.Screen());
+                g.Click<UIEmailPanel>("btn_AutoGet");   // 一键领取：其余附件
+                Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[3001].Count == 7 && BackpackMgr.Instance.Items.ContainsKey(3003)), "take all\n" + g.Host.Screen());
+                Assert.True(me.Mails.Where(m => m.Itemses.Count > 0).All(m => m.Status == EnumMailStatus.Received));
+                g.Click<UIEmailPanel>("subd_EmailScroll/" + ids[2]);   // 无附件的信读后删除
+                Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 2 && me.Mails.Count == 2), "text mail\n" + g.Host.Screen());
+                g.Server.AddMail(me, "补偿", "服务器维护补偿", "系统", GameServer.Proto.Protocol.Mail.MailType.BOSS, 3004, 1);
+                Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 3), "new mail");
             }
         }
     }

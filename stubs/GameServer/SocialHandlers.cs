@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar.
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -8,6 +8,9 @@ using AgreeDetail = GameServer.Proto.Protocol.Friends.AgreeDetail;
 using EnumFriendGetState = GameServer.Proto.Protocol.Friends.EnumFriendGetState;
 using ChatMsg = Assets.Scripts.NetMsg.Chat;
 using P = GameServer.Proto.Protocol;
+using Mail = GameServer.Proto.Protocol.Mail;
+using MailMsg = Assets.Scripts.NetMsg.Mail;
+using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
 {
@@ -109,6 +112,60 @@ namespace GameServerStandIn
                 if (t == null) return;
                 c.Send(new ChatMsg.SGetInfo { Data = { Id = t.Role.Id, Name = t.Role.Name, AvatarId = t.Role.AvatarId, Power = t.Power, Troops = t.Formation.Troops, Techs = t.TechLevels.ToDictionary(k => (int)k.Key, k => k.Value) } });
             });
+        }
+
+        int mNextMailId = 1;
+
+        /// <summary> 邮件 (F4，构造时按名字登记)：登录时推送邮件箱；读、领附件（物品数量推送）、删除 </summary>
+        void RegisterMail()
+        {
+            Seeders.Add(p =>
+            {
+                AddMail(p, "新手礼包", "欢迎主公！奉上将魂若干。", "系统", Mail.MailType.MailTypeSystemMail, 3001, 2, 3003, 1);
+                AddMail(p, "讨伐奖励", "讨伐黄巾有功，特此嘉奖。", "系统", Mail.MailType.BOSS, 3002, 5);
+                AddMail(p, "问候", "主公近来可好？", Others.Values.First().Role.Name, Mail.MailType.BOSS);
+            });
+            PackParts.Add((p, pack) => Push(p, new MailMsg.SAllMails { Data = { AllMails = p.Mails } }));
+            On(new MailMsg.CReadOnly(), (c, m) =>
+            {
+                Mail.MailInfo mail = c.Player.Mails.Find(x => x.Id == m.MailId);
+                if (mail != null && mail.Status == MailStatus.UnRead) mail.Status = MailStatus.ReadOnly;
+                c.Send(new MailMsg.SReadOnly { Data = { bSuccess = mail != null, MailId = m.MailId } });
+            });
+            On(new MailMsg.CReadMail(), (c, m) =>
+            {
+                Mail.MailInfo mail = c.Player.Mails.Find(x => x.Id == m.MailId);
+                MailMsg.SReadMail r = new MailMsg.SReadMail { Data = { Result = mail != null, Id = m.MailId } };
+                if (mail != null)
+                {
+                    foreach (Mail.MailItems it in mail.Itemses.Where(x => !x.IsPicked && m.PickedItems.Contains(x.Id)))
+                    {
+                        it.IsPicked = true;
+                        int id = it.MailAwardItem.CfgId, n;
+                        c.Player.Items.TryGetValue(id, out n);
+                        c.Player.Items[id] = n + it.MailAwardItem.AwardNum;
+                        c.Send(new Assets.Scripts.NetMsg.Backpack.SUpdateGoodCount { Data = { GoodID = id, Count = c.Player.Items[id] } });
+                        r.Data.PickedItems.Add(it.Id);
+                    }
+                    mail.Status = mail.Itemses.Any(x => !x.IsPicked) ? MailStatus.HalfReceive : MailStatus.Received;
+                    if (mail.Itemses.Count == 0) c.Player.Mails.Remove(mail);
+                }
+                c.Send(r);
+            });
+            On(new MailMsg.CDelMail(), (c, m) => c.Send(new MailMsg.SDelMail { Data = { Result = c.Player.Mails.RemoveAll(x => x.Id == m.Id) > 0, Id = m.Id } }));
+        }
+
+        /// <summary> 给玩家发一封邮件（附件：物品 id、数量成对）；在线时推送 SNewMail </summary>
+        public Mail.MailInfo AddMail(Player p, string title, string content, string from, Mail.MailType type, params int[] goods)
+        {
+            Mail.MailInfo mail = new Mail.MailInfo { Id = "m" + mNextMailId++, Title = title, Content = content, From = from, Time = System.DateTime.Now, Type = type, Status = MailStatus.UnRead };
+            for (int i = 0; i + 1 < goods.Length; i += 2)
+            {
+                mail.Itemses.Add(new Mail.MailItems { Id = mail.Id + "_" + i / 2, MailAwardItem = new P.AwardItem { AwardType = global::GameServer.Proto.Commom.EnumRewardType.Goods, CfgId = goods[i], AwardNum = goods[i + 1] } });
+            }
+            p.Mails.Add(mail);
+            Push(p, new MailMsg.SNewMail { Data = { Data = mail } });
+            return mail;
         }
 
         /// <summary> 按角色 Id 找玩家（账号玩家或其他玩家） </summary>

@@ -21,5 +21,7 @@ namespace GameServerStandIn
         public Dictionary<long, FriendLink> Friends = new Dictionary<long, FriendLink>();
         /// <summary> 向我申请加好友的玩家 Id </summary>
         public List<long> FriendAsks = new List<long>();
+        /// <summary> 邮件箱 </summary>
+        public List<global::GameServer.Proto.Protocol.Mail.MailInfo> Mails = new List<global::GameServer.Proto.Protocol.Mail.MailInfo>();
     }
 }

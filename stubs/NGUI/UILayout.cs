@@ -39,6 +39,7 @@ public class UIGrid : MonoBehaviour
     public Transform GetChild(int index)
     {
         List<Transform> list = GetChildList();
+        if (index >= list.Count && Host.IsPlaceholder(gameObject)) return transform.GetChild(index); // 占位预制体：格子里的模板行按查找生成
         return (index < list.Count) ? list[index] : null;
     }
 

@@ -337,6 +337,9 @@ namespace UnityEngine
             b.mDead = true;
         }
 
+        /// <summary> 物体是否出自占位预制体（缺失美术资源）：其子物体按查找生成 </summary>
+        public static bool IsPlaceholder(GameObject g) { return g != null && g.mPlaceholder; }
+
         // Instantiate: 深拷贝层级、组件和字段 (层级内的引用指向拷贝)
         internal static Object Clone(Object o)
         {
