@@ -15,20 +15,12 @@ namespace Tests
 {
     public class SocialTests
     {
-        /// <summary> 快速进入；登录等的是真实的网络（HTTP 服务器列表），机器忙时按真实时间走帧 </summary>
-        static void Enter(TestGame g)
-        {
-            UnityEngine.Host.Realtime = true;
-            try { g.QuickEnter(); }
-            finally { UnityEngine.Host.Realtime = false; }
-        }
-
         [Fact]
         public void F1_Friends()
         {
             using (TestGame g = new TestGame())
             {
-                Enter(g);
+                g.QuickEnter();
                 GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 GameServerStandIn.Player[] o = g.Server.Others.Values.ToArray();
                 g.Click<MainUIPanel>("QB/btn_Friends");
@@ -84,7 +76,7 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                Enter(g);
+                g.QuickEnter();
                 GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 3), "mails " + me.Mails.Count + " " + MailMgr.Instance.AllMails.Count);
                 g.Click<MainUIPanel>("UITitlePanel/QB/btn_XiaLa");   // 下拉菜单 → 邮件
