@@ -1,7 +1,9 @@
 // Jobs F1-F8 and A5 (JOBS.md), each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.BuZhen;
+using Assets.Scripts.Avatar;
 using Assets.Scripts.Equipment;
+using Assets.Scripts.Role;
 using Assets.Scripts.Friend;
 using Assets.Scripts.Mail;
 using GameServer.Proto.Commom;
@@ -98,6 +100,34 @@ namespace Tests
                 Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 2 && me.Mails.Count == 2), "text mail\n" + g.Host.Screen());
                 g.Server.AddMail(me, "补偿", "服务器维护补偿", "系统", GameServer.Proto.Protocol.Mail.MailType.BOSS, 3004, 1);
                 Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 3), "new mail");
+            }
+        }
+
+        [Fact]
+        public void F5_ProfileChangeNameAndAvatar()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                int diamonds = RoleMgr.Instance.Yuanbao;
+                g.Click<MainUIPanel>("QB/Up/PlayerIcon/HeadIcon");
+                Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
+                // 改名：子面板带 UIChangeRoleName（预制体上的脚本）
+                g.Host.Find(g.PathIn<SettingMainPanel>("GaiNiCheng")).AddComponent<UIChangeRoleName>();
+                g.Click<SettingMainPanel>("subd_yi/subd_button_GHNiCheng/buttonBkGHNiCheng");
+                g.Host.Find(g.PathIn<SettingMainPanel>("GaiNiCheng/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>().text = "卧龙先生";
+                g.Click<SettingMainPanel>("GaiNiCheng/subd_btn/subd_button_sure/buttonBksure");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.RoleName == "卧龙先生" && RoleMgr.Instance.Yuanbao == diamonds - 100), "rename\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("卧龙先生")), "name shown\n" + g.Host.Screen());
+                // 换头像：武将头像 2（诸葛亮）
+                g.Host.Find(g.PathIn<SettingMainPanel>("GaiTouXiang")).SetActive(false);
+                g.Host.Find(g.PathIn<SettingMainPanel>("GaiTouXiang")).AddComponent<UIChangeRoleHead>();
+                g.Click<SettingMainPanel>("subd_yi/subd_button_GHTouXiang/buttonBkGHTouXiang");
+                g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
+                Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
+                Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
             }
         }
     }

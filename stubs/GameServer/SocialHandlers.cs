@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4).
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -10,6 +10,8 @@ using ChatMsg = Assets.Scripts.NetMsg.Chat;
 using P = GameServer.Proto.Protocol;
 using Mail = GameServer.Proto.Protocol.Mail;
 using MailMsg = Assets.Scripts.NetMsg.Mail;
+using AvatarMsg = Assets.Scripts.NetMsg.Avatar;
+using RoleMsg = Assets.Scripts.NetMsg.Role;
 using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
@@ -27,7 +29,7 @@ namespace GameServerStandIn
                 long id = mNextRoleId++;
                 Player o = Player.Seed(id, "npc" + id, "", name);
                 o.Power = 3000 + (int)(id % 10) * 500;
-                o.Sex = name != "貂蝉";
+                o.Role.Sex = name != "貂蝉";
                 Others[id] = o;
             }
             Seeders.Add(p =>
@@ -155,6 +157,50 @@ namespace GameServerStandIn
             On(new MailMsg.CDelMail(), (c, m) => c.Send(new MailMsg.SDelMail { Data = { Result = c.Player.Mails.RemoveAll(x => x.Id == m.Id) > 0, Id = m.Id } }));
         }
 
+        /// <summary> 个人设置 (F5)：改名（扣钻石，ChangeNameCfg）、换头像、改性别、公开阵容、允许切磋 </summary>
+        void RegisterProfile()
+        {
+            On(new AvatarMsg.CChangeName(), (c, m) =>
+            {
+                int cost = int.Parse(CsvCell("ChangeNameCfg", 1, 1));
+                bool ok = !string.IsNullOrEmpty(m.NewName) && !Players.Values.Concat(Others.Values).Any(x => x.Role.Name == m.NewName) && Spend(c, cost);
+                if (ok) c.Player.Role.Name = m.NewName;
+                c.Send(new AvatarMsg.SChangeName { Data = { NewName = c.Player.Role.Name } });
+            });
+            On(new AvatarMsg.CChangeAvatar(), (c, m) =>
+            {
+                c.Player.Role.AvatarId = m.Id;
+                c.Send(new AvatarMsg.SChangeAvatar { Data = { Id = m.Id } });
+            });
+            On(new RoleMsg.CChangeSex(), (c, m) =>
+            {
+                if (c.Player.Role.Sex != m.NewSex && Spend(c, int.Parse(CsvCell("ConstsCfg", 60050, 1)))) c.Player.Role.Sex = m.NewSex;
+                c.Send(new RoleMsg.SChangeSex { Data = { NewSex = c.Player.Role.Sex } });
+            });
+            On(new AvatarMsg.CShowFormation(), (c, m) => c.Send(new AvatarMsg.SShowFormation { Data = { IsShow = c.Player.ShowFormation = m.IsShow } }));
+            On(new AvatarMsg.CAllowChallenge(), (c, m) => c.Send(new AvatarMsg.SAllowChallenge { Data = { Setting = c.Player.AllowChallenge = m.Setting } }));
+        }
+
+        /// <summary> 扣钻石并推送属性；不够时不扣 </summary>
+        bool Spend(Client c, int diamonds)
+        {
+            if (c.Player[global::GameServer.Proto.Commom.RolePropertysType.ROLE_PROP_CRYSTAL] < diamonds) return false;
+            c.Player[global::GameServer.Proto.Commom.RolePropertysType.ROLE_PROP_CRYSTAL] -= diamonds;
+            c.Send(new RoleMsg.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)global::GameServer.Proto.Commom.RolePropertysType.ROLE_PROP_CRYSTAL, Value = c.Player[global::GameServer.Proto.Commom.RolePropertysType.ROLE_PROP_CRYSTAL] } } } });
+            return true;
+        }
+
+        /// <summary> 客户端 CSV 表的一格（按 id 行、列号） </summary>
+        static string CsvCell(string table, int id, int col)
+        {
+            foreach (string line in System.IO.File.ReadAllLines(System.IO.Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/" + table + ".CSV")))
+            {
+                string[] cells = line.Split(',');
+                if (line.Length > 0 && line[0] != '#' && cells[0] == id.ToString()) return cells[col];
+            }
+            return null;
+        }
+
         /// <summary> 给玩家发一封邮件（附件：物品 id、数量成对）；在线时推送 SNewMail </summary>
         public Mail.MailInfo AddMail(Player p, string title, string content, string from, Mail.MailType type, params int[] goods)
         {
@@ -193,7 +239,7 @@ namespace GameServerStandIn
             t.Friends.TryGetValue(me.Role.Id, out theirs);
             return new SFriend
             {
-                Id = id, Name = t.Role.Name, Avatar = t.Role.AvatarId, Level = t.Role.Lv, Sex = t.Sex, Power = t.Power,
+                Id = id, Name = t.Role.Name, Avatar = t.Role.AvatarId, Level = t.Role.Lv, Sex = t.Role.Sex, Power = t.Power,
                 IsOnline = ClientOf(t) != null, LogoutTime = t.Role.LoginTime,
                 CanRecvJunLing = mine != null && !mine.Sent,
                 IsRecv = mine != null && mine.Get != EnumFriendGetState.eNoRecv,

@@ -16,7 +16,7 @@ namespace GameServerStandIn
         }
 
         public int Power = 1000;
-        public bool Sex = true;
+        public bool ShowFormation, AllowChallenge = true;
         /// <summary> 好友 Id → 关系 </summary>
         public Dictionary<long, FriendLink> Friends = new Dictionary<long, FriendLink>();
         /// <summary> 向我申请加好友的玩家 Id </summary>
