@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Avatar;
+using Assets.Scripts.Chat;
 using Assets.Scripts.Equipment;
 using Assets.Scripts.Role;
 using Assets.Scripts.Friend;
@@ -128,6 +129,30 @@ namespace Tests
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
+            }
+        }
+
+        [Fact]
+        public void F3_ChatWorldPrivateAndReceive()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                g.Click<MainUIPanel>("QB/Chat/btn_Chat");
+                Assert.True(g.RunUntil(() => g.Shows<UIChatPanel>()), "UIChatPanel\n" + g.Host.Screen());
+                g.Host.Type(g.PathIn<UIChatPanel>("Input/txt_Input"), "天下大势，分久必合");   // 世界频道
+                g.Click<UIChatPanel>("Input/ibtn_FaSong");
+                Assert.True(g.RunUntil(() => ChatMgr.Instance.WorldChatList.Exists(d => d.Content == "天下大势，分久必合" && d.FromUserId == me.Role.Id)), "world\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("天下大势，分久必合")), "world shown\n" + g.Host.Screen());
+                g.Click<UIChatPanel>("Tab/ibtn_SiLiao");   // 私聊：第一个好友
+                g.Host.Type(g.PathIn<UIChatPanel>("Input/txt_Input"), "云长安好");
+                g.Click<UIChatPanel>("Input/ibtn_FaSong");
+                Assert.True(g.RunUntil(() => ChatMgr.Instance.AllWhisperDatas.Values.Any(w => w.ChatDatas.Exists(d => d != null && d.Content == "云长安好"))), "private\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("云长安好")), "private shown\n" + g.Host.Screen());
+                GameServerStandIn.Player guanYu = g.Server.Others.Values.First();   // 别的玩家在世界频道说话，服务器转发
+                g.Server.Say(new GameServer.Proto.Protocol.Chat.SChatData { Type = EnumChatType.World, FromUserId = guanYu.Role.Id, FromName = guanYu.Role.Name, Content = "酒且斟下，某去便来", Time = System.DateTime.Now, FromAvatarId = guanYu.Role.AvatarId, SenderSnapshot = GameServerStandIn.GameServer.Snapshot(guanYu) });
+                Assert.True(g.RunUntil(() => ChatMgr.Instance.WorldChatList.Exists(d => d.Content == "酒且斟下，某去便来")), "receive");
             }
         }
     }

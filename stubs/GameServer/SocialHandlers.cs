@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5).
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -12,6 +12,7 @@ using Mail = GameServer.Proto.Protocol.Mail;
 using MailMsg = Assets.Scripts.NetMsg.Mail;
 using AvatarMsg = Assets.Scripts.NetMsg.Avatar;
 using RoleMsg = Assets.Scripts.NetMsg.Role;
+using ChatType = GameServer.Proto.Commom.EnumChatType;
 using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
@@ -181,6 +182,32 @@ namespace GameServerStandIn
             On(new AvatarMsg.CAllowChallenge(), (c, m) => c.Send(new AvatarMsg.SAllowChallenge { Data = { Setting = c.Player.AllowChallenge = m.Setting } }));
         }
 
+        /// <summary> 聊天 (F3)：世界频道转发给所有在线玩家；私聊发给在线的好友；不在联盟时联盟频道发不出 </summary>
+        void RegisterChat()
+        {
+            On(new ChatMsg.CSendMsg(), (c, m) =>
+            {
+                P.Chat.SChatData d = new P.Chat.SChatData { Type = m.Type, Time = System.DateTime.Now, FromUserId = c.Player.Role.Id, ToUserId = m.ToUserId, FromName = c.Player.Role.Name, FromAvatarId = c.Player.Role.AvatarId, Power = c.Player.Power, Content = m.Content, SenderSnapshot = Snapshot(c.Player) };
+                bool ok = !string.IsNullOrEmpty(m.Content);
+                if (m.Type == ChatType.World) { if (ok) Say(d); }
+                else if (m.Type == ChatType.Friend) { ok = ok && c.Player.Friends.ContainsKey(m.ToUserId); if (ok) Push(Find(m.ToUserId), new ChatMsg.SChatData { Data = d }); }
+                else ok = false;
+                c.Send(new ChatMsg.SSendMsg { Data = { Result = ok, Data = d } });
+            });
+        }
+
+        /// <summary> 发言人快照（聊天气泡显示等级、VIP、性别） </summary>
+        public static P.MsgItemUserSnapshot Snapshot(Player p)
+        {
+            return new P.MsgItemUserSnapshot { UserID = p.Role.Id, NickName = p.Role.Name, Level = p.Role.Lv, Sex = p.Role.Sex, ImageHeadID = p.Role.AvatarId, Power = p.Power };
+        }
+
+        /// <summary> 一条世界/系统频道消息，推送给所有在线玩家 </summary>
+        public void Say(P.Chat.SChatData d)
+        {
+            lock (mClients) foreach (Client c in mClients.Where(x => x.Player != null)) c.Send(new ChatMsg.SChatData { Data = d });
+        }
+
         /// <summary> 扣钻石并推送属性；不够时不扣 </summary>
         bool Spend(Client c, int diamonds)
         {
@@ -250,7 +277,7 @@ namespace GameServerStandIn
         /// <summary> 加为好友时 from 对 to 的招呼（一条私聊） </summary>
         static P.Chat.SChatData Greeting(Player from, Player to)
         {
-            return new P.Chat.SChatData { Type = global::GameServer.Proto.Commom.EnumChatType.Whisper, Time = System.DateTime.Now, FromUserId = from.Role.Id, ToUserId = to.Role.Id, FromName = from.Role.Name, FromAvatarId = from.Role.AvatarId, Power = from.Power, Content = "我们已经是好友了！" };
+            return new P.Chat.SChatData { Type = global::GameServer.Proto.Commom.EnumChatType.Whisper, Time = System.DateTime.Now, FromUserId = from.Role.Id, ToUserId = to.Role.Id, FromName = from.Role.Name, FromAvatarId = from.Role.AvatarId, Power = from.Power, Content = "我们已经是好友了！", SenderSnapshot = Snapshot(from) };
         }
 
         Client ClientOf(Player p)
