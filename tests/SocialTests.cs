@@ -6,6 +6,8 @@ using Assets.Scripts.Chat;
 using Assets.Scripts.Equipment;
 using Assets.Scripts.Role;
 using Assets.Scripts.Friend;
+using Assets.Scripts.Login;
+using Assets.Scripts.Register;
 using Assets.Scripts.Mail;
 using GameServer.Proto.Commom;
 using Assets.Scripts.MsgAlert;
@@ -153,6 +155,38 @@ namespace Tests
                 GameServerStandIn.Player guanYu = g.Server.Others.Values.First();   // 别的玩家在世界频道说话，服务器转发
                 g.Server.Say(new GameServer.Proto.Protocol.Chat.SChatData { Type = EnumChatType.World, FromUserId = guanYu.Role.Id, FromName = guanYu.Role.Name, Content = "酒且斟下，某去便来", Time = System.DateTime.Now, FromAvatarId = guanYu.Role.AvatarId, SenderSnapshot = GameServerStandIn.GameServer.Snapshot(guanYu) });
                 Assert.True(g.RunUntil(() => ChatMgr.Instance.WorldChatList.Exists(d => d.Content == "酒且斟下，某去便来")), "receive");
+            }
+        }
+
+        [Fact]
+        public void A5_RegisterReloginAndChangePassword()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                g.Click<LoginPanel>("Login/ibtn_ZhuCeZhangHao/Animation/ZhuCe");
+                Assert.True(g.RunUntil(() => g.Shows<UserRegisterUiPanel>()), "UserRegisterUiPanel\n" + g.Host.Screen());
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("Register/txt_Account"), "liubei");
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("Register/txt_Pwd"), "taoyuan");
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("Register/txt_PwdAgain"), "taoyuan");
+                g.Click<UserRegisterUiPanel>("Register/ibtn_ZhuCe");
+                Assert.True(g.RunUntil(() => g.Server.Players.ContainsKey("liubei") && g.Shows<LoginPanel>()), "register\n" + g.Host.Screen());
+                // 用新账号登录
+                g.Click<LoginPanel>("Login/ibtn_ZhuCeZhangHao/Animation/Account");
+                Assert.True(g.RunUntil(() => g.Shows<UserRegisterUiPanel>()), "login page\n" + g.Host.Screen());
+                Assert.Contains("<liubei>", g.Host.Screen());
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("Login/txt_Pwd"), "taoyuan");
+                g.Click<UserRegisterUiPanel>("Login/ibtn_DengLu");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                Assert.Equal(g.Server.Players["liubei"].Role.Id, RoleMgr.Instance.RoleId);
+                // 改密码（代码里没有打开这一页的按钮，直接显示该页）
+                ViewManager.Ins.ShowView<UserRegisterUiPanel>(-1, ShowIndex.ModifyPwd);
+                Assert.True(g.RunUntil(() => g.Shows<UserRegisterUiPanel>()), "modify page\n" + g.Host.Screen());
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("ModifyPwd/txt_OldPwd"), "taoyuan");
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("ModifyPwd/txt_NewPwd"), "jieyi");
+                g.Host.Type(g.PathIn<UserRegisterUiPanel>("ModifyPwd/txt_NewPwdAgain"), "jieyi");
+                g.Click<UserRegisterUiPanel>("ModifyPwd/ibtn_QueDing");
+                Assert.True(g.RunUntil(() => g.Server.Players["liubei"].Pwd == "jieyi" && PlayerPrefs.GetString("KxrPwd") == "jieyi"), "modify\n" + g.Host.Screen());
             }
         }
     }

@@ -25,7 +25,13 @@ namespace GameServerStandIn
                 if (ok) Players[m.Account] = NewPlayer(m.Account, m.Pwd);
                 c.Send(new SCreateAccount { Data = { IsScuess = ok, Account = m.Account, Pwd = m.Pwd } });
             });
-            On(new CModifyPwd(), (c, m) => c.Send(new SModifyPwd()));
+            On(new CModifyPwd(), (c, m) =>
+            {
+                Player p;
+                bool ok = !string.IsNullOrEmpty(m.NewPwd) && Players.TryGetValue(m.Account ?? "", out p) && p.Pwd == m.OldPwd;
+                if (ok) Players[m.Account].Pwd = m.NewPwd;
+                c.Send(new SModifyPwd { Data = { IsSuccess = ok } });
+            });
         }
 
         /// <summary> 登记一个账号（测试用：之后用别的密码登录会被拒绝） </summary>
