@@ -108,6 +108,18 @@ namespace UnityEngine
             else if (FrameSleepMs > 0) Thread.Sleep(FrameSleepMs);
         }
 
+        /// <summary> 手指点场景里的 3D 物体：下一帧按下、再下一帧抬起，其间射线射中它的碰撞体 </summary>
+        public static void Touch(GameObject go)
+        {
+            Collider c = go.GetComponent<Collider>();
+            Physics.sTouched = c != null ? c : go.AddComponent<BoxCollider>();
+            Input.sDownFrame = Time.frameCount + 1;
+            Input.sUpFrame = Time.frameCount + 2;
+            OneFrame();
+            OneFrame();
+            Physics.sTouched = null;
+        }
+
         public static void Quit()
         {
             if (QuitRequested) return;   // OnApplicationQuit 里再调 Application.Quit 时不重入
@@ -338,9 +350,6 @@ namespace UnityEngine
             if (b.mAwoken && !b.mDead) Call(b, "OnDestroy");
             b.mDead = true;
         }
-
-        /// <summary> 物体是否出自占位预制体（缺失美术资源）：其子物体按查找生成 </summary>
-        public static bool IsPlaceholder(GameObject g) { return g != null && g.mPlaceholder; }
 
         // Instantiate: 深拷贝层级、组件和字段 (层级内的引用指向拷贝)
         internal static Object Clone(Object o)
