@@ -1,6 +1,7 @@
 // Jobs F1-F8 and A5 (JOBS.md), each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.BuZhen;
+using Assets.Scripts.Activities;
 using Assets.Scripts.Avatar;
 using Assets.Scripts.Chat;
 using Assets.Scripts.Equipment;
@@ -187,6 +188,30 @@ namespace Tests
                 g.Host.Type(g.PathIn<UserRegisterUiPanel>("ModifyPwd/txt_NewPwdAgain"), "jieyi");
                 g.Click<UserRegisterUiPanel>("ModifyPwd/ibtn_QueDing");
                 Assert.True(g.RunUntil(() => g.Server.Players["liubei"].Pwd == "jieyi" && PlayerPrefs.GetString("KxrPwd") == "jieyi"), "modify\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void F6_GiftCodeRefusedThenRedeemed()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/Up/PlayerIcon/HeadIcon");
+                Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
+                g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao")).SetActive(false);
+                g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao")).AddComponent<UIChangeAward>();   // 预制体上的脚本
+                g.Click<SettingMainPanel>("subd_si/subd_button_giftBag/buttonBk");
+                UILabel code = g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>();
+                code.text = "NOSUCHCODE";
+                g.Click<SettingMainPanel>("DuiHuanLiBao/subd_btn/subd_button_sure/buttonBksure");
+                string error = Assets.Scripts.Public.Utils.GetString(Assets.Scripts.Resource.StringsConst.GIFT_CODE_ERROR);
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(error)), "refused\n" + g.Host.Screen());
+                Assert.False(ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked);
+                code.text = "SANGUO2026";
+                g.Click<SettingMainPanel>("DuiHuanLiBao/subd_btn/subd_button_sure/buttonBksure");
+                Assert.True(g.RunUntil(() => ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked), "redeemed\n" + g.Host.Screen());
+                Assert.Equal(g.Server.Players.Values.Single().Role.Id, g.Server.GiftCodes["SANGUO2026"]);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3).
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3); activities (F6).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -13,6 +13,8 @@ using MailMsg = Assets.Scripts.NetMsg.Mail;
 using AvatarMsg = Assets.Scripts.NetMsg.Avatar;
 using RoleMsg = Assets.Scripts.NetMsg.Role;
 using ChatType = GameServer.Proto.Commom.EnumChatType;
+using ActMsg = Assets.Scripts.NetMsg.Activities;
+using CodeError = GameServer.Proto.Protocol.Activities.ActivationCodeError;
 using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
@@ -206,6 +208,39 @@ namespace GameServerStandIn
         public void Say(P.Chat.SChatData d)
         {
             lock (mClients) foreach (Client c in mClients.Where(x => x.Player != null)) c.Send(new ChatMsg.SChatData { Data = d });
+        }
+
+        /// <summary> 礼包码 → 用过它的角色 Id（0 = 未用） </summary>
+        public readonly Dictionary<string, long> GiftCodes = new Dictionary<string, long> { { "SANGUO2026", 0 }, { "TAOYUAN", 0 } };
+
+        /// <summary> 活动 (F6)：每日登录奖励、七日登录、礼包码兑换 </summary>
+        void RegisterActivities()
+        {
+            PackParts.Add((p, pack) =>
+            {
+                pack.IsDailyRewardPicked = p.DailyRewardPicked;
+                pack.IsLiBaoDuiHuanPicked = p.LiBaoPicked;
+                pack.SvDaysRewardsInfo = new P.SvDaysRewardsInfo { PickedList = p.SvDaysPicked, CanPickList = p.SvDaysCanPick };
+            });
+            On(new ActMsg.CPickDaliyLogin(), (c, m) =>
+            {
+                bool ok = !c.Player.DailyRewardPicked;
+                c.Player.DailyRewardPicked = true;
+                c.Send(new ActMsg.SPickDaliyLogin { Data = { IsSuccess = ok } });
+            });
+            On(new ActMsg.CPick7DaysRewards(), (c, m) =>
+            {
+                bool ok = c.Player.SvDaysCanPick.Remove(m.Index);
+                if (ok) c.Player.SvDaysPicked.Add(m.Index);
+                c.Send(new ActMsg.SPick7DaysRewards { Data = { IsSuccess = ok, Index = m.Index } });
+            });
+            On(new ActMsg.CPickLiBaoDuiHuan(), (c, m) =>
+            {
+                long user;
+                CodeError e = c.Player.LiBaoPicked ? CodeError.HAVE_BEEN_PICKED : !GiftCodes.TryGetValue(m.code ?? "", out user) ? CodeError.ERROR : user != 0 ? CodeError.USED : CodeError.ActivationCodeNormal;
+                if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
+                c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
+            });
         }
 
         /// <summary> 扣钻石并推送属性；不够时不扣 </summary>

@@ -21,6 +21,9 @@ namespace GameServerStandIn
         public Dictionary<long, FriendLink> Friends = new Dictionary<long, FriendLink>();
         /// <summary> 向我申请加好友的玩家 Id </summary>
         public List<long> FriendAsks = new List<long>();
+        /// <summary> 活动：今日登录奖励已领、礼包码已兑换、七日登录已领 / 可领的天 </summary>
+        public bool DailyRewardPicked, LiBaoPicked;
+        public List<int> SvDaysPicked = new List<int>(), SvDaysCanPick = new List<int> { 1 };
         /// <summary> 邮件箱 </summary>
         public List<global::GameServer.Proto.Protocol.Mail.MailInfo> Mails = new List<global::GameServer.Proto.Protocol.Mail.MailInfo>();
     }
