@@ -214,5 +214,24 @@ namespace Tests
                 Assert.Equal(g.Server.Players.Values.Single().Role.Id, g.Server.GiftCodes["SANGUO2026"]);
             }
         }
+
+        [Fact]
+        public void F8_RolePushesLevelUpEnergyAndDailyReset()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                int energy = RoleMgr.Instance.JunLing;
+                g.Server.LevelUp(me);
+                Assert.True(g.RunUntil(() => g.Shows<RoleLevelUpPanel>() && RoleMgr.Instance.Level == 2), "RoleLevelUpPanel\n" + g.Host.Screen());
+                g.Server.RecoverEnergy(me, 5);
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing == energy + 5), "energy");
+                FriendMgr.Instance.FriendJunLing(FriendMgr.Instance.AllFriends.Select(f => f.Id).ToList());   // 今天都送过了
+                Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => !f.CanRecvJunLing)), "sent");
+                g.Server.DailyReset(me);
+                Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => f.CanRecvJunLing)), "daily reset");
+            }
+        }
     }
 }

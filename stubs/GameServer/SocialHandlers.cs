@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3); activities (F6).
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3); activities (F6); role pushes (F8).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -15,6 +15,7 @@ using RoleMsg = Assets.Scripts.NetMsg.Role;
 using ChatType = GameServer.Proto.Commom.EnumChatType;
 using ActMsg = Assets.Scripts.NetMsg.Activities;
 using CodeError = GameServer.Proto.Protocol.Activities.ActivationCodeError;
+using Commom = GameServer.Proto.Commom;
 using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
@@ -241,6 +242,30 @@ namespace GameServerStandIn
                 if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
                 c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
             });
+        }
+
+        /// <summary> 角色推送 (F8)：升一级（属性 + SRoleUpLevel） </summary>
+        public void LevelUp(Player p)
+        {
+            int from = p.Role.Lv;
+            p.Role.Lv = p[Commom.RolePropertysType.Level] = from + 1;
+            Push(p, new RoleMsg.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)Commom.RolePropertysType.Level, Value = p.Role.Lv } } } });
+            Push(p, new Assets.Scripts.NetMsg.SRoleUpLevel { Data = { LevelSour = from, LevelTarget = p.Role.Lv } });
+        }
+
+        /// <summary> 角色推送 (F8)：恢复能量（军令） </summary>
+        public void RecoverEnergy(Player p, int amount)
+        {
+            p[Commom.RolePropertysType.JunLing] += amount;
+            Push(p, new RoleMsg.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)Commom.RolePropertysType.JunLing, Value = p[Commom.RolePropertysType.JunLing] } } } });
+        }
+
+        /// <summary> 角色推送 (F8)：每日重置：好友军令可再送、每日登录奖励可再领 </summary>
+        public void DailyReset(Player p)
+        {
+            foreach (Player.FriendLink l in p.Friends.Values) l.Sent = false;
+            p.DailyRewardPicked = false;
+            Push(p, new Assets.Scripts.NetMsg.SResets { Data = { Results = new Dictionary<Commom.ResetType, bool> { { Commom.ResetType.SendFriends, true }, { Commom.ResetType.DailyLoginReward, true } } } });
         }
 
         /// <summary> 扣钻石并推送属性；不够时不扣 </summary>

@@ -414,6 +414,7 @@ namespace Assets.Scripts.NetMsg.Online
 
             //角色相关
             All.Add(new SRoleUpLevel());
+            All.Add(new SResets());
             All.Add(new SRoleChangeFightingPower());
             All.Add(new SRoleResetTime());
 
