@@ -1,4 +1,4 @@
-// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3); activities (F6); role pushes (F8).
+// Stand-in game server: friends (F1): list, search, request, accept/refuse, delete, JunLing gifts, player info, spar; mail (F4); profile (F5); chat (F3); activities (F6); role pushes (F8); guide progress (F7).
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.NetMsg.Friend;
@@ -16,6 +16,7 @@ using ChatType = GameServer.Proto.Commom.EnumChatType;
 using ActMsg = Assets.Scripts.NetMsg.Activities;
 using CodeError = GameServer.Proto.Protocol.Activities.ActivationCodeError;
 using Commom = GameServer.Proto.Commom;
+using GuideMsg = Assets.Scripts.NetMsg.Guide;
 using MailStatus = GameServer.Proto.Commom.EnumMailStatus;
 
 namespace GameServerStandIn
@@ -241,6 +242,18 @@ namespace GameServerStandIn
                 CodeError e = c.Player.LiBaoPicked ? CodeError.HAVE_BEEN_PICKED : !GiftCodes.TryGetValue(m.code ?? "", out user) ? CodeError.ERROR : user != 0 ? CodeError.USED : CodeError.ActivationCodeNormal;
                 if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
                 c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
+            });
+        }
+
+        /// <summary> 新手引导 (F7)：组完成（UserData=true）记入 Player.Guides；存档点只回执 </summary>
+        void RegisterGuide()
+        {
+            On(new GuideMsg.CGuideComplete(), (c, m) =>
+            {
+                if (m.UserData) c.Player.Guides[m.Id] = true;
+                bool done;
+                c.Player.Guides.TryGetValue(m.Id, out done);
+                c.Send(new GuideMsg.SGuideComplete { Data = { Id = m.Id, IsCompleted = done, UserData = m.UserData } });
             });
         }
 
