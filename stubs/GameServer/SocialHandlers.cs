@@ -29,17 +29,9 @@ namespace GameServerStandIn
 
         void RegisterSocial()
         {
-            foreach (string name in new[] { "关羽", "张飞", "赵云", "貂蝉" })
-            {
-                long id = mNextRoleId++;
-                Player o = Player.Seed(id, "npc" + id, "", name);
-                o.Power = 3000 + (int)(id % 10) * 500;
-                o.Role.Sex = name != "貂蝉";
-                Others[id] = o;
-            }
             Seeders.Add(p =>
             {
-                Player[] o = Others.Values.ToArray();
+                Player[] o = OtherPlayers();
                 Befriend(p, o[0]);
                 Befriend(p, o[1]);
                 p.Friends[o[0].Role.Id].Get = EnumFriendGetState.eNoGet; // 关羽今天送来了军令
@@ -130,7 +122,7 @@ namespace GameServerStandIn
             {
                 AddMail(p, "新手礼包", "欢迎主公！奉上将魂若干。", "系统", Mail.MailType.MailTypeSystemMail, 3001, 2, 3003, 1);
                 AddMail(p, "讨伐奖励", "讨伐黄巾有功，特此嘉奖。", "系统", Mail.MailType.BOSS, 3002, 5);
-                AddMail(p, "问候", "主公近来可好？", Others.Values.First().Role.Name, Mail.MailType.BOSS);
+                AddMail(p, "问候", "主公近来可好？", OtherPlayers()[0].Role.Name, Mail.MailType.BOSS);
             });
             PackParts.Add((p, pack) => Push(p, new MailMsg.SAllMails { Data = { AllMails = p.Mails } }));
             On(new MailMsg.CReadOnly(), (c, m) =>
@@ -312,6 +304,23 @@ namespace GameServerStandIn
             p.Mails.Add(mail);
             Push(p, new MailMsg.SNewMail { Data = { Data = mail } });
             return mail;
+        }
+
+        /// <summary> 其他玩家（第一个新角色诞生时建好：那时资源目录已定） </summary>
+        Player[] OtherPlayers()
+        {
+            if (Others.Count == 0)
+            {
+                foreach (string name in new[] { "关羽", "张飞", "赵云", "貂蝉" })
+                {
+                    long id = mNextRoleId++;
+                    Player o = Player.Seed(id, "npc" + id, "", name);
+                    o.Power = 3000 + (int)(id % 10) * 500;
+                    o.Role.Sex = name != "貂蝉";
+                    Others[id] = o;
+                }
+            }
+            return Others.Values.ToArray();
         }
 
         /// <summary> 按角色 Id 找玩家（账号玩家或其他玩家） </summary>
