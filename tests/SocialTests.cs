@@ -31,6 +31,8 @@ namespace Tests
                 GameServerStandIn.Player[] o = g.Server.Others.Values.ToArray();
                 g.Click<MainUIPanel>("QB/btn_Friends");
                 Assert.True(g.RunUntil(() => g.Shows<UIFriendBuilding>()), "UIFriendBuilding\n" + g.Host.Screen());
+                g.Click<UIFriendBuilding>("Obj/btn_Wedding");   // F2：婚礼堂未开放
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("暂未开放，敬请期待")), "wedding\n" + g.Host.Screen());
                 g.Click<UIFriendBuilding>("Obj/btn_Friends");
                 Assert.True(g.RunUntil(() => g.Shows<UIFriendMainPanel>()), "UIFriendMainPanel\n" + g.Host.Screen());
                 g.Wait(0.5f);
