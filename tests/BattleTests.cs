@@ -63,6 +63,30 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void B3_HeroActiveSkillRunsFromItsHead()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                KaiZhanAnimationEnds(g);
+                // 武将头像（BattleUiPanel.layout 的技能格）：冷却满时头像亮起（JiNengOK），头像的点击处理放出主动技能（GBattleSkillGrid → Battle.RunSkill）
+                Assets.Scripts.Battle.BattleLogic.Army hero = Singleton<Battle>.Instance.GetAttackerMainArmies()[0];
+                GBattleSkillGrid head = g.Host.Find(g.PathIn<BattleUiPanel>("m_main_ui/m_skill_grids/m_skill_grid_0")).GetComponent<GBattleSkillGrid>();
+                Assert.True(g.RunUntil(() => head.CanPerformSkill, 60f), "head lit\n" + g.Host.Screen());
+                Assert.Equal(501, hero.GetActiveSkillId());   // 关羽的主动技能（HeroCfg 的 skills）
+                Assert.True(g.RunUntil(() => !hero.GetActiveSkill().IsReady() && hero.GetActiveSkill().GetCdPercent() < 0.5f, 10f), "skill ran, cd again");
+                Assert.False(head.CanPerformSkill);
+                // 放技能的记录（PerformSkill）由表现层播出：该武将的技能特效（HeroModelCfg.activeSkillRes = Effect/Skill/hero1）
+                Assert.True(g.RunUntil(() => GameObject.Find("Root_ActionEffects/hero1") != null, 10f), "skill effect");
+            }
+        }
+
         /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
         static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
         {

@@ -76,7 +76,7 @@ namespace GameServerStandIn
             foreach (P.Troop t in p.Formation.Troops)
             {
                 P.Hero h = p.Heroes.First(x => x.HeroId == t.HeroId);
-                s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+                s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = HeroSkills(h) });
             }
             // 援军：所选玩家的主将
             Player helper = Players.Values.FirstOrDefault(o => p.BattleBackUpId != 0 && o.Role.Id == p.BattleBackUpId);
@@ -84,7 +84,7 @@ namespace GameServerStandIn
             {
                 P.Troop t = helper.Formation.Troops[0];
                 P.Hero h = helper.Heroes.First(x => x.HeroId == t.HeroId);
-                s.AttackerBackups.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = h.Skills });
+                s.AttackerBackups.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = HeroSkills(h) });
                 s.AttackerBackupMode = 0;
             }
             if (stageId != 0)
@@ -102,6 +102,12 @@ namespace GameServerStandIn
                         (backup ? s.DefenderBackups : s.Defenders).Add(new P.BattleArmyInfo { Id = id++, CfgId = a[0], Lv = int.Parse(npcs[a[0]][12]), PositionBuZhen = a[1], ZhanFa = 1 });
             }
             c.Send(new SBtStart { Data = s });
+        }
+
+        /// <summary> 武将技能：未单独记的用卡牌表的技能（与客户端 HeroInfo 的做法同） </summary>
+        static List<int> HeroSkills(P.Hero h)
+        {
+            return h.Skills != null && h.Skills.Count > 0 ? h.Skills : Parts(Table("HeroCfg")[h.TypeId][23]).Select(a => a[0]).ToList();
         }
 
         void OnBtResult(Client c, P.CBtResult m)

@@ -56,6 +56,9 @@ namespace GameServer.Proto.Public
             BaseValue[(int)ArmyPropertyType.AttackSpeed] = 1f;
             //普攻伤害倍率(DamageCalcUtils.CalcNormalAttackDamage 乘上它), 默认100%
             BaseValue[(int)ArmyPropertyType.NormalAttackDamage] = 1f;
+            //主动技能冷却(Skill.Cd 读 BdCd = SkillCoolCd): 卡牌主动技能的 cd
+            ActiveSkillCfg active = cardCfg.Skills == null ? null : System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<ActiveSkillCfg>(System.Linq.Enumerable.Select(cardCfg.Skills, SkillCfgs.Get)));
+            BaseValue[(int)ArmyPropertyType.SkillCoolCd] = active != null ? active.Cd : 0f;
             InitEquipmentProperty();
             InitServantAdds();
             if (jiYi != null)

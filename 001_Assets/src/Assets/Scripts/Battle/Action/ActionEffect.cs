@@ -104,10 +104,10 @@ namespace Assets.Scripts.Battle.Action
                 return;
             }
             var assetBundle = data as AssetBundle;
-            var go = assetBundle.mainAsset as GameObject;
+            var go = assetBundle != null ? assetBundle.mainAsset as GameObject : data as GameObject; // 包内资源直接是预制体
 
             Effect = Object.Instantiate(go) as GameObject;
-            Effect.name = assetBundle.mainAsset.name;
+            Effect.name = go.name;
 
             Singleton<EffectPool>.Instance.AddResource(resource, go);
 
