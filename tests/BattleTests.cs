@@ -87,6 +87,44 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void BattleRules_RandomTargetsCritDamageAndTimeLimit()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                // 服务器的判定表全为 0：每次随机取第一个，每次普攻都暴击
+                MsgEx<GameServer.Proto.Protocol.SBtStart>.handler += m => { for (int i = 0; i < m.Rands.Count; i++) m.Rands[i] = 0; };
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                Battle battle = Singleton<Battle>.Instance;
+                Assets.Scripts.Battle.BattleLogic.Army hero = battle.GetAttackerMainArmies()[0];
+                // 选目标：技能基础 2（随机 2 名敌人，技能 501 “对两名敌人”）选出两名不同的敌人
+                BetterList<Assets.Scripts.Battle.BattleLogic.Army> targets = new BetterList<Assets.Scripts.Battle.BattleLogic.Army>();
+                Battle.SelectValidTarget(cfg.CfgGenericity<cfg.SkillBaseCfg>.Get(2).Condition, hero, ref targets);
+                Assert.Equal(2, targets.size);
+                Assert.NotEqual(targets[0], targets[1]);
+                Assert.All(new[] { targets[0], targets[1] }, a => Assert.False(a.IsAttacker));
+                // 暴击：普攻伤害按暴击倍率翻倍（不为 0）
+                System.Collections.Generic.List<int> hits = new System.Collections.Generic.List<int>();
+                hero.EventNormalSkillEnd += (o, e) => hits.Add(e.HpChange);
+                KaiZhanAnimationEnds(g);
+                Assert.True(g.RunUntil(() => hits.Count >= 3, 60f), "normal attacks");
+                int least = System.Math.Max(1, (int)(hero.getValue(GameServer.Proto.Commom.ArmyPropertyType.Attack) * cfg.Consts.DamageMinOfAttack * cfg.Consts.BattleRhythmFactor));
+                Assert.All(hits, h => Assert.True(h <= -2 * least, "crit hit " + h));
+                // 时限：双方都停手，到 MAX_FIGHT_TIME 战斗结束，进攻方未胜
+                foreach (Assets.Scripts.Battle.BattleLogic.Army a in battle.GetAllArmies()) a.Pause(true);
+                float lasted = 0;
+                Assert.True(g.RunUntil(() => { lasted = System.Math.Max(lasted, Battle.DurationTimeOfCombat); return g.Shows<BattleResultPanel>(); }, 600f), "BattleResultPanel\n" + g.Host.Screen());
+                Assert.True(lasted > cfg.Consts.MaxFightTime - 1, "lasted " + lasted);   // 逐帧取样：结束前的最后一帧
+                Assert.False(BattleMgr.Instance.Result.IsWin);
+                Assert.False(g.Server.Players.Values.Single().StageStars.ContainsKey(4));
+            }
+        }
+
         /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
         static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
         {

@@ -1608,13 +1608,11 @@ namespace Assets.Scripts.Battle
             }
             armys.Clear();
             List<int> randomPramList = new List<int>();
-            for (int i = 0; i < size; i++)
+            for (int i = 0; i < size && i < si; i++)
             {
                 int random = RandNum(si);
-                if(!randomPramList.Contains(random))
-                {
-                    randomPramList.Add(random);
-                }
+                while (randomPramList.Contains(random)) random = (random + 1) % si;   // 重复的取下一个：凑够 size 个不同目标
+                randomPramList.Add(random);
             }
             for(int i=0;i<randomPramList.Count;i++)
             {

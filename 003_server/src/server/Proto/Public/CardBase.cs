@@ -59,6 +59,8 @@ namespace GameServer.Proto.Public
             //主动技能冷却(Skill.Cd 读 BdCd = SkillCoolCd): 卡牌主动技能的 cd
             ActiveSkillCfg active = cardCfg.Skills == null ? null : System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<ActiveSkillCfg>(System.Linq.Enumerable.Select(cardCfg.Skills, SkillCfgs.Get)));
             BaseValue[(int)ArmyPropertyType.SkillCoolCd] = active != null ? active.Cd : 0f;
+            //暴击伤害倍率(NormalSkill 暴击时乘上它): 常量表的暴击倍率 TXT_BAO_JI_EFFECT_FIXED_SCALE
+            BaseValue[(int)ArmyPropertyType.BaoJiShangHai] = Consts.BaoJiEffectFixedScale;
             InitEquipmentProperty();
             InitServantAdds();
             if (jiYi != null)
