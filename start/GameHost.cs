@@ -24,6 +24,7 @@ namespace Start
         {
             GameObject mainCam = new GameObject("Main Camera") { tag = "MainCamera" };
             mainCam.AddComponent<Camera>();
+            mainCam.transform.parent = new GameObject("CameraRoot").transform;   // 招募界面的特效挂在主相机的父物体下
             UIRootGo = new GameObject("UI Root");
             UIRootGo.AddComponent<UIRoot>();
             GameObject cam = new GameObject("Camera");

@@ -110,5 +110,27 @@ namespace Tests
                 Assert.Equal(1, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level);
             }
         }
+
+        [Fact]
+        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDna()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
+                Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
+                Assert.Contains("今日免费次数: 3/3", g.Host.Screen());
+                g.Click<DrunkeryPanel>("Left/SinglePick/BtnPick");
+                Assert.True(g.RunUntil(() => g.Shows<RecruitPanel>()), "RecruitPanel\n" + g.Host.Screen());
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickHeroBtn/PickHeroBtn");
+                // 掉落表 101 第一项是赵云，已拥有：转为 10 个赵云 DNA，结果界面显示赵云
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<RecruitPanel>("Model3D/UI/Name")).GetComponent<UILabel>().text.Contains("赵云"), 10), "result\n" + g.Host.Screen());
+                Assert.Equal(22, p.Items[3003]);
+                Assert.Equal(22, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
+                Assert.Equal(2, p.ChuJiFreeTimes);
+                Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
+            }
+        }
     }
 }

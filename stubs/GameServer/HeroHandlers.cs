@@ -13,6 +13,9 @@ using SGoodSynthetic = Assets.Scripts.NetMsg.Equipment.SGoodSynthetic;
 using CGoodSynthetic = Assets.Scripts.NetMsg.Equipment.CGoodSynthetic;
 using CDrunkeryData = Assets.Scripts.NetMsg.drunkery.CDrunkeryData;
 using SDrunkeryData = Assets.Scripts.NetMsg.drunkery.SDrunkeryData;
+using CLotteryItems = Assets.Scripts.NetMsg.drunkery.CLotteryItems;
+using SLotteryItems = Assets.Scripts.NetMsg.drunkery.SLotteryItems;
+using GameServer.Proto.Commom;
 
 namespace GameServerStandIn
 {
@@ -108,6 +111,40 @@ namespace GameServerStandIn
                 c.Send(new SBuDuiShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
             });
             On(new CDrunkeryData(), (c, m) => c.Send(new SDrunkeryData { Data = Drunkery(c.Player) }));
+            On(new CLotteryItems(), OnLottery);
+        }
+
+        /// <summary> 酒馆招募：单次免费（初级每日次数 / 高级倒计时）或付玛瑙 / 元宝；每次取掉落表一项（按十连计数轮转），已有的英雄转为 DNA </summary>
+        void OnLottery(Client c, P.Drunkery.CLotteryItems m)
+        {
+            Player p = c.Player;
+            string[] drop;
+            int times = m.IsTenTimePick ? 10 : 1, manao;
+            bool free = !m.IsTenTimePick && (m.IsGaoJi ? p.GaoJiFreeTime <= 0 : p.ChuJiFreeTimes > 0);
+            int cost = free ? 0 : times * int.Parse(CsvById("ConstsCfg")[m.IsGaoJi ? 15061 : 15060][1]);
+            p.Items.TryGetValue(9000, out manao);
+            bool ok = CsvById("DropCfg").TryGetValue(m.DropId, out drop) && (m.IsGaoJi ? ShopPay(c, RolePropertysType.YuanBao, cost) : manao >= cost);
+            P.Drunkery.SLotteryItems r = new P.Drunkery.SLotteryItems { IsSuccess = ok };
+            if (ok && !m.IsGaoJi && cost > 0) GoodCount(c, 9000, manao - cost);
+            if (ok && free && m.IsGaoJi) p.GaoJiFreeTime = 24 * 3600;
+            else if (ok && free) p.ChuJiFreeTimes--;
+            string[] items = ok ? drop[1].Split('|') : new string[0];
+            for (int i = 0; ok && i < times; i++)
+            {
+                string[] a = items[(m.IsGaoJi ? p.GaoJiLoop : p.ChuJiLoop) % items.Length].Split('*');
+                if (m.IsGaoJi) p.GaoJiLoop = (p.GaoJiLoop + 1) % 10; else p.ChuJiLoop = (p.ChuJiLoop + 1) % 10;
+                P.Drunkery.LotteryItem it = new P.Drunkery.LotteryItem { ItemType = (EnumRewardType)int.Parse(a[0]), ItemCfgId = int.Parse(a[1]), ItemId = int.Parse(a[1]), ItemAmount = int.Parse(a[2]) };
+                string[] hero = it.ItemType == EnumRewardType.Card ? CsvById("HeroCfg")[it.ItemCfgId] : null;
+                if (hero != null && p.Heroes.Any(h => CsvById("HeroCfg")[h.TypeId][3] == hero[3]))
+                {
+                    it.ItemType = EnumRewardType.HeroDna; it.IsDnaFromHero = true; it.ItemCfgId = it.ItemId = int.Parse(hero[28]); it.ItemAmount = int.Parse(hero[29]);
+                }
+                if (it.ItemType == EnumRewardType.Card) c.Send(new SAddHero { Data = { Hero = p.AddHero(it.ItemCfgId) } });
+                else { int n; p.Items.TryGetValue(it.ItemCfgId, out n); GoodCount(c, it.ItemCfgId, n + it.ItemAmount); }
+                r.Items.Add(it);
+            }
+            r.DrunkeryData = Drunkery(p);
+            c.Send(new SLotteryItems { Data = r });
         }
 
         static P.Drunkery.SDrunkeryData Drunkery(Player p)
