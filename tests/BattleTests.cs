@@ -1,0 +1,176 @@
+// Jobs B1-B4 and A4 (JOBS.md): from the start through the screens, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.Battle;
+using Assets.Scripts.BattleView;
+using Assets.Scripts.Role;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.NetMsg.Online;
+using Assets.Scripts.UI;
+using Assets.Scripts.Login;
+using Assets.Scripts.Friend;
+using Assets.Scripts.Scenario;
+using Assets.Scripts.Chapter;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.GameBattleResult;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class BattleTests
+    {
+        /// <summary> 主界面 → 出征（征战建筑）→ 关卡地图 </summary>
+        static void OpenCampaign(TestGame g)
+        {
+            Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_cz"));
+            Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
+        }
+
+        /// <summary> 开战动画片尾的动画事件（替身引擎不播动画）：TellKaiZhanAniOver.TellKaiZhanOver </summary>
+        static void KaiZhanAnimationEnds(TestGame g)
+        {
+            g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
+        }
+
+        [Fact]
+        public void B1_FightChapterStageToResult()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                int energy = RoleMgr.Instance.JunLing;
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                KaiZhanAnimationEnds(g);
+                Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                // 战斗打完：胜利、评星、经验与掉落上屏，关卡进度与军令记入
+                Assert.True(BattleMgr.Instance.Result.IsWin);
+                string screen = g.Host.Screen();
+                Assert.Contains("ShengLi", screen);
+                Assert.Contains("txt_ZhiHuiGuanTelvarelYanZhi \"6\"", screen);
+                Assert.Contains("WinDropItem(Clone)", screen);
+                Assert.Equal(4, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 4
+                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[4].Rate);
+                Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[4]);
+                Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
+                // 返回关卡选择
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
+                Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>(), 30f), "back to the map\n" + g.Host.Screen());
+            }
+        }
+
+        /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
+        static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
+        {
+            setup(g.Server.AddAccount("zhaoyun", "pwd"));
+            g.StartToLoginButtons();
+            Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+            PlayerPrefs.SetString("KxrAccount", "zhaoyun");
+            PlayerPrefs.SetString("KxrPwd", "pwd");
+            LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pwd");
+            Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+        }
+
+        [Theory]
+        [InlineData(5, 0, "军令不足")]                 // 当前关（4）耗 6 军令
+        [InlineData(60, 5, "今日胜利次数已满")]        // 关 4 每日 5 胜
+        public void B1_FightRefusedWhenEnergyShortOrDailyWinsUsed(int energy, int winsToday, string alert)
+        {
+            using (TestGame g = new TestGame())
+            {
+                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageWinsToday[4] = winsToday; });
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());
+                Assert.Contains(alert, g.Host.Screen());
+                Assert.False(g.Shows<BuZhenJieMianPanel>());
+            }
+        }
+
+        /// <summary> 带一位玩家（非好友）的援军打关 1：援军界面选他，开战，点头像后在战场放下援军，打到结算 </summary>
+        static GameServerStandIn.Player FightWithHelper(TestGame g)
+        {
+            GameServerStandIn.Player friend = g.Server.AddAccount("guanyu", "pwd");
+            EnterWith(g, p => { p.Role.Lv = 6; p[GameServer.Proto.Commom.RolePropertysType.Level] = 6; });   // 6 级开放援军
+            OpenCampaign(g);
+            g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+            g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<YuanJunJieMianPanel>() && g.Host.Screen().Contains(friend.Role.Name)), "helper listed\n" + g.Host.Screen());
+            g.Click<YuanJunJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+            KaiZhanAnimationEnds(g);
+            string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
+            Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleUiPanel>(head)).activeInHierarchy, 30f), "backup head\n" + g.Host.Screen());
+            // 点头像后在战场上点一个格子（替身引擎没有场景射线）：援军落在该格
+            Assert.True(Singleton<Battle>.Instance.PutAttackerBackup(friend.Heroes[0].HeroId, 1));
+            Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+            return friend;
+        }
+
+        [Fact]
+        public void B2_FriendReinforcementJoinsTheBattle()
+        {
+            using (TestGame g = new TestGame())
+            {
+                GameServerStandIn.Player friend = FightWithHelper(g);
+                Assert.Equal(friend.Role.Id, BattleMgr.Instance.FriendAmry.RoleId);
+                Assert.Equal(friend.Role.Id, g.Server.Players["guanyu"].Role.Id);
+                Assert.NotNull(Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId));
+                Assert.True(BattleMgr.Instance.Result.IsWin);
+            }
+        }
+
+        [Fact]
+        public void B4_FriendRequestToTheHelperAfterAWin()
+        {
+            using (TestGame g = new TestGame())
+            {
+                GameServerStandIn.Player friend = FightWithHelper(g);
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
+                Assert.True(g.RunUntil(() => g.Shows<FriendRequestPanel>(), 30f), "FriendRequestPanel\n" + g.Host.Screen());
+                Assert.Contains("是否申请[d8ce1a]" + friend.Role.Name, g.Host.Screen());
+                g.Click<FriendRequestPanel>("Di/ibtn_ShenQing");
+                Assert.True(g.RunUntil(() => !g.Shows<FriendRequestPanel>(), 10f), "closed\n" + g.Host.Screen());
+            }
+        }
+
+        /// <summary> 剧情：点到剧情面板关闭 </summary>
+        static void PlayScenario(TestGame g)
+        {
+            Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 60f), "ScenarioPanel\n" + g.Host.Screen());
+            string panel = g.PathIn<ScenarioPanel>("Bg").Replace("/Bg", "");
+            for (int i = 0; i < 20 && g.Shows<ScenarioPanel>(); i++) g.Host.Click(panel);
+            Assert.False(g.Shows<ScenarioPanel>());
+        }
+
+        [Fact]
+        public void A4_NewPlayerDemoBattleAndName()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.Server.NewAccountWithoutRole = true;
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin, 30f), "CanLogin");
+                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");
+                PlayScenario(g);
+                // 7v7 演示战在帧循环上打完，之后是第二段剧情
+                Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 300f), "after the demo battle\n" + g.Host.Screen());
+                PlayScenario(g);
+                Assert.True(g.RunUntil(() => g.Shows<SetPlayerNamePanel>(), 300f), "SetPlayerNamePanel\n" + g.Host.Screen());
+                g.Click<SetPlayerNamePanel>("ibtn_ShaiZi");
+                string name = g.View<SetPlayerNamePanel>().transform.Find("txt_Name").GetComponent<UIInput>().value;
+                Assert.False(string.IsNullOrEmpty(name));
+                g.Click<SetPlayerNamePanel>("ibtn_QueDing");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                Assert.Equal(name, RoleMgr.Instance.RoleName);
+                Assert.Equal(name, g.Server.Players.Values.Single().Role.Name);
+            }
+        }
+    }
+}
