@@ -51,6 +51,7 @@ namespace Tests
                 long id = p.Heroes[0].HeroId;
                 Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).Level == 2), "level up\n" + g.Host.Screen());
                 Assert.Equal(2, p.Hero(id).Level);
+                Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 1→2 级 100 水晶
                 Assert.Contains("Lv:2", g.Host.Screen());
             }
         }

@@ -42,8 +42,13 @@ namespace GameServerStandIn
             On(new CCardShengJi(), (c, m) =>
             {
                 P.Hero h = c.Player.Hero(m.Id);
-                if (h != null) h.Level += m.Lv;
-                c.Send(new SCardShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.Level : 0 } });
+                // 升级花费：武将升级表（按武将组、等级累计的水晶）两级之差，界面上显示的就是它
+                string group = h != null ? CsvById("HeroCfg")[h.TypeId][3] : null;
+                string[] cur = Csv("WuJiangShengJiCfg").FirstOrDefault(r => h != null && r[0] == group && r[1] == h.Level.ToString());
+                string[] next = Csv("WuJiangShengJiCfg").FirstOrDefault(r => h != null && r[0] == group && r[1] == (h.Level + m.Lv).ToString());
+                bool ok = cur != null && next != null && m.Lv > 0 && ShopPay(c, RolePropertysType.LiangShi, int.Parse(next[2]) - int.Parse(cur[2]));
+                if (ok) h.Level += m.Lv;
+                c.Send(new SCardShengJi { Data = { IsSuccess = ok, Id = m.Id, Lv = h != null ? h.Level : 0 } });
             });
             On(new CCardShengPin(), (c, m) =>
             {
