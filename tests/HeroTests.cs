@@ -20,7 +20,7 @@ namespace Tests
         public void Dispose() { UnityEngine.Host.Realtime = false; }
 
         /// <summary> 点在界面里名字标签为 name 的格子上（格子是复制出的同名物体，按显示的名字找） </summary>
-        static void ClickCell<TView>(TestGame g, string name) where TView : View
+        internal static void ClickCell<TView>(TestGame g, string name) where TView : View
         {
             Transform t = g.View<TView>().GetComponentsInChildren<UILabel>().First(x => x.text == name && x.gameObject.activeInHierarchy).transform;
             while (!t.gameObject.GetComponents<UIEventListener>().Any(e => e.onClick != null)) t = t.parent;

@@ -427,7 +427,13 @@ public class HeroExchangePanel2 : View
 
                 break;
         }
-
+        // 按星级排好的列表放进各页签（与 GetOrderInfosDic1 同样的格子信息）
+        List<HeroInfo>[] lists = { myAllList, myStar5List, myStar4List, myStar3List, myStar2List, myStar1List };
+        for (int t = 0; t < lists.Length; t++)
+        {
+            _mHeroArryInfo[t].Clear();
+            for (int i = 0; i < lists[t].Count; i++) _mHeroArryInfo[t].Add(i + 1, new HeroWidgetInfo { BaseInfo = lists[t][i], IsSelect = false, OrderNum = i + 1, SelectNum = -3 });
+        }
     }
 
     void ShangZhenWuJiang(HeroInfo tmpHeroInfo)
