@@ -55,7 +55,7 @@ public class UIMarriageLeaveConfirm : View
 
     private void OnClickOk(GameObject go)
     {
-        if (Singleton<Assets.Scripts.Role.RoleMgr>.Instance.Yuanbao < cfg.Consts.IDMarriageDivorceCost)
+        if (Singleton<Assets.Scripts.Role.RoleMgr>.Instance.Yuanbao < cfg.Consts.MarriageDivorceCost)
             Assets.Scripts.MsgAlert.MessageBoxShort.Show("钻石不足，是否购买？", (VoidDelegate) (() =>
         {
             UIShop.InParam inParam = new UIShop.InParam();

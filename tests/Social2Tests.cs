@@ -1,0 +1,52 @@
+// Job F2 (JOBS.md): marriage, from the start through the marriage hall, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.Role;
+using Assets.Scripts.UI;
+using GameServer.Proto.Public;
+using Xunit;
+
+namespace Tests
+{
+    public class Social2Tests
+    {
+        [Fact]
+        public void F2_MarriageRejectProposeGiftBonusDivorce()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single(), zhang = g.Server.Others.Values.ElementAt(1);
+                MarriageMgr mm = MarriageMgr.Instance;
+                ViewManager.Ins.ShowView<UIMarriageHall>(100);   // 代码里没有打开婚礼堂的按钮（好友楼的按钮答“暂未开放”）
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriageAccept>()), "UIMarriageAccept\n" + g.Host.Screen());   // 张飞的求婚：拒绝
+                g.Click<UIMarriageAccept>("scrollGrid_ZhaoDuiXiang/Grid/" + zhang.Role.Id + "/btn_JuJue");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => !g.Shows<UIMarriageAccept>() && mm.QuestList.Count == 0 && zhang.MarriageState == EnumMarriageState.Single), "reject\n" + g.Host.Screen());
+                g.Click<UIMarriageHall>("Mid/btn_QiuHun");   // 求婚：可选的第一位异性好友，用一枚钻戒
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriageSelectMate>()), "UIMarriageSelectMate\n" + g.Host.Screen());
+                GameServerStandIn.Player mate = g.Server.Find(mm.GetMateList()[0].Id);
+                g.Click<UIMarriageSelectMate>("scrollGrid_ZhaoDuiXiang/Grid/0");
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriageConfirm>()), "UIMarriageConfirm\n" + g.Host.Screen());
+                g.Click<UIMarriageConfirm>("btn_sure");
+                Assert.True(g.RunUntil(() => mm.State == EnumMarriageState.ProposalQuest && mate.MarriageQuests.ContainsKey(me.Role.Id)), "propose\n" + g.Host.Screen());
+                lock (g.Server) g.Server.AnswerProposal(mate, me, true);   // 对方接受
+                Assert.True(g.RunUntil(() => mm.State == EnumMarriageState.MarriageNormal && mm.MarriageID == mate.Role.Id && g.Host.Screen().Contains(mate.Role.Name + "接受")), "accepted\n" + g.Host.Screen());
+                int diamonds = RoleMgr.Instance.Yuanbao;
+                g.Click<UIMarriageHall>("Mid/ZengSong/btn_ZengSong");   // 每日送礼：钻戒（100 钻石，双方 +120）
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriageSendGift>()), "UIMarriageSendGift\n" + g.Host.Screen());
+                g.Click<UIMarriageSendGift>("ZJEnAiDian2/btn_ZengSongM");
+                Assert.True(g.RunUntil(() => mm.LovePointMarriage == 240 && RoleMgr.Instance.Yuanbao == diamonds - 100 && !g.Shows<UIMarriageSendGift>()), "gift\n" + g.Host.Screen());
+                Assert.Equal(2, mm.LoveLevel);
+                g.Click<UIMarriageHall>("Mid/btn_ShuXingJiaCheng");   // 夫妻加成
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriagePropAdd>() && g.Host.Screen().Contains("当前恩爱点数为[33cd62]240")), "bonus\n" + g.Host.Screen());
+                g.Click<UIMarriageHall>("Low/btn_Divorce");   // 离婚（100 钻石）
+                Assert.True(g.RunUntil(() => g.Shows<UIMarriageLeaveConfirm>()), "UIMarriageLeaveConfirm\n" + g.Host.Screen());
+                g.Click<UIMarriageLeaveConfirm>("btn_sure");
+                Assert.True(g.RunUntil(() => mm.State == EnumMarriageState.Single && me.MarriageID == 0 && mate.MarriageID == 0 && RoleMgr.Instance.Yuanbao == diamonds - 200), "divorce\n" + g.Host.Screen());
+            }
+        }
+    }
+}
