@@ -1,10 +1,12 @@
-// Job F2 (JOBS.md): marriage, from the start through the marriage hall, against the stand-in server.
+// Jobs F2 (marriage, through the marriage hall) and F7 (tutorial) from JOBS.md, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.Guide;
 using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using GameServer.Proto.Public;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -46,6 +48,26 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIMarriageLeaveConfirm>()), "UIMarriageLeaveConfirm\n" + g.Host.Screen());
                 g.Click<UIMarriageLeaveConfirm>("btn_sure");
                 Assert.True(g.RunUntil(() => mm.State == EnumMarriageState.Single && me.MarriageID == 0 && mate.MarriageID == 0 && RoleMgr.Instance.Yuanbao == diamonds - 200), "divorce\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void F7_GuideRunsUnfinishedGroupAndSavesIt()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.Server.NewRoleUnfinishedGuides.Add(1);   // 出征引导（项 100：指向主界面的好友按钮）未完成
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                Assert.False(GuideEvent.Instance.IsBuildChuZhengOpen());
+                Assert.True(g.RunUntil(() => GuideViewManger.Ins.CurView is Guide_B03_Button), "guide view\n" + g.Host.Screen());
+                Transform copy = GuideViewManger.Ins.CurView.transform.Find("btnCopyPos").GetChild(0);   // 遮罩上复制出的按钮
+                string path = copy.name;
+                for (Transform t = copy.parent; t != g.Host.UIRootGo.transform; t = t.parent) path = t.name + "/" + path;
+                Assert.True(g.Host.Click(path), path);
+                Assert.True(g.RunUntil(() => me.Guides.ContainsKey(1) && GuideMgr.Instance.GuideGroupDic.ContainsKey(1)), "saved\n" + g.Host.Screen());
+                Assert.True(GuideEvent.Instance.IsBuildChuZhengOpen());
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendBuilding>()), "button's own action\n" + g.Host.Screen());
             }
         }
     }
