@@ -71,5 +71,34 @@ namespace Tests
                 Assert.Equal(EnumHeroStatus.Xiazhen, HeroMgr.Instance.GetHero(huangZhong).Status);
             }
         }
+            [Fact]
+        public void D5_TroopLevelUpTakesTheShownCostThenRefusesWhenShort()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => Assets.Scripts.Login.LoginMgr.CanLogin), "CanLogin");
+                g.Server.AddAccount("zhaoyun", "pw").Heroes[0].Level = 3;   // 部队等级上限随武将等级
+                Assets.Scripts.Login.LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                GameServerStandIn.Player p = OpenFormation(g);
+                long guanYu = p.Heroes[0].HeroId;
+                g.Click<ShangZhenPanel>("HeroRightPanel/ArmyUp");
+                Assert.True(g.RunUntil(() => g.Shows<ArmyLevelUpPanel>()), "ArmyLevelUpPanel\n" + g.Host.Screen());
+                Assert.Equal("1/3", g.Host.Find(g.PathIn<ArmyLevelUpPanel>("txt_ArmyUpgradeValue")).GetComponent<UILabel>().text);
+                Assert.Equal("100", g.Host.Find(g.PathIn<ArmyLevelUpPanel>("txt_CostNeedValue")).GetComponent<UILabel>().text);   // 部队 1→2 级
+                g.Click<ArmyLevelUpPanel>("ibtn_Upgrade");
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(guanYu).ArmyLevel == 2), "army level up\n" + g.Host.Screen());
+                Assert.Equal(2, p.Hero(guanYu).ArmyLevel);
+                Assert.Equal(20, p[RolePropertysType.LiangShi]);
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ArmyLevelUpPanel>("txt_ArmyUpgradeValue")).GetComponent<UILabel>().text == "2/3"), "panel refreshed\n" + g.Host.Screen());
+                // 2→3 级又要 100，只剩 20 粮食：提示不足，不发请求
+                g.Click<ArmyLevelUpPanel>("ibtn_Upgrade");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("粮食不足")), "short\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(2, p.Hero(guanYu).ArmyLevel);
+                Assert.Equal(2, HeroMgr.Instance.GetHero(guanYu).ArmyLevel);
+            }
+        }
     }
 }

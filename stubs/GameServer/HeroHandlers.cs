@@ -112,8 +112,13 @@ namespace GameServerStandIn
             On(new CBuDuiShengJi(), (c, m) =>
             {
                 P.Hero h = c.Player.Hero(m.Id);
-                if (h != null) h.ArmyLevel += m.Lv;
-                c.Send(new SBuDuiShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
+                // 花费：部队升级表（按部队等级累计）两级之差，货币取表中的类型（粮食），界面上显示的就是它
+                Dictionary<int, string[]> costs = CsvById("BuDuiShengJiCfg");
+                string[] cur = null, next = null;
+                bool ok = h != null && m.Lv > 0 && costs.TryGetValue(1000 + h.ArmyLevel, out cur) && costs.TryGetValue(1000 + h.ArmyLevel + m.Lv, out next)
+                    && ShopPay(c, (RolePropertysType)int.Parse(next[9]), int.Parse(next[10]) - int.Parse(cur[10]));
+                if (ok) h.ArmyLevel += m.Lv;
+                c.Send(new SBuDuiShengJi { Data = { IsSuccess = ok, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
             });
             On(new CDrunkeryData(), (c, m) => c.Send(new SDrunkeryData { Data = Drunkery(c.Player) }));
             On(new CLotteryItems(), OnLottery);

@@ -111,7 +111,7 @@ namespace Assets.Scripts.Card
             level = _mSelHeroInfo.ArmyLevel + willUpgradeLevelNum;
 
             int cfgLevel = 1000 + level;
-            int cfgSelf = 1000 + _mSelHeroInfo.Level;
+            int cfgSelf = 1000 + _mSelHeroInfo.ArmyLevel;
             int cost = CfgGenericity<BuDuiShengJiCfg>.Get(cfgLevel).CurrencyCost - CfgGenericity<BuDuiShengJiCfg>.Get(cfgSelf).CurrencyCost;
             if (cost > Singleton<RoleMgr>.Instance.LiangShi)
             {
@@ -212,7 +212,7 @@ namespace Assets.Scripts.Card
             _mHPAdd.text = string.Format("({0})", hp);
 
             int cfgLevel = 1000 + level;
-            int cfgSelf = 1000 + _mSelHeroInfo.Level;
+            int cfgSelf = 1000 + _mSelHeroInfo.ArmyLevel;
             int cost = CfgGenericity<BuDuiShengJiCfg>.Get(cfgLevel).CurrencyCost - CfgGenericity<BuDuiShengJiCfg>.Get(cfgSelf).CurrencyCost;
             _mCost.text = cost.ToString();
             _mCost.color = Singleton<RoleMgr>.Instance.LiangShi >= cost ? Color.white : Color.red;
