@@ -13,6 +13,9 @@ using SGoodSynthetic = Assets.Scripts.NetMsg.Equipment.SGoodSynthetic;
 using CGoodSynthetic = Assets.Scripts.NetMsg.Equipment.CGoodSynthetic;
 using CDrunkeryData = Assets.Scripts.NetMsg.drunkery.CDrunkeryData;
 using SDrunkeryData = Assets.Scripts.NetMsg.drunkery.SDrunkeryData;
+using CLotteryItems = Assets.Scripts.NetMsg.drunkery.CLotteryItems;
+using SLotteryItems = Assets.Scripts.NetMsg.drunkery.SLotteryItems;
+using GameServer.Proto.Commom;
 
 namespace GameServerStandIn
 {
@@ -39,8 +42,13 @@ namespace GameServerStandIn
             On(new CCardShengJi(), (c, m) =>
             {
                 P.Hero h = c.Player.Hero(m.Id);
-                if (h != null) h.Level += m.Lv;
-                c.Send(new SCardShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.Level : 0 } });
+                // 升级花费：武将升级表（按武将组、等级累计的水晶）两级之差，界面上显示的就是它
+                string group = h != null ? CsvById("HeroCfg")[h.TypeId][3] : null;
+                string[] cur = Csv("WuJiangShengJiCfg").FirstOrDefault(r => h != null && r[0] == group && r[1] == h.Level.ToString());
+                string[] next = Csv("WuJiangShengJiCfg").FirstOrDefault(r => h != null && r[0] == group && r[1] == (h.Level + m.Lv).ToString());
+                bool ok = cur != null && next != null && m.Lv > 0 && ShopPay(c, RolePropertysType.LiangShi, int.Parse(next[2]) - int.Parse(cur[2]));
+                if (ok) h.Level += m.Lv;
+                c.Send(new SCardShengJi { Data = { IsSuccess = ok, Id = m.Id, Lv = h != null ? h.Level : 0 } });
             });
             On(new CCardShengPin(), (c, m) =>
             {
@@ -104,10 +112,49 @@ namespace GameServerStandIn
             On(new CBuDuiShengJi(), (c, m) =>
             {
                 P.Hero h = c.Player.Hero(m.Id);
-                if (h != null) h.ArmyLevel += m.Lv;
-                c.Send(new SBuDuiShengJi { Data = { IsSuccess = h != null, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
+                // 花费：部队升级表（按部队等级累计）两级之差，货币取表中的类型（粮食），界面上显示的就是它
+                Dictionary<int, string[]> costs = CsvById("BuDuiShengJiCfg");
+                string[] cur = null, next = null;
+                bool ok = h != null && m.Lv > 0 && costs.TryGetValue(1000 + h.ArmyLevel, out cur) && costs.TryGetValue(1000 + h.ArmyLevel + m.Lv, out next)
+                    && ShopPay(c, (RolePropertysType)int.Parse(next[9]), int.Parse(next[10]) - int.Parse(cur[10]));
+                if (ok) h.ArmyLevel += m.Lv;
+                c.Send(new SBuDuiShengJi { Data = { IsSuccess = ok, Id = m.Id, Lv = h != null ? h.ArmyLevel : 0 } });
             });
             On(new CDrunkeryData(), (c, m) => c.Send(new SDrunkeryData { Data = Drunkery(c.Player) }));
+            On(new CLotteryItems(), OnLottery);
+        }
+
+        /// <summary> 酒馆招募：单次免费（初级每日次数 / 高级倒计时）或付玛瑙 / 元宝；每次取掉落表一项（按十连计数轮转），已有的英雄转为 DNA </summary>
+        void OnLottery(Client c, P.Drunkery.CLotteryItems m)
+        {
+            Player p = c.Player;
+            string[] drop;
+            int times = m.IsTenTimePick ? 10 : 1, manao;
+            bool free = !m.IsTenTimePick && (m.IsGaoJi ? p.GaoJiFreeTime <= 0 : p.ChuJiFreeTimes > 0);
+            int cost = free ? 0 : times * int.Parse(CsvById("ConstsCfg")[m.IsGaoJi ? 15061 : 15060][1]);
+            p.Items.TryGetValue(9000, out manao);
+            bool ok = CsvById("DropCfg").TryGetValue(m.DropId, out drop) && (m.IsGaoJi ? ShopPay(c, RolePropertysType.YuanBao, cost) : manao >= cost);
+            P.Drunkery.SLotteryItems r = new P.Drunkery.SLotteryItems { IsSuccess = ok };
+            if (ok && !m.IsGaoJi && cost > 0) GoodCount(c, 9000, manao - cost);
+            if (ok && free && m.IsGaoJi) p.GaoJiFreeTime = 24 * 3600;
+            else if (ok && free) p.ChuJiFreeTimes--;
+            string[] items = ok ? drop[1].Split('|') : new string[0];
+            for (int i = 0; ok && i < times; i++)
+            {
+                string[] a = items[(m.IsGaoJi ? p.GaoJiLoop : p.ChuJiLoop) % items.Length].Split('*');
+                if (m.IsGaoJi) p.GaoJiLoop = (p.GaoJiLoop + 1) % 10; else p.ChuJiLoop = (p.ChuJiLoop + 1) % 10;
+                P.Drunkery.LotteryItem it = new P.Drunkery.LotteryItem { ItemType = (EnumRewardType)int.Parse(a[0]), ItemCfgId = int.Parse(a[1]), ItemId = int.Parse(a[1]), ItemAmount = int.Parse(a[2]) };
+                string[] hero = it.ItemType == EnumRewardType.Card ? CsvById("HeroCfg")[it.ItemCfgId] : null;
+                if (hero != null && p.Heroes.Any(h => CsvById("HeroCfg")[h.TypeId][3] == hero[3]))
+                {
+                    it.ItemType = EnumRewardType.HeroDna; it.IsDnaFromHero = true; it.ItemCfgId = it.ItemId = int.Parse(hero[28]); it.ItemAmount = int.Parse(hero[29]);
+                }
+                if (it.ItemType == EnumRewardType.Card) c.Send(new SAddHero { Data = { Hero = p.AddHero(it.ItemCfgId) } });
+                else { int n; p.Items.TryGetValue(it.ItemCfgId, out n); GoodCount(c, it.ItemCfgId, n + it.ItemAmount); }
+                r.Items.Add(it);
+            }
+            r.DrunkeryData = Drunkery(p);
+            c.Send(new SLotteryItems { Data = r });
         }
 
         static P.Drunkery.SDrunkeryData Drunkery(Player p)
