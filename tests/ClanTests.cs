@@ -175,6 +175,16 @@ namespace Tests
                 // 派遣武将
                 g.Click<UILeagueMyPanel>("btn_Camp");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueHeroRentPanel>()), "station\n" + g.Host.Screen());
+                g.Click<UILeagueHeroRentPanel>("HeroSentedList/Grid/0/btn_SentHero");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "heroes\n" + g.Host.Screen());
+                g.Click<HeroExchangePanel2>("ScrollView/subd_HeroList/0");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("派遣成功") && !g.Shows<HeroExchangePanel2>()), "sent\n" + g.Host.Screen());
+                long card = g.Server.Players.Values.Single().HeroesInClan.Single();
+                Assert.Contains("被雇佣次数", g.Host.Screen());
+                // 召回
+                g.Click<UILeagueHeroRentPanel>("HeroSentedList/Grid/" + card + "/HeroInfo/btn_HeroRecall");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("归队成功")), "recalled\n" + g.Host.Screen());
+                Assert.Equal(GameServer.Proto.Commom.EnumHeroStatus.RUN, HeroMgr.Instance.GetHero(card).Status);
             }
         }
     }
