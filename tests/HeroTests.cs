@@ -51,6 +51,7 @@ namespace Tests
                 long id = p.Heroes[0].HeroId;
                 Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).Level == 2), "level up\n" + g.Host.Screen());
                 Assert.Equal(2, p.Hero(id).Level);
+                Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 1→2 级 100 水晶
                 Assert.Contains("Lv:2", g.Host.Screen());
             }
         }
@@ -108,6 +109,28 @@ namespace Tests
                 g.Wait(0.5f);
                 Assert.Equal(1, p.Heroes[0].Level);
                 Assert.Equal(1, HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level);
+            }
+        }
+
+        [Fact]
+        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDna()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
+                Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
+                Assert.Contains("今日免费次数: 3/3", g.Host.Screen());
+                g.Click<DrunkeryPanel>("Left/SinglePick/BtnPick");
+                Assert.True(g.RunUntil(() => g.Shows<RecruitPanel>()), "RecruitPanel\n" + g.Host.Screen());
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickHeroBtn/PickHeroBtn");
+                // 掉落表 101 第一项是赵云，已拥有：转为 10 个赵云 DNA，结果界面显示赵云
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<RecruitPanel>("Model3D/UI/Name")).GetComponent<UILabel>().text.Contains("赵云"), 10), "result\n" + g.Host.Screen());
+                Assert.Equal(22, p.Items[3003]);
+                Assert.Equal(22, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
+                Assert.Equal(2, p.ChuJiFreeTimes);
+                Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
             }
         }
     }
