@@ -2,8 +2,11 @@
 using System.Linq;
 using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
+using Assets.Scripts.Chapter;
 using Assets.Scripts.JJC;
+using Assets.Scripts.Login;
 using Assets.Scripts.UI;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -25,6 +28,30 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangTiaoZhan>()), "opponent card\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
                 Assert.Equal(GameServer.Proto.Commom.EnumJjcBattleType.EJBT_FIGHT_BACK, ((JJCBattleContext)BattleMgr.Instance.Context.UserData).JjcBattleType);
+            }
+        }
+
+        [Fact]
+        public void C1_EliteChaptersOpenAfterChapterThreeAtLevelNine()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 本机存的老账号：9 级，第三章（末关 1029）已通
+                PlayerPrefs.SetString("KxrAccount", "zhaoyun");
+                PlayerPrefs.SetString("KxrPwd", "1");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "1");
+                p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 9;
+                p.StageStars[4] = p.StageStars[1029] = 3;
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
+                g.Wait(1f);
+                g.QuickEnter();
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_cz"));
+                Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "campaign\n" + g.Host.Screen());
+                g.Click<GuanQiaJieMianPanel>("Left/ZhangJieNanDu/btn_TelvarelYing");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("黄巾前哨（精英）")), "elite\n" + g.Host.Screen());
+                Assert.True(ChapterMgr.Instance.IsDiff);
             }
         }
     }
