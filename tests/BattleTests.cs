@@ -52,9 +52,9 @@ namespace Tests
                 Assert.Contains("ShengLi", screen);
                 Assert.Contains("txt_ZhiHuiGuanTelvarelYanZhi \"6\"", screen);
                 Assert.Contains("WinDropItem(Clone)", screen);
-                Assert.Equal(4, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 4
-                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[4].Rate);
-                Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[4]);
+                Assert.Equal(1028, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 1028
+                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[1028].Rate);
+                Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[1028]);
                 Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
                 // 返回关卡选择
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
@@ -76,13 +76,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(5, 0, "军令不足")]                 // 当前关（4）耗 6 军令
-        [InlineData(60, 5, "今日胜利次数已满")]        // 关 4 每日 5 胜
+        [InlineData(5, 0, "军令不足")]                 // 当前关（1028）耗 6 军令
+        [InlineData(60, 5, "今日胜利次数已满")]        // 关 1028 每日 5 胜
         public void B1_FightRefusedWhenEnergyShortOrDailyWinsUsed(int energy, int winsToday, string alert)
         {
             using (TestGame g = new TestGame())
             {
-                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageWinsToday[4] = winsToday; });
+                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageWinsToday[1028] = winsToday; });
                 OpenCampaign(g);
                 g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());

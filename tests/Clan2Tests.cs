@@ -41,7 +41,7 @@ namespace Tests
                 PlayerPrefs.SetString("KxrPwd", "1");
                 GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "1");
                 p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 9;
-                p.StageStars[4] = p.StageStars[1029] = 3;
+                p.StageStars[1028] = p.StageStars[1029] = 3;
                 g.StartToLoginButtons();
                 Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
                 g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录

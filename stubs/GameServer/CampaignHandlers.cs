@@ -28,9 +28,9 @@ namespace GameServerStandIn
             Seeders.Add(p =>
             {
                 // 第一章已通关（8 星）；战役 1 打到第 1 关；当天出征任务已完成
-                p.StageStars[1] = 3;
-                p.StageStars[2] = 2;
-                p.StageStars[3] = 3;
+                p.StageStars[1025] = 3;
+                p.StageStars[1026] = 2;
+                p.StageStars[1027] = 3;
                 p.Items[9001] = 5;
                 p.Dungeons[1] = new P.MsgTBattleStageSave { ID = 1, IndexCur = 1 };
                 foreach (var h in p.Heroes) p.Dungeons[1].heros[(int)h.HeroId] = new P.MsgTBattleHeroSnapshoot { HeroID = (int)h.HeroId, Blood = 0.5f };
