@@ -87,6 +87,7 @@ namespace GameServerStandIn
                 s.AttackerBackups.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = HeroSkills(h) });
                 s.AttackerBackupMode = 0;
             }
+            if (m.JjcBt != null) ArenaDefenders(p, m.JjcBt, s);
             if (stageId != 0)
             {
                 // 守方：关卡的怪物配置
@@ -160,6 +161,7 @@ namespace GameServerStandIn
                         new P.PropertyInt { PropertyId = (int)RolePropertysType.Level, Value = p[RolePropertysType.Level] } } } });
                 }
             }
+            if (m.BattleType == EnumBattleType.Jjc) ArenaResult(c, m);
             p.BattleStageId = 0;
             c.Send(new SBtResult { Data = r });
         }

@@ -1,0 +1,47 @@
+// Jobs G1 (arena fight) and D6 (tavern refusal): from the start through the screens, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.BattleView;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.Card;
+using Assets.Scripts.GameBattleResult;
+using Assets.Scripts.JJC;
+using Assets.Scripts.Login;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.UI;
+using GameServer.Proto.Commom;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ArenaTests
+    {
+        [Fact]
+        public void G1_ArenaChallengeFoughtToTheResult()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Wait(1f);
+                Assert.Equal(1000, p[RolePropertysType.JjcPoints]);
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_jjc"));
+                Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>() && g.Host.Screen().Contains("竞技对手1")), "arena\n" + g.Host.Screen());
+                g.Click<TelvarelJiChangPanel>("Obj/WuJiangXuanZe1/Head");   // 第一名对手：卡片，倒计时后布阵
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                // 守方是该对手的阵容
+                Assert.Equal(g.Server.ArenaPlayers[0].CfgId, Singleton<Assets.Scripts.Battle.Battle>.Instance.GetArmy(g.Server.ArenaTeams[g.Server.ArenaPlayers[0].Id][0].Id).CfgId);
+                g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
+                Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                bool win = BattleMgr.Instance.Result.IsWin;
+                int points = win ? 1020 : 990;   // 初始 1000，第 10 名：胜 +20 名次不变，败 -10 落到第 11 名
+                Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Points == points && JjcMgr.Instance.InfoBase.Chances == 9), "points\n" + g.Host.Screen());
+                Assert.Equal(win ? 10 : 11, JjcMgr.Instance.InfoBase.RankIdx);
+                Assert.Equal(points, p[RolePropertysType.JjcPoints]);
+                Assert.Equal(g.Server.ArenaPlayers[0].Id, p.JjcLogs[0].OpponentId);
+            }
+        }
+    }
+}
