@@ -41,6 +41,10 @@ namespace Tests
                 Assert.Equal(win ? 10 : 11, JjcMgr.Instance.InfoBase.RankIdx);
                 Assert.Equal(points, p[RolePropertysType.JjcPoints]);
                 Assert.Equal(g.Server.ArenaPlayers[0].Id, p.JjcLogs[0].OpponentId);
+                // 结算界面的“下一步”回竞技场
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_XiaYiBu")).activeInHierarchy, 30f), "next\n" + g.Host.Screen());
+                g.Click<BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+                Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>(), 30f), "back to the arena\n" + g.Host.Screen());
             }
         }
     }
