@@ -47,5 +47,33 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>(), 30f), "back to the arena\n" + g.Host.Screen());
             }
         }
+
+        [Fact]
+        public void D6_TavernRecruitShortOfAgateIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 老账号：今日免费次数已用完，玛瑙 20（初级单抽 250）
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pwd");
+                p.ChuJiFreeTimes = 0;
+                int heroes = p.Heroes.Count;
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                PlayerPrefs.SetString("KxrAccount", "zhaoyun");
+                PlayerPrefs.SetString("KxrPwd", "pwd");
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pwd");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
+                Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
+                g.Click<DrunkeryPanel>("Left/SinglePick/BtnPick");
+                Assert.True(g.RunUntil(() => g.Shows<RecruitPanel>()), "RecruitPanel\n" + g.Host.Screen());
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickHeroBtn/PickHeroBtn");
+                Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());
+                Assert.Contains("玛瑙不足", g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(20, p.Items[9000]);
+                Assert.Equal(heroes, p.Heroes.Count);
+            }
+        }
     }
 }
