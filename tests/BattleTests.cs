@@ -78,9 +78,9 @@ namespace Tests
                 // 武将头像（BattleUiPanel.layout 的技能格）：冷却满时头像亮起（JiNengOK），头像的点击处理放出主动技能（GBattleSkillGrid → Battle.RunSkill）
                 Assets.Scripts.Battle.BattleLogic.Army hero = Singleton<Battle>.Instance.GetAttackerMainArmies()[0];
                 GBattleSkillGrid head = g.Host.Find(g.PathIn<BattleUiPanel>("m_main_ui/m_skill_grids/m_skill_grid_0")).GetComponent<GBattleSkillGrid>();
-                Assert.True(g.RunUntil(() => head.CanPerformSkill, 60f), "head lit\n" + g.Host.Screen());
+                bool lit = false;   // 亮起的那一帧之后技能即放出（冷却结束时格子自己调点击处理）
+                Assert.True(g.RunUntil(() => (lit |= head.CanPerformSkill) && !hero.GetActiveSkill().IsReady() && hero.GetActiveSkill().GetCdPercent() < 0.5f, 60f), "head lit, skill ran, cd again\n" + g.Host.Screen());
                 Assert.Equal(501, hero.GetActiveSkillId());   // 关羽的主动技能（HeroCfg 的 skills）
-                Assert.True(g.RunUntil(() => !hero.GetActiveSkill().IsReady() && hero.GetActiveSkill().GetCdPercent() < 0.5f, 10f), "skill ran, cd again");
                 Assert.False(head.CanPerformSkill);
                 // 放技能的记录（PerformSkill）由表现层播出：该武将的技能特效（HeroModelCfg.activeSkillRes = Effect/Skill/hero1）
                 Assert.True(g.RunUntil(() => GameObject.Find("Root_ActionEffects/hero1") != null, 10f), "skill effect");
