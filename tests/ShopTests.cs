@@ -42,6 +42,28 @@ namespace Tests
         }
 
         [Fact]
+        public void E1_StoreBuyShortOfDiamondsIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Server.SetProperty(g.Server.Players.Values.Single(), RolePropertysType.YuanBao, 5);   // 道具 9000 要 10 钻石
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == 5), "yuanbao");
+                g.Click<MainUIPanel>("QB/UpButton/btn_ShangCheng");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "UIShop\n" + g.Host.Screen());
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
+                g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
+                string refusal = Assets.Scripts.Public.Utils.GetString(Assets.Scripts.Resource.StringsConst.HUO_BI_WEN_ZI_ZUAN_SHI) + " < 10";
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(refusal)), "refused\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.True(g.Shows<UIShopBuyGoods>());
+                Assert.Equal(5, RoleMgr.Instance.Yuanbao);
+                Assert.Equal(20, g.Server.Players.Values.Single().Items[9000]);
+            }
+        }
+
+        [Fact]
         public void E2_MunitionsListBuyRefresh()
         {
             using (TestGame g = new TestGame())

@@ -80,6 +80,47 @@ namespace Tests
         }
 
         [Fact]
+        public void F1_SearchZeroOrOwnIdIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/btn_Friends");
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendBuilding>()), "UIFriendBuilding\n" + g.Host.Screen());
+                g.Click<UIFriendBuilding>("Obj/btn_Friends");
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendMainPanel>()), "UIFriendMainPanel\n" + g.Host.Screen());
+                g.Click<UIFriendMainPanel>("subd_MainWin/subd_FriendAdd/subd_button_btnAddFriend/buttonBkLD");
+                g.Wait(0.5f);
+                foreach (string[] c in new[] { new[] { "0", "无效ID" }, new[] { RoleMgr.Instance.RoleId.ToString(), "请勿查找自己" } })
+                {
+                    g.Host.Type(g.PathIn<UIFriendMainPanel>("subd_AddWin/subd_AccountID/txt_ID"), c[0]);
+                    g.Click<UIFriendMainPanel>("subd_AddWin/subd_button_Find/buttonBkQD");
+                    Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>() && g.Host.Screen().Contains(c[1])), c[1] + "\n" + g.Host.Screen());
+                    g.Click<MessageBoxShort>("btn_Confirm");
+                    g.Wait(0.5f);
+                    Assert.False(g.Shows<UIFindFriendResultPanel>());
+                }
+            }
+        }
+
+        [Fact]
+        public void F3_EmptyChatLineIsRefused()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/Chat/btn_Chat");
+                Assert.True(g.RunUntil(() => g.Shows<UIChatPanel>()), "UIChatPanel\n" + g.Host.Screen());
+                int n = ChatMgr.Instance.WorldChatList.Count;
+                g.Host.Type(g.PathIn<UIChatPanel>("Input/txt_Input"), "   ");
+                g.Click<UIChatPanel>("Input/ibtn_FaSong");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("请输入聊天内容")), "refused\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(n, ChatMgr.Instance.WorldChatList.Count);
+            }
+        }
+
+        [Fact]
         public void F4_MailReadAndTakeAttachments()
         {
             using (TestGame g = new TestGame())
