@@ -19,6 +19,16 @@ namespace Assets.Scripts.Card
             var equip = FormationMgr.Instance.GetEquipmentByWuJiangId(heroId, equipType);
             ItemId = equip == null ? 0 : equip.Id;
             Init(false, equip);
+            UIEventListener.Get(gameObject).onClick = OnClickSlot;
+        }
+
+        /// <summary> 点装备栏：选中此栏与其装备，右侧换成装备操作（换装 / 强化 / 重铸） </summary>
+        void OnClickSlot(UnityEngine.GameObject go)
+        {
+            ShangZhenPanel panel = Assets.Scripts.UI.ViewManager.Ins.GetView<ShangZhenPanel>();
+            panel.ChangeSelectHeroEquip(EquipType);
+            panel.CurClickEquip = FormationMgr.Instance.GetEquipmentByWuJiangId(HeroId, EquipType);
+            panel.SetHeroRightPanelVisible(false);
         }
 
         public void ResetItemId()

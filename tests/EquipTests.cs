@@ -1,0 +1,77 @@
+// Job D7 (JOBS.md): equipment, from the start through the formation screen's equipment slots, against the stand-in server.
+using System.Linq;
+using Assets.Scripts.BuZhen;
+using Assets.Scripts.Card;
+using Assets.Scripts.Equipment;
+using GameServer.Proto.Commom;
+using Xunit;
+
+namespace Tests
+{
+    public class EquipTests : System.IDisposable
+    {
+        const string Menu = "UITitlePanel/QB/";
+
+        public EquipTests() { UnityEngine.Host.Realtime = true; }
+
+        public void Dispose() { UnityEngine.Host.Realtime = false; }
+
+        /// <summary> 上阵界面：点武器栏，换装，选列表中的青龙刀；再点强化 </summary>
+        static long EquipWeaponAndOpenUpgrade(TestGame g, GameServerStandIn.Player p)
+        {
+            g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+            g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
+            Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>() && g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "ShangZhenPanel\n" + g.Host.Screen());
+            g.Click<ShangZhenPanel>("ZhuangBei/WuQi");
+            g.Click<ShangZhenPanel>("EquipActions/ExchangeEquip");
+            Assert.True(g.RunUntil(() => g.Shows<UIEquipChange>()), "UIEquipChange\n" + g.Host.Screen());
+            Assert.True(g.Host.Screen().Contains("\"青龙刀\""), g.Host.Screen());
+            g.Click<UIEquipChange>("scrollGrid_Equip/Grid/0");
+            long id = p.Equipments.First(e => e.CfgId == 5001).Id, guanYu = p.TroopAt(1).HeroId;
+            Assert.True(g.RunUntil(() => !g.Shows<UIEquipChange>()), "take on\n" + g.Host.Screen());
+            Assert.Equal(id, FormationMgr.Instance.GetEquipmentByWuJiangId(guanYu, EnumItemType.Weapon).Id);
+            Assert.Contains(id, p.TroopAt(1).ItemIds);
+            Assert.Equal(701, EquipmentMgr.Instance[id].PrivilegeId);   // 关羽的专属武器
+            g.Click<ShangZhenPanel>("ZhuangBei/WuQi");
+            g.Click<ShangZhenPanel>("EquipActions/QiangHua");
+            // 界面分几帧填好（协程），显示出花费后才能强化
+            Assert.True(g.RunUntil(() => g.Shows<EquipEnhancePanel>() && g.Host.Screen().Contains("L_Value \"100\"")), "EquipEnhancePanel\n" + g.Host.Screen());
+            return id;
+        }
+
+        [Fact]
+        public void D7_EquipWeaponThenUpgrade()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                long id = EquipWeaponAndOpenUpgrade(g, p);
+                g.Click<EquipEnhancePanel>("EquipUpgradeWin/btn_Confirm");
+                Assert.True(g.RunUntil(() => EquipmentMgr.Instance[id].Level == 2), "upgrade\n" + g.Host.Screen());
+                Assert.Equal(2, p.Equip(id).Level);
+                Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 1→2 级 100 水晶
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("等级 + 1")), "tips\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void D7_UpgradeRefusedWhenCrystalShort()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                long id = EquipWeaponAndOpenUpgrade(g, p);
+                g.Server.SetProperty(p, RolePropertysType.LiangShi, 50);
+                Assert.True(g.RunUntil(() => Assets.Scripts.Role.RoleMgr.Instance.LiangShi == 50), "crystal 50");
+                g.Wait(0.5f);
+                g.Click<EquipEnhancePanel>("EquipUpgradeWin/btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("水晶不足")), "crystal short\n" + g.Host.Screen());
+                g.Wait(0.5f);
+                Assert.Equal(1, p.Equip(id).Level);
+                Assert.Equal(1, EquipmentMgr.Instance[id].Level);
+            }
+        }
+    }
+}
