@@ -52,14 +52,76 @@ namespace Tests
                 Assert.Contains("ShengLi", screen);
                 Assert.Contains("txt_ZhiHuiGuanTelvarelYanZhi \"6\"", screen);
                 Assert.Contains("WinDropItem(Clone)", screen);
-                Assert.Equal(4, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 4
-                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[4].Rate);
-                Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[4]);
+                Assert.Equal(1028, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 1028
+                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[1028].Rate);
+                Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[1028]);
                 Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
                 // 返回关卡选择
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
                 g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
                 Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>(), 30f), "back to the map\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void B3_HeroActiveSkillRunsFromItsHead()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                KaiZhanAnimationEnds(g);
+                // 武将头像（BattleUiPanel.layout 的技能格）：冷却满时头像亮起（JiNengOK），头像的点击处理放出主动技能（GBattleSkillGrid → Battle.RunSkill）
+                Assets.Scripts.Battle.BattleLogic.Army hero = Singleton<Battle>.Instance.GetAttackerMainArmies()[0];
+                GBattleSkillGrid head = g.Host.Find(g.PathIn<BattleUiPanel>("m_main_ui/m_skill_grids/m_skill_grid_0")).GetComponent<GBattleSkillGrid>();
+                Assert.True(g.RunUntil(() => head.CanPerformSkill, 60f), "head lit\n" + g.Host.Screen());
+                Assert.Equal(501, hero.GetActiveSkillId());   // 关羽的主动技能（HeroCfg 的 skills）
+                Assert.True(g.RunUntil(() => !hero.GetActiveSkill().IsReady() && hero.GetActiveSkill().GetCdPercent() < 0.5f, 10f), "skill ran, cd again");
+                Assert.False(head.CanPerformSkill);
+                // 放技能的记录（PerformSkill）由表现层播出：该武将的技能特效（HeroModelCfg.activeSkillRes = Effect/Skill/hero1）
+                Assert.True(g.RunUntil(() => GameObject.Find("Root_ActionEffects/hero1") != null, 10f), "skill effect");
+            }
+        }
+
+        [Fact]
+        public void BattleRules_RandomTargetsCritDamageAndTimeLimit()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                // 服务器的判定表全为 0：每次随机取第一个，每次普攻都暴击
+                MsgEx<GameServer.Proto.Protocol.SBtStart>.handler += m => { for (int i = 0; i < m.Rands.Count; i++) m.Rands[i] = 0; };
+                OpenCampaign(g);
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                Battle battle = Singleton<Battle>.Instance;
+                Assets.Scripts.Battle.BattleLogic.Army hero = battle.GetAttackerMainArmies()[0];
+                // 选目标：技能基础 2（随机 2 名敌人，技能 501 “对两名敌人”）选出两名不同的敌人
+                BetterList<Assets.Scripts.Battle.BattleLogic.Army> targets = new BetterList<Assets.Scripts.Battle.BattleLogic.Army>();
+                Battle.SelectValidTarget(cfg.CfgGenericity<cfg.SkillBaseCfg>.Get(2).Condition, hero, ref targets);
+                Assert.Equal(2, targets.size);
+                Assert.NotEqual(targets[0], targets[1]);
+                Assert.All(new[] { targets[0], targets[1] }, a => Assert.False(a.IsAttacker));
+                // 暴击：普攻伤害按暴击倍率翻倍（不为 0）
+                System.Collections.Generic.List<int> hits = new System.Collections.Generic.List<int>();
+                hero.EventNormalSkillEnd += (o, e) => hits.Add(e.HpChange);
+                KaiZhanAnimationEnds(g);
+                Assert.True(g.RunUntil(() => hits.Count >= 3, 60f), "normal attacks");
+                int least = System.Math.Max(1, (int)(hero.getValue(GameServer.Proto.Commom.ArmyPropertyType.Attack) * cfg.Consts.DamageMinOfAttack * cfg.Consts.BattleRhythmFactor));
+                Assert.All(hits, h => Assert.True(h <= -2 * least, "crit hit " + h));
+                // 时限：双方都停手，到 MAX_FIGHT_TIME 战斗结束，进攻方未胜
+                foreach (Assets.Scripts.Battle.BattleLogic.Army a in battle.GetAllArmies()) a.Pause(true);
+                float lasted = 0;
+                Assert.True(g.RunUntil(() => { lasted = System.Math.Max(lasted, Battle.DurationTimeOfCombat); return g.Shows<BattleResultPanel>(); }, 600f), "BattleResultPanel\n" + g.Host.Screen());
+                Assert.True(lasted > cfg.Consts.MaxFightTime - 1, "lasted " + lasted);   // 逐帧取样：结束前的最后一帧
+                Assert.False(BattleMgr.Instance.Result.IsWin);
+                Assert.False(g.Server.Players.Values.Single().StageStars.ContainsKey(4));
             }
         }
 
@@ -76,13 +138,13 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(5, 0, "军令不足")]                 // 当前关（4）耗 6 军令
-        [InlineData(60, 5, "今日胜利次数已满")]        // 关 4 每日 5 胜
+        [InlineData(5, 0, "军令不足")]                 // 当前关（1028）耗 6 军令
+        [InlineData(60, 5, "今日胜利次数已满")]        // 关 1028 每日 5 胜
         public void B1_FightRefusedWhenEnergyShortOrDailyWinsUsed(int energy, int winsToday, string alert)
         {
             using (TestGame g = new TestGame())
             {
-                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageWinsToday[4] = winsToday; });
+                EnterWith(g, p => { p[GameServer.Proto.Commom.RolePropertysType.JunLing] = energy; p.StageWinsToday[1028] = winsToday; });
                 OpenCampaign(g);
                 g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<AlertBox>()), "AlertBox\n" + g.Host.Screen());
