@@ -19,6 +19,7 @@ namespace GameServerStandIn
                 foreach (int cfgId in new[] { 5001, 5011, 5021 }) NewEquip(p, cfgId);
                 p.EquipPieces[4001] = 15;
                 p.EquipPieces[4002] = 5;
+                p.Items[9002] = 10;   // 强化石：进阶材料
             });
             PackParts.Add((p, pack) => pack.AllEquipments = new P.SAllEquipments { Items = p.Equipments, EquipPieces = p.EquipPieces });
 
