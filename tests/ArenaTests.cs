@@ -27,6 +27,7 @@ namespace Tests
                 Assert.Equal(1000, p[RolePropertysType.JjcPoints]);
                 Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_jjc"));
                 Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>() && g.Host.Screen().Contains("竞技对手1")), "arena\n" + g.Host.Screen());
+                g.Wait(0.5f);
                 g.Click<TelvarelJiChangPanel>("Obj/WuJiangXuanZe1/Head");   // 第一名对手：卡片，倒计时后布阵
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");

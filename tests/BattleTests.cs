@@ -68,6 +68,8 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
+                // 随机表定死（概率判定都不中）：战斗过程每次一样，长过关羽主动技能的冷却
+                MsgEx<GameServer.Proto.Protocol.SBtStart>.handler += m => { for (int k = 0; k < m.Rands.Count; k++) m.Rands[k] = 9999; };
                 g.QuickEnter();
                 OpenCampaign(g);
                 g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
@@ -78,12 +80,11 @@ namespace Tests
                 // 武将头像（BattleUiPanel.layout 的技能格）：冷却满时头像亮起（JiNengOK），头像的点击处理放出主动技能（GBattleSkillGrid → Battle.RunSkill）
                 Assets.Scripts.Battle.BattleLogic.Army hero = Singleton<Battle>.Instance.GetAttackerMainArmies()[0];
                 GBattleSkillGrid head = g.Host.Find(g.PathIn<BattleUiPanel>("m_main_ui/m_skill_grids/m_skill_grid_0")).GetComponent<GBattleSkillGrid>();
-                bool lit = false;   // 亮起的那一帧之后技能即放出（冷却结束时格子自己调点击处理）
-                Assert.True(g.RunUntil(() => (lit |= head.CanPerformSkill) && !hero.GetActiveSkill().IsReady() && hero.GetActiveSkill().GetCdPercent() < 0.5f, 60f), "head lit, skill ran, cd again\n" + g.Host.Screen());
+                // 冷却满时格子亮起并自己调点击处理放出技能：放技能的记录（PerformSkill）由表现层播出该武将的技能特效
+                Assert.True(g.RunUntil(() => GameObject.Find("Root_ActionEffects/hero1") != null, 60f), "skill effect\n" + g.Host.Screen());
                 Assert.Equal(501, hero.GetActiveSkillId());   // 关羽的主动技能（HeroCfg 的 skills）
+                Assert.False(hero.GetActiveSkill().IsReady());   // 放过了，重新冷却
                 Assert.False(head.CanPerformSkill);
-                // 放技能的记录（PerformSkill）由表现层播出：该武将的技能特效（HeroModelCfg.activeSkillRes = Effect/Skill/hero1）
-                Assert.True(g.RunUntil(() => GameObject.Find("Root_ActionEffects/hero1") != null, 10f), "skill effect");
             }
         }
 

@@ -154,7 +154,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueTechPanel>()), "tech\n" + g.Host.Screen());
                 g.Click<UILeagueTechPanel>("TechTree/Techs/Tech_Item1");
                 g.Click<UILeagueTechPanel>("btn_Learn");
-                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("升级成功")), "learned\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.ItemsClanSkill.ContainsKey(1) && g.Host.Screen().Contains("txt_Level \"Lv1/1\"")), "learned\n" + g.Host.Screen());
                 Assert.Equal(1, RoleMgr.Instance.ItemsClanSkill[1]);
                 g.Click<UILeagueTechPanel>("btn_Close");
                 // 日志

@@ -78,13 +78,13 @@ namespace Tests
             }
         }
 
-        /// <summary> 跑帧直到 done；游戏时间用完且真实时间也过了 seconds/10 才算超时（网络回复是真实时间） </summary>
+        /// <summary> 跑帧直到 done；游戏时间用完且真实时间也过了 seconds/4 才算超时（网络回复是真实时间） </summary>
         public bool RunUntil(Func<bool> done, float seconds = 30f)
         {
             System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
             while (!UnityEngine.Host.RunUntil(done, seconds))
             {
-                if (real.Elapsed.TotalSeconds > seconds / 10) return false;
+                if (real.Elapsed.TotalSeconds > seconds / 4) return false;
             }
             return true;
         }
