@@ -133,5 +133,31 @@ namespace Tests
                 Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
             }
         }
+
+        [Fact]
+        public void D2_SummonHeroFromDna()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
+                p.Heroes.RemoveAll(h => h.TypeId == 1041);   // 黄忠未拥有，有 12 个黄忠将魂（需 10）
+                p.Items[3004] = 12;
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
+                ClickCell<HerosPanel>(g, "黄忠");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
+                g.Click<HeroInfoPanel>("Right/NotGot/ZhaoHuanBtn");
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1041)), "summon\n" + g.Host.Screen());
+                Assert.Equal(2, p.Items[3004]);
+                Assert.Equal(2, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count);
+                Assert.True(g.RunUntil(() => g.Shows<RecruitModelPanel>()), "RecruitModelPanel");
+                Assert.Equal("黄忠", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
+            }
+        }
     }
 }
