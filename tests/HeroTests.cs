@@ -159,5 +159,35 @@ namespace Tests
                 Assert.Equal("黄忠", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
             }
         }
+
+        [Fact]
+        public void D2_AdvanceHero()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
+                p[RolePropertysType.LiangShi] = 1100;   // 关羽 1→2 品：1000 水晶、20 DNA、10 级
+                p.Heroes[0].Level = 10;
+                p.Items[3001] = 20;
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
+                long id = p.Heroes[0].HeroId;
+                g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
+                Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel");
+                g.Click<HeroQiangHuaPanel>("Tab/JinJieItem");
+                g.Click<HeroQiangHuaPanel>("JinJie/JinJieBtn");
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(id).CfgId == 1012), "advance\n" + g.Host.Screen());
+                Assert.Equal(1012, p.Hero(id).TypeId);
+                Assert.Equal(100, p[RolePropertysType.LiangShi]);
+                Assert.False(p.Items.ContainsKey(3001));
+            }
+        }
     }
 }

@@ -58,7 +58,8 @@ namespace GameServerStandIn
                 string[] next = cur == null ? null : heroes.Values.FirstOrDefault(r => r[3] == cur[3] && int.Parse(r[4]) == int.Parse(cur[4]) + 1);
                 int dna;
                 c.Player.Items.TryGetValue(m.DNAId, out dna);
-                bool ok = next != null && dna >= m.DNACost;
+                // 进阶花费水晶：武将升品表（星级*10+目标品质），界面上显示的就是它
+                bool ok = next != null && dna >= m.DNACost && ShopPay(c, RolePropertysType.LiangShi, int.Parse(CsvById("WuJiangShengPinCfg")[int.Parse(cur[5]) * 10 + int.Parse(next[4])][1]));
                 if (ok)
                 {
                     h.TypeId = int.Parse(next[0]);
