@@ -1,5 +1,6 @@
 // Job D7 (JOBS.md): equipment, from the start through the formation screen's equipment slots, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.Backpack;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
 using Assets.Scripts.Equipment;
@@ -71,6 +72,38 @@ namespace Tests
                 g.Wait(0.5f);
                 Assert.Equal(1, p.Equip(id).Level);
                 Assert.Equal(1, EquipmentMgr.Instance[id].Level);
+            }
+        }
+
+        /// <summary> 仓库的装备页签：选铁甲（20 级）进阶；再选玉佩出售 </summary>
+        [Fact]
+        public void D7_BackpackEquipAdvanceThenSell()
+        {
+            using (TestGame g = new TestGame())
+            {
+                ItemTests.OpenBackpack(g);
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                long armour = p.Equipments[1].Id, jade = p.Equipments[2].Id;
+                g.Click<BackpackMainPanel>("Obj/Marginbutton/2Equip/buttonBk");
+                Assert.True(g.RunUntil(() => g.Shows<BackpackEquipPanel>()), "BackpackEquipPanel\n" + g.Host.Screen());
+                g.Click<BackpackEquipPanel>("Obj/Table/UnEquipedWin/Grid/" + armour);
+                Assert.True(g.Host.Screen().Contains("txt_EquipName \"[ffffffff]铁甲[-]\""), g.Host.Screen());
+                g.Click<BackpackEquipPanel>("Obj/btn_Advance");
+                Assert.True(g.RunUntil(() => g.Shows<EquipEnhancePanel>() && g.Host.Screen().Contains("txt_MaterialCost \"10/10\"")), "EquipEnhancePanel\n" + g.Host.Screen());
+                g.Click<EquipEnhancePanel>("EquipAdvanceWin/btn_Confirm");
+                Assert.True(g.RunUntil(() => EquipmentMgr.Instance[armour].CfgId == 5012 && g.Host.Screen().Contains("品质  2")), "advance\n" + g.Host.Screen());
+                Assert.Equal(5012, p.Equip(armour).CfgId);
+                Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 进阶 100 水晶
+                Assert.False(p.Items.ContainsKey(9002));           // 10 块强化石
+                g.Click<EquipEnhancePanel>("btn_Close");
+                g.Click<BackpackEquipPanel>("Obj/Table/UnEquipedWin/Grid/" + jade);
+                g.Click<BackpackEquipPanel>("Obj/DetialWin/SellPrice/btn_Sell");
+                Assert.True(g.RunUntil(() => g.Shows<BackpackSellPanel>()), "BackpackSellPanel\n" + g.Host.Screen());
+                g.Click<BackpackSellPanel>("subd_Right/subd_Low/btn_Confirm");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("您获得了40水晶")), "sell\n" + g.Host.Screen());
+                Assert.Null(p.Equip(jade));
+                Assert.Equal(60, p[RolePropertysType.LiangShi]);
+                Assert.Null(EquipmentMgr.Instance.Equipments.Find(e => e.Id == jade));
             }
         }
     }

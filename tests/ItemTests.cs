@@ -24,7 +24,7 @@ namespace Tests
         }
 
         /// <summary> 主界面点仓库：背包（页签按钮、物品格子的开关组按预制体放好） </summary>
-        static void OpenBackpack(TestGame g)
+        internal static void OpenBackpack(TestGame g)
         {
             foreach (string tab in new[] { "0Goods", "1DNA", "2Equip", "3Material" }) Prefab("BackpackMainPanel").Find("Obj/Marginbutton/" + tab + "/buttonBk");
             Prefab("BackpackGoodsPanel").Find("Obj/Table/GoodsWin/Grid/0").gameObject.GetComponent<UIToggle>().group = View.LAYER_WAITTING;

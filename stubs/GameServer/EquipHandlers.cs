@@ -1,4 +1,4 @@
-// Stand-in game server, job D7 (equipment): equip / unequip, upgrade, advance, dismantle into pieces, make from pieces.
+// Stand-in game server, job D7 (equipment): equip / unequip, upgrade, advance, sell (recycle), dismantle into pieces, make from pieces.
 // Replies are built from the request, the player's state and the equipment tables.
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +17,7 @@ namespace GameServerStandIn
             {
                 p.NextEquipId = p.Role.Id * 1000 + 1;
                 foreach (int cfgId in new[] { 5001, 5011, 5021 }) NewEquip(p, cfgId);
+                p.Equipments[1].Level = 20;   // 铁甲：够进阶的等级（常量表 品质1 → 20 级）
                 p.EquipPieces[4001] = 15;
                 p.EquipPieces[4002] = 5;
                 p.Items[9002] = 10;   // 强化石：进阶材料
@@ -68,7 +69,7 @@ namespace GameServerStandIn
                 if (ok) e.Level += m.UpLevel;
                 c.Send(new SEquipUpgrade { Data = { EquipId = ok ? e.Id : 0, Lv = e != null ? e.Level : 0 } });
             });
-            // 进阶：同组高一品质的装备；花本品质的进阶水晶与进阶物品（数量按下一品质）
+            // 进阶：同组高一品质的装备；等级须到常量表该品质的进阶等级；花本品质的进阶水晶与进阶物品（数量按下一品质）
             On(new CEquipAdvance(), (c, m) =>
             {
                 P.SItem e = c.Player.Equip(m.EquipId);
@@ -77,13 +78,26 @@ namespace GameServerStandIn
                 string[] next = cur == null ? null : cfgs.Values.FirstOrDefault(r => r[5] == cur[5] && int.Parse(r[6]) == int.Parse(cur[6]) + 1);
                 int good = cur != null ? int.Parse(cur[12]) : 0, have;
                 c.Player.Items.TryGetValue(good, out have);
-                bool ok = next != null && have >= int.Parse(next[13]) && ShopPay(c, RolePropertysType.LiangShi, int.Parse(cur[14]));
+                bool ok = next != null && e.Level >= int.Parse(CsvById("ConstsCfg")[16001 + int.Parse(cur[6])][1]) && have >= int.Parse(next[13]) && ShopPay(c, RolePropertysType.LiangShi, int.Parse(cur[14]));
                 if (ok)
                 {
                     GoodCount(c, good, have - int.Parse(next[13]));
                     e.CfgId = int.Parse(next[0]); e.Quality++;
                 }
                 c.Send(new SEquipAdvance { Data = { EquipId = ok ? e.Id : 0, CfgId = e != null ? e.CfgId : 0 } });
+            });
+            // 出售（回收）：未穿戴的装备换成装备表的回收价（回收货币类型）
+            On(new CEquipRecycle(), (c, m) =>
+            {
+                List<P.SItem> es = m.Ids.Select(c.Player.Equip).ToList();
+                bool ok = es.Count > 0 && es.All(e => e != null && !e.IsUsing);
+                foreach (P.SItem e in ok ? es : new List<P.SItem>())
+                {
+                    string[] cfg = CsvById("EquipmentCfg")[e.CfgId];
+                    ShopPay(c, (RolePropertysType)int.Parse(cfg[15]), -int.Parse(cfg[16]));
+                    c.Player.Equipments.Remove(e);
+                }
+                c.Send(new SEquipRecycle { Data = { Ids = ok ? m.Ids : new List<long>(), Result = ok } });
             });
             // 分解：未穿戴的装备换成碎片（碎片表中列出该装备所需数量的八成）
             On(new CEquipDismantle(), (c, m) =>
