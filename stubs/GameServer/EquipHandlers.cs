@@ -69,7 +69,7 @@ namespace GameServerStandIn
                 if (ok) e.Level += m.UpLevel;
                 c.Send(new SEquipUpgrade { Data = { EquipId = ok ? e.Id : 0, Lv = e != null ? e.Level : 0 } });
             });
-            // 进阶：同组高一品质的装备；等级须到常量表该品质的进阶等级；花本品质的进阶水晶与进阶物品（数量按下一品质）
+            // 进阶：同组高一品质的装备；花本品质的进阶水晶与进阶物品（数量按下一品质）
             On(new CEquipAdvance(), (c, m) =>
             {
                 P.SItem e = c.Player.Equip(m.EquipId);
@@ -78,7 +78,7 @@ namespace GameServerStandIn
                 string[] next = cur == null ? null : cfgs.Values.FirstOrDefault(r => r[5] == cur[5] && int.Parse(r[6]) == int.Parse(cur[6]) + 1);
                 int good = cur != null ? int.Parse(cur[12]) : 0, have;
                 c.Player.Items.TryGetValue(good, out have);
-                bool ok = next != null && e.Level >= int.Parse(CsvById("ConstsCfg")[16001 + int.Parse(cur[6])][1]) && have >= int.Parse(next[13]) && ShopPay(c, RolePropertysType.LiangShi, int.Parse(cur[14]));
+                bool ok = next != null && have >= int.Parse(next[13]) && ShopPay(c, RolePropertysType.LiangShi, int.Parse(cur[14]));
                 if (ok)
                 {
                     GoodCount(c, good, have - int.Parse(next[13]));
