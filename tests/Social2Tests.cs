@@ -1,5 +1,6 @@
-// Jobs F2 (marriage, through the marriage hall) and F7 (tutorial) from JOBS.md, against the stand-in server.
+// Jobs F2 (marriage and sworn friendship, through their halls) and F7 (tutorial) from JOBS.md, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.Guide;
 using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
@@ -48,6 +49,39 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIMarriageLeaveConfirm>()), "UIMarriageLeaveConfirm\n" + g.Host.Screen());
                 g.Click<UIMarriageLeaveConfirm>("btn_sure");
                 Assert.True(g.RunUntil(() => mm.State == EnumMarriageState.Single && me.MarriageID == 0 && mate.MarriageID == 0 && RoleMgr.Instance.Yuanbao == diamonds - 200), "divorce\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void F2_FriendshipProposeAgreeGiftBreakUp()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                FriendShipMgr fm = FriendShipMgr.Instance;
+                ViewManager.Ins.ShowView<UIFriendshipHall>(100);   // 代码里没有打开结盟堂的按钮（好友楼的按钮答“暂未开放”）
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendshipHall>()), "UIFriendshipHall\n" + g.Host.Screen());
+                g.Click<UIFriendshipHall>("Mid/btn_QiuHun");   // 结盟：可选的第一位好友
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendshipSelectMate>()), "UIFriendshipSelectMate\n" + g.Host.Screen());
+                GameServerStandIn.Player mate = g.Server.Find(fm.GetMateList()[0].Id);
+                g.Click<UIFriendshipSelectMate>("scrollGrid_ZhaoDuiXiang/Grid/0");
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendshipConfirm>()), "UIFriendshipConfirm\n" + g.Host.Screen());
+                g.Click<UIFriendshipConfirm>("btn_sure");
+                Assert.True(g.RunUntil(() => fm.State == EnumFriendShipState.WaitingMarried && mate.FriendShipQuests.ContainsKey(me.Role.Id) && !g.Shows<UIFriendshipConfirm>()), "propose\n" + g.Host.Screen());
+                lock (g.Server) g.Server.AnswerFriendShip(mate, me, true);   // 对方接受
+                Assert.True(g.RunUntil(() => fm.State == EnumFriendShipState.Married && fm.FriendShipID == mate.Role.Id && g.Host.Screen().Contains(mate.Role.Name + "接受")), "accepted\n" + g.Host.Screen());
+                Assert.Equal(0L, MarriageMgr.Instance.MarriageID);   // 婚姻数据不受影响
+                int diamonds = RoleMgr.Instance.Yuanbao;
+                g.Click<UIFriendshipHall>("Mid/ZengSong/btn_ZengSong");   // 每日送礼：宝剑（100 钻石，双方 +120）
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendshipSendGift>()), "UIFriendshipSendGift\n" + g.Host.Screen());
+                g.Click<UIFriendshipSendGift>("ZJEnAiDian2/btn_ZengSongM");
+                Assert.True(g.RunUntil(() => fm.LovePointFriendShip == 240 && mate.FriendShipPoint == 120 && RoleMgr.Instance.Yuanbao == diamonds - 100 && !g.Shows<UIFriendshipSendGift>()), "gift\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("txt_EnAiDianShuLiang \"240\"")), "points\n" + g.Host.Screen());
+                g.Click<UIFriendshipHall>("Low/btn_Divorce");   // 弃盟（100 钻石）
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendshipLeaveConfirm>()), "UIFriendshipLeaveConfirm\n" + g.Host.Screen());
+                g.Click<UIFriendshipLeaveConfirm>("btn_sure");
+                Assert.True(g.RunUntil(() => fm.State == EnumFriendShipState.Unmarried && me.FriendShipID == 0 && mate.FriendShipID == 0 && RoleMgr.Instance.Yuanbao == diamonds - 200 && !g.Shows<UIFriendshipLeaveConfirm>()), "break up\n" + g.Host.Screen());
             }
         }
 

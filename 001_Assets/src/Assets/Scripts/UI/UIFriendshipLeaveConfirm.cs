@@ -1,7 +1,7 @@
 using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Friend;
-using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.MsgAlert;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
@@ -27,11 +27,11 @@ public class UIFriendshipLeaveConfirm : View
 
     private void AddDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionDivorceNofity += OnDivorceNotify;
+        Singleton<FriendShipMgr>.Instance.ActionDivorceNofity += OnDivorceNotify;
     }
     private void RemoveDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionDivorceNofity -= OnDivorceNotify;
+        Singleton<FriendShipMgr>.Instance.ActionDivorceNofity -= OnDivorceNotify;
     }
     protected override void onDestroy()
     {
@@ -52,7 +52,7 @@ public class UIFriendshipLeaveConfirm : View
     }
     private void OnClickOk(GameObject go)
     {
-        if (Singleton<RoleMgr>.Instance.Yuanbao < cfg.Consts.IDMarriageDivorceCost)
+        if (Singleton<RoleMgr>.Instance.Yuanbao < cfg.Consts.FriendShipDivorceCost)
         {
             MessageBoxShort.Show("钻石不足，是否购买？", () => { 
                 var inParam = new UIShop.InParam();
@@ -64,7 +64,7 @@ public class UIFriendshipLeaveConfirm : View
             });
             return;
         }
-        Singleton<MarriageMgr>.Instance.QuestDivorce();
+        Singleton<FriendShipMgr>.Instance.QuestDivorce();
     }
     #endregion
 

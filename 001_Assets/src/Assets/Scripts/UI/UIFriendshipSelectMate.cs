@@ -4,7 +4,7 @@ using Assets.Scripts.Friend;
 using Assets.Scripts.UI;
 using GameServer.Proto.Protocol.Friends;
 using UnityEngine;
-using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.MsgAlert;
 
 public class UIFriendshipSelectMate : View
@@ -62,7 +62,7 @@ public class UIFriendshipSelectMate : View
 
     private void ShowData()
     {
-        mListFriend = Singleton<MarriageMgr>.Instance.GetMateList();
+        mListFriend = Singleton<FriendShipMgr>.Instance.GetMateList();
 
         ClearItems();
         for (int k = 0; k < mListFriend.Count; ++k)

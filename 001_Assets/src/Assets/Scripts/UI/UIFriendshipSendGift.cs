@@ -1,6 +1,6 @@
 using System.Linq;
 using Assets.Scripts.Friend;
-using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.MsgAlert;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
@@ -23,11 +23,11 @@ public class UIFriendshipSendGift : View
     }
     private void AddDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionSendGiftNotify += OnNotifyPresent;
+        Singleton<FriendShipMgr>.Instance.ActionSendGiftNotify += OnNotifyPresent;
     }
     private void RemoveDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionSendGiftNotify -= OnNotifyPresent;
+        Singleton<FriendShipMgr>.Instance.ActionSendGiftNotify -= OnNotifyPresent;
     }
     protected override void onDestroy()
     {
@@ -65,7 +65,7 @@ public class UIFriendshipSendGift : View
             });
             return;
         }
-        Singleton<MarriageMgr>.Instance.QuestSendGift(id);
+        Singleton<FriendShipMgr>.Instance.QuestSendGift(id);
     }
     #endregion
 

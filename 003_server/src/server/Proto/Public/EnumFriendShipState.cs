@@ -8,6 +8,7 @@ namespace GameServer.Proto.Public
         eMarried = 3,
 
         //客户端用的名字
-        EnumFriendShipState_Single = eIndoorsman, EnumFriendShipState_Proposaling = eProposal, EnumFriendShipState_Mated = eMarried
+        EnumFriendShipState_Single = eIndoorsman, EnumFriendShipState_Proposaling = eProposal, EnumFriendShipState_Mated = eMarried,
+        Unmarried = eIndoorsman, WaitingMarried = eProposal, Married = eMarried
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Friend;
-using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.MsgAlert;
 using static Assets.Scripts.Public.Utils;
 using Assets.Scripts.Role;
@@ -28,14 +28,14 @@ public class UIFriendshipAccept : UI.View
 
     void AddDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionAcceptProposalNotify += OnAcceptNotify;
-        Singleton<MarriageMgr>.Instance.ActionRejectProposalNotify += OnRejectNotify;
+        Singleton<FriendShipMgr>.Instance.ActionAcceptProposalNotify += OnAcceptNotify;
+        Singleton<FriendShipMgr>.Instance.ActionRejectProposalNotify += OnRejectNotify;
     }
 
     void RemoveDelegate()
     {
-        Singleton<MarriageMgr>.Instance.ActionAcceptProposalNotify -= OnAcceptNotify;
-        Singleton<MarriageMgr>.Instance.ActionRejectProposalNotify -= OnRejectNotify;
+        Singleton<FriendShipMgr>.Instance.ActionAcceptProposalNotify -= OnAcceptNotify;
+        Singleton<FriendShipMgr>.Instance.ActionRejectProposalNotify -= OnRejectNotify;
     }
 
     protected override void onDestroy()
@@ -68,7 +68,7 @@ public class UIFriendshipAccept : UI.View
     {
         ClearItems();
         var index = 0;
-        foreach (var friend in Singleton<MarriageMgr>.Instance.QuestList)
+        foreach (var friend in Singleton<FriendShipMgr>.Instance.QuestList)
         {
             var friendId = friend.Key;
             var info = Singleton<FriendMgr>.Instance.AllFriends.FirstOrDefault(s => s.Id == friendId);
@@ -110,7 +110,7 @@ public class UIFriendshipAccept : UI.View
         MessageBoxShort.Show(string.Format("是否确定拒绝与[d8ce1a]{0}[-]结为同盟？", friend.Name),
             () =>
             {
-                Singleton<MarriageMgr>.Instance.QuestProposalReject(friendId);
+                Singleton<FriendShipMgr>.Instance.QuestProposalReject(friendId);
             });
     }
     void OnClickAccept(GameObject go)
@@ -126,7 +126,7 @@ public class UIFriendshipAccept : UI.View
         MessageBoxShort.Show(string.Format("是否确定与[d8ce1a]{0}[-]结为同盟？", friend.Name),
             () =>
             {
-                Singleton<MarriageMgr>.Instance.QuestProposalAgree(friendId);
+                Singleton<FriendShipMgr>.Instance.QuestProposalAgree(friendId);
             });
     }
     void OnRejectNotify()

@@ -18,12 +18,12 @@ public class UIFriendshipConfirm : Assets.Scripts.UI.View
 
     void AddDelegate()
     {
-        Assets.Scripts.MarriageMgr.MarriageMgr.Instance.ActionProposalNotify += OnProposalNotify;
+        Assets.Scripts.FriendShipMgr.FriendShipMgr.Instance.ActionProposalNotify += OnProposalNotify;
     }
 
     void RemoveDelegate()
     {
-        Assets.Scripts.MarriageMgr.MarriageMgr.Instance.ActionProposalNotify -= OnProposalNotify;
+        Assets.Scripts.FriendShipMgr.FriendShipMgr.Instance.ActionProposalNotify -= OnProposalNotify;
     }
 
     protected override void onDestroy()
@@ -46,7 +46,7 @@ public class UIFriendshipConfirm : Assets.Scripts.UI.View
     void OnClickOk(GameObject go)
     {
         // 结盟
-        int ringNum = Assets.Scripts.MarriageMgr.MarriageMgr.Instance.GetDiamondRingNum();
+        int ringNum = Assets.Scripts.FriendShipMgr.FriendShipMgr.Instance.GetDiamondRingNum();
         if (ringNum < mNeedDiamondRingNum)
         {
             Assets.Scripts.MsgAlert.MessageBoxShort.Show ("没有同盟誓约书，是否前往商城购买？", ()=> {
@@ -67,13 +67,13 @@ public class UIFriendshipConfirm : Assets.Scripts.UI.View
             Assets.Scripts.MsgAlert.AlertBox.Show("对方已不是你的好友", 54, 54, 54, 255);
             return;
         }
-        if(mate.MarriageUserID != 0)
+        if(mate.FriendShipUserID != 0)
         {
             Assets.Scripts.MsgAlert.AlertBox.Show ("对方已经结盟，无法再向其发送结盟请求", 54, 54, 54, 255);
             return;
         }
 
-        Assets.Scripts.MarriageMgr.MarriageMgr.Instance.QuestProposal(mFriendId);
+        Assets.Scripts.FriendShipMgr.FriendShipMgr.Instance.QuestProposal(mFriendId);
     }
 
     void OnProposalNotify()

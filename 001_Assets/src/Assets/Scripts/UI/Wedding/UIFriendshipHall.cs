@@ -8,6 +8,7 @@ using GameServer.Proto.Protocol;
 using GameServer.Proto.Protocol.Friends;
 using Assets.Scripts.Role;
 using Assets.Scripts.MarriageMgr;
+using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.Public;
 using Assets.Scripts.Friend;
 using GameServer.Proto.Public;
@@ -108,14 +109,14 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void OnClickDivorce(GameObject go)
     {
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             AlertBox.Show("你还未结盟", 54, 54, 54, 255);
             return;
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
-            ViewManager.Ins.ShowView<UIFriendshipLeaveConfirm>(LAYER_ALERT, MarriageMgr.Instance.MarriageID);
+            ViewManager.Ins.ShowView<UIFriendshipLeaveConfirm>(LAYER_ALERT, FriendShipMgr.Instance.FriendShipID);
         }
     }
 
@@ -129,16 +130,16 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void OnClickPropAdd(GameObject go)
     {
-        if (mFriendshipState != EnumMarriageState.Married)
+        if (mFriendshipState != EnumFriendShipState.Married)
         {
             AlertBox.Show("你还结盟", 54, 54, 54, 255);
             return;
         }
 
-        var lastProp = cfg.CfgGenericity<cfg.MarriageLevel>.AllList.LastOrDefault(s => MarriageMgr.Instance.LovePointMarriage >= s.MinPoint);
+        var lastProp = cfg.CfgGenericity<cfg.MarriageLevel>.AllList.LastOrDefault(s => FriendShipMgr.Instance.LovePointFriendShip >= s.MinPoint);
 
         UIMarriagePropAdd.InParam inParam = new UIMarriagePropAdd.InParam();
-        inParam.lovePoint = MarriageMgr.Instance.LovePointMarriage;
+        inParam.lovePoint = FriendShipMgr.Instance.LovePointFriendShip;
         inParam.listAddProp = lastProp.lstPro;
         ViewManager.Ins.ShowModalView<UIMarriagePropAdd>(LAYER_ALERT, inParam);
     }
@@ -150,14 +151,14 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void OnClickPresent(GameObject go)
     {
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             AlertBox.Show("您还未结盟", 54, 54, 54, 255);
             return;
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
-            if (MarriageMgr.Instance.IsCanSentGift)
+            if (FriendShipMgr.Instance.IsCanSentGift)
             {
                 ViewManager.Ins.ShowView<UIFriendshipSendGift>(LAYER_WAITTING);
             }
@@ -170,16 +171,16 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void OnClickFriendshipButton(GameObject go)
     {
-        if (mFriendshipState == EnumMarriageState.Unmarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried)
         {
-            DateTime ts = new DateTime(MarriageMgr.Instance.CurStateTime);
+            DateTime ts = new DateTime(FriendShipMgr.Instance.CurStateTime);
             if ((DateTime.Now - ts).TotalHours < 24)
             {
                 AlertBox.Show("弃盟后24小时不可再次结盟", 54, 54, 54, 255);
                 return;
             }
 
-            if(MarriageMgr.Instance.GetMateList().Count == 0)
+            if(FriendShipMgr.Instance.GetMateList().Count == 0)
             {
                 AlertBox.Show("您没有符合条件的未结盟好友，快去加好友找同盟吧！", 54, 54, 54, 255);
                 return;
@@ -187,11 +188,11 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
             ViewManager.Ins.ShowView<UIFriendshipSelectMate>(LAYER_WAITTING);
         }
-        else if (mFriendshipState == EnumMarriageState.WaitingMarried)
+        else if (mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             AlertBox.Show("已发送结盟信息，请耐心等候回复", 54, 54, 54, 255);
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
             AlertBox.Show("当前状态：已结盟", 54, 54, 54, 255);
         }
@@ -201,7 +202,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
     {
         ShowData();
 
-        if(MarriageMgr.Instance.State != EnumMarriageState.Married && MarriageMgr.Instance.QuestList.Count > 0)
+        if(FriendShipMgr.Instance.State != EnumFriendShipState.Married && FriendShipMgr.Instance.QuestList.Count > 0)
         {
             ViewManager.Ins.ShowView<UIFriendshipAccept>(LAYER_WAITTING);
         }
@@ -209,7 +210,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void UpdateData()
     {
-        mFriendshipState = MarriageMgr.Instance.State;
+        mFriendshipState = FriendShipMgr.Instance.State;
     }
 
     public void ShowData()
@@ -221,8 +222,8 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
         SetDivorceBtnState();
         SetPropertyAddBtnState();
 
-        mLabelDiamondRingNum.text = MarriageMgr.Instance.GetDiamondRingNum().ToString();
-        mLabelLovePoint.text = MarriageMgr.Instance.LovePointMarriage.ToString();
+        mLabelDiamondRingNum.text = FriendShipMgr.Instance.GetDiamondRingNum().ToString();
+        mLabelLovePoint.text = FriendShipMgr.Instance.LovePointFriendShip.ToString();
 
         SetSelfHeadInfo();
         SetOtherHeadInfo();
@@ -230,7 +231,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void SetPropertyAddBtnState()
     {
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             mGoPropertyAddBtn.SetActive(false);
         }
@@ -245,7 +246,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
         mGoPresentBtn.transform.Find("txt_ZengSong").GetComponent<UILabel>().color = Color.white;
         mGoPresentBtn.SetActive(true);
 
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             mGoPresentBtn.transform.Find("txt_ZengSong").GetComponent<UILabel>().text = "赠送";
             mGoPresentBtn.transform.Find("txt_ZengSong").GetComponent<UILabel>().color = new Color(183f / 255f, 183f / 255f, 183f / 255f);
@@ -254,13 +255,13 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
             mGoPresentText.SetActive(false);
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
             mGoPresentBtn.transform.Find("txt_ZengSong").GetComponent<UILabel>().color = Color.white;
             mGoPresentBtn.transform.GetComponent<UISprite>().spriteName = "btn_Summon";
             mGoPresentBtn.SetActive(true);
 
-            if (MarriageMgr.Instance.IsCanSentGift)
+            if (FriendShipMgr.Instance.IsCanSentGift)
             {
                 mGoPresentBtn.transform.Find("txt_ZengSong").GetComponent<UILabel>().text = "赠送";
             }
@@ -279,7 +280,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
         mGoDivorceBtn.SetActive(true);
         mGoDivorceBtn.transform.GetComponent<UISprite>().spriteName = "btn_DetialInfo";
 
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             mGoDivorceBtn.transform.Find("txt_SiLiao").GetComponent<UILabel>().color = new Color(183f / 255f, 183f / 255f, 183f / 255f);
             mGoDivorceBtn.SetActive(false);
@@ -300,7 +301,7 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
 
     void SetOtherHeadInfo()
     {
-        if (mFriendshipState == EnumMarriageState.Unmarried || mFriendshipState == EnumMarriageState.WaitingMarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried || mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             SetUISpriteName(mGoOtherInfo.transform.Find("PlayerIcon").gameObject, "UIWeddingHall_Atlas", "PlayerIcon", false, false);
             mGoOtherInfo.transform.Find("PlayerIconTitle").gameObject.SetActive(false);
@@ -308,14 +309,14 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
             mGoOtherInfo.transform.Find("XingBie").gameObject.SetActive(false);
             mGoOtherInfo.transform.Find("StarKuang").gameObject.SetActive(false);
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
             mGoOtherInfo.transform.Find("PlayerIconTitle").gameObject.SetActive(true);
             mGoOtherInfo.transform.Find("txt_YourName").gameObject.SetActive(true);
             mGoOtherInfo.transform.Find("XingBie").gameObject.SetActive(true);
             mGoOtherInfo.transform.Find("StarKuang").gameObject.SetActive(true);
 
-            SFriend mate = FriendMgr.Instance.AllFriends.FirstOrDefault(s => s.Id == MarriageMgr.Instance.MarriageID);
+            SFriend mate = FriendMgr.Instance.AllFriends.FirstOrDefault(s => s.Id == FriendShipMgr.Instance.FriendShipID);
             if(mate == null)
             {
                 Debug.LogError("wrong friend id");
@@ -336,15 +337,15 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
         mGoFriendshipButton.transform.Find("txt_QiuHun").gameObject.SetActive(false);
         mGoFriendshipButton.transform.Find("txt_QiuHunZhong").gameObject.SetActive(false);
         mGoFriendshipButton.transform.Find("txt_JieHun").gameObject.SetActive(false);
-        if (mFriendshipState == EnumMarriageState.Unmarried)
+        if (mFriendshipState == EnumFriendShipState.Unmarried)
         {
             mGoFriendshipButton.transform.Find("txt_QiuHun").gameObject.SetActive(true);
         }
-        else if (mFriendshipState == EnumMarriageState.WaitingMarried)
+        else if (mFriendshipState == EnumFriendShipState.WaitingMarried)
         {
             mGoFriendshipButton.transform.Find("txt_QiuHunZhong").gameObject.SetActive(true);
         }
-        else if (mFriendshipState == EnumMarriageState.Married)
+        else if (mFriendshipState == EnumFriendShipState.Married)
         {
             mGoFriendshipButton.transform.Find("txt_JieHun").gameObject.SetActive(true);
         }
@@ -366,5 +367,5 @@ public class UIFriendshipHall : Assets.Scripts.UI.View
     GameObject mGoPropertyAddBtn;
     GameObject mGoPresentText;
 
-    GameServer.Proto.Public.EnumMarriageState mFriendshipState;
+    GameServer.Proto.Public.EnumFriendShipState mFriendshipState;
 }
