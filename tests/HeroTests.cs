@@ -44,6 +44,10 @@ namespace Tests
                 ClickCell<HerosPanel>(g, "关羽");
                 Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel\n" + g.Host.Screen());
                 Assert.Equal("关羽", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
+                g.Click<HeroInfoPanel>("UITitlePanel/QB/Up/btn_Return");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>() && !g.Shows<HeroInfoPanel>()), "back to HerosPanel\n" + g.Host.Screen());
+                ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel again");
 
                 g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
                 Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel\n" + g.Host.Screen());
