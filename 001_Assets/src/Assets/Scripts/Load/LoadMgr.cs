@@ -185,8 +185,8 @@ namespace Assets.Scripts.Load
                     case LoadTask.ResType.Binary:
                         task.data = LoadFile(task);
                         break;
-                    default:
-                        task.data = Resources.Load(task.resource);
+                    default:    // 资源（模型、特效、贴图、音效）打成资源包，调用者取 mainAsset
+                        task.data = AssetBundle.CreateFromFile(task.resource);
                         break;
                 }
                 if (task.data == null && task.www == null)

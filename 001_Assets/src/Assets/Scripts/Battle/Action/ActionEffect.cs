@@ -104,10 +104,10 @@ namespace Assets.Scripts.Battle.Action
                 return;
             }
             var assetBundle = data as AssetBundle;
-            var go = assetBundle != null ? assetBundle.mainAsset as GameObject : data as GameObject; // 包内资源直接是预制体
+            var go = assetBundle.mainAsset as GameObject;
 
             Effect = Object.Instantiate(go) as GameObject;
-            Effect.name = go.name;
+            Effect.name = assetBundle.mainAsset.name;
 
             Singleton<EffectPool>.Instance.AddResource(resource, go);
 

@@ -255,10 +255,9 @@ public class ArmyView3DMgr : Singleton<ArmyView3DMgr>
     public void AddModelRes(string resource, object obj, object context)
 	{
 		AssetBundle assetBundle = obj as AssetBundle;
-		GameObject prefab = assetBundle != null ? assetBundle.mainAsset as GameObject : obj as GameObject; // 包内资源直接是预制体
-		if (prefab != null)
+		if (assetBundle != null)
 		{
-			GameObject go = Object.Instantiate(prefab) as GameObject;
+			GameObject go = Object.Instantiate(assetBundle.mainAsset as GameObject) as GameObject;
 		    go.SetActive(false);
 		    _mDicModel[resource] = go;
 		}
