@@ -1,5 +1,6 @@
-// Jobs F2 (marriage and sworn friendship, through their halls) and F7 (tutorial) from JOBS.md, against the stand-in server.
+// Jobs F2 (marriage and sworn friendship, through their halls), F6 (daily and 7-day login rewards) and F7 (tutorial) from JOBS.md, against the stand-in server.
 using System.Linq;
+using Assets.Scripts.Activities;
 using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.Guide;
 using Assets.Scripts.MarriageMgr;
@@ -82,6 +83,29 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIFriendshipLeaveConfirm>()), "UIFriendshipLeaveConfirm\n" + g.Host.Screen());
                 g.Click<UIFriendshipLeaveConfirm>("btn_sure");
                 Assert.True(g.RunUntil(() => fm.State == EnumFriendShipState.Unmarried && me.FriendShipID == 0 && mate.FriendShipID == 0 && RoleMgr.Instance.Yuanbao == diamonds - 200 && !g.Shows<UIFriendshipLeaveConfirm>()), "break up\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
+        public void F6_DailyAndSevenDaysLoginRewards()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                ActivitiesMgr am = ActivitiesMgr.Instance;
+                int diamonds = RoleMgr.Instance.Yuanbao, today = 10 + (int)System.DateTime.Now.DayOfWeek;
+                long crystal = RoleMgr.Instance.LiangShi;
+                ViewManager.Ins.ShowView<DailyLoginRewardUIPanel>();   // 只有 ActivitiesUiPanel 打开它，而主界面的活动按钮答“暂不开放充值”
+                Assert.True(g.RunUntil(() => g.Shows<DailyLoginRewardUIPanel>()), "DailyLoginRewardUIPanel\n" + g.Host.Screen());
+                g.Click<DailyLoginRewardUIPanel>("BtnPick");   // 今天的奖励：10+星期 元宝、100 水晶
+                Assert.True(g.RunUntil(() => am.IsDailyLoginRewardPicked && me.DailyRewardPicked && RoleMgr.Instance.Yuanbao == diamonds + today && RoleMgr.Instance.LiangShi == crystal + 100), "daily\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("YiLingQuAnNiu")), "picked button\n" + g.Host.Screen());
+                g.Click<DailyLoginRewardUIPanel>("BtnClose");
+                ViewManager.Ins.ShowView<SevenDaysLoginUIPanel>();   // 同上
+                Assert.True(g.RunUntil(() => g.Shows<SevenDaysLoginUIPanel>() && g.Host.Screen().Contains("第一天")), "SevenDaysLoginUIPanel\n" + g.Host.Screen());
+                g.Click<SevenDaysLoginUIPanel>("Container/Grid/Cell/BtnPick");   // 第一天：10 元宝
+                Assert.True(g.RunUntil(() => am.SvDaysLoginRewardPickedList.Contains(1) && me.SvDaysPicked.Contains(1) && RoleMgr.Instance.Yuanbao == diamonds + today + 10), "seven days\n" + g.Host.Screen());
             }
         }
 

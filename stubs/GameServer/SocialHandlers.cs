@@ -220,12 +220,18 @@ namespace GameServerStandIn
             {
                 bool ok = !c.Player.DailyRewardPicked;
                 c.Player.DailyRewardPicked = true;
+                if (ok) ActivityGive(c, Awards(Csv("DailyLoginRewardCfg").First(r => r[1] == ((int)System.DateTime.Now.DayOfWeek).ToString())[2]));
                 c.Send(new ActMsg.SPickDaliyLogin { Data = { IsSuccess = ok } });
             });
             On(new ActMsg.CPick7DaysRewards(), (c, m) =>
             {
                 bool ok = c.Player.SvDaysCanPick.Remove(m.Index);
-                if (ok) c.Player.SvDaysPicked.Add(m.Index);
+                if (ok)
+                {
+                    c.Player.SvDaysPicked.Add(m.Index);
+                    string[] row = Csv("SevenDaysLoginRewardsCfg").First(r => r[1] == m.Index.ToString());   // id,index,(类型,ID,数量)...
+                    ActivityGive(c, Awards(string.Join("|", Enumerable.Range(0, (row.Length - 2) / 3).Select(i => string.Join("*", row, 2 + 3 * i, 3)))));
+                }
                 c.Send(new ActMsg.SPick7DaysRewards { Data = { IsSuccess = ok, Index = m.Index } });
             });
             On(new ActMsg.CPickLiBaoDuiHuan(), (c, m) =>
@@ -235,6 +241,16 @@ namespace GameServerStandIn
                 if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
                 c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
             });
+        }
+
+        /// <summary> 活动奖励入账：货币推属性，物品推数量 </summary>
+        void ActivityGive(Client c, IEnumerable<P.AwardItem> awards)
+        {
+            foreach (P.AwardItem a in awards)
+            {
+                ShopGive(c, (int)a.AwardType, a.CfgId, a.AwardNum);
+                if (a.AwardType != Commom.EnumRewardType.HuoBi) GoodCount(c, a.CfgId, c.Player.Items[a.CfgId]);
+            }
         }
 
         /// <summary> 新手引导 (F7)：组完成（UserData=true）记入 Player.Guides；存档点只回执 </summary>
