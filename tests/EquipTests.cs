@@ -3,9 +3,13 @@ using System.Linq;
 using Assets.Scripts.Backpack;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
+using Assets.Scripts.Chapter;
 using Assets.Scripts.Equipment;
+using Assets.Scripts.MsgAlert;
+using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
 using Xunit;
+using P = GameServer.Proto.Protocol;
 
 namespace Tests
 {
@@ -104,6 +108,40 @@ namespace Tests
                 Assert.Null(p.Equip(jade));
                 Assert.Equal(60, p[RolePropertysType.LiangShi]);
                 Assert.Null(EquipmentMgr.Instance.Equipments.Find(e => e.Id == jade));
+            }
+        }
+
+        /// <summary> 专属武器碎片合成（CPieceMake），再分解一件未穿戴的专属武器（CEquipDismantle） </summary>
+        [Fact]
+        public void D7_MakeExclusiveWeaponFromPiecesThenDismantle()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                // 代码里没有打开这两个界面的路径：合成只由战役界面打开（ZhanYiPanel.cs:206），分解只由装备包（EquipBagPanel.cs:264），二者都无人打开
+                ViewManager.Ins.ShowView<ZhuanShuWuQiHeCheng>(-1, null, false);
+                Assert.True(g.RunUntil(() => g.Shows<ZhuanShuWuQiHeCheng>()), "ZhuanShuWuQiHeCheng\n" + g.Host.Screen());
+                g.Click<ZhuanShuWuQiHeCheng>("HeChengAnNiu");   // 青龙刀：10 块碎片
+                Assert.True(g.RunUntil(() => g.Shows<MessageBox>()), "confirm\n" + g.Host.Screen());
+                g.Click<MessageBox>("m_main_window/btn_ok");
+                Assert.True(g.RunUntil(() => g.Shows<HeChengHuoDeKuang>()), "make\n" + g.Host.Screen());
+                P.SItem made = p.Equipments.Last();
+                Assert.Equal(5001, made.CfgId);
+                Assert.Equal(5, p.EquipPieces[4001]);
+                Assert.Equal(5, EquipmentMgr.Instance.EquipPieces[4001]);
+                Assert.Equal(5001, EquipmentMgr.Instance[made.Id].CfgId);
+                ViewManager.Ins.ShowView<EquipDismantlePanel>();
+                Assert.True(g.RunUntil(() => g.Shows<EquipDismantlePanel>()), "EquipDismantlePanel\n" + g.Host.Screen());
+                long old = p.Equipments[0].Id;   // 列表只有未穿戴的专属装备：先是原有的青龙刀，后是新合成的
+                g.Click<EquipDismantlePanel>("Content/EquipsPanel/Grid/Copy(Clone)");
+                g.Click<EquipDismantlePanel>("Content/Confirm");
+                Assert.True(g.RunUntil(() => g.Shows<EquipDismantleBox>() && g.Host.Screen().Contains("青龙刀碎片x8")), "EquipDismantleBox\n" + g.Host.Screen());
+                g.Click<EquipDismantleBox>("Content/BtnConfirm");
+                Assert.True(g.RunUntil(() => EquipmentMgr.Instance.EquipPieces[4001] == 13 && g.Host.Screen().Contains("获得青龙刀碎片x8")), "dismantle\n" + g.Host.Screen());
+                Assert.Equal(13, p.EquipPieces[4001]);
+                Assert.Null(p.Equip(old));
+                Assert.Null(EquipmentMgr.Instance.Equipments.Find(e => e.Id == old));
             }
         }
     }

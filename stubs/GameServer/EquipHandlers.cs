@@ -119,11 +119,11 @@ namespace GameServerStandIn
                 r.IsSuccess = r.Equips.Count > 0;
                 c.Send(new SEquipDismantle { Data = r });
             });
-            // 碎片合成（专属武器）：Id 为碎片表 id，EquipmentCfgId 为品质（第几项消耗）
+            // 碎片合成（专属武器）：Id 为碎片表 id，EquipmentCfgId 为要合成的装备（碎片表该装备那一项消耗；ZhuanShuWuQiHeCheng 按品质页签选出）
             On(new CPieceMake(), (c, m) =>
             {
                 string[] piece = Csv("EquipPieceCfg").FirstOrDefault(p => p[0] == m.Id.ToString());
-                string[] need = piece == null ? null : piece[4].Split('|').ElementAtOrDefault(m.EquipmentCfgId - 1)?.Split('*');
+                string[] need = piece == null ? null : piece[4].Split('|').Select(s => s.Split('*')).FirstOrDefault(s => s[0] == m.EquipmentCfgId.ToString());
                 int have;
                 c.Player.EquipPieces.TryGetValue(m.Id, out have);
                 bool ok = need != null && have >= int.Parse(need[1]);
