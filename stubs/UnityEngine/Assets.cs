@@ -40,7 +40,7 @@ namespace UnityEngine
                 GameObject g = new GameObject(name);
                 g.mAsset = g.mPlaceholder = true;
                 // 预制体里按序号取的子物体（GetChild(i)/childCount）与预制体上的设置：<path>.layout 每行一个子路径，
-                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b）
+                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b；组件字段写子路径；"/" 是预制体的根）
                 string layout = Path.Combine(Host.ResourcesRoot ?? ".", path + ".layout");
                 if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) Preset(g.transform.Find(l.Trim().Split(' ')[0]), l.Trim().Split(' '));
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)g : g.GetComponent(type);
@@ -62,6 +62,7 @@ namespace UnityEngine
                 Component c = t.gameObject.GetComponent(ct);
                 System.Reflection.FieldInfo fi = ct.GetField(cf[1]);
                 if (fi != null && fi.FieldType == typeof(GameObject[])) fi.SetValue(c, Array.ConvertAll(kv[1].Split(';'), n => t.Find(n).gameObject));   // 子路径;子路径…
+                else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, t.Find(kv[1]).GetComponent(fi.FieldType));   // 组件字段写子路径
                 else if (fi != null) fi.SetValue(c, Convert.ChangeType(kv[1], fi.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 else ct.GetProperty(cf[1]).SetValue(c, Convert.ChangeType(kv[1], ct.GetProperty(cf[1]).PropertyType, System.Globalization.CultureInfo.InvariantCulture));
             }
