@@ -96,6 +96,8 @@ namespace GameServer.Proto.Public
         public float getValue(ArmyPropertyType type)
         {
             int i = (int)type;
+            //战力(最强武将、阵型战力、军衔): 表里没有它的值, 由攻击、防御、血量上限合成
+            if (type == ArmyPropertyType.ZhanLi) return getValue(ArmyPropertyType.Attack) + getValue(ArmyPropertyType.Defense) + getValue(ArmyPropertyType.HpMax);
             return (BaseValue[i] + BaseEquipmentEffectValue[i] + ServantAdds[i] + FixedAdd[i]) * (1f + PercentAdd[i]);
         }
 
