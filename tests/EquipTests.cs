@@ -99,6 +99,7 @@ namespace Tests
                 Assert.Equal(5012, p.Equip(armour).CfgId);
                 Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 进阶 100 水晶
                 Assert.False(p.Items.ContainsKey(9002));           // 10 块强化石
+                Assert.Equal("100", g.Host.Find(g.PathIn<EquipEnhancePanel>("EquipUpgradeWin/Cost/L_Value")).GetComponent<UILabel>().text);   // 水晶变动后重算 20→21 级花费
                 g.Click<EquipEnhancePanel>("btn_Close");
                 g.Click<BackpackEquipPanel>("Obj/Table/UnEquipedWin/Grid/" + jade);
                 g.Click<BackpackEquipPanel>("Obj/DetialWin/SellPrice/btn_Sell");

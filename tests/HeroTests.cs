@@ -158,7 +158,7 @@ namespace Tests
                 g.Click<HeroInfoPanel>("Right/NotGot/ZhaoHuanBtn");
                 Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1041)), "summon\n" + g.Host.Screen());
                 Assert.Equal(2, p.Items[3004]);
-                Assert.Equal(2, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count);
+                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count == 2), "DNA count");   // SUpdateGoodCount 在 SAddHero 之后到
                 Assert.True(g.RunUntil(() => g.Shows<RecruitModelPanel>()), "RecruitModelPanel");
                 Assert.Equal("黄忠", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
             }
@@ -191,6 +191,7 @@ namespace Tests
                 Assert.Equal(1012, p.Hero(id).TypeId);
                 Assert.Equal(100, p[RolePropertysType.LiangShi]);
                 Assert.False(p.Items.ContainsKey(3001));
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<HeroQiangHuaPanel>("JinJie/LevelLimitTips")).GetComponent<UILabel>().text == "英雄15级后可继续进阶"), "next quality\n" + g.Host.Screen());
             }
         }
     }

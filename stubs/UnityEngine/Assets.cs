@@ -59,7 +59,7 @@ namespace UnityEngine
                 string[] cf = { kv[0].Substring(0, kv[0].LastIndexOf('.')), kv[0].Substring(kv[0].LastIndexOf('.') + 1) };   // 组件全名可带命名空间
                 Type ct = null;
                 foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) ct = ct ?? a.GetType(cf[0]);
-                Component c = t.gameObject.GetComponent(ct);
+                object c = ct == typeof(GameObject) ? t.gameObject : (object)t.gameObject.GetComponent(ct);   // GameObject.active=false：预制体里存为隐藏的子物体
                 System.Reflection.FieldInfo fi = ct.GetField(cf[1]);
                 if (fi != null && fi.FieldType == typeof(GameObject[])) fi.SetValue(c, Array.ConvertAll(kv[1].Split(';'), n => t.Find(n).gameObject));   // 子路径;子路径…
                 else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, t.Find(kv[1]).GetComponent(fi.FieldType));   // 组件字段写子路径
