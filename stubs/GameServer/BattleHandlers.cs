@@ -114,7 +114,7 @@ namespace GameServerStandIn
         void OnBtResult(Client c, P.CBtResult m)
         {
             Player p = c.Player;
-            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin, RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv, NewLevel = p.Role.Lv } };
+            P.SBtResult r = new P.SBtResult { Type = m.BattleType, IsWin = m.AttackerWin, StageInfo = new P.StageInfoes(), RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv, NewLevel = p.Role.Lv } };
             int stageId = m.StageId != 0 ? m.StageId : p.BattleStageId;
             if (stageId != 0 && (m.BattleType == EnumBattleType.Stage || m.BattleType == EnumBattleType.DifficultStage))
             {
