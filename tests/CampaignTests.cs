@@ -137,6 +137,7 @@ namespace Tests
                 g.Wait(0.2f);
                 Assert.Contains("txt_GuanKaMing \"平定黄巾\"", g.Host.Screen());
                 Assert.Contains("txt_GuanShu \"2/3\"", g.Host.Screen());   // 打到第 2 关
+                Assert.Contains("txt_ShuLiang \"120\"", g.Host.Screen());   // 当前关（第 2 关）掉落的水晶
                 g.Click<UIBeginWar>("GuanKaIcon/Note1/0/bnt_Jian");           // 重置进度
                 Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "MessageBoxShort\n" + g.Host.Screen());
                 g.Click<MessageBoxShort>("btn_Confirm");
