@@ -226,13 +226,16 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 300f), "after the demo battle\n" + g.Host.Screen());
                 PlayScenario(g);
                 Assert.True(g.RunUntil(() => g.Shows<SetPlayerNamePanel>(), 300f), "SetPlayerNamePanel\n" + g.Host.Screen());
+                g.Host.Type(g.PathIn<SetPlayerNamePanel>("txt_Name"), g.Server.AddAccount("guanyu", "pwd").Role.Name);   // 已被别人用的名字
+                g.Click<SetPlayerNamePanel>("ibtn_QueDing");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("该名字已被使用")), "taken\n" + g.Host.Screen());
                 g.Click<SetPlayerNamePanel>("ibtn_ShaiZi");
                 string name = g.View<SetPlayerNamePanel>().transform.Find("txt_Name").GetComponent<UIInput>().value;
                 Assert.False(string.IsNullOrEmpty(name));
                 g.Click<SetPlayerNamePanel>("ibtn_QueDing");
                 Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
                 Assert.Equal(name, RoleMgr.Instance.RoleName);
-                Assert.Equal(name, g.Server.Players.Values.Single().Role.Name);
+                Assert.Equal(name, g.Server.Players[g.Server.Players.Keys.First(k => k != "guanyu")].Role.Name);
             }
         }
     }
