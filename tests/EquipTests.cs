@@ -5,6 +5,7 @@ using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Equipment;
+using Assets.Scripts.Login;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.UI;
 using GameServer.Proto.Commom;
@@ -79,6 +80,50 @@ namespace Tests
             }
         }
 
+        /// <summary> 关羽穿着青龙刀进游戏：上阵界面换装里卸下、再穿上，返回主界面；英雄信息里点装备格看装备信息 </summary>
+        [Fact]
+        public void D7_UnequipThenEquipAndSeeItInHeroInfo()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
+                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
+                P.SItem blade = p.Equipments[0];
+                P.Troop t = p.TroopAt(1);
+                t.ItemIds.Add(blade.Id); blade.IsUsing = true; blade.UseHero = t.HeroId;
+                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>() && g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "ShangZhenPanel\n" + g.Host.Screen());
+                g.Click<ShangZhenPanel>("ZhuangBei/WuQi");
+                g.Click<ShangZhenPanel>("EquipActions/ExchangeEquip");
+                Assert.True(g.RunUntil(() => g.Shows<UIEquipChange>()), "UIEquipChange\n" + g.Host.Screen());
+                g.Click<UIEquipChange>("scrollGrid_Equip/Grid/XieZai");
+                Assert.True(g.RunUntil(() => !g.Shows<UIEquipChange>()), "take off\n" + g.Host.Screen());
+                Assert.Empty(t.ItemIds);
+                Assert.False(blade.IsUsing);
+                Assert.Null(FormationMgr.Instance.GetEquipmentByWuJiangId(t.HeroId, EnumItemType.Weapon));
+                g.Click<ShangZhenPanel>("ZhuangBei/WuQi");
+                g.Click<ShangZhenPanel>("EquipActions/ExchangeEquip");
+                Assert.True(g.RunUntil(() => g.Shows<UIEquipChange>()), "UIEquipChange again");
+                g.Click<UIEquipChange>("scrollGrid_Equip/Grid/0");
+                Assert.True(g.RunUntil(() => !g.Shows<UIEquipChange>()), "take on\n" + g.Host.Screen());
+                g.Click<ShangZhenPanel>("UITitlePanel/QB/Up/btn_Return");
+                Assert.True(g.RunUntil(() => !g.Shows<ShangZhenPanel>() && g.Shows<MainUIPanel>()), "back to main\n" + g.Host.Screen());
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_YX");
+                Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel\n" + g.Host.Screen());
+                HeroTests.ClickCell<HerosPanel>(g, "关羽");
+                Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
+                g.Click<HeroInfoPanel>("Left/Equipments/Equipment1");
+                Assert.True(g.RunUntil(() => g.Shows<EquipmentInfoPanel>()), "EquipmentInfoPanel\n" + g.Host.Screen());
+                Assert.Equal("青龙刀", g.Host.Find(g.PathIn<EquipmentInfoPanel>("Right/Equipment/Name")).GetComponent<UILabel>().text);
+                Assert.Equal("青龙刀碎片", g.Host.Find(g.PathIn<EquipmentInfoPanel>("Left/Piece/PieceName")).GetComponent<UILabel>().text);
+            }
+        }
+
         /// <summary> 仓库的装备页签：选铁甲（20 级）进阶；再选玉佩出售 </summary>
         [Fact]
         public void D7_BackpackEquipAdvanceThenSell()
@@ -98,7 +143,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => EquipmentMgr.Instance[armour].CfgId == 5012 && g.Host.Screen().Contains("品质  2")), "advance\n" + g.Host.Screen());
                 Assert.Equal(5012, p.Equip(armour).CfgId);
                 Assert.Equal(20, p[RolePropertysType.LiangShi]);   // 进阶 100 水晶
-                Assert.False(p.Items.ContainsKey(9002));           // 10 块强化石
+                Assert.False(p.Items.ContainsKey(4002));           // 10 块铁甲碎片
                 Assert.Equal("100", g.Host.Find(g.PathIn<EquipEnhancePanel>("EquipUpgradeWin/Cost/L_Value")).GetComponent<UILabel>().text);   // 水晶变动后重算 20→21 级花费
                 g.Click<EquipEnhancePanel>("btn_Close");
                 g.Click<BackpackEquipPanel>("Obj/Table/UnEquipedWin/Grid/" + jade);

@@ -20,7 +20,7 @@ namespace GameServerStandIn
                 p.Equipments[1].Level = 20;   // 铁甲：够进阶的等级（常量表 品质1 → 20 级）
                 p.EquipPieces[4001] = 15;
                 p.EquipPieces[4002] = 5;
-                p.Items[9002] = 10;   // 强化石：进阶材料
+                p.Items[4002] = 10;   // 铁甲碎片：铁甲的进阶材料
             });
             PackParts.Add((p, pack) => pack.AllEquipments = new P.SAllEquipments { Items = p.Equipments, EquipPieces = p.EquipPieces });
 
