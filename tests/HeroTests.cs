@@ -194,5 +194,25 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<HeroQiangHuaPanel>("JinJie/LevelLimitTips")).GetComponent<UILabel>().text == "英雄15级后可继续进阶"), "next quality\n" + g.Host.Screen());
             }
         }
+
+        [Fact]
+        public void D2_DecomposeHeroNotInFormation()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                long zhaoYun = p.Heroes.First(h => h.TypeId == 1031).HeroId;   // 未上阵，1 级：分解得基础价 100 水晶
+                ViewManager.Ins.ShowView<BagPanel>();   // 代码里没有打开分解界面的地方
+                Assert.True(g.RunUntil(() => g.Shows<BagPanel>() && g.Host.Screen().Contains("\"赵云\"")), "BagPanel\n" + g.Host.Screen());
+                g.Click<BagPanel>("BottomPanel/Decompose");
+                ClickCell<BagPanel>(g, "赵云");
+                g.Click<BagPanel>("BottomPanel/Confirm");
+                g.Click<BagPanel>("IsSureDecompose/Confirm");
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(zhaoYun) == null && Assets.Scripts.Role.RoleMgr.Instance.LiangShi == 220), "decompose\n" + g.Host.Screen());
+                Assert.Null(p.Hero(zhaoYun));
+                Assert.Equal(220, p[RolePropertysType.LiangShi]);
+            }
+        }
     }
 }

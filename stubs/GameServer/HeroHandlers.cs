@@ -71,6 +71,12 @@ namespace GameServerStandIn
             On(new CCardFenJie(), (c, m) =>
             {
                 List<long> ids = m.Ids.Where(id => c.Player.Hero(id) != null && !c.Player.Formation.Troops.Any(t => t.HeroId == id)).ToList();
+                // 分解所得：1 级为基础价，否则加上升级表（星级*1000+等级）累计花费的八成，货币取基础价类型；界面上显示的就是它
+                foreach (P.Hero h in c.Player.Heroes.Where(h => ids.Contains(h.HeroId)))
+                {
+                    string[] cfg = CsvById("HeroCfg")[h.TypeId], up = Csv("WuJiangShengJiCfg").FirstOrDefault(r => r[0] == cfg[5] && r[1] == h.Level.ToString());
+                    ShopPay(c, (RolePropertysType)int.Parse(cfg[27]), -(int.Parse(cfg[26]) + (h.Level > 1 && up != null ? (int)(int.Parse(up[2]) * 0.8f) : 0)));
+                }
                 c.Player.Heroes.RemoveAll(h => ids.Contains(h.HeroId));
                 c.Send(new SCardFenJie { Data = { IsSuccess = ids.Count > 0, Ids = ids } });
             });

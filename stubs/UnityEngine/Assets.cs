@@ -63,6 +63,7 @@ namespace UnityEngine
                 object c = ct == typeof(GameObject) ? t.gameObject : (object)t.gameObject.GetComponent(ct);   // GameObject.active=false：预制体里存为隐藏的子物体
                 System.Reflection.FieldInfo fi = ct.GetField(cf[1]);
                 if (fi != null && fi.FieldType == typeof(GameObject[])) fi.SetValue(c, Array.ConvertAll(kv[1].Split(';'), n => t.Find(n).gameObject));   // 子路径;子路径…
+                else if (fi != null && fi.FieldType == typeof(GameObject)) fi.SetValue(c, (kv[1][0] == '/' ? t.root : t).Find(kv[1].TrimStart('/')).gameObject);   // GameObject 字段写子路径（/ 起头：从预制体的根）
                 else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, t.Find(kv[1]).GetComponent(fi.FieldType));   // 组件字段写子路径
                 else if (fi != null) fi.SetValue(c, Convert.ChangeType(kv[1], fi.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 else ct.GetProperty(cf[1]).SetValue(c, Convert.ChangeType(kv[1], ct.GetProperty(cf[1]).PropertyType, System.Globalization.CultureInfo.InvariantCulture));
