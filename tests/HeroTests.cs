@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Card;
+using Assets.Scripts.Chapter;
 using Assets.Scripts.Login;
 using GameServer.Proto.Commom;
 using Assets.Scripts.UI;
@@ -212,6 +213,35 @@ namespace Tests
                 Assert.True(g.RunUntil(() => HeroMgr.Instance.GetHero(zhaoYun) == null && Assets.Scripts.Role.RoleMgr.Instance.LiangShi == 220), "decompose\n" + g.Host.Screen());
                 Assert.Null(p.Hero(zhaoYun));
                 Assert.Equal(220, p[RolePropertysType.LiangShi]);
+            }
+        }
+
+        [Fact]
+        public void D3_DragTroopOntoAnotherHeroSwapsThem()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_cz"));   // 出征 → 关卡 → 布阵
+                Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
+                g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
+                UIBuZhenWarriorItem[] items = null;
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>() && (items = g.View<BuZhenJieMianPanel>().GetComponentsInChildren<UIBuZhenWarriorItem>().Where(i => i.GetResInfo() != null && i.GetResInfo().IsAttacker).ToArray()).Length == 2 && items.All(i => i.GetResInfo().Go != null)), "models\n" + g.Host.Screen());
+                UIBuZhenWarriorItem guanYu = items.Single(i => i.GetResInfo().HeroId == p.TroopAt(1).HeroId);
+                BuZhenModelCam.ResInfo a = guanYu.GetResInfo(), b = items.Single(i => i != guanYu).GetResInfo();
+                int cellA = a.BuzhenIndex, cellB = b.BuzhenIndex;
+                // 按住关羽的图标，手指移到诸葛亮的模型上松开：两人换格；关闭布阵时存位置
+                GameObject drag = guanYu.transform.Find("DragSprite").gameObject;
+                Assert.True(UICamera.Press(drag, true));
+                UnityEngine.Host.TouchWhile(b.Go, () => { g.Wait(0.1f); UICamera.Press(drag, false); });
+                Assert.Equal(cellB, a.BuzhenIndex);
+                Assert.Equal(cellA, b.BuzhenIndex);
+                g.Click<BuZhenJieMianPanel>("btn_Close");
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.Formation.Troops.Single(t => t.HeroId == a.HeroId).PositionBuZhen == cellB), "SFormation\n" + g.Host.Screen());
+                Assert.Equal(cellA, FormationMgr.Instance.Formation.Troops.Single(t => t.HeroId == b.HeroId).PositionBuZhen);
+                Assert.Equal(cellB, p.Formation.Troops.Single(t => t.HeroId == a.HeroId).PositionBuZhen);
+                Assert.Equal(cellA, p.Formation.Troops.Single(t => t.HeroId == b.HeroId).PositionBuZhen);
             }
         }
     }

@@ -96,6 +96,16 @@ namespace GameServerStandIn
                 c.Send(new SGoodSynthetic { Data = { GoodID = made > 0 ? m.GoodID : 0 } });
             });
             On(new CSetHero(), OnSetHero);
+            On(new CChangePosition(), (c, m) =>
+            {
+                // 布阵：按武将 id 改其在阵上的格子与战法，回整个阵型
+                foreach (P.Detail d in m.Data)
+                {
+                    P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == d.Id);
+                    if (t != null) { t.PositionBuZhen = d.PositionBuZhen; t.ZhanFa = d.ZhanFa; }
+                }
+                c.Send(new SFormation { Data = { Formation = c.Player.Formation } });
+            });
             On(new CGetOnServant(), (c, m) =>
             {
                 P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == m.MasterId);

@@ -120,6 +120,14 @@ namespace UnityEngine
             Physics.sTouched = null;
         }
 
+        /// <summary> 手指停在场景里的 3D 物体上做 action（如在它上面松开拖着的图标）：其间射线射中它的碰撞体 </summary>
+        public static void TouchWhile(GameObject go, Action action)
+        {
+            Collider c = go.GetComponent<Collider>();
+            Physics.sTouched = c != null ? c : go.AddComponent<BoxCollider>();
+            try { action(); } finally { Physics.sTouched = null; }
+        }
+
         public static void Quit()
         {
             if (QuitRequested) return;   // OnApplicationQuit 里再调 Application.Quit 时不重入
