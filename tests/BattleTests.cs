@@ -109,13 +109,16 @@ namespace Tests
                 Assert.Equal(2, targets.size);
                 Assert.NotEqual(targets[0], targets[1]);
                 Assert.All(new[] { targets[0], targets[1] }, a => Assert.False(a.IsAttacker));
-                // 暴击：普攻伤害按暴击倍率翻倍（不为 0）
-                System.Collections.Generic.List<int> hits = new System.Collections.Generic.List<int>();
-                hero.EventNormalSkillEnd += (o, e) => hits.Add(e.HpChange);
+                // 暴击：我方各部队的普攻伤害按暴击倍率翻倍（不为 0）
+                System.Collections.Generic.List<string> hits = new System.Collections.Generic.List<string>();
+                foreach (Assets.Scripts.Battle.BattleLogic.Army a in battle.GetAttackerArmies())
+                {
+                    int least = System.Math.Max(1, (int)(a.getValue(GameServer.Proto.Commom.ArmyPropertyType.Attack) * cfg.Consts.DamageMinOfAttack * cfg.Consts.BattleRhythmFactor));
+                    a.EventNormalSkillEnd += (o, e) => hits.Add(e.HpChange <= -2 * least ? "crit" : "hit " + e.HpChange);
+                }
                 KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => hits.Count >= 3, 60f), "normal attacks");
-                int least = System.Math.Max(1, (int)(hero.getValue(GameServer.Proto.Commom.ArmyPropertyType.Attack) * cfg.Consts.DamageMinOfAttack * cfg.Consts.BattleRhythmFactor));
-                Assert.All(hits, h => Assert.True(h <= -2 * least, "crit hit " + h));
+                Assert.All(hits, h => Assert.Equal("crit", h));
                 // 时限：双方都停手，到 MAX_FIGHT_TIME 战斗结束，进攻方未胜
                 foreach (Assets.Scripts.Battle.BattleLogic.Army a in battle.GetAllArmies()) a.Pause(true);
                 float lasted = 0;

@@ -47,7 +47,7 @@ namespace GameServerStandIn
             {
                 Hero h = new Hero { HeroId = id * 100 + typeId, TypeId = typeId, Level = 1, ArmyLevel = 1, ArmyPeopleCountLevel = 1, Skills = new List<int>() };
                 p.Heroes.Add(h);
-                p.Formation.Troops.Add(new Troop { HeroId = h.HeroId, CfgId = typeId, Level = 1, PositionId = pos + 1, PositionBuZhen = pos, Skills = new List<int>(), ItemIds = new List<long>(), IsMain = pos == 0 });
+                p.Formation.Troops.Add(new Troop { HeroId = h.HeroId, CfgId = typeId, Level = 1, PositionId = pos + 1, PositionBuZhen = pos + 1, Skills = new List<int>(), ItemIds = new List<long>(), IsMain = pos == 0 });
                 pos++;
             }
             foreach (EnumJiYiType t in new[] { EnumJiYiType.GONG_JI, EnumJiYiType.FANG_YU, EnumJiYiType.SHENG_MING, EnumJiYiType.BAO_JI, EnumJiYiType.MING_ZHONG, EnumJiYiType.SHAN_BI, EnumJiYiType.TU_SHA_JIA_SHEN, EnumJiYiType.TU_SHA_JIANG_MIAN })
