@@ -172,8 +172,12 @@ namespace Tests
             KaiZhanAnimationEnds(g);
             string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
             Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleUiPanel>(head)).activeInHierarchy, 30f), "backup head\n" + g.Host.Screen());
-            // 点头像后在战场上点一个格子（替身引擎没有场景射线）：援军落在该格
-            Assert.True(Singleton<Battle>.Instance.PutAttackerBackup(friend.Heroes[0].HeroId, 1));
+            // 点援军头像（暂停、显示可放的格子），再点战场上空着的第 5 格：替身没有战场地面，手指落在该格放的一块地面上
+            g.Click<BattleUiPanel>(head);
+            GameObject ground = new GameObject("ground");
+            ground.transform.position = PublicFunExt.GetWorldPositionFromIdx(5, true, ArmyUtils.Instance.ArmysInterval, ArmyUtils.Instance.ArmysInterval, ArmyUtils.Instance.LeftBottomPos);
+            Host.TouchWhile(ground, () => g.Click<BattleUiPanel>(head));
+            Assert.Equal(5, Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId).PositionBuZhen);
             Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
             return friend;
         }
@@ -186,7 +190,7 @@ namespace Tests
                 GameServerStandIn.Player friend = FightWithHelper(g);
                 Assert.Equal(friend.Role.Id, BattleMgr.Instance.FriendAmry.RoleId);
                 Assert.Equal(friend.Role.Id, g.Server.Players["guanyu"].Role.Id);
-                Assert.NotNull(Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId));
+                Assert.Equal(5, Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId).PositionBuZhen);
                 Assert.True(BattleMgr.Instance.Result.IsWin);
             }
         }

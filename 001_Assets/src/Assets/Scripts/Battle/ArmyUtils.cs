@@ -39,7 +39,7 @@ public class ArmyUtils : Singleton<ArmyUtils>
     public int MaxRow { get; private set; }
     public int MaxCol { get; private set; }
     public int MaxBackupRow { get; private set; }
-    public int MaxSize { get { return MaxRow * MaxCol; } }
+    public int MaxSize { get { return System.Math.Max(MaxRow, MaxBackupRow) * MaxCol; } }   // 援军可放到阵型之后的行（援军格子画到 MaxBackupRow 行）
     public float ArmysInterval { get; private set; }
     // 左下角武将的位置：列居中，行从出发距离起
     public SVector2 LeftBottomPos { get; private set; }
