@@ -40,7 +40,7 @@ namespace UnityEngine
                 GameObject g = new GameObject(name);
                 g.mAsset = g.mPlaceholder = true;
                 // 预制体里按序号取的子物体（GetChild(i)/childCount）与预制体上的设置：<path>.layout 每行一个子路径，
-                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b；组件字段写子路径；"/" 是预制体的根；"fixed"：此物体只有列出的子物体，查不到的名字得 null）
+                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b；组件字段写子路径；"/" 是预制体的根；"fixed"：此物体只有列出的子物体，查不到的名字得 null；"+类名"：此物体挂的脚本）
                 string layout = Path.Combine(Host.ResourcesRoot ?? ".", path + ".layout");
                 if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) Preset(g.transform.Find(l.Trim().Split(' ')[0]), l.Trim().Split(' '));
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)g : g.GetComponent(type);
@@ -56,6 +56,7 @@ namespace UnityEngine
             for (int i = 1; i < sets.Length; i++)
             {
                 if (sets[i] == "fixed") { t.gameObject.mPlaceholder = false; continue; }
+                if (sets[i][0] == '+') { t.gameObject.AddComponent(sets[i].Substring(1)); continue; }   // +类名：预制体上此物体挂的脚本
                 string[] kv = sets[i].Split('=');
                 string[] cf = { kv[0].Substring(0, kv[0].LastIndexOf('.')), kv[0].Substring(kv[0].LastIndexOf('.') + 1) };   // 组件全名可带命名空间
                 Type ct = null;
