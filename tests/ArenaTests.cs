@@ -34,7 +34,6 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
                 // 守方是该对手的阵容
                 Assert.Equal(g.Server.ArenaPlayers[0].CfgId, Singleton<Assets.Scripts.Battle.Battle>.Instance.GetArmy(g.Server.ArenaTeams[g.Server.ArenaPlayers[0].Id][0].Id).CfgId);
-                g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 bool win = BattleMgr.Instance.Result.IsWin;
                 int points = win ? 1020 : 990;   // 初始 1000，第 10 名：胜 +20 名次不变，败 -10 落到第 11 名

@@ -26,12 +26,6 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
         }
 
-        /// <summary> 开战动画片尾的动画事件（替身引擎不播动画）：TellKaiZhanAniOver.TellKaiZhanOver </summary>
-        static void KaiZhanAnimationEnds(TestGame g)
-        {
-            g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
-        }
-
         [Fact]
         public void B1_FightChapterStageToResult()
         {
@@ -44,7 +38,6 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
-                KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 // 战斗打完：胜利、评星、经验与掉落上屏，关卡进度与军令记入
                 Assert.True(BattleMgr.Instance.Result.IsWin);
@@ -76,7 +69,6 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
-                KaiZhanAnimationEnds(g);
                 // 武将头像（BattleUiPanel.layout 的技能格）：冷却满时头像亮起（JiNengOK），头像的点击处理放出主动技能（GBattleSkillGrid → Battle.RunSkill）
                 Assets.Scripts.Battle.BattleLogic.Army hero = Singleton<Battle>.Instance.GetAttackerMainArmies()[0];
                 GBattleSkillGrid head = g.Host.Find(g.PathIn<BattleUiPanel>("m_main_ui/m_skill_grids/m_skill_grid_0")).GetComponent<GBattleSkillGrid>();
@@ -116,7 +108,6 @@ namespace Tests
                     int least = System.Math.Max(1, (int)(a.getValue(GameServer.Proto.Commom.ArmyPropertyType.Attack) * cfg.Consts.DamageMinOfAttack * cfg.Consts.BattleRhythmFactor));
                     a.EventNormalSkillEnd += (o, e) => hits.Add(e.HpChange <= -2 * least ? "crit" : "hit " + e.HpChange);
                 }
-                KaiZhanAnimationEnds(g);
                 Assert.True(g.RunUntil(() => hits.Count >= 3, 60f), "normal attacks");
                 Assert.All(hits, h => Assert.Equal("crit", h));
                 // 时限：双方都停手，到 MAX_FIGHT_TIME 战斗结束，进攻方未胜
@@ -169,7 +160,6 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<YuanJunJieMianPanel>() && g.Host.Screen().Contains(friend.Role.Name)), "helper listed\n" + g.Host.Screen());
             g.Click<YuanJunJieMianPanel>("Low/btn_KaiZhan");
             Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
-            KaiZhanAnimationEnds(g);
             string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
             Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleUiPanel>(head)).activeInHierarchy, 30f), "backup head\n" + g.Host.Screen());
             // 点援军头像（暂停、显示可放的格子），再点战场上空着的第 5 格：替身没有战场地面，手指落在该格放的一块地面上

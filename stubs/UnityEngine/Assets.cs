@@ -40,7 +40,9 @@ namespace UnityEngine
                 GameObject g = new GameObject(name);
                 g.mAsset = g.mPlaceholder = true;
                 // 预制体里按序号取的子物体（GetChild(i)/childCount）与预制体上的设置：<path>.layout 每行一个子路径，
-                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b；组件字段写子路径；"/" 是预制体的根；"fixed"：此物体只有列出的子物体，查不到的名字得 null；"+类名"：此物体挂的脚本）
+                // 后面可跟 "组件.字段=值"（如 UIToggle.group=2；GameObject[] 字段写子路径 a;b；组件字段写子路径；"/" 是预制体的根；"fixed"：此物体只有列出的子物体，查不到的名字得 null；"+类名"：此物体挂的脚本；
+                // "Animation=剪辑:秒" / "Animator=状态:秒[:UnscaledTime]"：此物体的动画，激活即播该剪辑（Animator 可不受 timeScale 影响），
+                // 其后的 "event=脚本.方法[@秒]"：该剪辑的动画事件，播到那一秒（缺省为片尾）调此物体上该脚本的方法）
                 string layout = Path.Combine(Host.ResourcesRoot ?? ".", path + ".layout");
                 if (File.Exists(layout)) foreach (string l in File.ReadAllLines(layout)) if (l.Trim().Length > 0) Preset(g.transform.Find(l.Trim().Split(' ')[0]), l.Trim().Split(' '));
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)g : g.GetComponent(type);
@@ -53,10 +55,28 @@ namespace UnityEngine
 
         static void Preset(Transform t, string[] sets)
         {
+            AnimationClip clip = null;
             for (int i = 1; i < sets.Length; i++)
             {
                 if (sets[i] == "fixed") { t.gameObject.mPlaceholder = false; continue; }
                 if (sets[i][0] == '+') { t.gameObject.AddComponent(sets[i].Substring(1)); continue; }   // +类名：预制体上此物体挂的脚本
+                if (sets[i].StartsWith("Animation=") || sets[i].StartsWith("Animator="))   // 动画：剪辑名:秒（Animator 可再加 :UnscaledTime）
+                {
+                    string[] a = sets[i].Substring(sets[i].IndexOf('=') + 1).Split(':');
+                    clip = new AnimationClip { name = a[0], length = float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture) };
+                    Type at = sets[i].StartsWith("Animator=") ? typeof(Animator) : typeof(Animation);
+                    Component anim = t.gameObject.GetComponent(at, false) ?? t.gameObject.AddComponent(at);
+                    if (anim is Animator) { ((Animator)anim).mDefault = clip; if (a.Length > 2) ((Animator)anim).updateMode = (AnimatorUpdateMode)Enum.Parse(typeof(AnimatorUpdateMode), a[2]); }
+                    else { ((Animation)anim).AddClip(clip, a[0]); ((Animation)anim).clip = ((Animation)anim).clip ?? clip; }
+                    continue;
+                }
+                if (sets[i].StartsWith("event="))   // 动画事件：脚本.方法[@秒]
+                {
+                    string[] e = sets[i].Substring(6).Split('@');
+                    clip.AddEvent(new AnimationEvent { mScript = e[0].Substring(0, e[0].LastIndexOf('.')), functionName = e[0].Substring(e[0].LastIndexOf('.') + 1),
+                        time = e.Length > 1 ? float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture) : clip.length });
+                    continue;
+                }
                 string[] kv = sets[i].Split('=');
                 string[] cf = { kv[0].Substring(0, kv[0].LastIndexOf('.')), kv[0].Substring(kv[0].LastIndexOf('.') + 1) };   // 组件全名可带命名空间
                 Type ct = null;

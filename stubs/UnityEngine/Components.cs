@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (not Unity itself): cameras, physics, rendering, animation, audio and navigation kept
-// as plain values that do nothing (no rendering, physics, audio or animation here), plus the attributes the scripts use.
+// Stand-in for the Unity engine (not Unity itself): cameras, physics, rendering, audio and navigation kept as plain
+// values that do nothing (no rendering, physics or audio here); animation plays a clip for its length (the clips and
+// animation events a prefab's .layout names) and delivers its events; plus the attributes the scripts use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -205,6 +206,36 @@ namespace UnityEngine
         public void Release() { }
     }
 
+    // 动画剪辑：只有长度和动画事件（预制体的 .layout 写出，见 Resources.Preset）
+    public class AnimationClip : Object
+    {
+        internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
+        public float length;
+        public AnimationEvent[] events { get { return mEvents.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
+
+        // 从 from 播到 to 秒：越过的事件按名调本物体上的脚本方法（布局写了脚本名时只调那个脚本）；返回是否播完
+        internal bool Advance(GameObject go, float from, float to)
+        {
+            foreach (AnimationEvent e in mEvents)
+                if (e.time > from && e.time <= to || e.time == 0f && from == 0f && to > 0f)
+                {
+                    bool any = false;
+                    foreach (Component c in go.mComps.ToArray())
+                        if (c is MonoBehaviour && !c.mDead && (e.mScript == null || c.GetType().Name == e.mScript || c.GetType().FullName == e.mScript)) any |= Host.Call((MonoBehaviour)c, e.functionName);
+                    if (!any) Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + name + "' has no receiver!");
+                }
+            return to >= length;
+        }
+    }
+
+    public sealed class AnimationEvent
+    {
+        internal string mScript;
+        public float time;
+        public string functionName;
+    }
+
     public class AnimationState
     {
         public string name;
@@ -212,30 +243,81 @@ namespace UnityEngine
         public bool enabled;
         public int layer;
         public WrapMode wrapMode;
+        public AnimationClip clip;
     }
 
-    // 没有动画剪辑: 不播放, 状态表为空
-    public class Animation : Behaviour, IEnumerable
+    // 播放的剪辑（Animation/Animator）：物体激活时播默认剪辑，帧循环按时间推进，播完为止，途中送出动画事件（Host.Frame）
+    public abstract class Animated : Behaviour
     {
-        readonly List<AnimationState> mStates = new List<AnimationState>();
+        internal bool mWasOn;
+        internal AnimationClip mPlaying;
+        internal float mTime;
+        internal abstract AnimationClip Default { get; }
+        internal virtual float DeltaTime { get { return Time.deltaTime; } }
+
+        internal void Tick()
+        {
+            bool on = enabled && gameObject.activeInHierarchy;
+            if (on && !mWasOn && Default != null) { mPlaying = Default; mTime = 0f; }
+            mWasOn = on;
+            if (!on || mPlaying == null) return;
+            float from = mTime;
+            mTime += DeltaTime;
+            AnimationClip c = mPlaying;
+            if (c.Advance(gameObject, from, mTime) && mPlaying == c) mPlaying = null;
+        }
+    }
+
+    // 旧式动画：剪辑表（布局的 Animation=名:秒），playAutomatically 时激活即播 clip；游戏时间（timeScale 为 0 时停）
+    public class Animation : Animated, IEnumerable
+    {
+        List<AnimationClip> mClips = new List<AnimationClip>();
+        public AnimationClip clip;
+        public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool isPlaying { get { return false; } }
-        public AnimationState this[string name] { get { return mStates.Find(s => s.name == name); } }
-        public IEnumerator GetEnumerator() { return mStates.ToArray().GetEnumerator(); }
-        public bool Play() { return false; }
-        public bool Play(string name) { return this[name] != null; }
-        public void CrossFade(string name, float fadeLength = 0.3f) { }
+        internal override AnimationClip Default { get { return playAutomatically ? clip : null; } }
+        public bool isPlaying { get { return mPlaying != null; } }
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationClip c = mClips.Find(k => k.name == name);
+                return c == null ? null : new AnimationState { name = name, clip = c, length = c.length, enabled = mPlaying == c, time = mPlaying == c ? mTime : 0f };
+            }
+        }
+        public IEnumerator GetEnumerator() { return mClips.ConvertAll(c => this[c.name]).ToArray().GetEnumerator(); }
+        public void AddClip(AnimationClip clip, string newName) { clip.name = newName; mClips.Add(clip); }
+        public bool Play() { return clip != null && Play(clip.name); }
+        public bool Play(string name)
+        {
+            AnimationClip c = mClips.Find(k => k.name == name);
+            if (c == null) return false;
+            mPlaying = c;
+            mTime = 0f;
+            return true;
+        }
+        public void CrossFade(string name, float fadeLength = 0.3f) { Play(name); }
         public AnimationState PlayQueued(string name) { return this[name]; }
-        public bool IsPlaying(string name) { return false; }
-        public void Stop() { }
-        public void Stop(string name) { }
+        public bool IsPlaying(string name) { return mPlaying != null && mPlaying.name == name; }
+        public void Stop() { mPlaying = null; }
+        public void Stop(string name) { if (IsPlaying(name)) mPlaying = null; }
         public void Sample() { }
     }
 
-    public class Animator : Behaviour
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
+    // 状态机动画：激活即播默认状态的剪辑（布局的 Animator=名:秒[:UnscaledTime]），updateMode 为 UnscaledTime 时不受 timeScale 影响
+    public class Animator : Animated
     {
+        internal AnimationClip mDefault;
         public float speed = 1f;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
+        public AnimatorUpdateMode updateMode;
+        internal override AnimationClip Default { get { return mDefault; } }
+        internal override float DeltaTime { get { return (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed; } }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            if (mDefault != null && mDefault.name == stateName) { mPlaying = mDefault; mTime = 0f; }
+        }
         public void SetFloat(string name, float value) { }
         public bool GetBool(string name) { return false; }
     }

@@ -29,6 +29,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> sRoutines = new List<Coroutine>();
+        static readonly List<Animated> sAnimated = new List<Animated>();
         static readonly List<Inv> sInvokes = new List<Inv>();
         static readonly List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> sMethods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
@@ -46,7 +47,7 @@ namespace UnityEngine
         public static IEnumerable<MonoBehaviour> Behaviours { get { return sBehaviours.FindAll(b => !b.mDead); } }
         public static GameObject[] Roots { get { return Objects.FindAll(g => !g.mDead && !g.mAsset && g.transform.mParent == null).ToArray(); } }
 
-        // 一帧: Start, FixedUpdate, Update, Invoke, 协程, LateUpdate, 帧末协程, 延迟销毁
+        // 一帧: Start, FixedUpdate, Update, Invoke, 协程, 动画（及其事件）, LateUpdate, 帧末协程, 延迟销毁
         public static void Frame(float dt)
         {
             Time.frameCount++;
@@ -80,6 +81,8 @@ namespace UnityEngine
                 Call(i.b, i.name);
             }
             RunRoutines(false);
+            sAnimated.RemoveAll(a => a.mDead);
+            foreach (Animated a in sAnimated.ToArray()) if (!a.mDead) a.Tick();
             Each(all, "LateUpdate");
             RunRoutines(true);
             foreach (KeyValuePair<Object, float> d in sDestroys.ToArray())
@@ -145,7 +148,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject g in Roots) DestroyNow(g);
-            Objects.Clear(); Resources.sCache.Clear(); sBehaviours.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
+            Objects.Clear(); Resources.sCache.Clear(); sBehaviours.Clear(); sAnimated.Clear(); sRoutines.Clear(); sInvokes.Clear(); sDestroys.Clear();
             Time.time = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -203,6 +206,7 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
+            if (c is Animated) sAnimated.Add((Animated)c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null) return;
             sBehaviours.Add(b);
@@ -408,6 +412,7 @@ namespace UnityEngine
                     map[c] = k;
                     if (c is Behaviour) ((Behaviour)k).mEnabled = ((Behaviour)c).mEnabled;
                     if (k is MonoBehaviour) sBehaviours.Add((MonoBehaviour)k);
+                    if (k is Animated) sAnimated.Add((Animated)k);
                 }
             foreach (Transform kid in st.mKids) CopyTree(kid.mGo, t, map);
             return g;
