@@ -53,6 +53,8 @@ namespace Tests
                 g.Click<GuanQiaJieMianPanel>("Left/ZhangJieNanDu/btn_TelvarelYing");   // 精英：9 级开放
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("指挥官等级9级")), g.Host.Screen());
                 Assert.False(ChapterMgr.Instance.IsDiff);
+                Assert.Contains("btn_PuTong (on)", g.Host.Screen());   // 同组的开关：普通开回来，精英随之关掉
+                Assert.Contains("btn_TelvarelYing (off)", g.Host.Screen());
                 g.Click<AlertBox>("m_alert/m_bg");
                 g.Click<GuanQiaJieMianPanel>("ZY/btn_Previous");   // 上一章，选第一关
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("txt_Name \"第一章 桃园结义\"")), g.Host.Screen());

@@ -175,6 +175,12 @@ namespace Tests
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
+                // 改性别（新角色为女）：点“男”，同组的“女”随之关掉，确认后改成男
+                g.Click<SettingMainPanel>("subd_yi/ckb_Checkbox1");
+                Assert.True(g.RunUntil(() => g.Shows<UIConfirmChangeSex>()), "sex\n" + g.Host.Screen());
+                g.Click<UIConfirmChangeSex>("ConfirmAndCancel/btn_Confirm");
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.Sex && g.Server.Players.Values.Single().Role.Sex), "sex changed\n" + g.Host.Screen());
+                Assert.Contains("ckb_Checkbox2 (off)", g.Host.Screen());
             }
         }
 
