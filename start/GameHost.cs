@@ -1,6 +1,8 @@
 // The start: does the host's part of Unity and no more. Builds the scene objects Main and ViewManager.Init look
 // up ("UI Root" with Main and UIRoot; its children "Camera" with Camera/UICamera/UIPanel and "NeedDeleteBG";
-// "Main Camera"; the main scene's model root "scenes" as a placeholder), runs the frame loop, and runs the typed commands (click, type, wait, screen, quit).
+// "Main Camera"; the main scene's model root "scenes" as a placeholder), runs the frame loop, and runs the typed commands
+// (click, drag, type, wait, screen, quit). Paths walk the active objects that screen prints; name#k is the k-th active
+// sibling of that name (screen prints it so).
 using System;
 using System.IO;
 using System.Text;
@@ -42,26 +44,63 @@ namespace Start
 
         public bool RunUntil(Func<bool> done, float seconds) { return Host.RunUntil(done, seconds); }
 
-        /// <summary> 路径相对 UI Root，如 Camera/LoginPanel/btn_Start </summary>
+        /// <summary> 路径相对 UI Root，如 Camera/LoginPanel/btn_Start；/ 起头是场景里的物体（/scenes/...）。
+        /// 按 screen 打出的激活物体走，"名字#k" 是同名的第 k 个激活的兄弟；没有激活的同名物体时取隐藏的（或占位预制体按查找补上的） </summary>
         public GameObject Find(string path)
         {
-            if (path.StartsWith("/")) return GameObject.Find(path.Substring(1));
-            Transform t = UIRootGo.transform.Find(path);
+            string[] parts = path.TrimStart('/').Split('/');
+            GameObject root = path.StartsWith("/") ? Array.Find(Host.Roots, r => r.name == parts[0] && r.activeSelf) ?? GameObject.Find(parts[0]) : UIRootGo;
+            Transform t = root != null ? root.transform : null;
+            for (int i = path.StartsWith("/") ? 1 : 0; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
             return t != null ? t.gameObject : null;
         }
 
+        static Transform Child(Transform t, string name)
+        {
+            int k = 1, n = 0, h = name.LastIndexOf('#');
+            if (h > 0 && int.TryParse(name.Substring(h + 1), out k)) name = name.Substring(0, h);
+            else k = 1;
+            for (int i = 0; i < t.childCount; i++)
+                if (t.GetChild(i).name == name && t.GetChild(i).gameObject.activeSelf && ++n == k) return t.GetChild(i);
+            return k == 1 ? t.Find(name) : null;
+        }
+
+        /// <summary> 点一下：界面里的物体；/ 起头是场景里的 3D 物体（如主城建筑 /scenes/scene/ObjColliders/zhucheng_cz）；
+        /// "界面路径 /场景路径"：手指在场景物体上方，界面物体接住这一下（如放援军：援军头像的大碰撞体接住点在战场格子上的手指） </summary>
         public bool Click(string path)
         {
-            GameObject go = Find(path);
-            if (go == null) { Out.WriteLine("no object " + path); return false; }
+            string[] two = Split(path);
+            GameObject go = Find(two[0]), over = two[1] != null ? Find(two[1]) : null;
+            if (go == null || (two[1] != null && over == null)) { Out.WriteLine("no object " + (go == null ? two[0] : two[1])); return false; }
             if (path.StartsWith("/"))
             {
-                Host.Touch(go);   // 场景里的 3D 物体（如主城建筑 /scenes/scene/ObjColliders/zhucheng_cz）
+                Host.Touch(go);
                 return true;
             }
-            bool ok = UICamera.Click(go);
+            bool ok = false;
+            if (over != null) Host.TouchWhile(over, () => ok = UICamera.Click(go));
+            else ok = UICamera.Click(go);
             Host.RunFor(Host.Step);
             return ok;
+        }
+
+        /// <summary> 拖：按住界面物体，手指移到场景物体上（/ 起头）松开（如布阵：把部队图标拖到另一位武将的模型上） </summary>
+        public bool Drag(string path)
+        {
+            string[] two = Split(path);
+            GameObject go = Find(two[0]), over = two[1] != null ? Find(two[1]) : null;
+            if (go == null || over == null) { Out.WriteLine("no object " + (go == null ? two[0] : two[1])); return false; }
+            if (!UICamera.Press(go, true)) return false;
+            Host.TouchWhile(over, () => { Host.RunFor(0.1f); UICamera.Press(go, false); });
+            Host.RunFor(Host.Step);
+            return true;
+        }
+
+        // "界面路径 /场景路径" 拆成两段（没有第二段时为 null）
+        static string[] Split(string path)
+        {
+            int k = path.LastIndexOf(" /");
+            return k > 0 ? new[] { path.Substring(0, k).Trim(), path.Substring(k + 1).Trim() } : new[] { path, null };
         }
 
         public bool Type(string path, string text)
@@ -74,18 +113,21 @@ namespace Start
             return true;
         }
 
-        /// <summary> 当前激活的界面树：每个物体一行，带标签文字、精灵名、开关与输入值 </summary>
-        public string Screen()
+        /// <summary> 当前激活的界面树：每个物体一行，带标签文字、精灵名、开关与输入值；同名的第 k 个激活的兄弟写作 名字#k。
+        /// path 为 "/"：场景里的物体（UI Root 以外的根）；"/路径"：场景里该物体之下 </summary>
+        public string Screen(string path = null)
         {
             StringBuilder sb = new StringBuilder();
-            Dump(UIRootGo.transform, 0, sb);
+            if (path == "/") foreach (GameObject r in Host.Roots) { if (r != UIRootGo) Dump(r.transform, 0, sb, r.name); }
+            else if (path != null) { GameObject go = Find(path); if (go != null) Dump(go.transform, 0, sb, path); }
+            else Dump(UIRootGo.transform, 0, sb, UIRootGo.name);
             return sb.ToString();
         }
 
-        static void Dump(Transform t, int depth, StringBuilder sb)
+        static void Dump(Transform t, int depth, StringBuilder sb, string name)
         {
             if (!t.gameObject.activeSelf) return;
-            sb.Append(' ', depth * 2).Append(t.name);
+            sb.Append(' ', depth * 2).Append(name);
             UILabel label = Peek<UILabel>(t);
             if (label != null) sb.Append(" \"").Append(label.text).Append('"');
             UISprite sprite = Peek<UISprite>(t);
@@ -95,7 +137,13 @@ namespace Start
             UIInput input = Peek<UIInput>(t);
             if (input != null) sb.Append(" <").Append(input.value).Append('>');
             sb.Append('\n');
-            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1, sb);
+            for (int i = 0, n; i < t.childCount; i++)
+            {
+                Transform c = t.GetChild(i);
+                n = 1;
+                for (int j = 0; j < i; j++) if (t.GetChild(j).name == c.name && t.GetChild(j).gameObject.activeSelf) n++;
+                Dump(c, depth + 1, sb, n > 1 ? c.name + "#" + n : c.name);
+            }
         }
 
         // 只看不加：占位物体上的 GetComponent 会补上组件
@@ -104,6 +152,8 @@ namespace Start
             T[] all = t.GetComponents<T>();
             return all.Length > 0 ? all[0] : null;
         }
+
+        public const string Help = "commands: click <path> [/<scene path>], drag <path> /<scene path>, type <path> <text>, wait <seconds>, screen [/[<scene path>]], quit";
 
         /// <summary> 执行一条命令；quit 返回 false </summary>
         public bool Command(string line)
@@ -114,11 +164,12 @@ namespace Start
             switch (p[0])
             {
                 case "click": if (p.Length > 1) Click(line.Substring(6).Trim()); break;
+                case "drag": if (p.Length > 2) Drag(line.Substring(5).Trim()); break;
                 case "type": if (p.Length > 2) Type(p[1], p[2]); break;
                 case "wait": Frames(p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
-                case "screen": Out.Write(Screen()); break;
+                case "screen": Out.Write(Screen(p.Length > 1 ? line.Substring(7).Trim() : null)); break;
                 case "quit": Quit(); return false;
-                default: Out.WriteLine("commands: click <path>, type <path> <text>, wait <seconds>, screen, quit"); break;
+                default: Out.WriteLine(Help); break;
             }
             return !Host.QuitRequested;
         }

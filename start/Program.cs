@@ -21,7 +21,7 @@ namespace Start
             }) { IsBackground = true }.Start();
             Host.Realtime = true;
             game.Start();
-            Console.WriteLine("commands: click <path under UI Root>, type <path> <text>, wait <seconds>, screen, quit");
+            Console.WriteLine(GameHost.Help);
             while (true)
             {
                 string line;

@@ -162,11 +162,9 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
             string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
             Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleUiPanel>(head)).activeInHierarchy, 30f), "backup head\n" + g.Host.Screen());
-            // 点援军头像（暂停、显示可放的格子），再点战场上空着的第 5 格：替身没有战场地面，手指落在该格放的一块地面上
+            // 点援军头像（暂停、显示可放的格子），再点战场上空着的第 5 格（战场场景的地面格子）：头像放大的碰撞体接住这一下
             g.Click<BattleUiPanel>(head);
-            GameObject ground = new GameObject("ground");
-            ground.transform.position = PublicFunExt.GetWorldPositionFromIdx(5, true, ArmyUtils.Instance.ArmysInterval, ArmyUtils.Instance.ArmysInterval, ArmyUtils.Instance.LeftBottomPos);
-            Host.TouchWhile(ground, () => g.Click<BattleUiPanel>(head));
+            Assert.True(g.Host.Click(g.PathIn<BattleUiPanel>(head) + " /BattleScene1/Ground/5"));
             Assert.Equal(5, Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId).PositionBuZhen);
             Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
             return friend;

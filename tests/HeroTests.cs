@@ -42,7 +42,8 @@ namespace Tests
                 string screen = g.Host.Screen();
                 foreach (string s in new[] { "上阵", "待机", "关羽", "诸葛亮", "赵云", "黄忠" }) Assert.Contains("\"" + s + "\"", screen);
 
-                ClickCell<HerosPanel>(g, "关羽");
+                // 上阵组的第二格（screen 打出的 ToShowHeros(Clone)/Grid/Hero(Clone)#2）：关羽
+                g.Click<HerosPanel>("ScrollBg/HerosScrollView/ToShowHeros(Clone)/Grid/Hero(Clone)#2");
                 Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel\n" + g.Host.Screen());
                 Assert.Equal("关羽", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
                 g.Click<HeroInfoPanel>("UITitlePanel/QB/Up/btn_Return");
@@ -231,10 +232,11 @@ namespace Tests
                 UIBuZhenWarriorItem guanYu = items.Single(i => i.GetResInfo().HeroId == p.TroopAt(1).HeroId);
                 BuZhenModelCam.ResInfo a = guanYu.GetResInfo(), b = items.Single(i => i != guanYu).GetResInfo();
                 int cellA = a.BuzhenIndex, cellB = b.BuzhenIndex;
-                // 按住关羽的图标，手指移到诸葛亮的模型上松开：两人换格；关闭布阵时存位置
-                GameObject drag = guanYu.transform.Find("DragSprite").gameObject;
-                Assert.True(UICamera.Press(drag, true));
-                UnityEngine.Host.TouchWhile(b.Go, () => { g.Wait(0.1f); UICamera.Press(drag, false); });
+                // 按住关羽的图标（第一格），手指移到诸葛亮的模型上松开：两人换格；关闭布阵时存位置
+                string icon = g.PathIn<BuZhenJieMianPanel>("Bk/BuZhenItem(Clone)/DragSprite"), model = "/BuZhenModelCam(Clone)/Models/hero2(Clone)";
+                Assert.Same(guanYu.transform.Find("DragSprite").gameObject, g.Host.Find(icon));
+                Assert.Same(b.Go, g.Host.Find(model));
+                Assert.True(g.Host.Command("drag " + icon + " " + model));
                 Assert.Equal(cellB, a.BuzhenIndex);
                 Assert.Equal(cellA, b.BuzhenIndex);
                 g.Click<BuZhenJieMianPanel>("btn_Close");

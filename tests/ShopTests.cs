@@ -207,9 +207,10 @@ namespace Tests
                 g.QuickEnter();
                 TapBuilding<JiYiSuoPanel>(g, "zhucheng_kj");
                 Assert.Contains("txt_KeJiDianShuLiang \"x100\"", g.Host.Screen());
-                g.Click<JiYiSuoPanel>("Bg/QB/scrollGrid_KeJi/grid_Keji/item(Clone)/bnt_ShengJi");   // 第一格：攻击
-                Assert.True(g.RunUntil(() => JiYiSuoMgr.Instance.GetJiYiLevel(EnumJiYiType.GONG_JI) == 1), "level\n" + g.Host.Screen());
-                Assert.Equal(100 - 20, RoleMgr.Instance.Hammers);   // JiYiCfg 10101 的 costAmount
+                g.Click<JiYiSuoPanel>("Bg/QB/scrollGrid_KeJi/grid_Keji/item(Clone)#2/bnt_ShengJi");   // 第二格：防御
+                Assert.True(g.RunUntil(() => JiYiSuoMgr.Instance.GetJiYiLevel(EnumJiYiType.FANG_YU) == 1), "level\n" + g.Host.Screen());
+                Assert.Equal(0, JiYiSuoMgr.Instance.GetJiYiLevel(EnumJiYiType.GONG_JI));
+                Assert.Equal(100 - 20, RoleMgr.Instance.Hammers);   // JiYiCfg 10201 的 costAmount
                 g.Wait(1f);
                 Assert.Contains("txt_KeJiDianShuLiang \"x80\"", g.Host.Screen());
             }

@@ -86,9 +86,18 @@ namespace UnityEngine
                 if (fi != null && fi.FieldType == typeof(GameObject[])) fi.SetValue(c, Array.ConvertAll(kv[1].Split(';'), n => t.Find(n).gameObject));   // 子路径;子路径…
                 else if (fi != null && fi.FieldType == typeof(GameObject)) fi.SetValue(c, (kv[1][0] == '/' ? t.root : t).Find(kv[1].TrimStart('/')).gameObject);   // GameObject 字段写子路径（/ 起头：从预制体的根）
                 else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, t.Find(kv[1]).GetComponent(fi.FieldType));   // 组件字段写子路径
-                else if (fi != null) fi.SetValue(c, Convert.ChangeType(kv[1], fi.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-                else ct.GetProperty(cf[1]).SetValue(c, Convert.ChangeType(kv[1], ct.GetProperty(cf[1]).PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                else if (fi != null) fi.SetValue(c, Value(kv[1], fi.FieldType));
+                else ct.GetProperty(cf[1]).SetValue(c, Value(kv[1], ct.GetProperty(cf[1]).PropertyType));
             }
+        }
+
+        // 值：Vector3 写 x,y,z（如 UnityEngine.Transform.localPosition=8.4,0,-16.8）
+        static object Value(string v, Type type)
+        {
+            System.Globalization.CultureInfo ic = System.Globalization.CultureInfo.InvariantCulture;
+            if (type != typeof(Vector3)) return Convert.ChangeType(v, type, ic);
+            float[] f = Array.ConvertAll(v.Split(','), x => float.Parse(x, ic));
+            return new Vector3(f[0], f[1], f[2]);
         }
 
         public static void UnloadAsset(Object asset) { }
@@ -253,8 +262,16 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void Quit() { Host.Quit(); }
-        // 场景是美术资源, 这里只记下名字
-        public static void LoadLevel(string name) { loadedLevelName = name; Time.timeSinceLevelLoad = 0f; }
+        // 场景是美术资源：载入时换上该场景的空白占位根物体（名为场景名，子物体按查找补上，或见 Resources/Scene/<名>.layout，如战场的地面格子）
+        static GameObject sLevel;
+        public static void LoadLevel(string name)
+        {
+            loadedLevelName = name;
+            Time.timeSinceLevelLoad = 0f;
+            if (sLevel) Object.Destroy(sLevel);
+            sLevel = (GameObject)Object.Instantiate(Resources.Load("Scene/" + name));
+            sLevel.name = name;
+        }
         public static void RegisterLogCallback(LogCallback handler) { sLog = handler; }
 
         internal static void Log(string condition, string stackTrace, LogType type)
