@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity itself): the player loop Unity runs (lifecycle messages, coroutines,
+// Stand-in for the Unity engine (not Unity itself): the player loop Unity runs (lifecycle messages, coroutines, animations,
 // Invoke, deferred Destroy, Instantiate), as a static class that the start program and the tests call.
 using System;
 using System.Collections;
