@@ -130,7 +130,7 @@ namespace Tests
         }
 
         /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
-        static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
+        internal static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
         {
             setup(g.Server.AddAccount("zhaoyun", "pwd"));
             g.StartToLoginButtons();

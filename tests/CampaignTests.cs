@@ -1,7 +1,8 @@
-// Jobs C1-C6 (JOBS.md): campaign map, sweep, star chest, star ranking, dungeon, tasks; from the start against the stand-in server.
+// Jobs C1-C6 (JOBS.md): campaign map, sweep, star chest, star ranking, dungeon (list, fight, reset), tasks; from the start against the stand-in server.
 using System.Collections;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.Battle;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Dungeon;
@@ -148,6 +149,40 @@ namespace Tests
             }
         }
     
+        [Fact]
+        public void C5_DungeonStageFoughtKeepsHeroHp()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 练到 20 级的武将打战役 1 的第 2 关（种子：第 1 关已过，武将只剩一半血）
+                BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });
+                TouchBuilding(g, "zhucheng_zy");
+                Assert.True(g.RunUntil(() => g.Shows<UIBeginWar>() && DungeonMgr.Instance.Items.Count > 0), "UIBeginWar\n" + g.Host.Screen());
+                g.Wait(0.2f);
+                g.Click<UIBeginWar>("Right/Bottom Right/bnt_ChuZheng");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhenJieMianPanel\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Battle battle = Singleton<Battle>.Instance;
+                Assert.True(g.RunUntil(() => battle.GetAttackerMainArmies().Count > 0, 60f), "battle\n" + g.Host.Screen());
+                // 守方是第 2 关（1026）的怪物，武将带着记下的一半血上阵
+                Assert.Equal(102, battle.MonsterId);
+                Assert.All(battle.GetAttackerMainArmies(), a => Assert.Equal(a.HpMax / 2, a.Hp));
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                Assert.True(Assets.Scripts.BattleView.BattleMgr.Instance.Result.IsWin);
+                // 进到第 3 关；剩余血量记在服务器，推给客户端（下一关按它上阵）
+                GameServer.Proto.Protocol.MsgTBattleStageSave save = g.Server.Players.Values.Single().Dungeons[1];
+                Assert.Equal(2, save.IndexCur);
+                Assert.All(save.heros.Values, h => Assert.InRange(h.Blood, 0.01f, 0.5f));
+                Assert.All(DungeonMgr.Instance.Items[1].heros.Values, h => Assert.Equal(save.heros[h.HeroID].Blood, h.Blood));
+                // 战役选择：回到战役界面，第 3 关，最高记录第 2 关
+                string back = g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");
+                Assert.True(g.RunUntil(() => g.Host.Find(back).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Host.Click(back);
+                Assert.True(g.RunUntil(() => g.Shows<UIBeginWar>() && g.Host.Screen().Contains("txt_GuanShu \"3/3\""), 30f), "UIBeginWar\n" + g.Host.Screen());
+                Assert.Contains("最高记录：第2关", g.Host.Screen());
+            }
+        }
+
         [Fact]
         public void C6_TasksClaimAndGoto()
         {

@@ -81,50 +81,96 @@ namespace Tests
             g.Wait(1f);
         }
 
+        /// <summary> 建联盟，将军选复仇阵营，GM 按钮推进到开战，进战场，移动到据点 13，攻击其上的正义阵营玩家（东吴成员2），打到结算再回战场 </summary>
+        static void AttackAtNode13(TestGame g)
+        {
+            CreateClan(g, "桃园");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+            g.Click<UILeagueMyPanel>("btn_LMWar");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMain>() && g.Host.Screen().Contains("点击加入阵营")), "lobby\n" + g.Host.Screen());
+            Assert.Contains("联盟名 曹魏", g.Host.Screen());
+            // 将军选复仇阵营（正义阵营战力过半，锁住）
+            g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+            Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
+            g.Click<MessageBoxShort>("btn_Confirm");
+            Assert.True(g.RunUntil(() => g.Host.Screen().Contains("加入复仇联盟阵营成功")), "joined\n" + g.Host.Screen());
+            Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, g.Server.Clans[RoleMgr.Instance.ClanID].CBCamp);
+            // 界面上的 GM 测试按钮把战争推进到开战（每点一次 +1 状态）
+            for (int i = 0; i < 3; i++) { g.Click<UILeagueWarMain>("btn_GMTest"); g.Wait(0.5f); }
+            Assert.True(g.RunUntil(() => g.Host.Screen().Contains("点击联盟所属阵营进入战场")), "begun\n" + g.Host.Screen());
+            g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>()), "map\n" + g.Host.Screen());
+            // 移动到相邻据点 13（下标 12）
+            g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+            Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+            g.Click<UIWarNodeInfo>("Low/btn_YiDong");
+            Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.IDStronghold == 12), "moved\n" + g.Host.Screen());
+            // 攻击：该据点上的正义阵营玩家 → 确认 → 布阵 → 开战：守方是他的阵容
+            g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
+            Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
+            g.Click<UIWarNodeInfo>("Low/btn_GongJi");
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueWarSelectRival>()), "rivals\n" + g.Host.Screen());
+            Assert.Contains("东吴成员2", g.Host.Screen());
+            g.Click<UILeagueWarSelectRival>("scrollGrid_XuanZheDuiShou/Grid/0");
+            Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm attack\n" + g.Host.Screen());
+            g.Click<MessageBoxShort>("btn_Confirm");
+            Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.BuZhen.BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+            g.Click<Assets.Scripts.BuZhen.BuZhenJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => Singleton<Assets.Scripts.Battle.Battle>.Instance.GetAttackerMainArmies().Count > 0, 60f), "battle\n" + g.Host.Screen());
+            Assert.NotNull(Singleton<Assets.Scripts.Battle.Battle>.Instance.GetArmy(g.Server.CBTeams[Rival2(g)][0].Id));
+            Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+            string next = g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+            Assert.True(g.RunUntil(() => g.Host.Find(next).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+            g.Host.Click(next);
+            Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>(), 30f), "back to the map\n" + g.Host.Screen());
+        }
+
+        static long Rival2(TestGame g) { return g.Server.Clans.Values.SelectMany(c => c.Items.Values).First(m => m.NickName == "东吴成员2").UserID; }
+
         [Fact]
-        public void G3_LeagueWarJoinCampEnterMoveAttackLogRank()
+        public void G3_LeagueWarAttackLostThenLogRankRevive()
         {
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
-                CreateClan(g, "桃园");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
-                g.Click<UILeagueMyPanel>("btn_LMWar");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMain>() && g.Host.Screen().Contains("点击加入阵营")), "lobby\n" + g.Host.Screen());
-                Assert.Contains("联盟名 曹魏", g.Host.Screen());
-                // 将军选复仇阵营（正义阵营战力过半，锁住）
-                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
-                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
-                g.Click<MessageBoxShort>("btn_Confirm");
-                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("加入复仇联盟阵营成功")), "joined\n" + g.Host.Screen());
-                Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, g.Server.Clans[RoleMgr.Instance.ClanID].CBCamp);
-                // 界面上的 GM 测试按钮把战争推进到开战（每点一次 +1 状态）
-                for (int i = 0; i < 3; i++) { g.Click<UILeagueWarMain>("btn_GMTest"); g.Wait(0.5f); }
-                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("点击联盟所属阵营进入战场")), "begun\n" + g.Host.Screen());
-                g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarMap>()), "map\n" + g.Host.Screen());
-                // 战报与排行
+                AttackAtNode13(g);   // 1 级的武将打不过 11 级的对手
+                Assert.False(Assets.Scripts.BattleView.BattleMgr.Instance.Result.IsWin);
+                // 败者阵亡，回到本阵营复活点
+                Assert.Equal(GameServer.Proto.Public.EnumCBActorState.eDie, CBMgr.Instance.SelfData.eState);
+                Assert.Equal(UILeagueWarMap.RevengeRestoreIndex, CBMgr.Instance.SelfData.IDStronghold);
+                // 战报：这一战；排行
                 g.Click<UILeagueWarMap>("Up/btn_LMZRiZhi");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarLog>() && g.Host.Screen().Contains("曹魏成员1")), "log\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarLog>() && g.Host.Screen().Contains("东吴成员2")), "log\n" + g.Host.Screen());
+                Assert.Contains("失败", g.Host.Screen());
                 g.Click<UILeagueWarLog>("Up/btn_Close");
                 g.Click<UILeagueWarMap>("RightLow/btn_PaiHangBang");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueWarRank>() && g.Host.Screen().Contains("东吴成员4")), "rank\n" + g.Host.Screen());
                 g.Click<UILeagueWarRank>("Up/btn_Close");
-                // 移动到相邻据点 13（下标 12）
+                // 阵亡时点移动：花钻石复活（冷却未到）
                 g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
                 Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
                 g.Click<UIWarNodeInfo>("Low/btn_YiDong");
-                Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.IDStronghold == 12), "moved\n" + g.Host.Screen());
-                // 攻击：该据点上的正义阵营玩家 → 确认 → 布阵
-                g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
-                Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
-                g.Click<UIWarNodeInfo>("Low/btn_GongJi");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarSelectRival>()), "rivals\n" + g.Host.Screen());
-                Assert.Contains("东吴成员2", g.Host.Screen());
-                g.Click<UILeagueWarSelectRival>("scrollGrid_XuanZheDuiShou/Grid/0");
-                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm attack\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "revive\n" + g.Host.Screen());
                 g.Click<MessageBoxShort>("btn_Confirm");
-                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.BuZhen.BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.eState == GameServer.Proto.Public.EnumCBActorState.eExist), "revived\n" + g.Host.Screen());
+                Assert.Equal(UILeagueWarMap.RevengeBaseIndex, CBMgr.Instance.SelfData.IDStronghold);
+            }
+        }
+
+        [Fact]
+        public void G3_LeagueWarAttackWonTakesTheNode()
+        {
+            using (TestGame g = new TestGame())
+            {
+                BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });
+                AttackAtNode13(g);
+                Assert.True(Assets.Scripts.BattleView.BattleMgr.Instance.Result.IsWin);
+                // 对手阵亡；据点上已无正义阵营的人：归复仇阵营；我得贡献，排行按它
+                Assert.Equal(GameServer.Proto.Public.EnumCBActorState.eDie, g.Server.CBActors[Rival2(g)].eState);
+                Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, CBMgr.Instance.CBAllData.itemsStronghold[12].eCamp);
+                Assert.Equal(GameServerStandIn.GameServer.CBWinContribution, CBMgr.Instance.SelfData.CBContribution);
+                g.Click<UILeagueWarMap>("RightLow/btn_PaiHangBang");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueWarRank>() && CBMgr.Instance.selfRank != null && CBMgr.Instance.selfRank.RankValue == GameServerStandIn.GameServer.CBWinContribution), "rank\n" + g.Host.Screen());
             }
         }
 

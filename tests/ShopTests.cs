@@ -1,4 +1,4 @@
-// Jobs E1-E5 and G1 (JOBS.md): shops, mine, tech and arena, each from the start through the screens, against the stand-in server.
+// Jobs E1-E5 and G1 (JOBS.md): shops, mine (with the rob and revenge fights), tech and arena, each from the start through the screens, against the stand-in server.
 using System.Linq;
 using Assets.Scripts.JiYiSuo;
 using Assets.Scripts.BuZhen;
@@ -110,7 +110,7 @@ namespace Tests
                 // 矿场预制件（美术缺失）的布局：分矿物体名为 Mine1..Mine6（KuangChangPanel 从名字取序号）
                 Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
                 for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
-                g.QuickEnter();
+                BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });   // 武将练到 20 级：抢矿必胜
                 TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
                 Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿
                 g.Click<KuangChangPanel>("Mines/Mine1/HarvestLight");   // 收获一小时的产出（FactoryCfg 11001：每小时 100）
@@ -135,6 +135,47 @@ namespace Tests
                 g.Click<KuangChangHeist>("btn_Heist");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
                 Assert.Equal(2, FactoryMgr.Instance.FactoryInfo.DailyFreeRobTimes);
+                // 开战：守方是掠夺对象的阵容；胜了得他信息里的水晶（6 级对手 60），结算上屏，回矿场
+                FightToResultAndBack(g, g.Server.ArenaPlayers[0].Id);
+                Assert.Equal(220 + 60, RoleMgr.Instance.LiangShi);
+            }
+        }
+
+        /// <summary> 布阵开战打到结算（必胜），结算里有所得水晶；“下一步”回矿场 </summary>
+        static void FightToResultAndBack(TestGame g, long robee)
+        {
+            g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+            Assert.True(g.RunUntil(() => Singleton<Assets.Scripts.Battle.Battle>.Instance.GetAttackerMainArmies().Count > 0, 60f), "battle\n" + g.Host.Screen());
+            Assert.NotNull(Singleton<Assets.Scripts.Battle.Battle>.Instance.GetArmy(g.Server.ArenaTeams[robee][0].Id));
+            Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+            Assert.True(Assets.Scripts.BattleView.BattleMgr.Instance.Result.IsWin);
+            Assert.Contains("WinDropItem(Clone)", g.Host.Screen());
+            string next = g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+            Assert.True(g.RunUntil(() => g.Host.Find(next).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+            g.Host.Click(next);
+            Assert.True(g.RunUntil(() => g.Shows<KuangChangPanel>(), 30f), "mine\n" + g.Host.Screen());
+        }
+
+        [Fact]
+        public void E4_RevengeFoughtAndPaid()
+        {
+            using (TestGame g = new TestGame())
+            {
+                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
+                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
+                BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });
+                TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
+                g.Click<KuangChangPanel>("BtnRevenge");
+                Assert.True(g.RunUntil(() => g.Shows<KC_RevengePanel>()), "revenge list\n" + g.Host.Screen());
+                g.Click<KC_RevengePanel>("RevengeTargetList/0(Clone)/btn_GoRevenge");   // 仇人：竞技对手2（7 级）
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>() && g.Host.Screen().Contains(g.Server.ArenaPlayers[1].NickName)), "revenge\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Heist");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+                FightToResultAndBack(g, g.Server.ArenaPlayers[1].Id);
+                // 得 70 水晶，报了仇的仇人离开名单
+                Assert.Equal(120 + 70, RoleMgr.Instance.LiangShi);
+                Assert.Empty(FactoryMgr.Instance.FactoryInfo.RevengerInfos);
+                Assert.Empty(g.Server.Players.Values.Single().Mine.RevengerInfos);
             }
         }
 

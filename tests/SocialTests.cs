@@ -203,6 +203,34 @@ namespace Tests
         }
 
         [Fact]
+        public void F3_SparWithAChatSpeaker()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Click<MainUIPanel>("QB/Chat/btn_Chat");
+                Assert.True(g.RunUntil(() => g.Shows<UIChatPanel>()), "UIChatPanel\n" + g.Host.Screen());
+                GameServerStandIn.Player guanYu = g.Server.Others.Values.First();
+                g.Server.Say(new GameServer.Proto.Protocol.Chat.SChatData { Type = EnumChatType.World, FromUserId = guanYu.Role.Id, FromName = guanYu.Role.Name, Content = "酒且斟下，某去便来", Time = System.DateTime.Now, FromAvatarId = guanYu.Role.AvatarId, SenderSnapshot = GameServerStandIn.GameServer.Snapshot(guanYu) });
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("酒且斟下")), "receive\n" + g.Host.Screen());
+                // 点发言人的头像 → 切磋（CChallengeOk）→ 布阵 → 开战：守方是关羽的阵容
+                g.Click<UIChatPanel>("ScrollView/Table/ChatDialogBoxLeft(Clone)/subd_PlayerIcon/PlayerIcon");
+                g.Click<UIChatPanel>("ChatFriendInfo/ibtn_QieCuo");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation\n" + g.Host.Screen());
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assets.Scripts.Battle.Battle battle = Singleton<Assets.Scripts.Battle.Battle>.Instance;
+                Assert.True(g.RunUntil(() => battle.GetAttackerMainArmies().Count > 0, 60f), "battle\n" + g.Host.Screen());
+                Assert.All(guanYu.Heroes, h => Assert.False(battle.GetArmy(h.HeroId).IsAttacker));
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                // 切磋只分胜负；“下一步”回主界面与聊天
+                string next = g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+                Assert.True(g.RunUntil(() => g.Host.Find(next).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Host.Click(next);
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>() && g.Host.Screen().Contains("酒且斟下"), 30f), "back\n" + g.Host.Screen());
+            }
+        }
+
+        [Fact]
         public void A5_RegisterReloginAndChangePassword()
         {
             using (TestGame g = new TestGame())

@@ -73,11 +73,7 @@ namespace GameServerStandIn
                 Defenders = new List<P.BattleArmyInfo>(), DefenderBackups = new List<P.BattleArmyInfo>(),
                 AttackerBackupArg = "", DefenderBackupArg = "", Rands = /* 每次判定 0..9999 */ Enumerable.Range(0, 100).Select(i => mRand.Next(10000)).ToList(),
             };
-            foreach (P.Troop t in p.Formation.Troops)
-            {
-                P.Hero h = p.Heroes.First(x => x.HeroId == t.HeroId);
-                s.Attackers.Add(new P.BattleArmyInfo { Id = h.HeroId, CfgId = h.TypeId, Lv = h.Level, IsHero = true, PositionBuZhen = (int)t.PositionBuZhen, Auto = auto, ZhanFa = 1, Skills = HeroSkills(h) });
-            }
+            s.Attackers.AddRange(FormationArmies(p, auto));
             // 援军：所选玩家的主将
             Player helper = Players.Values.FirstOrDefault(o => p.BattleBackUpId != 0 && o.Role.Id == p.BattleBackUpId);
             if (helper != null)
@@ -88,6 +84,8 @@ namespace GameServerStandIn
                 s.AttackerBackupMode = 0;
             }
             if (m.JjcBt != null) ArenaDefenders(p, m.JjcBt, s);
+            int dungeonStage = FightDefenders(p, m, s);
+            if (dungeonStage != 0) stageId = dungeonStage;
             if (stageId != 0)
             {
                 // 守方：关卡的怪物配置
@@ -162,6 +160,7 @@ namespace GameServerStandIn
                 }
             }
             if (m.BattleType == EnumBattleType.Jjc) ArenaResult(c, m);
+            FightResult(c, m, r);
             p.BattleStageId = 0;
             c.Send(new SBtResult { Data = r });
         }

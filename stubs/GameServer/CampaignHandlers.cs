@@ -33,7 +33,7 @@ namespace GameServerStandIn
                 p.StageStars[1027] = 3;
                 p.Items[9001] = 5;
                 p.Dungeons[1] = new P.MsgTBattleStageSave { ID = 1, IndexCur = 1 };
-                foreach (var h in p.Heroes) p.Dungeons[1].heros[(int)h.HeroId] = new P.MsgTBattleHeroSnapshoot { HeroID = (int)h.HeroId, Blood = 0.5f };
+                foreach (var h in p.Heroes) p.Dungeons[1].heros[h.TypeId] = new P.MsgTBattleHeroSnapshoot { HeroID = h.TypeId, Blood = 0.5f };   // 客户端按武将配置 id 记血量
                 p.DungeonPlans[1] = new P.MsgTBattleStageInfo { ID = 1, IndexHis = 1 };
                 foreach (string[] link in Csv("TaskLinkCfg"))
                 {

@@ -392,8 +392,9 @@ namespace GameServerStandIn
                 foreach (P.MsgItemClanMember m in c.Items.Values)
                 {
                     m.Power = 1000 + 100 * j;
+                    CBTeams[m.UserID] = new List<P.BattleArmyInfo> { new P.BattleArmyInfo { Id = m.UserID * 10 + 1, CfgId = j % 2 == 0 ? 1011 : 1021, Lv = m.Level, IsHero = true, PositionBuZhen = 1, ZhanFa = 1 } };
                     P.SCBSelfData a = CBSelf(m.UserID, c.CBCamp);
-                    a.IDStronghold = c.CBCamp == EnumCBCamp.eB ? 13 - 12 * (j % 2) : 12 * (j % 2);
+                    a.IDStronghold = c.CBCamp == EnumCBCamp.eB ? 13 - 12 * (j % 2) : j == 1 ? 12 : 0;   // 据点 13（下标 12）上只有正义阵营的一人
                     a.CBContribution = 10 * ++j;
                 }
                 CBLogs.Add(new P.MsgCLogInfo(string.Join("$$", 1, c.Items.Values.First().UserID, 1, c.Items.Values.First().NickName, 1, 10, 0, 1)));

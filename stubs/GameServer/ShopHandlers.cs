@@ -176,14 +176,14 @@ namespace GameServerStandIn
             {
                 if (m.ChangeRobee) c.Player.Mine.DailyFreeChangeRobeeTimes = Math.Max(0, c.Player.Mine.DailyFreeChangeRobeeTimes - 1);
                 J.SOpponent o = ArenaPlayers[(3 - c.Player.Mine.DailyFreeChangeRobeeTimes + ArenaPlayers.Count) % ArenaPlayers.Count];
-                c.Send(new SGetFactoryRobee { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = o.Lv * 10,
+                c.Send(new SGetFactoryRobee { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = RobGain(o),
                     RobeeHeros = new List<F.SRobeeHero> { new F.SRobeeHero { CfgId = o.CfgId, Level = o.Lv } }, RestChangeRobeeCount = c.Player.Mine.DailyFreeChangeRobeeTimes } });
             });
             On(new CGetRevengerInfo(), (c, m) =>
             {
                 J.SOpponent o = ArenaPlayers.FirstOrDefault(x => x.Id == m.RobeeId);
                 if (o == null) return;
-                c.Send(new SGetRevengerInfo { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = o.Lv * 10,
+                c.Send(new SGetRevengerInfo { Data = { RobeeId = o.Id, RobeeName = o.NickName, RobeeFightValue = o.Points, RobGainAmount = RobGain(o),
                     RobeeHeros = new List<F.SRobeeHero> { new F.SRobeeHero { CfgId = o.CfgId, Level = o.Lv } } } });
             });
             On(new CFactoryRob(), (c, m) =>
