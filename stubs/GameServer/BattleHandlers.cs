@@ -1,5 +1,5 @@
 // Stand-in game server: battle (CBtStart → SBtStart, CBtResult → SBtResult),
-// friend reinforcements (CGetBackUp) and the new role (CExistName, CCreateRoleExt).
+// friend reinforcements (CGetBackUp) and the new role (CExistName, CCreateRoleExt). The other fights' defenders and results: FightHandlers.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -143,8 +143,8 @@ namespace GameServerStandIn
         bool LeagueTarget(Player p, long target, P.SBtStart s)
         {
             EnumCBCamp mine, theirs;
-            bool members = CBMember(p.Role.Id, out mine) != null & CBMember(target, out theirs) != null;
-            bool ok = CBState == EnumCBState.CBStateBegin && members && mine != theirs
+            P.MsgItemClanMember attacker = CBMember(p.Role.Id, out mine), rival = CBMember(target, out theirs);
+            bool ok = CBState == EnumCBState.CBStateBegin && attacker != null && rival != null && mine != theirs
                 && CBSelf(p.Role.Id, mine).eState != EnumCBActorState.eDie && CBSelf(target, theirs).eState != EnumCBActorState.eDie && TeamOf(target) != null;
             s.CBBtStartResult = new P.SCBBtStartResult { bSuccess = ok, IDTarget = target, IDStronghold = ok ? CBSelf(target, theirs).IDStronghold : 0 };
             return ok;
