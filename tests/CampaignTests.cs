@@ -89,6 +89,13 @@ namespace Tests
                 Assert.Contains("Icon [dna_1]", s);                  // 第一关的掉落
                 Assert.Equal(1, g.Server.Players.Values.Single().Items[9001]);
                 Assert.Equal(60 - 24, RoleMgr.Instance.JunLing);
+                g.Click<SaoDangResultPanel>("btn_Close");   // 还剩 1 张扫荡符：再扫一次
+                Assert.True(g.RunUntil(() => g.Shows<SaoDangPanel>()), "SaoDangPanel\n" + g.Host.Screen());
+                g.Click<SaoDangPanel>("btn_QueDing");
+                Assert.True(g.RunUntil(() => g.Shows<SaoDangResultPanel>()), "SaoDangResultPanel\n" + g.Host.Screen());
+                g.Click<SaoDangResultPanel>("btn_Close");   // 扫荡符用完：回到这一关的章节
+                Assert.True(g.RunUntil(() => !g.Shows<SaoDangResultPanel>() && g.Shows<GuanQiaJieMianPanel>()), g.Host.Screen());
+                Assert.Contains("txt_Name \"第一章 桃园结义\"", g.Host.Screen());
             }
         }
 

@@ -59,7 +59,7 @@ namespace GameServerStandIn
                 if (c.Player.StageStars.ContainsKey(m.StageId) && c.Player[RolePropertysType.JunLing] >= cost && tickets >= m.Count)
                 {
                     c.Player[RolePropertysType.JunLing] -= cost;
-                    c.Player.Items[9001] = tickets - m.Count;
+                    GoodCount(c, 9001, tickets - m.Count);
                     c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = c.Player[RolePropertysType.JunLing] } } } });
                     for (int i = 0; i < m.Count; i++)
                     {

@@ -309,7 +309,7 @@ namespace Assets.Scripts.Role
                 {
                     Chapter.GuanQiaJieMianPanel.InParam inParam = new Chapter.GuanQiaJieMianPanel.InParam();
                     inParam.fromWhich = FromWhichPanel.None;
-                    inParam.chapterId = _mStageId;
+                    inParam.chapterId = CfgGenericity<StageCfg>.Get(_mStageId).chapterId;
 
                     ViewManager.GetInstance().ShowView<Chapter.GuanQiaJieMianPanel>(-1, inParam, false);
                 }

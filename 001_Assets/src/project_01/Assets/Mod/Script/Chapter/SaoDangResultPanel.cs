@@ -135,7 +135,7 @@ namespace Assets.Scripts.Chapter
                 {
                     GuanQiaJieMianPanel.InParam inParam = new GuanQiaJieMianPanel.InParam();
                     inParam.fromWhich = FromWhichPanel.None;
-                    inParam.chapterId = _mStageId;
+                    inParam.chapterId = cfg.CfgGenericity<cfg.StageCfg>.Get(_mStageId).chapterId;
                     ViewManager.GetInstance().ShowView<GuanQiaJieMianPanel>(-1,inParam,false);
                 }
                 else
