@@ -57,6 +57,8 @@ namespace Tests
                 // DNA 页签
                 g.Click<BackpackMainPanel>("Obj/Marginbutton/1DNA/buttonBk");
                 Assert.True(g.RunUntil(() => g.Shows<BackpackDNAPanel>() && !g.Shows<BackpackGoodsPanel>()), "BackpackDNAPanel\n" + g.Host.Screen());
+                g.Wait(0.2f);
+                Assert.Contains("HeroIcon [dna_1]", g.Host.Screen());   // 将魂（大类 3）在 DNA 页签
             }
         }
     }
