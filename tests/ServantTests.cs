@@ -94,7 +94,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ArmyLevelUpPanel>("txt_ArmyUpgradeValue")).GetComponent<UILabel>().text == "2/3"), "panel refreshed\n" + g.Host.Screen());
                 // 2→3 级又要 100，只剩 20 粮食：提示不足，不发请求
                 g.Click<ArmyLevelUpPanel>("ibtn_Upgrade");
-                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("粮食不足")), "short\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("\"[ffffff]粮食不足，是否购买[-]\"")), "short\n" + g.Host.Screen());   // 默认颜色（字符串表 50001）是 NGUI 颜色标签
                 g.Wait(0.5f);
                 Assert.Equal(2, p.Hero(guanYu).ArmyLevel);
                 Assert.Equal(2, HeroMgr.Instance.GetHero(guanYu).ArmyLevel);

@@ -101,7 +101,6 @@ namespace Assets.Scripts.Resource
         public const int GIFT_CODE_USED = 50122;
         public const int GIFT_HAVE_BEEN_PICKED = 50123;
         public const int IS_ADDED_AS_FRIEND = 50124;
-        public const int JI_YI_TIPS_TONG_YONG_TONG_SHUAI = 50125;
         public const int JJC_CANNOT_REFRESH = 50126;
         public const int JJC_FAIL = 50127;
         public const int JJC_HUI_ZHANG_DUI_HUAN = 50128;
@@ -132,5 +131,8 @@ namespace Assets.Scripts.Resource
 
         // 战役掉落武器名（按战役序号偏移取值），连续
         public const int ZHAN_YI_ZHAN_CHU_WU_QI = 50161;
+
+        // 科技说明（按科技类型偏移取值），连续8条
+        public const int JI_YI_TIPS_TONG_YONG_TONG_SHUAI = 50171;
     }
 }
