@@ -263,16 +263,21 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
+                g.Server.EnergyCycle = System.TimeSpan.FromSeconds(1);   // 启动时的设置（GAMESERVER_ENERGY_CYCLE_SECONDS / GAMESERVER_DAY_SECONDS）
+                g.Server.DayLength = System.TimeSpan.FromSeconds(2);
                 g.QuickEnter();
                 GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 int energy = RoleMgr.Instance.JunLing;
                 g.Server.LevelUp(me);
                 Assert.True(g.RunUntil(() => g.Shows<RoleLevelUpPanel>() && RoleMgr.Instance.Level == 2), "RoleLevelUpPanel\n" + g.Host.Screen());
-                g.Server.RecoverEnergy(me, 5);
-                Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing == energy + 5), "energy");
+                // 军令按时钟恢复；客户端从推送的恢复时间倒数（ConstsCfg 30012：5 分钟）
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing > energy && RoleMgr.Instance.JunLing == me[RolePropertysType.JunLing]), "energy");
+                Assert.InRange(RoleMgr.Instance.mNextJunLingUpdateRemain.TotalSeconds, 1, 300);
+                // 新的一天开始后送军令，到下一天自动重置
+                long day = me.ResetDay;
+                Assert.True(g.RunUntil(() => me.ResetDay != day), "day change");
                 FriendMgr.Instance.FriendJunLing(FriendMgr.Instance.AllFriends.Select(f => f.Id).ToList());   // 今天都送过了
                 Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => !f.CanRecvJunLing)), "sent");
-                g.Server.DailyReset(me);
                 Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => f.CanRecvJunLing)), "daily reset");
             }
         }

@@ -274,19 +274,20 @@ namespace GameServerStandIn
             Push(p, new Assets.Scripts.NetMsg.SRoleUpLevel { Data = { LevelSour = from, LevelTarget = p.Role.Lv } });
         }
 
-        /// <summary> 角色推送 (F8)：恢复能量（军令） </summary>
+        /// <summary> 角色推送 (F8)：恢复能量（军令；按时钟，RoleClockHandlers） </summary>
         public void RecoverEnergy(Player p, int amount)
         {
             p[Commom.RolePropertysType.JunLing] += amount;
             Push(p, new RoleMsg.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)Commom.RolePropertysType.JunLing, Value = p[Commom.RolePropertysType.JunLing] } } } });
         }
 
-        /// <summary> 角色推送 (F8)：每日重置：好友军令可再送、每日登录奖励可再领 </summary>
+        /// <summary> 角色推送 (F8)：每日重置（日期变化时，RoleClockHandlers）：好友军令可再送、每日登录奖励可再领、关卡今日胜利次数清零 </summary>
         public void DailyReset(Player p)
         {
             foreach (Player.FriendLink l in p.Friends.Values) l.Sent = false;
             p.DailyRewardPicked = false;
-            Push(p, new Assets.Scripts.NetMsg.SResets { Data = { Results = new Dictionary<Commom.ResetType, bool> { { Commom.ResetType.SendFriends, true }, { Commom.ResetType.DailyLoginReward, true } } } });
+            p.StageWinsToday.Clear();
+            Push(p, new Assets.Scripts.NetMsg.SResets { Data = { Results = new Dictionary<Commom.ResetType, bool> { { Commom.ResetType.SendFriends, true }, { Commom.ResetType.DailyLoginReward, true }, { Commom.ResetType.Stage, true } } } });
         }
 
         /// <summary> 扣钻石并推送属性；不够时不扣 </summary>
