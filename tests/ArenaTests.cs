@@ -37,15 +37,18 @@ namespace Tests
                 g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();
                 Assert.True(g.RunUntil(() => g.Shows<BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 bool win = BattleMgr.Instance.Result.IsWin;
-                int points = win ? 1020 : 990;   // 初始 1000，第 10 名：胜 +20 名次不变，败 -10 落到第 11 名
+                int points = win ? 1020 : 1000;   // 初始 1000，第 10 名：胜 +20 名次不变，败积分不变（同战报的说法）
                 Assert.True(g.RunUntil(() => JjcMgr.Instance.InfoBase.Points == points && JjcMgr.Instance.InfoBase.Chances == 9), "points\n" + g.Host.Screen());
-                Assert.Equal(win ? 10 : 11, JjcMgr.Instance.InfoBase.RankIdx);
+                Assert.Equal(10, JjcMgr.Instance.InfoBase.RankIdx);
                 Assert.Equal(points, p[RolePropertysType.JjcPoints]);
                 Assert.Equal(g.Server.ArenaPlayers[0].Id, p.JjcLogs[0].OpponentId);
                 // 结算界面的“下一步”回竞技场
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_XiaYiBu")).activeInHierarchy, 30f), "next\n" + g.Host.Screen());
                 g.Click<BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
                 Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>(), 30f), "back to the arena\n" + g.Host.Screen());
+                // 战报：新的总积分（或积分不变），进攻胜率
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(win ? "积分升至[-][33cd62]1020" : "积分不变")), "log\n" + g.Host.Screen());
+                Assert.Contains("进攻胜率：" + (win ? "100.0" : "0.0") + "%", g.Host.Screen());
             }
         }
 

@@ -28,6 +28,17 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangTiaoZhan>()), "opponent card\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>(), 20f), "formation\n" + g.Host.Screen());
                 Assert.Equal(GameServer.Proto.Commom.EnumJjcBattleType.EJBT_FIGHT_BACK, ((JJCBattleContext)BattleMgr.Instance.Context.UserData).JjcBattleType);
+                // 打完回竞技场：那条战报已反击过，不再有反击按钮
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
+                g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();   // 开战动画的动画事件（同 ArenaTests）
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu")).activeInHierarchy, 30f), "next\n" + g.Host.Screen());
+                g.Click<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+                Assert.True(g.RunUntil(() => g.Shows<TelvarelJiChangPanel>() && g.Host.Screen().Contains("竞技对手3[-]")), "arena\n" + g.Host.Screen());
+                JJCBattleLogCell[] logs = g.View<TelvarelJiChangPanel>().GetComponentsInChildren<JJCBattleLogCell>().Where(l => l.name == "cell(Clone)").ToArray();
+                Assert.Equal(2, logs.Length);
+                Assert.All(logs, l => Assert.False(l.ReAttack.activeSelf));
             }
         }
 

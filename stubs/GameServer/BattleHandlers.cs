@@ -140,25 +140,10 @@ namespace GameServerStandIn
                         List<P.AwardItem> list;
                         if (!r.AwardItems.TryGetValue((EnumRewardType)a[0], out list)) r.AwardItems[(EnumRewardType)a[0]] = list = new List<P.AwardItem>();
                         list.Add(new P.AwardItem { AwardType = (EnumRewardType)a[0], CfgId = a[1], AwardNum = a[2] });
-                        if ((EnumRewardType)a[0] == EnumRewardType.Goods || (EnumRewardType)a[0] == EnumRewardType.HeroDna) p.Items[a[1]] = (p.Items.ContainsKey(a[1]) ? p.Items[a[1]] : 0) + a[2];
-                        if ((EnumRewardType)a[0] == EnumRewardType.HuoBi) p.Role.Propertys[a[1]] += a[2];
                     }
-                    p[RolePropertysType.JunLing] -= cost;
-                    p[RolePropertysType.Exp] += cost;
-                    // 升级：经验够本级所需即升一级（RoleUpLevelCfg）
-                    r.RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = p.Role.Lv };
-                    string[] lv;
-                    while (Table("RoleUpLevelCfg").TryGetValue(p.Role.Lv, out lv) && Table("RoleUpLevelCfg").ContainsKey(p.Role.Lv + 1) && p[RolePropertysType.Exp] >= int.Parse(lv[1]))
-                    {
-                        p[RolePropertysType.Exp] -= int.Parse(lv[1]);
-                        p[RolePropertysType.Level] = ++p.Role.Lv;
-                    }
-                    r.RoleLevelUpContext.NewLevel = p.Role.Lv;
-                    r.RoleLevelUpContext.IsLevelUp = p.Role.Lv > r.RoleLevelUpContext.OldLevel;
-                    c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> {
-                        new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = p[RolePropertysType.JunLing] },
-                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Exp, Value = p[RolePropertysType.Exp] },
-                        new P.PropertyInt { PropertyId = (int)RolePropertysType.Level, Value = p[RolePropertysType.Level] } } } });
+                    ShopPay(c, RolePropertysType.JunLing, cost);
+                    Give(c, r.AwardItems.Values.SelectMany(l => l));
+                    r.RoleLevelUpContext = AddExp(c, cost, false);   // 升级情况随结算回复，结算界面弹出升级
                 }
             }
             if (m.BattleType == EnumBattleType.Jjc) ArenaResult(c, m);

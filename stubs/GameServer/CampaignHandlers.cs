@@ -56,20 +56,21 @@ namespace GameServerStandIn
                 P.SStageSweep r = new P.SStageSweep { BattleType = m.BattleType };
                 int tickets;
                 c.Player.Items.TryGetValue(9001, out tickets);
-                if (c.Player.StageStars.ContainsKey(m.StageId) && c.Player[RolePropertysType.JunLing] >= cost && tickets >= m.Count)
+                if (c.Player.StageStars.ContainsKey(m.StageId) && m.Count > 0 && tickets >= m.Count && ShopPay(c, RolePropertysType.JunLing, cost))
                 {
-                    c.Player[RolePropertysType.JunLing] -= cost;
-                    c.Player.Items[9001] = tickets - m.Count;
-                    c.Send(new Assets.Scripts.NetMsg.Role.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)RolePropertysType.JunLing, Value = c.Player[RolePropertysType.JunLing] } } } });
+                    GoodCount(c, 9001, tickets - m.Count);
                     for (int i = 0; i < m.Count; i++)
                     {
+                        // 每次扫荡：掉落与经验（同打赢一次）入账并推送，升级情况随回复（扫荡结果界面关闭时弹出升级）
                         P.SBtResult bt = new P.SBtResult { Type = m.BattleType, IsWin = true, Rate = c.Player.StageStars[m.StageId], RoleExp = int.Parse(stage[3]),
-                            StageInfo = new P.StageInfoes { StageId = m.StageId, ChapteId = int.Parse(stage[1]) }, RoleLevelUpContext = new P.RoleLevelUpContext { OldLevel = c.Player.Role.Lv, NewLevel = c.Player.Role.Lv } };
+                            StageInfo = new P.StageInfoes { StageId = m.StageId, ChapteId = int.Parse(stage[1]) } };
                         foreach (P.AwardItem a in Awards(Csv("DropCfg").First(d => d[0] == stage[11])[1]))
                         {
                             if (!bt.AwardItems.ContainsKey(a.AwardType)) bt.AwardItems[a.AwardType] = new List<P.AwardItem>();
                             bt.AwardItems[a.AwardType].Add(a);
                         }
+                        Give(c, bt.AwardItems.Values.SelectMany(l => l));
+                        bt.RoleLevelUpContext = AddExp(c, bt.RoleExp, false);
                         r.BtResults.Add(bt);
                     }
                 }
@@ -82,6 +83,7 @@ namespace GameServerStandIn
                 int stars = c.Player.StageStars.Where(s => IsDiffStage(s.Key) == diff && Csv("StageCfg").Any(st => st[0] == s.Key.ToString() && st[1] == m.ChapterId.ToString())).Sum(s => s.Value);
                 string[] chest = Csv("ChapterBaoXiangRewardsCfg").Where(b => b[1] == m.ChapterId.ToString()).OrderBy(b => int.Parse(b[2])).ElementAtOrDefault(m.Level);
                 bool ok = chest != null && stars >= int.Parse(chest[2]) && c.Player.ChapterBonus.Add(key);
+                if (ok) Give(c, Awards(string.Join("|", Enumerable.Range(0, (chest.Length - 3) / 3).Select(i => string.Join("*", chest, 3 + 3 * i, 3)))));   // 宝箱：类型,ID,数量,...
                 c.Send(new SGetChapterBonus { Data = { IsSuccess = ok, ChapterId = m.ChapterId, Level = m.Level, BtType = m.BtType } });
             });
             On(new CCommandRank(), (c, m) =>
@@ -98,7 +100,7 @@ namespace GameServerStandIn
             });
             On(new CDungeonGetList(), (c, m) =>
             {
-                P.SDungeonGetList r = new P.SDungeonGetList { HookCount = 1 };
+                P.SDungeonGetList r = new P.SDungeonGetList { HookCount = c.Player.DungeonHookCount };
                 foreach (var d in c.Player.Dungeons) r.Items[d.Key] = d.Value;
                 foreach (var d in c.Player.DungeonPlans) r.AllStagePlan[d.Key] = d.Value;
                 c.Send(new SDungeonGetList { Data = r });
@@ -117,6 +119,7 @@ namespace GameServerStandIn
                 {
                     // 任务链进到下一个任务；链尽则已领取
                     string[] tasks = Csv("TaskLinkCfg").First(l => l[0] == m.IDTaskLink.ToString())[3].Split('|');
+                    Give(c, Awards(Csv("TaskCfg").First(t => t[0] == (int.Parse(tasks[0]) + link.ProgressTaskLink).ToString())[9]));   // 当前任务（链首 + 进度）的奖励
                     link.ProgressTaskLink++;
                     link.ProgressTask = 0;
                     link.eState = link.ProgressTaskLink < tasks.Length ? 0 : 2;

@@ -245,6 +245,8 @@ namespace GameServerStandIn
             On(new W.CClanSendMail(), (c, m) =>
             {
                 bool ok = Officer(c.Player) && !string.IsNullOrEmpty(m.strTitle);
+                // 发给联盟里的每位玩家（在线的立即推送 SNewMail）
+                if (ok) foreach (Player o in MyClan(c.Player).Items.Keys.Select(Find).Where(o => o != null).ToList()) AddMail(o, m.strTitle, m.strContent, c.Player.Role.Name, global::GameServer.Proto.Protocol.Mail.MailType.BOSS);
                 Reply(c, new W.SClanSendMail(), new P.SClanSendMail { bSuccess = ok });
             });
             On(new W.CClanChangeSetup(), (c, m) =>

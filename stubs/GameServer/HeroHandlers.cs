@@ -166,8 +166,7 @@ namespace GameServerStandIn
                 {
                     it.ItemType = EnumRewardType.HeroDna; it.IsDnaFromHero = true; it.ItemCfgId = it.ItemId = int.Parse(hero[28]); it.ItemAmount = int.Parse(hero[29]);
                 }
-                if (it.ItemType == EnumRewardType.Card) c.Send(new SAddHero { Data = { Hero = p.AddHero(it.ItemCfgId) } });
-                else { int n; p.Items.TryGetValue(it.ItemCfgId, out n); GoodCount(c, it.ItemCfgId, n + it.ItemAmount); }
+                Give(c, it.ItemType, it.ItemCfgId, it.ItemAmount);
                 r.Items.Add(it);
             }
             r.DrunkeryData = Drunkery(p);

@@ -25,8 +25,7 @@ namespace GameServerStandIn
                     GoodCount(c, m.GoodID, have - m.Count);
                     foreach (P.AwardItem a in Awards(drop[1]))
                     {
-                        ShopGive(c, (int)a.AwardType, a.CfgId, a.AwardNum * m.Count);
-                        if (a.AwardType != EnumRewardType.HuoBi) GoodCount(c, a.CfgId, c.Player.Items[a.CfgId]);
+                        Give(c, a.AwardType, a.CfgId, a.AwardNum * m.Count);
                         r.lstGetGood.Add(new P.GoodDes { GoodType = a.AwardType == EnumRewardType.HuoBi ? EnumGoodTypeMain.GoodsMoney : EnumGoodTypeMain.common, ID = a.CfgId, Count = a.AwardNum * m.Count });
                     }
                 }

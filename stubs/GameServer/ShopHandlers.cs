@@ -38,13 +38,13 @@ namespace GameServerStandIn
                 int bought;
                 c.Player.ShopBuyLog.TryGetValue(m.ShopIndex, out bought);
                 if (row == null || m.Count <= 0 || (int.Parse(row[8]) > 0 && bought + m.Count > int.Parse(row[8]))) return;
-                if (!ShopPay(c, (RolePropertysType)int.Parse(row[4]), int.Parse(row[5]) * m.Count)) return;
+                if (!ShopPay(c, (RolePropertysType)int.Parse(row[4]), (int)(int.Parse(row[5]) * m.Count * int.Parse(row[6]) / 10.0f))) return;   // 折扣（十分之几），同购买界面
                 c.Player.ShopBuyLog[m.ShopIndex] = bought + m.Count;
-                ShopGive(c, int.Parse(row[2]), int.Parse(row[3]), int.Parse(row[7]) * m.Count);
+                Give(c, (EnumRewardType)int.Parse(row[2]), int.Parse(row[3]), int.Parse(row[7]) * m.Count);
                 c.Send(new SShopCommonBuyGood { Data = { ShopIndex = m.ShopIndex, BuyLogCount = bought + m.Count } });
             });
             // E2 军需商店：货架 = ShopMunitionsGoodCfg 的全部商品；刷新（付费）换一种排列，全部重新上架
-            Seeders.Add(p => p.Munitions = Csv("ShopMunitionsGoodCfg").Select(r => new P.MsgGoodMunitions { IDMunitions = int.Parse(r[0]), IsExist = true, DisCount = 10 }).ToList());
+            Seeders.Add(p => p.Munitions = Csv("ShopMunitionsGoodCfg").Select(r => new P.MsgGoodMunitions { IDMunitions = int.Parse(r[0]), IsExist = true, DisCount = 1000 }).ToList());   // 折扣千分比：1000 = 不打折
             On(new CGetShopMunitionList(), (c, m) => ShopSendMunitions(c));
             On(new CRefreshShopMunition(), (c, m) =>
             {
@@ -61,9 +61,9 @@ namespace GameServerStandIn
             {
                 if (m.Index < 0 || m.Index >= c.Player.Munitions.Count || !c.Player.Munitions[m.Index].IsExist) return;
                 string[] row = Csv("ShopMunitionsGoodCfg").First(r => r[0] == c.Player.Munitions[m.Index].IDMunitions.ToString());
-                if (!ShopPay(c, (RolePropertysType)int.Parse(row[2]), int.Parse(row[3]))) return;
+                if (!ShopPay(c, (RolePropertysType)int.Parse(row[2]), (int)(int.Parse(row[3]) * c.Player.Munitions[m.Index].DisCount / 1000f))) return;
                 string[] item = row[1].Split('*');
-                ShopGive(c, int.Parse(item[0]), int.Parse(item[1]), int.Parse(item[2]));
+                Give(c, (EnumRewardType)int.Parse(item[0]), int.Parse(item[1]), int.Parse(item[2]));
                 c.Player.Munitions[m.Index].IsExist = false;
                 c.Send(new SBuyShopMunitionGood { Data = { Index = m.Index } });
             });
@@ -94,14 +94,18 @@ namespace GameServerStandIn
         {
             // G1 竞技场：5 名对手（换一批 = 名单里的下 5 名）、基本信息、战报、购买次数（价格同客户端：50 × 2^(n-1) 钻石）
             // 一条战报：第三名其他玩家指定挑战了我并获胜（可反击）
-            Seeders.Add(p => p.JjcLogs.Add(new J.SBattleLog { Id = "log1", OpponentId = ArenaPlayers[2].Id, Name = ArenaPlayers[2].NickName, Points = 10,
+            Seeders.Add(p => p.JjcLogs.Add(new J.SBattleLog { Id = "log1", OpponentId = ArenaPlayers[2].Id, Name = ArenaPlayers[2].NickName, Points = ArenaStartPoints,
                 IsAttack = EnumJjcBattleType.EJBT_ATTACK_SPECIFIED, IsWin = false }));
             On(new CJjcInfoOpponents(), (c, m) =>
             {
                 if (m.IsRefresh) c.Player.JjcRefreshes++;
                 c.Send(new SJjcInfoOpponents { Data = { Opponents = Enumerable.Range(0, 5).Select(i => ArenaPlayers[(c.Player.JjcRefreshes * 5 + i) % ArenaPlayers.Count]).ToList() } });
             });
-            On(new CJjcInfoBase(), (c, m) => c.Send(new SJjcInfoBase { Data = ArenaBase(c.Player) }));
+            On(new CJjcInfoBase(), (c, m) =>
+            {
+                ArenaBadges(c);
+                c.Send(new SJjcInfoBase { Data = ArenaBase(c.Player) });
+            });
             On(new CJjcInfoLogs(), (c, m) => c.Send(new SJjcInfoLogs { Data = { BattleLogs = c.Player.JjcLogs } }));
             On(new CJjcPurchaseChances(), (c, m) =>
             {
@@ -121,6 +125,7 @@ namespace GameServerStandIn
             {
                 J.SOpponent o = ArenaPlayers.FirstOrDefault(x => x.Id == m.OpponentId);
                 if (o == null) return;
+                c.Player.JjcFightBackLogId = m.BattleType == EnumJjcBattleType.EJBT_FIGHT_BACK ? m.LogId : null;
                 c.Send(new SJjcOpponentIntro { Data = { Id = o.Id, Name = o.NickName, Points = o.Points, ZhanDouLi = o.Lv * 100,
                     Intros = new List<J.Intro> { new J.Intro { CfgId = o.CfgId, Quality = o.Quality, Level = o.Lv } } } });
             });
@@ -128,7 +133,8 @@ namespace GameServerStandIn
             On(new CRanking(), (c, m) =>
             {
                 List<J.SRankItem> all = ArenaPlayers.Select(o => new J.SRankItem { Id = o.Id, Name = o.NickName, Points = o.Points })
-                    .Concat(new[] { new J.SRankItem { Id = c.Player.Role.Id, Name = c.Player.Role.Name, Points = c.Player[RolePropertysType.JjcPoints] } })
+                    .Concat(new[] { new J.SRankItem { Id = c.Player.Role.Id, Name = c.Player.Role.Name, Points = c.Player[RolePropertysType.JjcPoints],
+                        AttackWinRate = ArenaWinRate(c.Player, true), DefendWinRate = ArenaWinRate(c.Player, false) } })
                     .OrderByDescending(r => r.Points).ToList();
                 for (int i = 0; i < all.Count; i++) all[i].Position = i + 1;
                 c.Send(new SRanking { Data = { Items = all.Skip((m.PageIndex - 1) * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
@@ -197,25 +203,13 @@ namespace GameServerStandIn
         J.SJjcInfoBase ArenaBase(Player p)
         {
             int rank = ArenaPlayers.Count(o => o.Points > p[RolePropertysType.JjcPoints]) + 1;
-            return new J.SJjcInfoBase { Chances = p.JjcChances, Points = p[RolePropertysType.JjcPoints], RankIdx = rank };
+            return new J.SJjcInfoBase { Chances = p.JjcChances, Points = p[RolePropertysType.JjcPoints], RankIdx = rank, AttackWinRate = ArenaWinRate(p, true), DefendWinRate = ArenaWinRate(p, false) };
         }
 
         void ShopSendMunitions(Client c)
         {
             c.Send(new SGetShopMunitionList { Data = { CostRefreeshCount = c.Player.MunitionRefreshCount, CostRefreeshTime = DateTime.Now.Ticks,
                 lstGood = c.Player.Munitions, mapBuyLog = new Dictionary<int, int>() } });
-        }
-
-        /// <summary> 发放购买所得：货币加到属性，物品记入背包（EnumRewardType：1 货币，其余按物品 id 记数） </summary>
-        void ShopGive(Client c, int type, int id, int count)
-        {
-            if (type == (int)EnumRewardType.HuoBi) ShopPay(c, (RolePropertysType)id, -count);
-            else
-            {
-                int n;
-                c.Player.Items.TryGetValue(id, out n);
-                c.Player.Items[id] = n + count;
-            }
         }
 
         /// <summary> 设一个玩家的某种货币并推送给他的客户端（测试用：如钻石不够时的拒绝） </summary>

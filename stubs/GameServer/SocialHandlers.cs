@@ -37,6 +37,8 @@ namespace GameServerStandIn
                 p.Friends[o[0].Role.Id].Get = EnumFriendGetState.eNoGet; // 关羽今天送来了军令
                 o[0].Friends[p.Role.Id].Sent = true;
                 p.FriendAsks.Add(o[2].Role.Id);
+                // 今日还可收好友军令的次数（重置项 AcceptJunLing）：表中的默认值
+                p.Role.RoleResets[(int)Commom.EnumResetType.AcceptJunLing] = int.Parse(Csv("RoleResetsCfg").First(r => r[1] == ((int)Commom.EnumResetType.AcceptJunLing).ToString())[2]);
             });
             PackParts.Add((p, pack) =>
             {
@@ -51,7 +53,7 @@ namespace GameServerStandIn
                 if (ok)
                 {
                     t.FriendAsks.Add(c.Player.Role.Id);
-                    Push(t, new SFriendAsk { Data = { Friends = { FriendOf(t, c.Player.Role.Id) } } });
+                    Push(t, new SFriendAsk { Data = { Friends = new List<SFriend> { FriendOf(t, c.Player.Role.Id) } } });
                 }
                 c.Send(new SAddFriend { Data = { Result = ok } });
             });
@@ -72,7 +74,7 @@ namespace GameServerStandIn
             {
                 Player t = Find(m.Id);
                 bool ok = c.Player.Friends.Remove(m.Id);
-                if (ok && t != null && t.Friends.Remove(c.Player.Role.Id)) Push(t, new SRemoveFriends { Data = { Ids = { c.Player.Role.Id } } });
+                if (ok && t != null && t.Friends.Remove(c.Player.Role.Id)) Push(t, new SRemoveFriends { Data = { Ids = new List<long> { c.Player.Role.Id } } });
                 c.Send(new SDelFriend { Data = { Id = ok ? m.Id : 0 } });
             });
             On(new CSendJunLing(), (c, m) =>
@@ -93,15 +95,25 @@ namespace GameServerStandIn
             });
             On(new CFriendGetJunLing(), (c, m) =>
             {
+                // 每收一份：军令 +FriendJunLing，今日可收次数（重置项 AcceptJunLing，客户端 ChongZhi[19]）减一，到 0 不再收
                 SFriendGetJunLing r = new SFriendGetJunLing();
+                int left;
+                c.Player.Role.RoleResets.TryGetValue((int)Commom.EnumResetType.AcceptJunLing, out left);
                 foreach (long id in m.Ids)
                 {
                     Player.FriendLink l;
-                    if (!c.Player.Friends.TryGetValue(id, out l) || l.Get != EnumFriendGetState.eNoGet) continue;
+                    if (left <= 0 || !c.Player.Friends.TryGetValue(id, out l) || l.Get != EnumFriendGetState.eNoGet) continue;
                     l.Get = EnumFriendGetState.eGet;
+                    left--;
                     r.Data.Ids.Add(id);
                 }
                 r.Data.IsSuccess = r.Data.Ids.Count > 0;
+                if (r.Data.IsSuccess)
+                {
+                    c.Player.Role.RoleResets[(int)Commom.EnumResetType.AcceptJunLing] = left;
+                    c.Send(new RoleMsg.SUpdatePropertyReset { Data = { Data = new List<P.Reset> { new P.Reset { Id = (int)Commom.EnumResetType.AcceptJunLing, Val = left } } } });
+                    Give(c, Commom.EnumRewardType.HuoBi, (int)Commom.RolePropertysType.JunLing, FriendJunLing * r.Data.Ids.Count);
+                }
                 c.Send(r);
             });
             On(new CCanChallenge(), (c, m) => c.Send(new SCanChallenge { Data = { IsCan = c.Player.Friends.ContainsKey(m.Id) && Find(m.Id) != null, Id = m.Id } }));
@@ -112,6 +124,9 @@ namespace GameServerStandIn
                 c.Send(new ChatMsg.SGetInfo { Data = { Id = t.Role.Id, Name = t.Role.Name, AvatarId = t.Role.AvatarId, Power = t.Power, Troops = t.Formation.Troops, Techs = t.TechLevels.ToDictionary(k => (int)k.Key, k => k.Value) } });
             });
         }
+
+        /// <summary> 收一位好友送的军令所得 </summary>
+        public const int FriendJunLing = 1;
 
         int mNextMailId = 1;
 
@@ -129,7 +144,7 @@ namespace GameServerStandIn
             {
                 Mail.MailInfo mail = c.Player.Mails.Find(x => x.Id == m.MailId);
                 if (mail != null && mail.Status == MailStatus.UnRead) mail.Status = MailStatus.ReadOnly;
-                c.Send(new MailMsg.SReadOnly { Data = { bSuccess = mail != null, MailId = m.MailId } });
+                c.Send(new MailMsg.SReadOnly { Data = { bSuccess = mail != null && mail.Status != MailStatus.Received, MailId = m.MailId } });   // 附件已领的信：客户端保持“已领取”
             });
             On(new MailMsg.CReadMail(), (c, m) =>
             {
@@ -140,10 +155,7 @@ namespace GameServerStandIn
                     foreach (Mail.MailItems it in mail.Itemses.Where(x => !x.IsPicked && m.PickedItems.Contains(x.Id)))
                     {
                         it.IsPicked = true;
-                        int id = it.MailAwardItem.CfgId, n;
-                        c.Player.Items.TryGetValue(id, out n);
-                        c.Player.Items[id] = n + it.MailAwardItem.AwardNum;
-                        c.Send(new Assets.Scripts.NetMsg.Backpack.SUpdateGoodCount { Data = { GoodID = id, Count = c.Player.Items[id] } });
+                        Give(c, it.MailAwardItem.AwardType, it.MailAwardItem.CfgId, it.MailAwardItem.AwardNum);
                         r.Data.PickedItems.Add(it.Id);
                     }
                     mail.Status = mail.Itemses.Any(x => !x.IsPicked) ? MailStatus.HalfReceive : MailStatus.Received;
@@ -187,6 +199,7 @@ namespace GameServerStandIn
                 bool ok = !string.IsNullOrEmpty(m.Content);
                 if (m.Type == ChatType.World) { if (ok) Say(d); }
                 else if (m.Type == ChatType.Friend) { ok = ok && c.Player.Friends.ContainsKey(m.ToUserId); if (ok) Push(Find(m.ToUserId), new ChatMsg.SChatData { Data = d }); }
+                else if (m.Type == ChatType.Asso) { ok = ok && MyClan(c.Player) != null; if (ok) ToClan(MyClan(c.Player), new ChatMsg.SChatData { Data = d }); }
                 else ok = false;
                 c.Send(new ChatMsg.SSendMsg { Data = { Result = ok, Data = d } });
             });
@@ -220,7 +233,7 @@ namespace GameServerStandIn
             {
                 bool ok = !c.Player.DailyRewardPicked;
                 c.Player.DailyRewardPicked = true;
-                if (ok) ActivityGive(c, Awards(Csv("DailyLoginRewardCfg").First(r => r[1] == ((int)System.DateTime.Now.DayOfWeek).ToString())[2]));
+                if (ok) Give(c, Awards(Csv("DailyLoginRewardCfg").First(r => r[1] == ((int)System.DateTime.Now.DayOfWeek).ToString())[2]));
                 c.Send(new ActMsg.SPickDaliyLogin { Data = { IsSuccess = ok } });
             });
             On(new ActMsg.CPick7DaysRewards(), (c, m) =>
@@ -230,7 +243,7 @@ namespace GameServerStandIn
                 {
                     c.Player.SvDaysPicked.Add(m.Index);
                     string[] row = Csv("SevenDaysLoginRewardsCfg").First(r => r[1] == m.Index.ToString());   // id,index,(类型,ID,数量)...
-                    ActivityGive(c, Awards(string.Join("|", Enumerable.Range(0, (row.Length - 2) / 3).Select(i => string.Join("*", row, 2 + 3 * i, 3)))));
+                    Give(c, Awards(string.Join("|", Enumerable.Range(0, (row.Length - 2) / 3).Select(i => string.Join("*", row, 2 + 3 * i, 3)))));
                 }
                 c.Send(new ActMsg.SPick7DaysRewards { Data = { IsSuccess = ok, Index = m.Index } });
             });
@@ -241,16 +254,6 @@ namespace GameServerStandIn
                 if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
                 c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
             });
-        }
-
-        /// <summary> 活动奖励入账：货币推属性，物品推数量 </summary>
-        void ActivityGive(Client c, IEnumerable<P.AwardItem> awards)
-        {
-            foreach (P.AwardItem a in awards)
-            {
-                ShopGive(c, (int)a.AwardType, a.CfgId, a.AwardNum);
-                if (a.AwardType != Commom.EnumRewardType.HuoBi) GoodCount(c, a.CfgId, c.Player.Items[a.CfgId]);
-            }
         }
 
         /// <summary> 新手引导 (F7)：组完成（UserData=true）记入 Player.Guides；存档点只回执 </summary>

@@ -122,6 +122,7 @@ namespace Assets.Scripts.NetMsg.Online
             All.Add(new CTakeOffEquip());
             All.Add(new STakeOffEquip());
             All.Add(new SAddEquipment());
+            All.Add(new SAddEquipPieces());
             All.Add(new SEquipStatusChange());
             All.Add(new SPieceMake());
             All.Add(new CPieceMake());
