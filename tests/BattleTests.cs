@@ -56,6 +56,9 @@ namespace Tests
                 Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[1028].Rate);
                 Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[1028]);
                 Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
+                // 掉落与首通奖励即刻到手（掉落 1：100 水晶…；首通 3：100 钻石、赵云将魂）
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.LiangShi == 120 + 100 && RoleMgr.Instance.Yuanbao == 1000 + 100), "drops");
+                Assert.Equal(12 + 1, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
                 // 返回关卡选择
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe")).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
                 g.Click<BattleResultPanel>("JieSuan/Right/btn_GuanQiaXuanZhe");

@@ -5,6 +5,7 @@ using System.Reflection;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Dungeon;
+using Assets.Scripts.Equipment;
 using Assets.Scripts.Login;
 using Assets.Scripts.Mission;
 using Assets.Scripts.MsgAlert;
@@ -70,6 +71,7 @@ namespace Tests
             using (TestGame g = new TestGame())
             {
                 OpenCampaign(g);
+                g.Server.Players.Values.Single()[GameServer.Proto.Commom.RolePropertysType.Exp] = 80;   // 打过几关攒下的经验（升 2 级要 100）
                 g.Click<GuanQiaJieMianPanel>("ZY/btn_Previous");
                 g.Wait(0.2f);
                 g.Click<GuanQiaJieMianPanel>("Bk/GuanKaIcon(Clone)/GuanKa/GuanQiaiIcon/HeadIcon");
@@ -89,6 +91,13 @@ namespace Tests
                 Assert.Contains("Icon [dna_1]", s);                  // 第一关的掉落
                 Assert.Equal(1, g.Server.Players.Values.Single().Items[9001]);
                 Assert.Equal(60 - 24, RoleMgr.Instance.JunLing);
+                // 所得即刻到手：扫荡符、掉落（4 × 100 水晶、将魂）、经验（80 + 24 升到 2 级）；关闭结果界面弹出升级
+                Assert.Equal(1, BackpackMgr.Instance.Items[9001].Count);
+                Assert.Equal(5 + 4, BackpackMgr.Instance.Items[3001].Count);
+                Assert.Equal(120 + 400, RoleMgr.Instance.LiangShi);
+                Assert.Equal(2, RoleMgr.Instance.Level);
+                g.Click<SaoDangResultPanel>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<RoleLevelUpPanel>()), "RoleLevelUpPanel\n" + g.Host.Screen());
             }
         }
 
@@ -107,6 +116,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
                 Assert.Contains("Num \"500\"", g.Host.Screen());
                 Assert.True(ChapterMgr.Instance.GetChapter(1, false).Rewards[0]);
+                Assert.Equal(120 + 500, RoleMgr.Instance.LiangShi);   // 宝箱所得到手
                 Assert.False(ChapterMgr.Instance.GetChapter(1, false).Rewards[2]);
             }
         }
@@ -178,6 +188,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
                 Assert.Contains("Num \"200\"", g.Host.Screen());
                 Assert.Equal(2, TaskMgr.Instance.Items[0].Items[1].eState);   // 已领取
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.LiangShi == 120 + 200), "reward");   // 奖励到手
                 Assert.DoesNotContain("日常出征", g.Host.Screen());
                 g.Click<UIMissionMainPanel>("Obj/Marginbutton/2ckb_Week");   // 每周任务：前往出征
                 Assert.True(g.RunUntil(() => g.Shows<UIMissionWeekPanel>()), "UIMissionWeekPanel\n" + g.Host.Screen());

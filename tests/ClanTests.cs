@@ -59,6 +59,15 @@ namespace Tests
                 Assert.Equal("桃园", ClanMgr.Instance.ClanData.Name);
                 Assert.Contains("联盟成员：1/30", g.Host.Screen());
                 Assert.Equal(yuanbao - 500, RoleMgr.Instance.Yuanbao);
+                // 联盟频道：成员说的话发给联盟
+                g.Click<UILeagueMyPanel>("UITitlePanel/QB/Up/btn_Return");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>() && !g.Shows<UILeagueMyPanel>()), "main\n" + g.Host.Screen());
+                g.Click<MainUIPanel>("QB/Chat/btn_Chat");
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.Chat.UIChatPanel>()), "UIChatPanel\n" + g.Host.Screen());
+                g.Click<Assets.Scripts.Chat.UIChatPanel>("Tab/ibtn_LianMeng");
+                g.Host.Type(g.PathIn<Assets.Scripts.Chat.UIChatPanel>("Input/txt_Input"), "桃园结义");
+                g.Click<Assets.Scripts.Chat.UIChatPanel>("Input/ibtn_FaSong");
+                Assert.True(g.RunUntil(() => Assets.Scripts.Chat.ChatMgr.Instance.ClanDatasList.Exists(d => d.Content == "桃园结义")), "clan chat\n" + g.Host.Screen());
             }
         }
 
@@ -170,6 +179,13 @@ namespace Tests
                 g.Click<UILeagueInNoticePanel>("btn_Save");
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("修改成功")), "saved\n" + g.Host.Screen());
                 Assert.Equal("周六集合", g.Server.Clans[id].StrNotice);
+                // 联盟邮件：送到每位成员（自己也是成员）的邮箱
+                g.Click<UILeagueInMainPanel>("Taps/Tap_3");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInMailPanel>()), "mail\n" + g.Host.Screen());
+                Assert.True(g.Host.Type(g.PathIn<UILeagueInMailPanel>("E-MailTitleBk"), "集合"));
+                Assert.True(g.Host.Type(g.PathIn<UILeagueInMailPanel>("E-MailNRBk"), "周六校场集合"));
+                g.Click<UILeagueInMailPanel>("btn_Send");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("发送成功") && Assets.Scripts.Mail.MailMgr.Instance.AllMails.Exists(m => m.Title == "集合")), "mail sent\n" + g.Host.Screen());
                 g.Click<UILeagueInMainPanel>("btn_Close");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "back\n" + g.Host.Screen());
                 // 派遣武将

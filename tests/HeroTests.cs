@@ -140,6 +140,28 @@ namespace Tests
         }
 
         [Fact]
+        public void D6_TavernAdvancedTenRecruitShowsEveryDraw()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                g.Server.SetProperty(g.Server.Players.Values.Single(), RolePropertysType.YuanBao, 3000);   // 高级十连 2500 元宝（GM 命令可给）
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
+                Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
+                g.Click<DrunkeryPanel>("Right/SinglePick/BtnPick");
+                Assert.True(g.RunUntil(() => g.Shows<RecruitPanel>()), "RecruitPanel\n" + g.Host.Screen());
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickHeroBtn/PickHeroBtn");   // 今日免费的一次，之后出现十连
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<RecruitPanel>("PlatformPos/UI/Pick/PickTenHeroBtn")).activeInHierarchy, 30f), "ten\n" + g.Host.Screen());
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickTenHeroBtn");
+                // 掉落表 102：赵云、黄忠的 DNA 轮流，十个都上台；背包与元宝即刻更新
+                Assert.True(g.RunUntil(() => System.Text.RegularExpressions.Regex.Matches(g.Host.Screen(), @"Name ""(赵云|黄忠)\(DNA\)""").Count == 10, 60f), "platform\n" + g.Host.Screen());
+                Assert.Equal(12 + 6, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
+                Assert.Equal(5 * 5, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count);
+                Assert.Equal(3000 - 2500, Assets.Scripts.Role.RoleMgr.Instance.Yuanbao);
+            }
+        }
+
+        [Fact]
         public void D2_SummonHeroFromDna()
         {
             using (TestGame g = new TestGame())

@@ -2,6 +2,7 @@
 using System.Linq;
 using Assets.Scripts.JiYiSuo;
 using Assets.Scripts.BuZhen;
+using Assets.Scripts.Equipment;
 using Assets.Scripts.Factory;
 using Assets.Scripts.JJC;
 using Assets.Scripts.KuangChang;
@@ -32,12 +33,18 @@ namespace Tests
                 g.QuickEnter();
                 g.Click<MainUIPanel>("QB/UpButton/btn_ShangCheng");
                 Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "UIShop\n" + g.Host.Screen());
-                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // ShopCommonCfg 1：道具 9000，10 钻石
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/1");   // ShopCommonCfg 2：扫荡符，5 钻石打 8 折
                 Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
                 g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("购买成功")), "bought\n" + g.Host.Screen());
-                Assert.Equal(990, RoleMgr.Instance.Yuanbao);
-                Assert.Equal(21, g.Server.Players.Values.Single().Items[9000]);   // 种子 20 + 1
+                Assert.Equal(1000 - 4, RoleMgr.Instance.Yuanbao);
+                Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[9001].Count == 5 + 1), "backpack");
+                // 装备（ShopCommonCfg 4：铁甲，80 钻石）：买到的是一件装备
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/3");
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyEquip>()), "UIShopBuyEquip\n" + g.Host.Screen());
+                g.Click<UIShopBuyEquip>("QB/Right/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => EquipmentMgr.Instance.Equipments.Count(e => e.EquipmentCfg.CfgId == 5011) == 2), "equipment\n" + g.Host.Screen());
+                Assert.Equal(1000 - 4 - 80, RoleMgr.Instance.Yuanbao);
             }
         }
 
@@ -71,11 +78,14 @@ namespace Tests
                 g.QuickEnter();
                 TapBuilding<UIShopMilitary>(g, "zhucheng_sd");
                 Assert.True(g.RunUntil(() => ShopMunitions.Instance.ShopListGoods.Count() == 4), "list");
+                g.Wait(0.2f);
+                Assert.Contains("txt_Price \"[ffffff]100[-]\"", g.Host.Screen());   // 不打折（千分比 1000）：原价
                 g.Click<UIShopMilitary>("Obj/scrollGrid_ShopList/grid_ShopGrid/0");   // 道具 9000，100 水晶
                 Assert.True(g.RunUntil(() => g.Shows<UIShopMilitaryBuyGoods>()), "buy panel\n" + g.Host.Screen());
                 g.Click<UIShopMilitaryBuyGoods>("QB/Low/bnt_GouMai");
                 Assert.True(g.RunUntil(() => !ShopMunitions.Instance.GetSelItem(0).IsExist), "bought");
                 Assert.Equal(20, RoleMgr.Instance.LiangShi);
+                Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[9000].Count == 21), "backpack");
                 g.Click<UIShopMilitary>("Obj/below/bnt_ShuaXin");   // 第 1 次刷新 10 钻石
                 Assert.True(g.RunUntil(() => ShopMunitions.Instance.costRefreeshCount == 1), "refresh");
                 Assert.Equal(990, RoleMgr.Instance.Yuanbao);
@@ -166,9 +176,15 @@ namespace Tests
             {
                 g.QuickEnter();
                 TapBuilding<TelvarelJiChangPanel>(g, "zhucheng_jjc");
+                // 今天第一次进竞技场：按名次（第 10 名）得排行榜所列的徽章 100 + 50
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.HuiZhang == 150), "badges\n" + g.Host.Screen());
                 g.Click<TelvarelJiChangPanel>("Obj/HuiZhangShangDian");
                 Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "badge shop\n" + g.Host.Screen());
                 Assert.Equal(GameServer.Proto.Public.EnumShopType.eHuiZhang, g.View<UIShop>().CurShopType);
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/4");   // ShopCommonCfg 5：强化石，20 徽章
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
+                g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.HuiZhang == 130 && BackpackMgr.Instance.Items.ContainsKey(9002)), "bought\n" + g.Host.Screen());
                 g.Click<UIShop>("UITitlePanel/QB/Up/btn_Return");   // 回竞技场
                 g.Click<TelvarelJiChangPanel>("Obj/PaiHangBang");
                 Assert.True(g.RunUntil(() => g.Shows<PaiHangBang>()), "ranking\n" + g.Host.Screen());

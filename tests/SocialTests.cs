@@ -41,6 +41,8 @@ namespace Tests
                 g.Click<UIFriendMainPanel>(row + "/subd_button_btnReceiveGift/buttonBkVD");   // 收取关羽送的军令
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("领取成功")), "collect\n" + g.Host.Screen());
                 Assert.Equal(EnumFriendGetState.HasGot, FriendMgr.Instance.AllFriends.Find(f => f.Id == o[0].Role.Id).IsGet);
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing == 60 + 1), "energy");   // 军令到手，今日还可收 2 次
+                Assert.Equal(2, RoleMgr.Instance.ChongZhi[(int)EnumResetType.AcceptJunLing]);
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnAutoGift/buttonBkVD");   // 一键赠送
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("礼物已送出")), "send\n" + g.Host.Screen());
                 Assert.True(o[0].Friends[me.Role.Id].Get == EnumFriendGetState.eNoGet && o[1].Friends[me.Role.Id].Get == EnumFriendGetState.eNoGet);
@@ -56,6 +58,7 @@ namespace Tests
                 Assert.Contains("貂蝉", g.Host.Screen());
                 g.Click<UIFindFriendResultPanel>("subd_button_Add/buttonBkLD");
                 Assert.True(g.RunUntil(() => o[3].FriendAsks.Contains(me.Role.Id)), "request\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains(Assets.Scripts.Public.Utils.GetString(Assets.Scripts.Resource.StringsConst.FRIEND_REQUEST_SEND_OK))), "request answered\n" + g.Host.Screen());
                 // 回到好友列表，选中一行（行上的 UIToggle 属组 10，如预制体）：查看、切磋、删除
                 g.Click<UIFriendMainPanel>("btn_Return");
                 g.Wait(0.5f);
@@ -70,7 +73,7 @@ namespace Tests
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnRemove/buttonBkLD");
                 Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
                 g.Click<MessageBoxShort>("btn_Confirm");
-                Assert.True(g.RunUntil(() => !FriendMgr.Instance.AllFriends.Exists(f => f.Id == id)), "delete\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => !FriendMgr.Instance.AllFriends.Exists(f => f.Id == id) && g.Host.Screen().Contains("删除成功")), "delete\n" + g.Host.Screen());
                 Assert.True(!me.Friends.ContainsKey(id) && FriendMgr.Instance.AllFriends.Count == 2);
                 g.Wait(0.5f);
                 g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + o[0].Role.Id));
@@ -143,6 +146,9 @@ namespace Tests
                 g.Click<UIEmailPanel>("btn_AutoGet");   // 一键领取：其余附件
                 Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[3001].Count == 7 && BackpackMgr.Instance.Items.ContainsKey(3003)), "take all\n" + g.Host.Screen());
                 Assert.True(me.Mails.Where(m => m.Itemses.Count > 0).All(m => m.Status == EnumMailStatus.Received));
+                g.Click<UIEmailPanel>("subd_EmailScroll/" + ids[1]);   // 再读已领过的信：仍是已领取
+                g.Wait(0.5f);
+                Assert.Equal(EnumMailStatus.Received, MailMgr.Instance.AllMails.Find(m => m.Id == ids[1]).Status);
                 g.Click<UIEmailPanel>("subd_EmailScroll/" + ids[2]);   // 无附件的信读后删除
                 Assert.True(g.RunUntil(() => MailMgr.Instance.AllMails.Count == 2 && me.Mails.Count == 2), "text mail\n" + g.Host.Screen());
                 g.Server.AddMail(me, "补偿", "服务器维护补偿", "系统", GameServer.Proto.Protocol.Mail.MailType.BOSS, 3004, 1);
@@ -266,8 +272,6 @@ namespace Tests
                 g.QuickEnter();
                 GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 int energy = RoleMgr.Instance.JunLing;
-                g.Server.LevelUp(me);
-                Assert.True(g.RunUntil(() => g.Shows<RoleLevelUpPanel>() && RoleMgr.Instance.Level == 2), "RoleLevelUpPanel\n" + g.Host.Screen());
                 g.Server.RecoverEnergy(me, 5);
                 Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing == energy + 5), "energy");
                 FriendMgr.Instance.FriendJunLing(FriendMgr.Instance.AllFriends.Select(f => f.Id).ToList());   // 今天都送过了
