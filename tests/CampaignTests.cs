@@ -34,12 +34,6 @@ namespace Tests
             g.Wait(0.5f);
         }
 
-        /// <summary> 界面预制体（占位）：代码按序号取的子物体在这里先按预制体的样子放好 </summary>
-        static Transform Prefab(string view)
-        {
-            return ((GameObject)Resources.Load(ViewManager.VIEW_PREFAB_PATH + "/" + view, typeof(GameObject))).transform;
-        }
-
         [Fact]
         public void C1_CampaignMap()
         {
@@ -163,11 +157,6 @@ namespace Tests
                 g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
                 g.Wait(1f);
                 g.QuickEnter();
-                // 任务界面预制体的页签（代码逐个取 Marginbutton 的子物体，按名字首位数字对应页签）
-                foreach (string tab in new[] { "0", "1ckb_Day", "2ckb_Week", "3ckb_Achievement" })
-                    Prefab("UIMissionMainPanel").Find("Obj/Marginbutton/" + tab);
-                foreach (string list in new[] { "UIMissionDayPanel", "UIMissionWeekPanel" })
-                    Prefab(list).Find("scrollGrid_ScrollView/grid_Grid/0/RewardsList/0");   // 列表的第一个任务条与其奖励格
                 g.Click<MainUIPanel>("UITitlePanel/QB/btn_XiaLa");   // 下拉菜单
                 g.Wait(0.5f);
                 g.Click<MainUIPanel>("UITitlePanel/QB/Border/btn_RW");

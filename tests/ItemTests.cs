@@ -17,17 +17,9 @@ namespace Tests
 
         public void Dispose() { UnityEngine.Host.Realtime = false; }
 
-        /// <summary> 界面预制体（占位）：代码按序号取的子物体在这里先按预制体的样子放好 </summary>
-        static Transform Prefab(string view)
-        {
-            return ((GameObject)Resources.Load(ViewManager.VIEW_PREFAB_PATH + "/" + view, typeof(GameObject))).transform;
-        }
-
-        /// <summary> 主界面点仓库：背包（页签按钮、物品格子的开关组按预制体放好） </summary>
+        /// <summary> 主界面点仓库：背包 </summary>
         internal static void OpenBackpack(TestGame g)
         {
-            foreach (string tab in new[] { "0Goods", "1DNA", "2Equip", "3Material" }) Prefab("BackpackMainPanel").Find("Obj/Marginbutton/" + tab + "/buttonBk");
-            Prefab("BackpackGoodsPanel").Find("Obj/Table/GoodsWin/Grid/0").gameObject.GetComponent<UIToggle>().group = View.LAYER_WAITTING;
             g.QuickEnter();
             g.Click<MainUIPanel>(Menu + "btn_XiaLa");
             g.Click<MainUIPanel>(Menu + "Border/btn_CK");

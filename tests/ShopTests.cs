@@ -107,9 +107,6 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                // 矿场预制件（美术缺失）的布局：分矿物体名为 Mine1..Mine6（KuangChangPanel 从名字取序号）
-                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
-                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
                 g.QuickEnter();
                 TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
                 Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿

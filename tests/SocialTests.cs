@@ -56,11 +56,10 @@ namespace Tests
                 Assert.Contains("貂蝉", g.Host.Screen());
                 g.Click<UIFindFriendResultPanel>("subd_button_Add/buttonBkLD");
                 Assert.True(g.RunUntil(() => o[3].FriendAsks.Contains(me.Role.Id)), "request\n" + g.Host.Screen());
-                // 回到好友列表，选中一行（行上的 UIToggle 属组 10，如预制体）：查看、切磋、删除
+                // 回到好友列表，选中一行：查看、切磋、删除
                 g.Click<UIFriendMainPanel>("btn_Return");
                 g.Wait(0.5f);
                 Transform grid = g.Host.Find(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid")).transform;
-                for (int i = 0; i < grid.childCount; i++) grid.GetChild(i).GetComponent<UIToggle>().group = 10;
                 GameObject sel = grid.GetChild(1).gameObject;
                 g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + sel.name));
                 long id = long.Parse(sel.name);
@@ -159,8 +158,7 @@ namespace Tests
                 int diamonds = RoleMgr.Instance.Yuanbao;
                 g.Click<MainUIPanel>("QB/Up/PlayerIcon/HeadIcon");
                 Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
-                // 改名：子面板带 UIChangeRoleName（预制体上的脚本）
-                g.Host.Find(g.PathIn<SettingMainPanel>("GaiNiCheng")).AddComponent<UIChangeRoleName>();
+                // 改名（子面板上的 UIChangeRoleName）
                 g.Click<SettingMainPanel>("subd_yi/subd_button_GHNiCheng/buttonBkGHNiCheng");
                 g.Host.Find(g.PathIn<SettingMainPanel>("GaiNiCheng/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>().text = "卧龙先生";
                 g.Click<SettingMainPanel>("GaiNiCheng/subd_btn/subd_button_sure/buttonBksure");
@@ -169,8 +167,6 @@ namespace Tests
                 Assert.True(g.RunUntil(() => RoleMgr.Instance.RoleName == "卧龙先生" && RoleMgr.Instance.Yuanbao == diamonds - 100), "rename\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("卧龙先生")), "name shown\n" + g.Host.Screen());
                 // 换头像：武将头像 2（诸葛亮）
-                g.Host.Find(g.PathIn<SettingMainPanel>("GaiTouXiang")).SetActive(false);
-                g.Host.Find(g.PathIn<SettingMainPanel>("GaiTouXiang")).AddComponent<UIChangeRoleHead>();
                 g.Click<SettingMainPanel>("subd_yi/subd_button_GHTouXiang/buttonBkGHTouXiang");
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
@@ -242,8 +238,6 @@ namespace Tests
                 g.QuickEnter();
                 g.Click<MainUIPanel>("QB/Up/PlayerIcon/HeadIcon");
                 Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
-                g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao")).SetActive(false);
-                g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao")).AddComponent<UIChangeAward>();   // 预制体上的脚本
                 g.Click<SettingMainPanel>("subd_si/subd_button_giftBag/buttonBk");
                 UILabel code = g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>();
                 code.text = "NOSUCHCODE";
