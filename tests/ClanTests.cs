@@ -3,7 +3,10 @@ using System.Linq;
 using Assets.Scripts.League;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
+using Assets.Scripts.Login;
+using Assets.Scripts.Server;
 using Assets.Scripts.UI;
+using GameServer.Proto.Public;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +43,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => ClanMgr.Instance.ClanData.ClanID == 0), "quit\n" + g.Host.Screen());
                 Assert.Contains("退出成功", g.Host.Screen());
                 Assert.Equal(5, g.Server.Clans[104].Items.Count);
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>() && g.Host.Screen().Contains("群雄欢迎你")), "list again\n" + g.Host.Screen());
             }
         }
 
@@ -79,6 +83,51 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
             g.Click<MessageBoxShort>("btn_Confirm");
             g.Wait(1f);
+        }
+
+        [Fact]
+        public void G2_ManageRequestAndOfficers()
+        {
+            using (TestGame g = new TestGame())
+            {
+                // 本机存的账号是曹魏的将军，关羽申请了加入（都是玩得出来的服务器状态）
+                PlayerPrefs.SetString("KxrAccount", "caocao");
+                PlayerPrefs.SetString("KxrPwd", "1");
+                GameServerStandIn.Player me = g.Server.AddAccount("caocao", "1");
+                GameServer.Proto.Protocol.SClanAllData clan = g.Server.Clans[102];
+                foreach (GameServer.Proto.Protocol.MsgItemClanMember m in clan.Items.Values) m.Official = EnumClanOfficial.Memeber0;
+                clan.Items[me.Role.Id] = new GameServer.Proto.Protocol.MsgItemClanMember { UserID = me.Role.Id, NickName = me.Role.Name, Level = 1, ImageHeadID = 1, Official = EnumClanOfficial.General };
+                me.Role.ClanID = clan.ClanID;
+                GameServerStandIn.Player guanYu = g.Server.Others.Values.First();
+                clan.QuestList[guanYu.Role.Id] = new GameServer.Proto.Protocol.MsgItemClanMember { UserID = guanYu.Role.Id, NickName = guanYu.Role.Name, Level = 10, ImageHeadID = 1 };
+                g.StartToLoginButtons();
+                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
+                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
+                g.Wait(1f);
+                g.QuickEnter();
+                ClickLeagueBuilding(g);
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                Assert.True(g.Host.Screen().Contains("联盟成员：4/30") && g.Host.Screen().Contains("曹魏成员3"), g.Host.Screen());   // 成员都列出
+                // 管理：申请页签同意关羽
+                g.Click<UILeagueMyPanel>("btn_LeagueManage");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInRequestPanel>() && g.Host.Screen().Contains(guanYu.Role.Name)), "requests\n" + g.Host.Screen());
+                g.Click<UILeagueInRequestPanel>("scrollGrid_RequestList/Grid/" + guanYu.Role.Id + "/btn_Agree");
+                Assert.True(g.RunUntil(() => clan.Items.ContainsKey(guanYu.Role.Id) && ClanMgr.Instance.ClanData.Items.ContainsKey(guanYu.Role.Id)), "agreed\n" + g.Host.Screen());
+                // 官职页签：关羽升校官，踢出曹魏成员3
+                g.Click<UILeagueInMainPanel>("Taps/Tap_2");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInOfficerPanel>() && g.Host.Screen().Contains(guanYu.Role.Name)), "officers\n" + g.Host.Screen());
+                g.Click<UILeagueInOfficerPanel>("scrollGrid_OfficerList/Grid/" + guanYu.Role.Id + "/btn_Officer");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueRankEditPanel>()), "rank edit\n" + g.Host.Screen());
+                g.Click<UILeagueRankEditPanel>("ChangeOfficer/Grid/btn_2Rank02");
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => clan.Items[guanYu.Role.Id].Official == EnumClanOfficial.WarMinister && g.Host.Screen().Contains("txt_OfficerRank \"校官\"")), "appointed\n" + g.Host.Screen());
+                long third = clan.Items.Values.First(m => m.NickName == "曹魏成员3").UserID;
+                g.Click<UILeagueInOfficerPanel>("scrollGrid_OfficerList/Grid/" + third + "/btn_Officer");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueRankEditPanel>()), "rank edit\n" + g.Host.Screen());
+                g.Click<UILeagueRankEditPanel>("ChangeOfficer/Grid/btn_5Kick");
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => !clan.Items.ContainsKey(third) && !ClanMgr.Instance.ClanData.Items.ContainsKey(third)), "kicked\n" + g.Host.Screen());
+            }
         }
 
         [Fact]

@@ -305,16 +305,12 @@ namespace Assets.Scripts.UI
             HideGridElements(grid, list.Count);
         }
 
-        /// <summary> 同 ShowListInGrid，每帧填一个 </summary>
+        /// <summary> 同 ShowListInGrid，下一帧再排一次 grid（列表在第一步就填好：界面在 Awake 里启动它后会被 ViewManager 隐藏，协程随之停止） </summary>
         public static IEnumerator IEShowListInGrid<T>(GameObject grid, IList<T> list, Action<GameObject, T> loadElement, UIEventListener.VoidDelegate onClick = null, Action onFinished = null)
         {
-            HideGridElements(grid, 0);
-            for (int i = 0; i < list.Count; i++)
-            {
-                loadElement(GetGridElement(grid, i, onClick), list[i]);
-                RepositionGrid(grid);
-                yield return null;
-            }
+            ShowListInGrid(grid, list, loadElement, onClick);
+            yield return null;
+            RepositionGrid(grid);
             if (onFinished != null)
             {
                 onFinished();

@@ -41,6 +41,7 @@ namespace Assets.Scripts.League
 
         protected override void onDestroy()
         {
+            EventRemove();
         }
 
         protected override void onInit()
