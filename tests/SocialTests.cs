@@ -171,6 +171,9 @@ namespace Tests
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
+                // 系统设置：音效页（子面板上的 UIAudioSetting）按本机设置显示开关
+                g.Click<SettingMainPanel>("subd_si/subd_button_system/buttonBk");
+                Assert.Contains("subd_YinYue", g.Host.Screen());
             }
         }
 
