@@ -31,7 +31,6 @@ namespace Tests
                 // 打完回竞技场：那条战报已反击过，不再有反击按钮
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
                 Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
-                g.Host.Find(g.PathIn<KaiZhanPanel>("KaiZhan")).AddComponent<TellKaiZhanAniOver>().TellKaiZhanOver();   // 开战动画的动画事件（同 ArenaTests）
                 Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu")).activeInHierarchy, 30f), "next\n" + g.Host.Screen());
                 g.Click<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");

@@ -117,9 +117,6 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                // 矿场预制件（美术缺失）的布局：分矿物体名为 Mine1..Mine6（KuangChangPanel 从名字取序号）
-                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
-                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
                 BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });   // 武将练到 20 级：抢矿必胜
                 TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
                 Assert.Contains("L_Name \"Lv.1\"", g.Host.Screen());   // 1 号矿
@@ -171,8 +168,6 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                Transform mines = ((GameObject)Resources.Load("UI/KuangChangPanel", typeof(GameObject))).transform.Find("Mines");
-                for (int i = 1; i <= 6; i++) mines.Find("Mine" + i);
                 BattleTests.EnterWith(g, p => { foreach (GameServer.Proto.Protocol.Hero h in p.Heroes) h.Level = 20; });
                 TapBuilding<KuangChangPanel>(g, "zhucheng_kc");
                 g.Click<KuangChangPanel>("BtnRevenge");
