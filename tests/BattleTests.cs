@@ -210,30 +210,13 @@ namespace Tests
             }
         }
 
-        /// <summary> 剧情：点到剧情面板关闭 </summary>
-        static void PlayScenario(TestGame g)
-        {
-            Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 60f), "ScenarioPanel\n" + g.Host.Screen());
-            string panel = g.PathIn<ScenarioPanel>("Bg").Replace("/Bg", "");
-            for (int i = 0; i < 20 && g.Shows<ScenarioPanel>(); i++) g.Host.Click(panel);
-            Assert.False(g.Shows<ScenarioPanel>());
-        }
-
         [Fact]
         public void A4_NewPlayerDemoBattleAndName()
         {
-            using (TestGame g = new TestGame())
+            using (TestGame g = new TestGame(played: false))
             {
-                g.Server.NewAccountWithoutRole = true;
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin, 30f), "CanLogin");
-                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");
-                PlayScenario(g);
-                // 7v7 演示战在帧循环上打完，之后是第二段剧情
-                Assert.True(g.RunUntil(() => g.Shows<ScenarioPanel>(), 300f), "after the demo battle\n" + g.Host.Screen());
-                PlayScenario(g);
-                Assert.True(g.RunUntil(() => g.Shows<SetPlayerNamePanel>(), 300f), "SetPlayerNamePanel\n" + g.Host.Screen());
-                g.Host.Type(g.PathIn<SetPlayerNamePanel>("txt_Name"), g.Server.AddAccount("guanyu", "pwd").Role.Name);   // 已被别人用的名字
+                g.NewPlayerToNaming();
+                g.Host.Type(g.PathIn<SetPlayerNamePanel>("txt_Name"), g.Server.Others.Values.First().Role.Name);   // 已被别的玩家（关羽）用的名字
                 g.Click<SetPlayerNamePanel>("ibtn_QueDing");
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("该名字已被使用")), "taken\n" + g.Host.Screen());
                 g.Click<SetPlayerNamePanel>("ibtn_ShaiZi");
@@ -241,8 +224,10 @@ namespace Tests
                 Assert.False(string.IsNullOrEmpty(name));
                 g.Click<SetPlayerNamePanel>("ibtn_QueDing");
                 Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                GameServerStandIn.Player me = g.Server.Players.Values.Single(p => p.Account != GameServerStandIn.GameServer.PlayerAccount);
+                Assert.Equal(name, me.Role.Name);
+                Assert.Equal(me.Role.Id, RoleMgr.Instance.RoleId);
                 Assert.Equal(name, RoleMgr.Instance.RoleName);
-                Assert.Equal(name, g.Server.Players[g.Server.Players.Keys.First(k => k != "guanyu")].Role.Name);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace Tests
 
         static GameServerStandIn.Player OpenFormation(TestGame g)
         {
-            GameServerStandIn.Player p = g.Server.Players.Values.Single();
+            GameServerStandIn.Player p = g.Server.Find(Assets.Scripts.Role.RoleMgr.Instance.RoleId);
             g.Click<MainUIPanel>(Menu + "btn_XiaLa");
             g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
             Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());

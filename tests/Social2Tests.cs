@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Scripts.Activities;
 using Assets.Scripts.FriendShipMgr;
 using Assets.Scripts.Guide;
+using Assets.Scripts.Login;
 using Assets.Scripts.MarriageMgr;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
@@ -112,20 +113,25 @@ namespace Tests
         [Fact]
         public void F7_GuideRunsUnfinishedGroupAndSavesIt()
         {
-            using (TestGame g = new TestGame())
+            using (TestGame g = new TestGame(played: false))
             {
-                g.Server.NewRoleUnfinishedGuides.Add(1);   // 出征引导（项 100：指向主界面的好友按钮）未完成
-                g.QuickEnter();
-                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                g.NewPlayerToNaming();   // 新角色：引导表里的组都未完成
+                g.Click<SetPlayerNamePanel>("ibtn_ShaiZi");
+                g.Click<SetPlayerNamePanel>("ibtn_QueDing");
+                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+                GameServerStandIn.Player me = g.Server.Players.Values.Single(p => p.Account != GameServerStandIn.GameServer.PlayerAccount);
+                Assert.Empty(me.Guides);
                 Assert.False(GuideEvent.Instance.IsBuildChuZhengOpen());
-                Assert.True(g.RunUntil(() => GuideViewManger.Ins.CurView is Guide_B03_Button), "guide view\n" + g.Host.Screen());
-                Transform copy = GuideViewManger.Ins.CurView.transform.Find("btnCopyPos").GetChild(0);   // 遮罩上复制出的按钮
-                string path = copy.name;
-                for (Transform t = copy.parent; t != g.Host.UIRootGo.transform; t = t.parent) path = t.name + "/" + path;
+                // 出征引导（项 100）：镜头转到出征建筑并标出它；点标记即点了这座建筑
+                Transform frame = null;
+                Assert.True(g.RunUntil(() => GuideViewManger.Ins.CurView is Guide_B02_RotateMain && (frame = GuideViewManger.Ins.CurView.transform.Find("TipsMsg/TipsFrame")) != null && frame.gameObject.activeInHierarchy), "guide view\n" + g.Host.Screen());
+                string path = frame.name;
+                for (Transform t = frame.parent; t != g.Host.UIRootGo.transform; t = t.parent) path = t.name + "/" + path;
                 Assert.True(g.Host.Click(path), path);
                 Assert.True(g.RunUntil(() => me.Guides.ContainsKey(1) && GuideMgr.Instance.GuideGroupDic.ContainsKey(1)), "saved\n" + g.Host.Screen());
                 Assert.True(GuideEvent.Instance.IsBuildChuZhengOpen());
-                Assert.True(g.RunUntil(() => g.Shows<UIFriendBuilding>()), "button's own action\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.Chapter.GuanQiaJieMianPanel>()), "the building's own action\n" + g.Host.Screen());
+                Assert.Single(me.Guides);
             }
         }
     }

@@ -205,7 +205,7 @@ namespace Tests
         [Fact]
         public void A5_RegisterReloginAndChangePassword()
         {
-            using (TestGame g = new TestGame())
+            using (TestGame g = new TestGame(played: false))
             {
                 g.StartToLoginButtons();
                 g.Click<LoginPanel>("Login/ibtn_ZhuCeZhangHao/Animation/ZhuCe");
@@ -221,8 +221,8 @@ namespace Tests
                 Assert.Contains("<liubei>", g.Host.Screen());
                 g.Host.Type(g.PathIn<UserRegisterUiPanel>("Login/txt_Pwd"), "taoyuan");
                 g.Click<UserRegisterUiPanel>("Login/ibtn_DengLu");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
-                Assert.Equal(g.Server.Players["liubei"].Role.Id, RoleMgr.Instance.RoleId);
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.Scenario.ScenarioPanel>(), 60f), "new account: the intro\n" + g.Host.Screen());
+                Assert.Equal(0, g.Server.Players["liubei"].Role.Id);
                 // 改密码（代码里没有打开这一页的按钮，直接显示该页）
                 ViewManager.Ins.ShowView<UserRegisterUiPanel>(-1, ShowIndex.ModifyPwd);
                 Assert.True(g.RunUntil(() => g.Shows<UserRegisterUiPanel>()), "modify page\n" + g.Host.Screen());

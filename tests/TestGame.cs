@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using Assets.Scripts.Login;
+using Assets.Scripts.Scenario;
 using Assets.Scripts.NetMsg.Online;
 using Assets.Scripts.UI;
 using GameServerStandIn;
@@ -22,11 +23,14 @@ namespace Tests
         readonly string mDir;
         static readonly string RealResources = UnityEngine.Host.ResourcesRoot;
 
-        public TestGame()
+        /// <summary> played: 本机玩过 —— PlayerPrefs 里存着服务器上已有玩家的账号（快速进入即进他的角色）；否则是新机器，快速进入建新账号（新手） </summary>
+        public TestGame(bool played = true)
         {
             UnityEngine.Host.Reset();
+            UnityEngine.Host.ResourcesRoot = RealResources;   // 服务器开服时按资源目录的表建已有的玩家
             ResetSingletons();
             UIToggle.list.Clear();   // NGUI 的静态开关表（占位预制体上的开关不随场景清掉）
+            Assets.Scripts.Guide.GuideGroup.ItemUmengFinishedDic.Clear();   // 引导项的静态统计表（一个进程本只登录一次）
             LoginMgr.CanLogin = false;
             Server = new GameServerStandIn.GameServer(0) { Verbose = false };
             mDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -46,6 +50,11 @@ namespace Tests
             UnityEngine.Host.PlayerPrefsPath = Path.Combine(mDir, "PlayerPrefs.txt");
             UnityEngine.Host.FrameSleepMs = 2;
             UnityEngine.Host.LogToConsole = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+            if (played)
+            {
+                PlayerPrefs.SetString("KxrAccount", GameServerStandIn.GameServer.PlayerAccount);
+                PlayerPrefs.SetString("KxrPwd", GameServerStandIn.GameServer.PlayerPwd);
+            }
             Host = new GameHost(res);
             Host.Start();
         }
@@ -111,7 +120,8 @@ namespace Tests
         /// <summary> 启动到登录按钮出现（A1 的终点） </summary>
         public void StartToLoginButtons()
         {
-            Assert.True(RunUntil(() => LoginMgr.CanLogin && Shows<LoginPanel>(), 60f), "login buttons\n" + Host.Screen());   // 按钮出现时 LoginInit 置 CanLogin
+            // 按钮出现时 LoginInit 做渠道登录并置 CanLogin（本机存有账号时 CanLogin 早已置上）
+            Assert.True(RunUntil(() => LoginMgr.CanLogin && BaseSdkHelper.GetInstance().IsLogin() && Shows<LoginPanel>(), 60f), "login buttons\n" + Host.Screen());
         }
 
         /// <summary> 快速进入，直到主界面 </summary>
@@ -121,6 +131,41 @@ namespace Tests
             Assert.True(RunUntil(() => LoginMgr.CanLogin, 30f), "CanLogin");
             Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");
             Assert.True(RunUntil(() => Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + Host.Screen());
+        }
+
+        /// <summary> 新机器上快速进入（新账号，没有角色）：开场剧情、7v7 演示战斗、剧情，到起名界面 </summary>
+        public void NewPlayerToNaming()
+        {
+            StartToLoginButtons();
+            Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");
+            PlayScenario();
+            Assert.True(RunUntil(() => Shows<ScenarioPanel>(), 300f), "after the demo battle\n" + Host.Screen());   // 演示战在帧循环上打完
+            PlayScenario();
+            Assert.True(RunUntil(() => Shows<SetPlayerNamePanel>(), 300f), "SetPlayerNamePanel\n" + Host.Screen());
+        }
+
+        /// <summary> 剧情：点到剧情面板关闭 </summary>
+        void PlayScenario()
+        {
+            Assert.True(RunUntil(() => Shows<ScenarioPanel>(), 60f), "ScenarioPanel\n" + Host.Screen());
+            string panel = PathIn<ScenarioPanel>("Bg").Replace("/Bg", "");
+            for (int i = 0; i < 20 && Shows<ScenarioPanel>(); i++) Host.Click(panel);
+            Assert.False(Shows<ScenarioPanel>());
+        }
+
+        /// <summary> 主界面左上的 GM：打开 GM 界面，逐条输入命令发送，等服务器做完 done，关闭回主界面 </summary>
+        public void Gm(Func<bool> done, params string[] cmds)
+        {
+            Assert.True(Host.Click("GmRoot/GM"), "GmRoot/GM");
+            Assert.True(RunUntil(() => Shows<GmRootPanel>()), "GmRootPanel\n" + Host.Screen());
+            foreach (string cmd in cmds)
+            {
+                Host.Type(PathIn<GmRootPanel>("Input_Cmd"), cmd);
+                Click<GmRootPanel>("Btn_Send");
+            }
+            Assert.True(RunUntil(done), "GM " + string.Join("; ", cmds) + "\n" + Host.Screen());
+            Click<GmRootPanel>("Btn_Close");
+            Assert.True(RunUntil(() => Shows<MainUIPanel>()), "MainUIPanel\n" + Host.Screen());
         }
 
         public void Dispose()

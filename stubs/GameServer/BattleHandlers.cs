@@ -45,19 +45,8 @@ namespace GameServerStandIn
                 .Where(o => o != c.Player && o.Role.Id != 0 && o.Formation.Troops.Count > 0)
                 .Select(o => new P.BackUps.BackUpInfo { Id = o.Role.Id, Name = o.Role.Name, Avatar = o.Role.AvatarId, Level = o.Role.Lv, HeroId = o.Formation.Troops[0].CfgId,
                     HeroPower = o.Heroes.Count * 100, IsFriend = false, IsAvailable = true }).ToList() } }));
-            On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = Players.Values.Any(p => p.Role.Id != 0 && p.Role.Name == m.Name) } }));
-            On(new CCreateRoleExt(), (c, m) =>
-            {
-                Player p = c.Player;
-                bool ok = p != null && p.Role.Id == 0 && !string.IsNullOrEmpty(m.Name) && !Players.Values.Any(o => o.Role.Id != 0 && o.Role.Name == m.Name);
-                if (ok)
-                {
-                    p.Role.Id = mNextRoleId++;
-                    p.Role.Name = m.Name;
-                    c.Send(Pack(p));
-                }
-                c.Send(new SCreateRoleExt { Data = { IsSuccess = ok, UserId = ok ? p.Role.Id : 0 } });
-            });
+            On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = NameTaken(m.Name) } }));
+            On(new CCreateRoleExt(), OnCreateRole);
         }
 
         void OnBtStart(Client c, P.CBtStart m)

@@ -1,5 +1,7 @@
-// Stand-in game server: accounts, login (CLoginExtern → SPack + SLoginExtern), register, password, KeepAlive.
+// Stand-in game server: accounts, login (CLoginExtern → SPack + SLoginExtern), register, password, KeepAlive;
+// the player already on the server when it starts, new accounts without a role, and the new role (CCreateRoleExt).
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.NetMsg.LoginExt;
 using Assets.Scripts.NetMsg.Online;
 using P = GameServer.Proto.Protocol;
@@ -11,8 +13,8 @@ namespace GameServerStandIn
     {
         /// <summary> 账号 → 玩家 </summary>
         public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
-        /// <summary> true: 没有角色的新账号登录时回 Id = 0（客户端走新手剧情与演示战斗）；false: 直接建一个角色 </summary>
-        public bool NewAccountWithoutRole;
+        /// <summary> 开服时就在的玩家（有角色、引导已做完）：本机存着这个账号时，快速进入即进他的角色 </summary>
+        public const string PlayerAccount = "sanguo", PlayerPwd = "8888";
         long mNextRoleId = 10001;
 
         void RegisterLogin()
@@ -22,7 +24,7 @@ namespace GameServerStandIn
             On(new CCreateAccount(), (c, m) =>
             {
                 bool ok = !string.IsNullOrEmpty(m.Account) && !Players.ContainsKey(m.Account);
-                if (ok) Players[m.Account] = NewPlayer(m.Account, m.Pwd);
+                if (ok) Players[m.Account] = NewAccount(m.Account, m.Pwd);
                 c.Send(new SCreateAccount { Data = { IsScuess = ok, Account = m.Account, Pwd = m.Pwd } });
             });
             On(new CModifyPwd(), (c, m) =>
@@ -34,10 +36,15 @@ namespace GameServerStandIn
             });
         }
 
-        /// <summary> 登记一个账号（测试用：之后用别的密码登录会被拒绝） </summary>
+        /// <summary> 登记一个已有角色的账号（老玩家：引导组都已完成） </summary>
         public Player AddAccount(string account, string pwd)
         {
-            lock (this) return Players[account] = NewPlayer(account, pwd);
+            lock (this)
+            {
+                Player p = Players[account] = NewRole(account, pwd, null);
+                foreach (string[] group in Csv("GuideGroupCfg")) p.Guides[int.Parse(group[0])] = true;
+                return p;
+            }
         }
 
         /// <summary> 各模块给新角色补的初始数据（在各自的 Register...() 里登记） </summary>
@@ -45,12 +52,38 @@ namespace GameServerStandIn
         /// <summary> 各模块填自己那部分登录数据包（在各自的 Register...() 里登记） </summary>
         protected readonly List<System.Action<Player, P.SPack>> PackParts = new List<System.Action<Player, P.SPack>>();
 
-        Player NewPlayer(string account, string pwd)
+        /// <summary> 新账号：还没有角色（Id = 0），客户端登录后走新手剧情、演示战斗与起名，CCreateRoleExt 时才有角色 </summary>
+        static Player NewAccount(string account, string pwd)
+        {
+            return new Player { Account = account, Pwd = pwd, Role = new P.RoleData() };
+        }
+
+        /// <summary> 新角色：初始数据加各模块的（引导组都未完成） </summary>
+        Player NewRole(string account, string pwd, string name)
         {
             long id = mNextRoleId++;
-            Player p = Player.Seed(id, account, pwd, "玩家" + id);
+            Player p = Player.Seed(id, account, pwd, name ?? "玩家" + id);
             foreach (System.Action<Player> seed in Seeders) seed(p);
             return p;
+        }
+
+        /// <summary> 名字已被某个角色（账号玩家或其他玩家）用了 </summary>
+        bool NameTaken(string name)
+        {
+            return Players.Values.Concat(Others.Values).Any(o => o.Role.Id != 0 && o.Role.Name == name);
+        }
+
+        /// <summary> 起名建角色：账号换成带新角色的玩家，先下发全部数据 </summary>
+        void OnCreateRole(Client c, P.LoginExt.CCreateRoleExt m)
+        {
+            Player p = c.Player;
+            bool ok = p != null && p.Role.Id == 0 && !string.IsNullOrEmpty(m.Name) && !NameTaken(m.Name);
+            if (ok)
+            {
+                p = c.Player = Players[p.Account] = NewRole(p.Account, p.Pwd, m.Name);
+                c.Send(Pack(p));
+            }
+            c.Send(new SCreateRoleExt { Data = { IsSuccess = ok, UserId = ok ? p.Role.Id : 0 } });
         }
 
         void OnLogin(Client c, CLoginExternData m)
@@ -71,8 +104,7 @@ namespace GameServerStandIn
             }
             else
             {
-                p = Players[m.Account] = NewPlayer(m.Account, m.Pwd);
-                if (NewAccountWithoutRole) p.Role.Id = 0;
+                p = Players[m.Account] = NewAccount(m.Account, m.Pwd);
             }
             c.Player = p;
             if (p.Role.Id != 0) c.Send(Pack(p)); // 先下发全部数据，客户端收到 SLoginExtern 时据此进入主界面

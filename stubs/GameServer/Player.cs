@@ -14,7 +14,7 @@ namespace GameServerStandIn
         public List<Hero> Heroes = new List<Hero>();
         public Formation Formation = new Formation();
         public Dictionary<int, int> Items = new Dictionary<int, int>();
-        /// <summary> 引导组 → 是否完成（老玩家：全部完成） </summary>
+        /// <summary> 已完成的引导组（新角色：空，引导表里的组都未完成） </summary>
         public Dictionary<int, bool> Guides = new Dictionary<int, bool>();
         public Dictionary<EnumJiYiType, int> TechLevels = new Dictionary<EnumJiYiType, int>();
 
@@ -53,10 +53,6 @@ namespace GameServerStandIn
             foreach (EnumJiYiType t in new[] { EnumJiYiType.GONG_JI, EnumJiYiType.FANG_YU, EnumJiYiType.SHENG_MING, EnumJiYiType.BAO_JI, EnumJiYiType.MING_ZHONG, EnumJiYiType.SHAN_BI, EnumJiYiType.TU_SHA_JIA_SHEN, EnumJiYiType.TU_SHA_JIANG_MIAN })
             {
                 p.TechLevels[t] = 0;
-            }
-            foreach (string line in System.IO.File.ReadAllLines(System.IO.Path.Combine(UnityEngine.Host.ResourcesRoot, "Csv/GuideGroupCfg.CSV")))
-            {
-                if (line.Length > 0 && line[0] != '#') p.Guides[int.Parse(line.Split(',')[0])] = true;
             }
             p.Items[3001] = 5;
             p.Items[3002] = 3;

@@ -1,4 +1,4 @@
-// Stand-in game server: marriage (F2): propose, accept / reject, daily gift, love points, divorce; new roles with an unfinished guide group (F7).
+// Stand-in game server: marriage (F2): propose, accept / reject, daily gift, love points, divorce.
 using System;
 using Assets.Scripts.NetMsg;
 using GameServer.Proto.Public;
@@ -7,12 +7,8 @@ namespace GameServerStandIn
 {
     public partial class GameServer
     {
-        /// <summary> 新角色仍未完成的引导组（F7 测试账号：其余组都已完成） </summary>
-        public readonly System.Collections.Generic.List<int> NewRoleUnfinishedGuides = new System.Collections.Generic.List<int>();
-
         void RegisterSocial2()
         {
-            Seeders.Add(p => NewRoleUnfinishedGuides.ForEach(id => p.Guides.Remove(id)));
             Seeders.Add(p =>
             {
                 Player zhang = OtherPlayers()[1];   // 张飞（好友）已向新角色求婚
