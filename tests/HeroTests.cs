@@ -62,17 +62,28 @@ namespace Tests
         }
 
         [Fact]
-        public void D3_FormationSwapAndTakeOut()
+        public void D3_FormationPutInSwapAndTakeOut()
         {
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                Assert.Equal(3, FormationMgr.Instance.MaxHeroNum);   // 1 级：3 个位置（指挥官等级表）
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
                 Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "first hero selected");
+                // 空着的 3 号位放上黄忠
+                long huangZhong = p.Heroes.First(h => h.TypeId == 1041).HeroId;
+                g.Click<ShangZhenPanel>("WuJiang3");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2 for slot 3\n" + g.Host.Screen());
+                ClickCell<HeroExchangePanel2>(g, "黄忠");
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[3] == huangZhong), "put in\n" + g.Host.Screen());
+                Assert.Equal(huangZhong, p.TroopAt(3).HeroId);
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>() && !g.Shows<HeroExchangePanel2>()), "back\n" + g.Host.Screen());
                 // 1 号位的关羽换成赵云
+                g.Click<ShangZhenPanel>("WuJiang1");
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "slot 1 selected");
                 g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
                 Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2\n" + g.Host.Screen());
                 ClickCell<HeroExchangePanel2>(g, "赵云");
@@ -87,7 +98,7 @@ namespace Tests
                 Assert.True(UICamera.Click(g.Host.Find(g.PathIn<HeroExchangePanel2>("ScrollView/subd_HeroList/XiaZheng"))), "XiaZheng");
                 Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
                 Assert.Null(p.TroopAt(1));
-                Assert.Single(FormationMgr.Instance.Formation.Troops);
+                Assert.Equal(2, FormationMgr.Instance.Formation.Troops.Count);
             }
         }
 

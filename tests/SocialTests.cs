@@ -151,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F5_ProfileChangeNameAndAvatar()
+        public void F5_ProfileChangeNameAvatarAndSex()
         {
             using (TestGame g = new TestGame())
             {
@@ -175,6 +175,17 @@ namespace Tests
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
+                // 改性别：第一次免费（确认框显示免费），之后每次 100 钻石
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                foreach (bool male in new[] { true, false })
+                {
+                    g.Click<SettingMainPanel>(male ? "subd_yi/ckb_Checkbox1" : "subd_yi/ckb_Checkbox2");
+                    Assert.True(g.RunUntil(() => g.Shows<UIConfirmChangeSex>()), "UIConfirmChangeSex\n" + g.Host.Screen());
+                    Assert.Equal(male, g.Host.Find(g.PathIn<UIConfirmChangeSex>("Line2/d1")).activeSelf);
+                    g.Click<UIConfirmChangeSex>("ConfirmAndCancel/btn_Confirm");
+                    Assert.True(g.RunUntil(() => me.Role.Sex == male && RoleMgr.Instance.Sex == male && RoleMgr.Instance.ChangeFlag == 1), "sex\n" + g.Host.Screen());
+                    Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == diamonds - (male ? 100 : 200)), "cost\n" + g.Host.Screen());
+                }
             }
         }
 

@@ -152,6 +152,7 @@ namespace GameServerStandIn
             }
             if (m.BattleType == EnumBattleType.Jjc) ArenaResult(c, m);
             p.BattleStageId = 0;
+            r.ExtraChange = ExtraChange(r.RoleLevelUpContext.OldLevel, p.Role.Lv);
             c.Send(new SBtResult { Data = r });
         }
     }

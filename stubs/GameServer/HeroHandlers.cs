@@ -104,7 +104,7 @@ namespace GameServerStandIn
                     P.Troop t = c.Player.Formation.Troops.Find(x => x.HeroId == d.Id);
                     if (t != null) { t.PositionBuZhen = d.PositionBuZhen; t.ZhanFa = d.ZhanFa; }
                 }
-                c.Send(new SFormation { Data = { Formation = c.Player.Formation } });
+                c.Send(new SFormation { Data = { Formation = c.Player.Formation, Extra = FormationExtra(c.Player.Role.Lv) } });
             });
             On(new CGetOnServant(), (c, m) =>
             {

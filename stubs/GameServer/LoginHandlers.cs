@@ -116,6 +116,20 @@ namespace GameServerStandIn
             c.Send(new SLoginExtern { Data = { IsSuccess = false, ErrorInfo = error } });
         }
 
+        /// <summary> 阵型的上限：可上阵的武将数、武将等级上限（指挥官等级表 RoleUpLevelCfg 该级的 battleHeroCount、heroLevelLimit） </summary>
+        static P.FormationExtra FormationExtra(int level)
+        {
+            string[] row = Csv("RoleUpLevelCfg").First(r => r[0] == level.ToString());
+            return new P.FormationExtra { MaxNum = int.Parse(row[4]), MaxLv = int.Parse(row[2]) };
+        }
+
+        /// <summary> 升级后阵型上限变大时的变化（战斗结果里带给客户端）；没变大为 null </summary>
+        static P.SFormationExtraChange ExtraChange(int fromLevel, int toLevel)
+        {
+            P.FormationExtra a = FormationExtra(fromLevel), b = FormationExtra(toLevel);
+            return b.MaxNum > a.MaxNum || b.MaxLv > a.MaxLv ? new P.SFormationExtraChange { CurrentMaxHeroNum = b.MaxNum, CurrentMaxLv = b.MaxLv } : null;
+        }
+
         /// <summary> 登录数据包：角色、武将、阵型、物品（其余模块为空数据） </summary>
         public virtual SPack Pack(Player p)
         {
@@ -123,7 +137,7 @@ namespace GameServerStandIn
             {
                 RoleData = p.Role,
                 AllHeroes = new P.SAllHeroes { Heroes = p.Heroes },
-                Formation = new P.SFormation { Formation = p.Formation },
+                Formation = new P.SFormation { Formation = p.Formation, Extra = FormationExtra(p.Role.Lv) },
                 AllGood = new P.SCreateGood { Items = p.Items },
                 JiYiData = new P.JiYiSuo.SJiYiData { TechLevels = p.TechLevels },
                 AllGuides = new P.Guide.SAllGuides { Infos = p.Guides },

@@ -154,7 +154,7 @@ namespace GameServerStandIn
             On(new MailMsg.CDelMail(), (c, m) => c.Send(new MailMsg.SDelMail { Data = { Result = c.Player.Mails.RemoveAll(x => x.Id == m.Id) > 0, Id = m.Id } }));
         }
 
-        /// <summary> 个人设置 (F5)：改名（扣钻石，ChangeNameCfg）、换头像、改性别、公开阵容、允许切磋 </summary>
+        /// <summary> 个人设置 (F5)：改名（扣钻石，ChangeNameCfg）、换头像、改性别（第一次免费）、公开阵容、允许切磋 </summary>
         void RegisterProfile()
         {
             On(new AvatarMsg.CChangeName(), (c, m) =>
@@ -171,7 +171,12 @@ namespace GameServerStandIn
             });
             On(new RoleMsg.CChangeSex(), (c, m) =>
             {
-                if (c.Player.Role.Sex != m.NewSex && Spend(c, int.Parse(CsvCell("ConstsCfg", 60050, 1)))) c.Player.Role.Sex = m.NewSex;
+                // 第一次免费（ChangeFlag 记下已改过），之后每次扣常量表 60050 的钻石
+                if (c.Player.Role.Sex != m.NewSex && ((c.Player.Role.ChangeFlag & 1) == 0 || Spend(c, int.Parse(CsvCell("ConstsCfg", 60050, 1)))))
+                {
+                    c.Player.Role.Sex = m.NewSex;
+                    c.Player.Role.ChangeFlag |= 1;
+                }
                 c.Send(new RoleMsg.SChangeSex { Data = { NewSex = c.Player.Role.Sex } });
             });
             On(new AvatarMsg.CShowFormation(), (c, m) => c.Send(new AvatarMsg.SShowFormation { Data = { IsShow = c.Player.ShowFormation = m.IsShow } }));
