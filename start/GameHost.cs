@@ -33,6 +33,12 @@ namespace Start
             cam.AddComponent<UICamera>();
             cam.AddComponent<UIPanel>();
             new GameObject("NeedDeleteBG").transform.parent = UIRootGo.transform;
+            // 调试入口 GmRoot（场景里 UI Root 下）：子物体 GM、ToolRoot 打开 GM 命令界面与工具界面
+            GameObject gmRoot = new GameObject("GmRoot");
+            gmRoot.transform.parent = UIRootGo.transform;
+            new GameObject("GM").transform.parent = gmRoot.transform;
+            new GameObject("ToolRoot").transform.parent = gmRoot.transform;
+            gmRoot.AddComponent<GmRoot>();
             // 主城场景的模型根（场景是美术资源：空白占位，子物体按查找补上）
             ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Scene/scenes"))).name = "scenes";
             Main = UIRootGo.AddComponent<Main>();

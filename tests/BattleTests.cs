@@ -161,7 +161,8 @@ namespace Tests
         static GameServerStandIn.Player FightWithHelper(TestGame g)
         {
             GameServerStandIn.Player friend = g.Server.AddAccount("guanyu", "pwd");
-            EnterWith(g, p => { p.Role.Lv = 6; p[GameServer.Proto.Commom.RolePropertysType.Level] = 6; });   // 6 级开放援军
+            g.QuickEnter();
+            g.Gm(() => RoleMgr.Instance.Level == 6, "PropertyCmd Level 6");   // 6 级开放援军
             OpenCampaign(g);
             g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
             Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());

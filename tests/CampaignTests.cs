@@ -5,11 +5,9 @@ using System.Reflection;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.Dungeon;
-using Assets.Scripts.Login;
 using Assets.Scripts.Mission;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
-using Assets.Scripts.Server;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -153,16 +151,8 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                // 任务 10 级开放：本机已存的账号是个 10 级角色
-                PlayerPrefs.SetString("KxrAccount", "zhugeliang");
-                PlayerPrefs.SetString("KxrPwd", "1");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhugeliang", "1");
-                p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 10;
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
-                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
-                g.Wait(1f);
                 g.QuickEnter();
+                g.Gm(() => RoleMgr.Instance.Level == 10, "PropertyCmd Level 10");   // 任务 10 级开放
                 // 任务界面预制体的页签（代码逐个取 Marginbutton 的子物体，按名字首位数字对应页签）
                 foreach (string tab in new[] { "0", "1ckb_Day", "2ckb_Week", "3ckb_Achievement" })
                     Prefab("UIMissionMainPanel").Find("Obj/Marginbutton/" + tab);

@@ -4,7 +4,7 @@ using Assets.Scripts.BattleView;
 using Assets.Scripts.BuZhen;
 using Assets.Scripts.Chapter;
 using Assets.Scripts.JJC;
-using Assets.Scripts.Login;
+using Assets.Scripts.Role;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -36,17 +36,8 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                // 本机存的老账号：9 级，第三章（末关 1029）已通
-                PlayerPrefs.SetString("KxrAccount", "zhaoyun");
-                PlayerPrefs.SetString("KxrPwd", "1");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "1");
-                p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 9;
-                p.StageStars[1028] = p.StageStars[1029] = 3;
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
-                g.Wait(1f);
                 g.QuickEnter();
+                g.Gm(() => RoleMgr.Instance.Level == 9 && ChapterMgr.Instance.IsStageClear(1029, false), "PropertyCmd Level 9", "StageCmd 1029");   // 9 级，第三章（末关 1029）已通
                 Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_cz"));
                 Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "campaign\n" + g.Host.Screen());
                 g.Click<GuanQiaJieMianPanel>("Left/ZhangJieNanDu/btn_TelvarelYing");

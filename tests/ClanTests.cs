@@ -187,5 +187,27 @@ namespace Tests
                 Assert.Equal(GameServer.Proto.Commom.EnumHeroStatus.RUN, HeroMgr.Instance.GetHero(card).Status);
             }
         }
+
+        [Fact]
+        public void G2_ClanUpgradeWithFundsFromGm()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                CreateClan(g, "桃园");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                long id = RoleMgr.Instance.ClanID;
+                g.Gm(() => ClanMgr.Instance.ClanData.Money == 1000, "PropertyCmd ClanMoney 1000");   // 升 2 级要 1000 资金
+                ClickLeagueBuilding(g);
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan again\n" + g.Host.Screen());
+                g.Click<UILeagueMyPanel>("btn_LeagueManage");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInMainPanel>()), "manage\n" + g.Host.Screen());
+                g.Click<UILeagueInMainPanel>("Taps/Tap_5");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueInUpgradePanel>()), "upgrade\n" + g.Host.Screen());
+                g.Click<UILeagueInUpgradePanel>("btn_Upgrade");
+                Assert.True(g.RunUntil(() => ClanMgr.Instance.ClanData.Level == 2 && ClanMgr.Instance.ClanData.Money == 0), "upgraded\n" + g.Host.Screen());
+                Assert.Equal(2, g.Server.Clans[id].Level);
+            }
+        }
     }
 }

@@ -129,12 +129,13 @@ namespace Tests
         }
 
         [Fact]
-        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDna()
+        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDnaThenTenRecruit()
         {
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Gm(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[9000].Count == 2520, "GoodCmd 9000 2500");   // 十连要 2500 玛瑙
                 Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
                 Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
                 Assert.Contains("今日免费次数: 3/3", g.Host.Screen());
@@ -147,6 +148,10 @@ namespace Tests
                 Assert.Equal(22, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
                 Assert.Equal(2, p.ChuJiFreeTimes);
                 Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
+                // 十连：扣 2500 玛瑙，得十样
+                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickTenHeroBtn");
+                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[9000].Count == 20, 10), "ten\n" + g.Host.Screen());
+                Assert.Equal(20, p.Items[9000]);
             }
         }
 
@@ -155,24 +160,20 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
-                p.Heroes.RemoveAll(h => h.TypeId == 1041);   // 黄忠未拥有，有 12 个黄忠将魂（需 10）
-                p.Items[3004] = 12;
-                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Gm(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items.ContainsKey(3005), "GoodCmd 3005 12");   // 未拥有的张飞：12 个张飞将魂（需 10）
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_YX");
                 Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
-                ClickCell<HerosPanel>(g, "黄忠");
+                ClickCell<HerosPanel>(g, "张飞");
                 Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
                 g.Click<HeroInfoPanel>("Right/NotGot/ZhaoHuanBtn");
-                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1041)), "summon\n" + g.Host.Screen());
-                Assert.Equal(2, p.Items[3004]);
-                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count == 2), "DNA count");   // SUpdateGoodCount 在 SAddHero 之后到
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1051)), "summon\n" + g.Host.Screen());
+                Assert.Equal(2, p.Items[3005]);
+                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3005].Count == 2), "DNA count");   // SUpdateGoodCount 在 SAddHero 之后到
                 Assert.True(g.RunUntil(() => g.Shows<RecruitModelPanel>()), "RecruitModelPanel");
-                Assert.Equal("黄忠", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
+                Assert.Equal("张飞", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
             }
         }
 
@@ -181,14 +182,11 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
-                p[RolePropertysType.LiangShi] = 1100;   // 关羽 1→2 品：1000 水晶、20 DNA、10 级
-                p.Heroes[0].Level = 10;
-                p.Items[3001] = 20;
-                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                // 关羽 1→2 品：1000 水晶、20 DNA、10 级
+                g.Gm(() => HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level == 10 && Assets.Scripts.Role.RoleMgr.Instance.LiangShi == 1100 && Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3001].Count == 20,
+                    "CardCmd 1011 10", "PropertyCmd LiangShi 1100", "GoodCmd 3001 15");
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_YX");
                 Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");

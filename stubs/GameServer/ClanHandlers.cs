@@ -464,7 +464,7 @@ namespace GameServerStandIn
                 Reply(c, new W.SCBRanking(), new P.SCBRanking { eCamp = m.eCamp, Items = all.Skip(m.PageIndex * m.PageSize).Take(m.PageSize).ToList(), Self = self });
             });
             // GM：联盟战界面的测试按钮发 "SuperCmd <id> CB -SS <状态>"
-            On(new Assets.Scripts.NetMsg.GM.CGmCmd(), (c, m) =>
+            GmCommands["SuperCmd"] = (c, m) =>
             {
                 string[] a = (m.Cmd ?? "").Split(' ');
                 int st;
@@ -475,7 +475,7 @@ namespace GameServerStandIn
                     lock (mClients) foreach (Client o in mClients) if (o.Player != null) o.Send(Wrap(new W.SCBStateChange(), new P.SCBStateChange { BattleID = CBBattleID, eState = CBState }));
                 }
                 Reply(c, new Assets.Scripts.NetMsg.GM.SGmCmd(), new P.SGmCmd { Result = ok, Data = System.Text.Encoding.UTF8.GetBytes(ok ? "CB state " + CBState : "unknown command") });
-            });
+            };
         }
 
         #endregion
