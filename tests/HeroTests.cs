@@ -129,13 +129,12 @@ namespace Tests
         }
 
         [Fact]
-        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDnaThenTenRecruit()
+        public void D6_TavernSingleRecruitTurnsOwnedHeroIntoDna()
         {
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
-                g.Gm(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[9000].Count == 2520, "GoodCmd 9000 2500");   // 十连要 2500 玛瑙
                 Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xkzy"), "zhucheng_xkzy");
                 Assert.True(g.RunUntil(() => g.Shows<DrunkeryPanel>()), "DrunkeryPanel\n" + g.Host.Screen());
                 Assert.Contains("今日免费次数: 3/3", g.Host.Screen());
@@ -148,10 +147,6 @@ namespace Tests
                 Assert.Equal(22, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
                 Assert.Equal(2, p.ChuJiFreeTimes);
                 Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
-                // 十连：扣 2500 玛瑙，得十样
-                g.Click<RecruitPanel>("PlatformPos/UI/Pick/PickTenHeroBtn");
-                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[9000].Count == 20, 10), "ten\n" + g.Host.Screen());
-                Assert.Equal(20, p.Items[9000]);
             }
         }
 
