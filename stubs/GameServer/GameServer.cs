@@ -35,7 +35,7 @@ namespace GameServerStandIn
             Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
             foreach (MethodInfo m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
                 if (m.Name.StartsWith("Register") && m.GetParameters().Length == 0 && m.ReturnType == typeof(void)) m.Invoke(this, null);
-            AddAccount(PlayerAccount, PlayerPwd);
+            AddAccount(PlayerAccount, PlayerPwd);   // 开服时就在的玩家（各模块的初始数据已登记）
             new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer" }.Start();
         }
 
