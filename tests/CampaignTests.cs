@@ -11,7 +11,6 @@ using Assets.Scripts.Login;
 using Assets.Scripts.Mission;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
-using Assets.Scripts.Server;
 using Assets.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -201,16 +200,8 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                // 任务 10 级开放：本机已存的账号是个 10 级角色
-                PlayerPrefs.SetString("KxrAccount", "zhugeliang");
-                PlayerPrefs.SetString("KxrPwd", "1");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhugeliang", "1");
-                p.Role.Lv = p[GameServer.Proto.Commom.RolePropertysType.Level] = 10;
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
-                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
-                g.Wait(1f);
                 g.QuickEnter();
+                g.Gm(() => RoleMgr.Instance.Level == 10, "PropertyCmd Level 10");   // 任务 10 级开放
                 g.Click<MainUIPanel>("UITitlePanel/QB/btn_XiaLa");   // 下拉菜单
                 g.Wait(0.5f);
                 g.Click<MainUIPanel>("UITitlePanel/QB/Border/btn_RW");

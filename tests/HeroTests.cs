@@ -63,17 +63,28 @@ namespace Tests
         }
 
         [Fact]
-        public void D3_FormationSwapAndTakeOut()
+        public void D3_FormationPutInSwapAndTakeOut()
         {
             using (TestGame g = new TestGame())
             {
                 g.QuickEnter();
                 GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                Assert.Equal(3, FormationMgr.Instance.MaxHeroNum);   // 1 级：3 个位置（指挥官等级表）
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
                 Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "first hero selected");
+                // 空着的 3 号位放上黄忠
+                long huangZhong = p.Heroes.First(h => h.TypeId == 1041).HeroId;
+                g.Click<ShangZhenPanel>("WuJiang3");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2 for slot 3\n" + g.Host.Screen());
+                ClickCell<HeroExchangePanel2>(g, "黄忠");
+                Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[3] == huangZhong), "put in\n" + g.Host.Screen());
+                Assert.Equal(huangZhong, p.TroopAt(3).HeroId);
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>() && !g.Shows<HeroExchangePanel2>()), "back\n" + g.Host.Screen());
                 // 1 号位的关羽换成赵云
+                g.Click<ShangZhenPanel>("WuJiang1");
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text.Contains("关羽")), "slot 1 selected");
                 g.Click<ShangZhenPanel>("HeroRightPanel/HuanRen");
                 Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2\n" + g.Host.Screen());
                 ClickCell<HeroExchangePanel2>(g, "赵云");
@@ -88,7 +99,7 @@ namespace Tests
                 Assert.True(UICamera.Click(g.Host.Find(g.PathIn<HeroExchangePanel2>("ScrollView/subd_HeroList/XiaZheng"))), "XiaZheng");
                 Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
                 Assert.Null(p.TroopAt(1));
-                Assert.Single(FormationMgr.Instance.Formation.Troops);
+                Assert.Equal(2, FormationMgr.Instance.Formation.Troops.Count);
             }
         }
 
@@ -167,24 +178,20 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
-                p.Heroes.RemoveAll(h => h.TypeId == 1041);   // 黄忠未拥有，有 12 个黄忠将魂（需 10）
-                p.Items[3004] = 12;
-                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                g.Gm(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items.ContainsKey(3005), "GoodCmd 3005 12");   // 未拥有的张飞：12 个张飞将魂（需 10）
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_YX");
                 Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");
-                ClickCell<HerosPanel>(g, "黄忠");
+                ClickCell<HerosPanel>(g, "张飞");
                 Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel");
                 g.Click<HeroInfoPanel>("Right/NotGot/ZhaoHuanBtn");
-                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1041)), "summon\n" + g.Host.Screen());
-                Assert.Equal(2, p.Items[3004]);
-                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3004].Count == 2), "DNA count");   // SUpdateGoodCount 在 SAddHero 之后到
+                Assert.True(g.RunUntil(() => HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1051)), "summon\n" + g.Host.Screen());
+                Assert.Equal(2, p.Items[3005]);
+                Assert.True(g.RunUntil(() => Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3005].Count == 2), "DNA count");   // SUpdateGoodCount 在 SAddHero 之后到
                 Assert.True(g.RunUntil(() => g.Shows<RecruitModelPanel>()), "RecruitModelPanel");
-                Assert.Equal("黄忠", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
+                Assert.Equal("张飞", g.Host.Find(g.PathIn<RecruitModelPanel>("Name")).GetComponent<UILabel>().text);
             }
         }
 
@@ -193,14 +200,11 @@ namespace Tests
         {
             using (TestGame g = new TestGame())
             {
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-                GameServerStandIn.Player p = g.Server.AddAccount("zhaoyun", "pw");
-                p[RolePropertysType.LiangShi] = 1100;   // 关羽 1→2 品：1000 水晶、20 DNA、10 级
-                p.Heroes[0].Level = 10;
-                p.Items[3001] = 20;
-                LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pw");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
+                g.QuickEnter();
+                GameServerStandIn.Player p = g.Server.Players.Values.Single();
+                // 关羽 1→2 品：1000 水晶、20 DNA、10 级
+                g.Gm(() => HeroMgr.Instance.GetHero(p.Heroes[0].HeroId).Level == 10 && Assets.Scripts.Role.RoleMgr.Instance.LiangShi == 1100 && Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3001].Count == 20,
+                    "CardCmd 1011 10", "PropertyCmd LiangShi 1100", "GoodCmd 3001 15");
                 g.Click<MainUIPanel>(Menu + "btn_XiaLa");
                 g.Click<MainUIPanel>(Menu + "Border/btn_YX");
                 Assert.True(g.RunUntil(() => g.Shows<HerosPanel>()), "HerosPanel");

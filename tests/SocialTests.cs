@@ -156,7 +156,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F5_ProfileChangeNameAndAvatar()
+        public void F5_ProfileChangeNameAvatarAndSex()
         {
             using (TestGame g = new TestGame())
             {
@@ -177,12 +177,18 @@ namespace Tests
                 g.Click<SettingMainPanel>("GaiTouXiang/subd_yi/ScrollView/Table/HeroHead/subd_HeroIcon/2");
                 Assert.True(g.RunUntil(() => AvatarMgr.Instance.AvatarId == 2), "avatar\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Players.Values.Single().Role.AvatarId);
-                // 改性别（新角色为女）：点“男”，同组的“女”随之关掉，确认后改成男
-                g.Click<SettingMainPanel>("subd_yi/ckb_Checkbox1");
-                Assert.True(g.RunUntil(() => g.Shows<UIConfirmChangeSex>()), "sex\n" + g.Host.Screen());
-                g.Click<UIConfirmChangeSex>("ConfirmAndCancel/btn_Confirm");
-                Assert.True(g.RunUntil(() => RoleMgr.Instance.Sex && g.Server.Players.Values.Single().Role.Sex), "sex changed\n" + g.Host.Screen());
-                Assert.Contains("ckb_Checkbox2 (off)", g.Host.Screen());
+                // 改性别：第一次免费（确认框显示免费），之后每次 100 钻石
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
+                foreach (bool male in new[] { true, false })
+                {
+                    g.Click<SettingMainPanel>(male ? "subd_yi/ckb_Checkbox1" : "subd_yi/ckb_Checkbox2");
+                    Assert.True(g.RunUntil(() => g.Shows<UIConfirmChangeSex>()), "UIConfirmChangeSex\n" + g.Host.Screen());
+                    Assert.Equal(male, g.Host.Find(g.PathIn<UIConfirmChangeSex>("Line2/d1")).activeSelf);
+                    g.Click<UIConfirmChangeSex>("ConfirmAndCancel/btn_Confirm");
+                    Assert.True(g.RunUntil(() => me.Role.Sex == male && RoleMgr.Instance.Sex == male && RoleMgr.Instance.ChangeFlag == 1), "sex\n" + g.Host.Screen());
+                    Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == diamonds - (male ? 100 : 200)), "cost\n" + g.Host.Screen());
+                }
+                Assert.Contains("ckb_Checkbox1 (off)", g.Host.Screen());   // 同组的开关随之关掉
                 // 系统设置：音效页（子面板上的 UIAudioSetting）按本机设置显示开关
                 g.Click<SettingMainPanel>("subd_si/subd_button_system/buttonBk");
                 Assert.Contains("subd_YinYue", g.Host.Screen());
@@ -244,7 +250,7 @@ namespace Tests
         [Fact]
         public void A5_RegisterReloginAndChangePassword()
         {
-            using (TestGame g = new TestGame())
+            using (TestGame g = new TestGame(played: false))
             {
                 g.StartToLoginButtons();
                 g.Click<LoginPanel>("Login/ibtn_ZhuCeZhangHao/Animation/ZhuCe");
@@ -260,8 +266,8 @@ namespace Tests
                 Assert.Contains("<liubei>", g.Host.Screen());
                 g.Host.Type(g.PathIn<UserRegisterUiPanel>("Login/txt_Pwd"), "taoyuan");
                 g.Click<UserRegisterUiPanel>("Login/ibtn_DengLu");
-                Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
-                Assert.Equal(g.Server.Players["liubei"].Role.Id, RoleMgr.Instance.RoleId);
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.Scenario.ScenarioPanel>(), 60f), "new account: the intro\n" + g.Host.Screen());
+                Assert.Equal(0, g.Server.Players["liubei"].Role.Id);
                 // 改密码（代码里没有打开这一页的按钮，直接显示该页）
                 ViewManager.Ins.ShowView<UserRegisterUiPanel>(-1, ShowIndex.ModifyPwd);
                 Assert.True(g.RunUntil(() => g.Shows<UserRegisterUiPanel>()), "modify page\n" + g.Host.Screen());
