@@ -1,7 +1,7 @@
 // The start: does the host's part of Unity and no more. Builds the scene objects Main and ViewManager.Init look
 // up ("UI Root" with Main and UIRoot; its children "Camera" with Camera/UICamera/UIPanel and "NeedDeleteBG";
 // "Main Camera"; the main scene's model root "scenes" as a placeholder), runs the frame loop, and runs the typed commands
-// (click, drag, type, wait, screen, quit). Paths walk the active objects that screen prints; name#k is the k-th active
+// (click, drag, type, slide, wait, screen, quit). Paths walk the active objects that screen prints; name#k is the k-th active
 // sibling of that name (screen prints it so).
 using System;
 using System.IO;
@@ -113,6 +113,18 @@ namespace Start
             return true;
         }
 
+        /// <summary> 拖滑条：按住，拖到 0..1 的位置（值改变，onChange 如拖动时触发），松开 </summary>
+        public bool Slide(string path, float value)
+        {
+            GameObject go = Find(path);
+            UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+            if (slider == null || !UICamera.Press(go, true)) { Out.WriteLine("no slider " + path); return false; }
+            slider.value = value;
+            UICamera.Press(go, false);
+            Host.RunFor(Host.Step);
+            return true;
+        }
+
         /// <summary> 当前激活的界面树：每个物体一行，带标签文字、精灵名、开关与输入值；同名的第 k 个激活的兄弟写作 名字#k。
         /// path 为 "/"：场景里的物体（UI Root 以外的根）；"/路径"：场景里该物体之下 </summary>
         public string Screen(string path = null)
@@ -153,7 +165,7 @@ namespace Start
             return all.Length > 0 ? all[0] : null;
         }
 
-        public const string Help = "commands: click <path> [/<scene path>], drag <path> /<scene path>, type <path> <text>, wait <seconds>, screen [/[<scene path>]], quit";
+        public const string Help = "commands: click <path> [/<scene path>], drag <path> /<scene path>, type <path> <text>, slide <path> <0..1>, wait <seconds>, screen [/[<scene path>]], quit";
 
         /// <summary> 执行一条命令；quit 返回 false </summary>
         public bool Command(string line)
@@ -166,6 +178,7 @@ namespace Start
                 case "click": if (p.Length > 1) Click(line.Substring(6).Trim()); break;
                 case "drag": if (p.Length > 2) Drag(line.Substring(5).Trim()); break;
                 case "type": if (p.Length > 2) Type(p[1], p[2]); break;
+                case "slide": if (p.Length > 2) Slide(p[1], float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "wait": Frames(p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
                 case "screen": Out.Write(Screen(p.Length > 1 ? line.Substring(7).Trim() : null)); break;
                 case "quit": Quit(); return false;

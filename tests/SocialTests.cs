@@ -166,7 +166,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
                 // 改名（子面板上的 UIChangeRoleName）
                 g.Click<SettingMainPanel>("subd_yi/subd_button_GHNiCheng/buttonBkGHNiCheng");
-                g.Host.Find(g.PathIn<SettingMainPanel>("GaiNiCheng/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>().text = "卧龙先生";
+                Assert.True(g.Host.Type(g.PathIn<SettingMainPanel>("GaiNiCheng/subd_ShuRu/txt_HaoMa"), "卧龙先生"));
                 g.Click<SettingMainPanel>("GaiNiCheng/subd_btn/subd_button_sure/buttonBksure");
                 Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
                 g.Click<MessageBoxShort>("btn_Confirm");
@@ -183,9 +183,12 @@ namespace Tests
                 g.Click<UIConfirmChangeSex>("ConfirmAndCancel/btn_Confirm");
                 Assert.True(g.RunUntil(() => RoleMgr.Instance.Sex && g.Server.Players.Values.Single().Role.Sex), "sex changed\n" + g.Host.Screen());
                 Assert.Contains("ckb_Checkbox2 (off)", g.Host.Screen());
-                // 系统设置：音效页（子面板上的 UIAudioSetting）按本机设置显示开关
+                // 系统设置：音效页（子面板上的 UIAudioSetting）按本机设置显示开关；把音效拨到关，存进本机设置
                 g.Click<SettingMainPanel>("subd_si/subd_button_system/buttonBk");
                 Assert.Contains("subd_YinYue", g.Host.Screen());
+                Assert.True(g.Host.Slide(g.PathIn<SettingMainPanel>("YinXiaoSheZhi/subd_er/subd_YinXiao/sld_Slider"), 0));
+                Assert.False(Singleton<Assets.Scripts.Setting.Settings>.Instance.IsSoundOn());
+                Assert.Equal(0, PlayerPrefs.GetInt("KEY_SOUND_ON"));
             }
         }
 
@@ -282,13 +285,13 @@ namespace Tests
                 g.Click<MainUIPanel>("QB/Up/PlayerIcon/HeadIcon");
                 Assert.True(g.RunUntil(() => g.Shows<SettingMainPanel>()), "SettingMainPanel\n" + g.Host.Screen());
                 g.Click<SettingMainPanel>("subd_si/subd_button_giftBag/buttonBk");
-                UILabel code = g.Host.Find(g.PathIn<SettingMainPanel>("DuiHuanLiBao/subd_ShuRu/txt_HaoMa")).GetComponent<UILabel>();
-                code.text = "NOSUCHCODE";
+                string code = g.PathIn<SettingMainPanel>("DuiHuanLiBao/subd_ShuRu/txt_HaoMa");
+                Assert.True(g.Host.Type(code, "NOSUCHCODE"));
                 g.Click<SettingMainPanel>("DuiHuanLiBao/subd_btn/subd_button_sure/buttonBksure");
                 string error = Assets.Scripts.Public.Utils.GetString(Assets.Scripts.Resource.StringsConst.GIFT_CODE_ERROR);
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains(error)), "refused\n" + g.Host.Screen());
                 Assert.False(ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked);
-                code.text = "SANGUO2026";
+                Assert.True(g.Host.Type(code, "SANGUO2026"));
                 g.Click<SettingMainPanel>("DuiHuanLiBao/subd_btn/subd_button_sure/buttonBksure");
                 Assert.True(g.RunUntil(() => ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked), "redeemed\n" + g.Host.Screen());
                 Assert.Equal(g.Server.Players.Values.Single().Role.Id, g.Server.GiftCodes["SANGUO2026"]);

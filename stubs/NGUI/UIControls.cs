@@ -158,28 +158,42 @@ public class UIInput : MonoBehaviour
 {
     public static UIInput current;
 
+    public UILabel label;   // 显示输入的标签（预制体上设置），如 NGUI：值与标签文字同步
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [SerializeField] string mValue;
     string mDefaultText = "";
     bool mSelected;
+    bool mDoInit = true;
+
+    // NGUI：首次使用时以标签原有文字为缺省文字
+    void Init()
+    {
+        if (mDoInit && label != null)
+        {
+            mDoInit = false;
+            mDefaultText = label.text;
+        }
+    }
 
     public string defaultText
     {
-        get { return mDefaultText; }
-        set { mDefaultText = value; }
+        get { Init(); return mDefaultText; }
+        set { Init(); mDefaultText = value; UpdateLabel(); }
     }
 
     public string value
     {
-        get { return mValue ?? ""; }
+        get { Init(); return mValue ?? ""; }
         set
         {
+            Init();
             if (value == null) value = "";
             if (this.value != value)
             {
                 mValue = value;
+                UpdateLabel();
                 if (current == null)
                 {
                     current = this;
@@ -193,7 +207,15 @@ public class UIInput : MonoBehaviour
     public bool isSelected
     {
         get { return mSelected; }
-        set { mSelected = value; }
+        set { mSelected = value; UpdateLabel(); }
+    }
+
+    // NGUI：标签显示输入的值；值为空时选中显示空，未选中显示缺省文字
+    public void UpdateLabel()
+    {
+        if (label == null) return;
+        Init();
+        label.text = value.Length > 0 ? value : mSelected ? "" : mDefaultText;
     }
 
     public void Submit()
@@ -220,6 +242,17 @@ public class UIProgressBar : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [SerializeField] protected float mValue = 1f;
+
+    // NGUI：Start 时执行一次 onChange（脚本常把这一次当作初始化）
+    protected void Start()
+    {
+        if (current == null)
+        {
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = null;
+        }
+    }
 
     // numberOfSteps>1 时取值按步长对齐
     public float value

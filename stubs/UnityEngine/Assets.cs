@@ -85,7 +85,7 @@ namespace UnityEngine
                 System.Reflection.FieldInfo fi = ct.GetField(cf[1]);
                 if (fi != null && fi.FieldType == typeof(GameObject[])) fi.SetValue(c, Array.ConvertAll(kv[1].Split(';'), n => t.Find(n).gameObject));   // 子路径;子路径…
                 else if (fi != null && fi.FieldType == typeof(GameObject)) fi.SetValue(c, (kv[1][0] == '/' ? t.root : t).Find(kv[1].TrimStart('/')).gameObject);   // GameObject 字段写子路径（/ 起头：从预制体的根）
-                else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, t.Find(kv[1]).GetComponent(fi.FieldType));   // 组件字段写子路径
+                else if (fi != null && typeof(Component).IsAssignableFrom(fi.FieldType)) fi.SetValue(c, (kv[1].StartsWith("/") ? t.root : t).Find(kv[1].TrimStart('/')).GetComponent(fi.FieldType));   // 组件字段写子路径（/ 起头：从预制体的根）
                 else if (fi != null) fi.SetValue(c, Value(kv[1], fi.FieldType));
                 else ct.GetProperty(cf[1]).SetValue(c, Value(kv[1], ct.GetProperty(cf[1]).PropertyType));
             }
