@@ -126,13 +126,8 @@ namespace Tests
         /// <summary> 以本机存的老账号进入游戏，服务器上该玩家的状态由测试先行设定 </summary>
         internal static void EnterWith(TestGame g, System.Action<GameServerStandIn.Player> setup)
         {
-            setup(g.Server.AddAccount("zhaoyun", "pwd"));
-            g.StartToLoginButtons();
-            Assert.True(g.RunUntil(() => LoginMgr.CanLogin), "CanLogin");
-            PlayerPrefs.SetString("KxrAccount", "zhaoyun");
-            PlayerPrefs.SetString("KxrPwd", "pwd");
-            LoginMgr.Ins.LoginWithOldAccount("zhaoyun", "pwd");
-            Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>(), 60f), "MainUIPanel\n" + g.Host.Screen());
+            setup(g.Server.Players.Values.Single());   // 本机存的账号（服务器上已有的玩家）
+            g.QuickEnter();
         }
 
         [Theory]

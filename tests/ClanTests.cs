@@ -146,19 +146,13 @@ namespace Tests
             using (TestGame g = new TestGame())
             {
                 // 本机存的账号是曹魏的将军，关羽申请了加入（都是玩得出来的服务器状态）
-                PlayerPrefs.SetString("KxrAccount", "caocao");
-                PlayerPrefs.SetString("KxrPwd", "1");
-                GameServerStandIn.Player me = g.Server.AddAccount("caocao", "1");
+                GameServerStandIn.Player me = g.Server.Players.Values.Single();
                 GameServer.Proto.Protocol.SClanAllData clan = g.Server.Clans[102];
                 foreach (GameServer.Proto.Protocol.MsgItemClanMember m in clan.Items.Values) m.Official = EnumClanOfficial.Memeber0;
                 clan.Items[me.Role.Id] = new GameServer.Proto.Protocol.MsgItemClanMember { UserID = me.Role.Id, NickName = me.Role.Name, Level = 1, ImageHeadID = 1, Official = EnumClanOfficial.General };
                 me.Role.ClanID = clan.ClanID;
                 GameServerStandIn.Player guanYu = g.Server.Others.Values.First();
                 clan.QuestList[guanYu.Role.Id] = new GameServer.Proto.Protocol.MsgItemClanMember { UserID = guanYu.Role.Id, NickName = guanYu.Role.Name, Level = 10, ImageHeadID = 1 };
-                g.StartToLoginButtons();
-                Assert.True(g.RunUntil(() => ServerMgr.Instance.GetServerList().Count > 0), "server list");
-                g.Click<LoginPanel>("Login/ibtn_KuaiSuJinRu");   // 有存的账号：第一下是渠道登录
-                g.Wait(1f);
                 g.QuickEnter();
                 ClickLeagueBuilding(g);
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
