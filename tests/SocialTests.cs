@@ -78,6 +78,13 @@ namespace Tests
                 g.Host.Click(g.PathIn<UIFriendMainPanel>("subd_MainWin/FriendListGrid/" + o[0].Role.Id));
                 g.Click<UIFriendMainPanel>("subd_MainWin/subd_LowButtons/subd_button_btnFight/buttonBkQieChuo");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "spar\n" + g.Host.Screen());
+                // 切磋（CCanChallenge）打到结算，“下一步”回好友列表
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
+                string next = g.PathIn<Assets.Scripts.GameBattleResult.BattleResultPanel>("JieSuan/Right/btn_XiaYiBu");
+                Assert.True(g.RunUntil(() => g.Host.Find(next).activeInHierarchy, 30f), "buttons\n" + g.Host.Screen());
+                g.Host.Click(next);
+                Assert.True(g.RunUntil(() => g.Shows<UIFriendMainPanel>() && !g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 30f), "back\n" + g.Host.Screen());
             }
         }
 
@@ -321,8 +328,12 @@ namespace Tests
                 long day = me.ResetDay;
                 Assert.True(g.RunUntil(() => me.ResetDay != day), "day change");
                 FriendMgr.Instance.FriendJunLing(FriendMgr.Instance.AllFriends.Select(f => f.Id).ToList());   // 今天都送过了
-                Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => !f.CanRecvJunLing)), "sent");
+                FriendMgr.Instance.FriendGetJunLing(new System.Collections.Generic.List<long> { g.Server.Others.Values.First().Role.Id });   // 收了关羽送的：今日还可收 2 次
+                me.DungeonHookCount = 0;   // 今天三场战役都开过了
+                Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => !f.CanRecvJunLing) && RoleMgr.Instance.ChongZhi[(int)EnumResetType.AcceptJunLing] == 2), "sent");
                 Assert.True(g.RunUntil(() => FriendMgr.Instance.AllFriends.All(f => f.CanRecvJunLing)), "daily reset");
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.ChongZhi[(int)EnumResetType.AcceptJunLing] == 3), "AcceptJunLing back to its daily cap");
+                Assert.Equal(3, me.DungeonHookCount);
             }
         }
     }

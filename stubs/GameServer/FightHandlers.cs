@@ -87,9 +87,13 @@ namespace GameServerStandIn
         {
             P.MsgTBattleStageSave sent = z.SelStage != null ? z.SelStage.StageInfo : null, save = null;
             List<int> stages = DungeonStages(sent != null ? sent.ID : 0);
-            if (stages.Count > 0 && !p.Dungeons.TryGetValue(sent.ID, out save)) p.Dungeons[sent.ID] = save = new P.MsgTBattleStageSave { ID = sent.ID, heros = sent.heros };
+            if (stages.Count > 0 && !p.Dungeons.TryGetValue(sent.ID, out save) && p.DungeonHookCount > 0)
+            {
+                p.Dungeons[sent.ID] = save = new P.MsgTBattleStageSave { ID = sent.ID, heros = sent.heros };
+                p.DungeonHookCount--;   // 新开一场战役用掉一次今日的挑战机会
+            }
             bool ok = save != null && save.IndexCur < stages.Count;
-            s.DungeonSelStage = new P.SDungeonSelStage { bSuccess = ok, HookCount = 1, StageInfo = save };
+            s.DungeonSelStage = new P.SDungeonSelStage { bSuccess = ok, HookCount = p.DungeonHookCount, StageInfo = save };
             return ok ? stages[save.IndexCur] : 0;
         }
 

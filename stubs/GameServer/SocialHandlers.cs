@@ -289,12 +289,25 @@ namespace GameServerStandIn
             Push(p, new RoleMsg.SUpdateRoleProperty { Data = { ListInt = new List<P.PropertyInt> { new P.PropertyInt { PropertyId = (int)Commom.RolePropertysType.JunLing, Value = p[Commom.RolePropertysType.JunLing] } } } });
         }
 
-        /// <summary> 角色推送 (F8)：每日重置（日期变化时，RoleClockHandlers）：好友军令可再送、每日登录奖励可再领、关卡今日胜利次数清零 </summary>
+        /// <summary> 角色推送 (F8)：每日重置（日期变化时，RoleClockHandlers）：好友军令可再送、每日登录奖励可再领、关卡今日胜利次数清零；
+        /// 角色的每日计数（RoleResets，如今日还可收好友军令的次数、竞技场购买次数）回到 RoleResetsCfg 的默认值（表里没有的为 0）并推送；
+        /// 其余每日计数（战役挑战机会、酒馆免费招募、竞技场挑战次数与徽章、商店购买与刷新、矿场掠夺与换对手）回到初值，客户端打开界面时读取 </summary>
         public void DailyReset(Player p)
         {
             foreach (Player.FriendLink l in p.Friends.Values) l.Sent = false;
             p.DailyRewardPicked = false;
             p.StageWinsToday.Clear();
+            Dictionary<int, int> defaults = Csv("RoleResetsCfg").ToDictionary(r => int.Parse(r[1]), r => int.Parse(r[2]));
+            foreach (int id in p.Role.RoleResets.Keys.ToList()) p.Role.RoleResets[id] = defaults.ContainsKey(id) ? defaults[id] : 0;
+            Push(p, new RoleMsg.SUpdatePropertyReset { Data = { Data = p.Role.RoleResets.Select(r => new P.Reset { Id = r.Key, Val = r.Value }).ToList() } });
+            Player fresh = new Player();
+            p.DungeonHookCount = fresh.DungeonHookCount;
+            p.ChuJiFreeTimes = p.ChuJiMaxFreeTimes;
+            p.JjcChances = fresh.JjcChances;
+            p.JjcBadgeDay = fresh.JjcBadgeDay;
+            p.ShopBuyLog.Clear();
+            p.MunitionRefreshCount = 0;
+            if (p.Mine != null) p.Mine.DailyFreeRobTimes = p.Mine.DailyFreeChangeRobeeTimes = 3;
             Push(p, new Assets.Scripts.NetMsg.SResets { Data = { Results = new Dictionary<Commom.ResetType, bool> { { Commom.ResetType.SendFriends, true }, { Commom.ResetType.DailyLoginReward, true }, { Commom.ResetType.Stage, true } } } });
         }
 
@@ -374,7 +387,7 @@ namespace GameServerStandIn
             return new SFriend
             {
                 Id = id, Name = t.Role.Name, Avatar = t.Role.AvatarId, Level = t.Role.Lv, Sex = t.Role.Sex, Power = t.Power,
-                IsOnline = ClientOf(t) != null, LogoutTime = t.Role.LoginTime,
+                IsOnline = ClientOf(t) != null, LogoutTime = t.Role.LoginTime, IsShowFormation = t.ShowFormation,
                 CanRecvJunLing = mine != null && !mine.Sent,
                 IsRecv = mine != null && mine.Get != EnumFriendGetState.eNoRecv,
                 IsGet = mine == null ? EnumFriendGetState.eNoRecv : mine.Get,
