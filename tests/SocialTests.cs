@@ -218,7 +218,9 @@ namespace Tests
                 g.Click<UIChatPanel>("Input/ibtn_FaSong");
                 Assert.True(g.RunUntil(() => ChatMgr.Instance.WorldChatList.Exists(d => d.Content == "天下大势，分久必合" && d.FromUserId == me.Role.Id)), "world\n" + g.Host.Screen());
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("天下大势，分久必合")), "world shown\n" + g.Host.Screen());
-                g.Click<UIChatPanel>("Tab/ibtn_SiLiao");   // 私聊：第一个好友
+                g.Click<UIChatPanel>("Tab/ibtn_SiLiao");   // 私聊：第一个好友（频道页签同组，只有它亮着）
+                Assert.Contains("ibtn_ShiJie (off)", g.Host.Screen());
+                Assert.Contains("ibtn_SiLiao (on)", g.Host.Screen());
                 g.Host.Type(g.PathIn<UIChatPanel>("Input/txt_Input"), "云长安好");
                 g.Click<UIChatPanel>("Input/ibtn_FaSong");
                 Assert.True(g.RunUntil(() => ChatMgr.Instance.AllWhisperDatas.Values.Any(w => w.ChatDatas.Exists(d => d != null && d.Content == "云长安好"))), "private\n" + g.Host.Screen());
