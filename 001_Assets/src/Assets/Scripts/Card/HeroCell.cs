@@ -36,6 +36,15 @@ namespace Assets.Scripts.Card
         {
             if (_mContext == null)
                 return;
+            // 详情界面的左右按钮按列表里显示的顺序翻看武将
+            var contexts = new System.Collections.Generic.List<HeroCellContext>();
+            foreach (HeroCell cell in ViewManager.Ins.GetView<HerosPanel>().GetComponentsInChildren<HeroCell>())
+                if (cell._mContext != null)
+                    contexts.Add(cell._mContext);
+            HeroMgr.Instance.ListHerosContext = contexts;
+            HeroMgr.Instance.CurSelHeroInUI = contexts.IndexOf(_mContext);
+            // 列表界面关掉，详情关闭时重新打开（HeroInfoPanel.OnClickClose）
+            ViewManager.Ins.Destroy<HerosPanel>();
             var inParam = new HeroInfoPanel.InParam { fromWhich = FromWhichPanel.HeroCell, context = _mContext };
             ViewManager.Ins.ShowView<HeroInfoPanel>(-1, inParam);
         }
