@@ -51,7 +51,7 @@ namespace Start
         public bool RunUntil(Func<bool> done, float seconds) { return Host.RunUntil(done, seconds); }
 
         /// <summary> 路径相对 UI Root，如 Camera/LoginPanel/btn_Start；/ 起头是场景里的物体（/scenes/...）。
-        /// 按 screen 打出的激活物体走，"名字#k" 是同名的第 k 个激活的兄弟；没有激活的同名物体时取隐藏的（或占位预制体按查找补上的） </summary>
+        /// 按 screen 打出的激活物体走（名字末尾的空格不计：预制体有 "bnt_close " 这样的名字，打入的一行丢掉末尾空格），"名字#k" 是同名的第 k 个激活的兄弟；没有激活的同名物体时取隐藏的（或占位预制体按查找补上的） </summary>
         public GameObject Find(string path)
         {
             string[] parts = path.TrimStart('/').Split('/');
@@ -67,7 +67,7 @@ namespace Start
             if (h > 0 && int.TryParse(name.Substring(h + 1), out k)) name = name.Substring(0, h);
             else k = 1;
             for (int i = 0; i < t.childCount; i++)
-                if (t.GetChild(i).name == name && t.GetChild(i).gameObject.activeSelf && ++n == k) return t.GetChild(i);
+                if (t.GetChild(i).name.TrimEnd() == name.TrimEnd() && t.GetChild(i).gameObject.activeSelf && ++n == k) return t.GetChild(i);
             return k == 1 ? t.Find(name) : null;
         }
 
@@ -84,9 +84,8 @@ namespace Start
                 return true;
             }
             bool ok = false;
-            if (over != null) Host.TouchWhile(over, () => ok = UICamera.Click(go));
-            else ok = UICamera.Click(go);
-            Host.RunFor(Host.Step);
+            if (over != null) Host.TouchWhile(over, () => Host.Tap(() => ok = UICamera.Click(go)));
+            else Host.Tap(() => ok = UICamera.Click(go));
             return ok;
         }
 

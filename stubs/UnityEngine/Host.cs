@@ -123,6 +123,16 @@ namespace UnityEngine
             Physics.sTouched = null;
         }
 
+        /// <summary> 手指点界面：按下的一帧（Input 的鼠标按下，如点屏幕任意处继续的界面读它），抬起时 release（NGUI 在抬起时发 OnClick），抬起的一帧 </summary>
+        public static void Tap(Action release)
+        {
+            Input.sDownFrame = Time.frameCount + 1;
+            OneFrame();
+            release();
+            Input.sUpFrame = Time.frameCount + 1;
+            OneFrame();
+        }
+
         /// <summary> 手指停在场景里的 3D 物体上做 action（如在它上面松开拖着的图标）：其间射线射中它的碰撞体 </summary>
         public static void TouchWhile(GameObject go, Action action)
         {
