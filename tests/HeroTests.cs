@@ -50,6 +50,11 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<HerosPanel>() && !g.Shows<HeroInfoPanel>()), "back to HerosPanel\n" + g.Host.Screen());
                 ClickCell<HerosPanel>(g, "关羽");
                 Assert.True(g.RunUntil(() => g.Shows<HeroInfoPanel>()), "HeroInfoPanel again");
+                // 左右按钮按列表的顺序翻看：关羽之后是待机组的黄忠
+                g.Click<HeroInfoPanel>("RightBtn");
+                Assert.Equal("黄忠", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
+                g.Click<HeroInfoPanel>("LeftBtn");
+                Assert.Equal("关羽", g.Host.Find(g.PathIn<HeroInfoPanel>("Left/Model/Name")).GetComponent<UILabel>().text);
 
                 g.Click<HeroInfoPanel>("Right/HasGot/UpgradeBtn");
                 Assert.True(g.RunUntil(() => g.Shows<HeroQiangHuaPanel>()), "HeroQiangHuaPanel\n" + g.Host.Screen());
@@ -146,6 +151,9 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<RecruitPanel>("Model3D/UI/Name")).GetComponent<UILabel>().text.Contains("赵云"), 10), "result\n" + g.Host.Screen());
                 Assert.Equal(22, p.Items[3003]);
                 Assert.Equal(22, Assets.Scripts.Equipment.BackpackMgr.Instance.Items[3003].Count);
+                // 点一下屏幕：英雄上台，招募按钮回来
+                g.Click<RecruitPanel>("BackgroundPic");
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<RecruitPanel>("PlatformPos/UI/Pick/PickHeroBtn")).activeInHierarchy), "platform\n" + g.Host.Screen());
                 Assert.Equal(2, p.ChuJiFreeTimes);
                 Assert.Equal(2, DrunkeryMgr.Instance.SingleDailyPickTimes);
             }

@@ -129,6 +129,11 @@ namespace Tests
                 Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
                 Assert.Equal(950, RoleMgr.Instance.Yuanbao);
                 g.Click<KC_MineManagerPanel>("BtnClose");
+                g.Click<KuangChangPanel>("Mines/Mine2/BtnAdd");   // 下一座矿，未开发（FactoryCfg 12000）：开发
+                Assert.True(g.RunUntil(() => g.Shows<KC_MineManagerPanel>()), "mine 2\n" + g.Host.Screen());
+                g.Click<KC_MineManagerPanel>("UnOpenState/BtnDevelop");
+                Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[2].FactoryLevel == 1), "develop\n" + g.Host.Screen());
+                g.Click<KC_MineManagerPanel>("BtnClose");
                 g.Click<KuangChangPanel>("BtnRevenge");
                 Assert.True(g.RunUntil(() => g.Shows<KC_RevengePanel>()), "revenge list\n" + g.Host.Screen());
                 g.Click<KC_RevengePanel>("RevengeTargetList/0(Clone)/btn_GoRevenge");   // 仇人：竞技对手2
