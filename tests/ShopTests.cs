@@ -6,6 +6,7 @@ using Assets.Scripts.Equipment;
 using Assets.Scripts.Factory;
 using Assets.Scripts.JJC;
 using Assets.Scripts.KuangChang;
+using Assets.Scripts.League;
 using Assets.Scripts.MsgAlert;
 using Assets.Scripts.Role;
 using Assets.Scripts.ShopMunitions;
@@ -45,6 +46,27 @@ namespace Tests
                 g.Click<UIShopBuyEquip>("QB/Right/Low/bnt_GouMai");
                 Assert.True(g.RunUntil(() => EquipmentMgr.Instance.Equipments.Count(e => e.EquipmentCfg.CfgId == 5011) == 2), "equipment\n" + g.Host.Screen());
                 Assert.Equal(1000 - 4 - 80, RoleMgr.Instance.Yuanbao);
+            }
+        }
+
+        /// <summary> 联盟商店：加入联盟，我的联盟里点联盟商店，买一瓶经验药水（ShopCommonCfg 7：10 水晶） </summary>
+        [Fact]
+        public void E1_ClanShopBuy()
+        {
+            using (TestGame g = new TestGame())
+            {
+                g.QuickEnter();
+                Assert.True(g.Host.Click("/scenes/scene/ObjColliders/zhucheng_xjlm"));
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>() && ClanMgr.Instance.ItemsClanList.Count > 0), "clans\n" + g.Host.Screen());
+                g.Click<UILeagueListPanel>("scrollGrid_LeagueList/Grid/104/btn_Join");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                g.Click<UILeagueMyPanel>("btn_LMShop");
+                Assert.True(g.RunUntil(() => g.Shows<UIShop>()), "UIShop\n" + g.Host.Screen());
+                g.Click<UIShop>("Obj/scrollGrid_ShopList/grid_ShopGrid/6");
+                Assert.True(g.RunUntil(() => g.Shows<UIShopBuyGoods>()), "UIShopBuyGoods\n" + g.Host.Screen());
+                g.Click<UIShopBuyGoods>("QB/Low/bnt_GouMai");
+                Assert.True(g.RunUntil(() => BackpackMgr.Instance.Items[9003].Count == 3 + 1), "bought\n" + g.Host.Screen());
+                Assert.Equal(120 - 10, RoleMgr.Instance.LiangShi);
             }
         }
 
