@@ -46,7 +46,7 @@ namespace Tests
                 Assert.Contains("txt_ZhiHuiGuanTelvarelYanZhi \"6\"", screen);
                 Assert.Contains("WinDropItem(Clone)", screen);
                 Assert.Equal(1028, BattleMgr.Instance.Result.StageInfo.StageId);   // 新角色第一章已通：当前关为第二章的关 1028
-                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(2, false).Stages[1028].Rate);
+                Assert.Equal(BattleMgr.Instance.Result.Rate, ChapterMgr.Instance.GetChapter(102, false).Stages[1028].Rate);
                 Assert.Equal(BattleMgr.Instance.Result.Rate, g.Server.Players.Values.Single().StageStars[1028]);
                 Assert.Equal(energy - 6, RoleMgr.Instance.JunLing);
                 // 掉落与首通奖励即刻到手（掉落 1：100 水晶…；首通 3：100 钻石、赵云将魂）

@@ -118,9 +118,9 @@ namespace Tests
                 g.Click<BaoXiangAwardPanel>("btn_LingQu");
                 Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
                 Assert.Contains("Num \"500\"", g.Host.Screen());
-                Assert.True(ChapterMgr.Instance.GetChapter(1, false).Rewards[0]);
+                Assert.True(ChapterMgr.Instance.GetChapter(101, false).Rewards[0]);
                 Assert.Equal(120 + 500, RoleMgr.Instance.LiangShi);   // 宝箱所得到手
-                Assert.False(ChapterMgr.Instance.GetChapter(1, false).Rewards[2]);
+                Assert.False(ChapterMgr.Instance.GetChapter(101, false).Rewards[2]);
             }
         }
 
@@ -158,6 +158,9 @@ namespace Tests
                 Assert.Empty(g.Server.Players.Values.Single().Dungeons);
                 g.Click<UIBeginWar>("Right/Bottom Right/bnt_ChuZheng");       // 打下一关：布阵
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhenJieMianPanel\n" + g.Host.Screen());
+                // 重新开这场战役：用掉一次挑战机会（战役界面左边的图标）
+                g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
+                Assert.True(g.RunUntil(() => g.Server.Players.Values.Single().DungeonHookCount == 2), "hook");
             }
         }
     
@@ -171,6 +174,7 @@ namespace Tests
                 TouchBuilding(g, "zhucheng_zy");
                 Assert.True(g.RunUntil(() => g.Shows<UIBeginWar>() && DungeonMgr.Instance.Items.Count > 0), "UIBeginWar\n" + g.Host.Screen());
                 g.Wait(0.2f);
+                long energy = RoleMgr.Instance.JunLing, crystal = RoleMgr.Instance.LiangShi;
                 g.Click<UIBeginWar>("Right/Bottom Right/bnt_ChuZheng");
                 Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhenJieMianPanel\n" + g.Host.Screen());
                 g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
@@ -181,6 +185,9 @@ namespace Tests
                 Assert.All(battle.GetAttackerMainArmies(), a => Assert.Equal(a.HpMax / 2, a.Hp));
                 Assert.True(g.RunUntil(() => g.Shows<Assets.Scripts.GameBattleResult.BattleResultPanel>(), 300f), "BattleResultPanel\n" + g.Host.Screen());
                 Assert.True(Assets.Scripts.BattleView.BattleMgr.Instance.Result.IsWin);
+                // 战役界面所示：该关耗 6 军令，掉落（120 水晶…）到手；结算的关卡在普通章节 101 里（章节 id 100-9999 为普通）
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.JunLing == energy - 6 && RoleMgr.Instance.LiangShi == crystal + 120), "energy and drops");
+                Assert.Equal(101, Assets.Scripts.BattleView.BattleMgr.Instance.Result.StageInfo.ChapteId);
                 // 进到第 3 关；剩余血量记在服务器，推给客户端（下一关按它上阵）
                 GameServer.Proto.Protocol.MsgTBattleStageSave save = g.Server.Players.Values.Single().Dungeons[1];
                 Assert.Equal(2, save.IndexCur);

@@ -92,6 +92,28 @@ namespace GameServerStandIn
             c.Send(new SBtStart { Data = s });
         }
 
+        /// <summary> 打赢一关（章节关卡，或战役里的一关）：评星，扣该关的军令，掉落（首通另加首通奖励）与经验入账并推送 </summary>
+        void StageWin(Client c, P.CBtResult m, P.SBtResult r, string[] stage, bool first)
+        {
+            int cost = int.Parse(stage[3]);
+            // 评星：胜利、无阵亡、剩余血量过半
+            r.RateSource = new[] { true, m.AttackerDie == 0, m.AttackerBlood >= 0.5f };
+            r.Rate = r.RateSource.Count(b => b);
+            r.RoleExp = cost;
+            List<int[]> awards = Parts(Table("DropCfg")[int.Parse(stage[11])][1]).ToList();
+            string[] firstPass;
+            if (first && Table("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
+            foreach (int[] a in awards)
+            {
+                List<P.AwardItem> list;
+                if (!r.AwardItems.TryGetValue((EnumRewardType)a[0], out list)) r.AwardItems[(EnumRewardType)a[0]] = list = new List<P.AwardItem>();
+                list.Add(new P.AwardItem { AwardType = (EnumRewardType)a[0], CfgId = a[1], AwardNum = a[2] });
+            }
+            ShopPay(c, RolePropertysType.JunLing, cost);
+            Give(c, r.AwardItems.Values.SelectMany(l => l));
+            r.RoleLevelUpContext = AddExp(c, cost, false);   // 升级情况随结算回复，结算界面弹出升级
+        }
+
         /// <summary> 武将技能：未单独记的用卡牌表的技能（与客户端 HeroInfo 的做法同） </summary>
         static List<int> HeroSkills(P.Hero h)
         {
@@ -109,28 +131,13 @@ namespace GameServerStandIn
                 r.StageInfo = new P.StageInfoes { StageId = stageId, ChapteId = int.Parse(stage[1]) };
                 if (m.AttackerWin)
                 {
-                    int cost = int.Parse(stage[3]), old;
-                    // 评星：胜利、无阵亡、剩余血量过半
-                    r.RateSource = new[] { true, m.AttackerDie == 0, m.AttackerBlood >= 0.5f };
-                    r.Rate = r.RateSource.Count(b => b);
-                    r.RoleExp = cost;
+                    int old;
                     bool first = !p.StageStars.TryGetValue(stageId, out old) || old == 0;
+                    StageWin(c, m, r, stage, first);
                     p.StageStars[stageId] = Math.Max(old, r.Rate);
                     int wins;
                     p.StageWinsToday.TryGetValue(stageId, out wins);
                     p.StageWinsToday[stageId] = wins + 1;
-                    List<int[]> awards = Parts(Table("DropCfg")[int.Parse(stage[11])][1]).ToList();
-                    string[] firstPass;
-                    if (first && Table("FirstPassStageRewardsCfg").TryGetValue(int.Parse(stage[10]), out firstPass)) awards.AddRange(Parts(firstPass[1]));
-                    foreach (int[] a in awards)
-                    {
-                        List<P.AwardItem> list;
-                        if (!r.AwardItems.TryGetValue((EnumRewardType)a[0], out list)) r.AwardItems[(EnumRewardType)a[0]] = list = new List<P.AwardItem>();
-                        list.Add(new P.AwardItem { AwardType = (EnumRewardType)a[0], CfgId = a[1], AwardNum = a[2] });
-                    }
-                    ShopPay(c, RolePropertysType.JunLing, cost);
-                    Give(c, r.AwardItems.Values.SelectMany(l => l));
-                    r.RoleLevelUpContext = AddExp(c, cost, false);   // 升级情况随结算回复，结算界面弹出升级
                 }
             }
             if (m.BattleType == EnumBattleType.Jjc) ArenaResult(c, m);

@@ -13,8 +13,9 @@ namespace GameServerStandIn
         /// <summary> 进行中的战役（进度与武将血量）、战役历史进度 </summary>
         public Dictionary<int, MsgTBattleStageSave> Dungeons = new Dictionary<int, MsgTBattleStageSave>();
         public Dictionary<int, MsgTBattleStageInfo> DungeonPlans = new Dictionary<int, MsgTBattleStageInfo>();
-        /// <summary> 今日还可开始新战役的次数（战役界面的“挑战机会”，界面上最多 3 个） </summary>
-        public int DungeonHookCount = 3;
+        /// <summary> 今日还可开始新战役的次数（战役界面的“挑战机会”，界面上最多 3 个；每日重置时补满） </summary>
+        public int DungeonHookCount = DungeonHooks;
+        public const int DungeonHooks = 3;
         /// <summary> 任务：0 日常 1 每周 2 成就，任务链 id → 进度 </summary>
         public Dictionary<int, MsgTTaskMgr> Tasks = new Dictionary<int, MsgTTaskMgr>();
     }

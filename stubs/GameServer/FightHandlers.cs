@@ -87,19 +87,25 @@ namespace GameServerStandIn
         {
             P.MsgTBattleStageSave sent = z.SelStage != null ? z.SelStage.StageInfo : null, save = null;
             List<int> stages = DungeonStages(sent != null ? sent.ID : 0);
-            if (stages.Count > 0 && !p.Dungeons.TryGetValue(sent.ID, out save)) p.Dungeons[sent.ID] = save = new P.MsgTBattleStageSave { ID = sent.ID, heros = sent.heros };
+            if (stages.Count > 0 && !p.Dungeons.TryGetValue(sent.ID, out save) && p.DungeonHookCount > 0)
+            {
+                p.DungeonHookCount--;   // 开一场新战役用掉一次挑战机会
+                p.Dungeons[sent.ID] = save = new P.MsgTBattleStageSave { ID = sent.ID, heros = sent.heros };
+            }
             bool ok = save != null && save.IndexCur < stages.Count;
-            s.DungeonSelStage = new P.SDungeonSelStage { bSuccess = ok, HookCount = 1, StageInfo = save };
+            s.DungeonSelStage = new P.SDungeonSelStage { bSuccess = ok, HookCount = p.DungeonHookCount, StageInfo = save };
             return ok ? stages[save.IndexCur] : 0;
         }
 
-        /// <summary> 战役结算：记下武将剩余血量，胜则进到下一关；推送进度与历史进度 </summary>
+        /// <summary> 战役结算：记下武将剩余血量，胜则扣军令、得该关的掉落与经验并进到下一关；推送进度与历史进度 </summary>
         void DungeonResult(Client c, P.CBtResult m, P.SBtResult r)
         {
             P.MsgTBattleStageSave sent = m.msgDungeonResult != null ? m.msgDungeonResult.StageInfo : null, save;
             if (sent == null || !c.Player.Dungeons.TryGetValue(sent.ID, out save) || save.IndexCur >= DungeonStages(save.ID).Count) return;
             List<int> stages = DungeonStages(save.ID);
-            r.StageInfo = new P.StageInfoes { StageId = stages[save.IndexCur], ChapteId = int.Parse(Table("StageCfg")[stages[save.IndexCur]][1]) };
+            string[] stage = Table("StageCfg")[stages[save.IndexCur]];
+            r.StageInfo = new P.StageInfoes { StageId = stages[save.IndexCur], ChapteId = int.Parse(stage[1]) };
+            if (m.AttackerWin) StageWin(c, m, r, stage, false);   // 战役界面按该关显示的军令与掉落
             foreach (P.MsgTBattleHeroSnapshoot h in sent.heros.Values) save.heros[h.HeroID] = new P.MsgTBattleHeroSnapshoot { HeroID = h.HeroID, Blood = h.Blood };
             if (m.AttackerWin) save.IndexCur++;
             P.MsgTBattleStageInfo plan;

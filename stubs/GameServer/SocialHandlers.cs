@@ -295,6 +295,7 @@ namespace GameServerStandIn
             foreach (Player.FriendLink l in p.Friends.Values) l.Sent = false;
             p.DailyRewardPicked = false;
             p.StageWinsToday.Clear();
+            p.DungeonHookCount = Player.DungeonHooks;
             Push(p, new Assets.Scripts.NetMsg.SResets { Data = { Results = new Dictionary<Commom.ResetType, bool> { { Commom.ResetType.SendFriends, true }, { Commom.ResetType.DailyLoginReward, true }, { Commom.ResetType.Stage, true } } } });
         }
 
