@@ -305,13 +305,19 @@ namespace Tests
                 g.Gm(() => ClanMgr.Instance.ClanData.Money == 1000, "PropertyCmd ClanMoney 1000");   // 升 2 级要 1000 资金
                 ClickLeagueBuilding(g);
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan again\n" + g.Host.Screen());
-                g.Click<UILeagueMyPanel>("btn_LeagueManage");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueInMainPanel>()), "manage\n" + g.Host.Screen());
-                g.Click<UILeagueInMainPanel>("Taps/Tap_5");
-                Assert.True(g.RunUntil(() => g.Shows<UILeagueInUpgradePanel>()), "upgrade\n" + g.Host.Screen());
+                // 管理界面开过一次（升级页签关闭时还显示着），再打开升级
+                for (int i = 0; i < 2; i++)
+                {
+                    if (i > 0) g.Click<UILeagueInMainPanel>("btn_Close");
+                    g.Click<UILeagueMyPanel>("btn_LeagueManage");
+                    Assert.True(g.RunUntil(() => g.Shows<UILeagueInMainPanel>()), "manage\n" + g.Host.Screen());
+                    g.Click<UILeagueInMainPanel>("Taps/Tap_5");
+                    Assert.True(g.RunUntil(() => g.Shows<UILeagueInUpgradePanel>()), "upgrade\n" + g.Host.Screen());
+                }
                 g.Click<UILeagueInUpgradePanel>("btn_Upgrade");
                 Assert.True(g.RunUntil(() => ClanMgr.Instance.ClanData.Level == 2 && ClanMgr.Instance.ClanData.Money == 0), "upgraded\n" + g.Host.Screen());
                 Assert.Equal(2, g.Server.Clans[id].Level);
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("txt_Level \"2\"")), "level shown\n" + g.Host.Screen());   // 页签上的等级随之更新（2 级为最高级）
             }
         }
     }

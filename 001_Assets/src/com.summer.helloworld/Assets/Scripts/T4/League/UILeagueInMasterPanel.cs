@@ -20,7 +20,7 @@ namespace Assets.Scripts.League
 		
 		protected override void onDestroy()
 		{
-			
+			EventRemove();
 		}
 		
 		protected override void onInit()
