@@ -41,10 +41,11 @@ namespace GameServerStandIn
             On(new CBtStart(), OnBtStart);
             On(new CBtResult(), OnBtResult);
             // 援军候选：其他有角色的玩家，各出其主将
-            On(new Assets.Scripts.NetMsg.Backup.CGetBackUp(), (c, m) => c.Send(new Assets.Scripts.NetMsg.Backup.SGetBackUp { Data = { BackUpInfos = Players.Values
+            // 援军：其他玩家（账号玩家与服务器上的其他玩家），标出是否好友（非好友的援军打赢后可申请好友）
+            On(new Assets.Scripts.NetMsg.Backup.CGetBackUp(), (c, m) => c.Send(new Assets.Scripts.NetMsg.Backup.SGetBackUp { Data = { BackUpInfos = Players.Values.Concat(OtherPlayers())
                 .Where(o => o != c.Player && o.Role.Id != 0 && o.Formation.Troops.Count > 0)
                 .Select(o => new P.BackUps.BackUpInfo { Id = o.Role.Id, Name = o.Role.Name, Avatar = o.Role.AvatarId, Level = o.Role.Lv, HeroId = o.Formation.Troops[0].CfgId,
-                    HeroPower = o.Heroes.Count * 100, IsFriend = false, IsAvailable = true }).ToList() } }));
+                    HeroPower = o.Heroes.Count * 100, IsFriend = c.Player.Friends.ContainsKey(o.Role.Id), IsAvailable = true }).ToList() } }));
             On(new CExistName(), (c, m) => c.Send(new SExistName { Data = { IsExist = NameTaken(m.Name) } }));
             On(new CCreateRoleExt(), OnCreateRole);
         }
@@ -64,7 +65,7 @@ namespace GameServerStandIn
             };
             s.Attackers.AddRange(FormationArmies(p, auto));
             // 援军：所选玩家的主将
-            Player helper = Players.Values.FirstOrDefault(o => p.BattleBackUpId != 0 && o.Role.Id == p.BattleBackUpId);
+            Player helper = p.BattleBackUpId != 0 ? Find(p.BattleBackUpId) : null;
             if (helper != null)
             {
                 P.Troop t = helper.Formation.Troops[0];
