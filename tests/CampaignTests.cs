@@ -225,6 +225,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIMissionWeekPanel>()), "UIMissionWeekPanel\n" + g.Host.Screen());
                 g.Click<UIMissionWeekPanel>("scrollGrid_ScrollView/grid_Grid/11/bnt_Goto");
                 Assert.True(g.RunUntil(() => g.Shows<GuanQiaJieMianPanel>()), "GuanQiaJieMianPanel\n" + g.Host.Screen());
+                Assert.False(g.Shows<UIMissionWeekPanel>());   // 任务界面连同页签关掉，不压在关卡地图上
             }
         }
     }

@@ -156,10 +156,10 @@ namespace Assets.Scripts.UI
             return Common.GetColorStringAsPinZhi((int)official + 1, RankToString(official));
         }
 
-        /// <summary> 任务“前往”：按 EnumUI 打开对应界面 </summary>
+        /// <summary> 任务“前往”：关掉来处的界面（任务界面销毁时连同它的页签），按 EnumUI 打开对应界面 </summary>
         public static void ShowEnmuUIPanel(Type fromView, EnumUI ui)
         {
-            ViewManager.Ins.HideView(fromView);
+            ViewManager.Ins.Destroy(fromView);
             switch (ui)
             {
                 case EnumUI.EnGuanQiaJieMianPanel:
