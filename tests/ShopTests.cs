@@ -226,7 +226,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<PaiHangBang>()), "ranking\n" + g.Host.Screen());
                 // 第 1 页 10 名，滚动加载第 2 页（共 12 名对手和自己）
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("竞技对手12")), "page 2\n" + g.Host.Screen());
-                Assert.Contains(RoleMgr.Instance.RoleName, g.Host.Screen());
+                Assert.Matches("txt_PaiMing \"10\"\\s*txt_XingMing \"" + RoleMgr.Instance.RoleName + "\"", g.Host.Screen());   // 与竞技场的“我的排名”同名次（同分时自己在前）
             }
         }
 

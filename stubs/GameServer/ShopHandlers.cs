@@ -135,7 +135,7 @@ namespace GameServerStandIn
                 List<J.SRankItem> all = ArenaPlayers.Select(o => new J.SRankItem { Id = o.Id, Name = o.NickName, Points = o.Points })
                     .Concat(new[] { new J.SRankItem { Id = c.Player.Role.Id, Name = c.Player.Role.Name, Points = c.Player[RolePropertysType.JjcPoints],
                         AttackWinRate = ArenaWinRate(c.Player, true), DefendWinRate = ArenaWinRate(c.Player, false) } })
-                    .OrderByDescending(r => r.Points).ToList();
+                    .OrderByDescending(r => r.Points).ThenBy(r => r.Id != c.Player.Role.Id).ToList();   // 同分时自己在前（同基本信息里的名次 ArenaBase）
                 for (int i = 0; i < all.Count; i++) all[i].Position = i + 1;
                 c.Send(new SRanking { Data = { Items = all.Skip((m.PageIndex - 1) * m.PageSize).Take(m.PageSize).ToList(), Self = all.First(r => r.Id == c.Player.Role.Id) } });
             });
