@@ -149,14 +149,17 @@ namespace Tests
         /// <summary> 带一位玩家（非好友）的援军打关 1：援军界面选他，开战，点头像后在战场放下援军，打到结算 </summary>
         static GameServerStandIn.Player FightWithHelper(TestGame g)
         {
-            GameServerStandIn.Player friend = g.Server.AddAccount("guanyu", "pwd");
             g.QuickEnter();
+            GameServerStandIn.Player friend = g.Server.Others.Values.Single(o => o.Role.Name == "貂蝉");   // 服务器上的其他玩家，不是好友
             g.Gm(() => RoleMgr.Instance.Level == 6, "PropertyCmd Level 6");   // 6 级开放援军
             OpenCampaign(g);
             g.Click<GuanQiaJieMianPanel>("Right/LowRight/btn_KaiZhan");
             Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "BuZhen\n" + g.Host.Screen());
             g.Click<BuZhenJieMianPanel>("Low/btn_KaiZhan");
             Assert.True(g.RunUntil(() => g.Shows<YuanJunJieMianPanel>() && g.Host.Screen().Contains(friend.Role.Name)), "helper listed\n" + g.Host.Screen());
+            string cell = "scrollGrid_XuanZheYuanJun/panel/cell(Clone)#4";   // 关羽、张飞、赵云、貂蝉
+            Assert.Contains("txt_PlayerName \"" + friend.Role.Name + "\"", g.Host.Screen(g.PathIn<YuanJunJieMianPanel>(cell)));
+            g.Click<YuanJunJieMianPanel>(cell);
             g.Click<YuanJunJieMianPanel>("Low/btn_KaiZhan");
             Assert.True(g.RunUntil(() => g.Shows<KaiZhanPanel>(), 60f), "KaiZhanPanel\n" + g.Host.Screen());
             string head = "m_main_ui/backup_btn/backup_btn_1/head/m_head";
@@ -176,7 +179,6 @@ namespace Tests
             {
                 GameServerStandIn.Player friend = FightWithHelper(g);
                 Assert.Equal(friend.Role.Id, BattleMgr.Instance.FriendAmry.RoleId);
-                Assert.Equal(friend.Role.Id, g.Server.Players["guanyu"].Role.Id);
                 Assert.Equal(5, Singleton<Battle>.Instance.GetArmy(friend.Heroes[0].HeroId).PositionBuZhen);
                 Assert.True(BattleMgr.Instance.Result.IsWin);
             }
@@ -193,7 +195,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<FriendRequestPanel>(), 30f), "FriendRequestPanel\n" + g.Host.Screen());
                 Assert.Contains("是否申请[d8ce1a]" + friend.Role.Name, g.Host.Screen());
                 g.Click<FriendRequestPanel>("Di/ibtn_ShenQing");
-                Assert.True(g.RunUntil(() => !g.Shows<FriendRequestPanel>(), 10f), "closed\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => !g.Shows<FriendRequestPanel>() && friend.FriendAsks.Contains(RoleMgr.Instance.RoleId), 10f), "asked\n" + g.Host.Screen());   // 申请到了貂蝉那里
             }
         }
 
