@@ -106,7 +106,7 @@ namespace Tests
             g.Click<UILeagueWarMain>("Mid/FCLM/LMIcon");
             Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "confirm\n" + g.Host.Screen());
             g.Click<MessageBoxShort>("btn_Confirm");
-            Assert.True(g.RunUntil(() => g.Host.Screen().Contains("加入复仇联盟阵营成功")), "joined\n" + g.Host.Screen());
+            Assert.True(g.RunUntil(() => g.Host.Screen().Contains("已经报名，等待游戏开始")), "joined\n" + g.Host.Screen());   // 大厅的报名状态（“加入…成功”的提示一闪而过，可能与别的提示同帧）
             Assert.Equal(GameServer.Proto.Public.EnumCBCamp.eB, g.Server.Clans[RoleMgr.Instance.ClanID].CBCamp);
             // 界面上的 GM 测试按钮把战争推进到开战（每点一次 +1 状态）
             for (int i = 0; i < 3; i++) { g.Click<UILeagueWarMain>("btn_GMTest"); g.Wait(0.5f); }
