@@ -153,10 +153,23 @@ namespace Tests
                 me.Role.ClanID = clan.ClanID;
                 GameServerStandIn.Player guanYu = g.Server.Others.Values.First();
                 clan.QuestList[guanYu.Role.Id] = new GameServer.Proto.Protocol.MsgItemClanMember { UserID = guanYu.Role.Id, NickName = guanYu.Role.Name, Level = 10, ImageHeadID = 1 };
+                clan.Level = 2;
+                me.Role.ItemsClanSkill[1] = 1;
+                me[GameServer.Proto.Commom.RolePropertysType.LiangShi] = 1000;
+                me.Role.SurplusContriBute = clan.Items[me.Role.Id].SurplusContriBute = 120;
                 g.QuickEnter();
                 ClickLeagueBuilding(g);
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
-                Assert.True(g.Host.Screen().Contains("联盟成员：4/30") && g.Host.Screen().Contains("曹魏成员3"), g.Host.Screen());   // 成员都列出
+                // 科技二级花 100 贡献：客户端得知剩下的贡献
+                g.Click<UILeagueMyPanel>("btn_LMTech");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueTechPanel>()), "tech\n" + g.Host.Screen());
+                g.Click<UILeagueTechPanel>("TechTree/Techs/Tech_Item1");
+                g.Click<UILeagueTechPanel>("btn_Learn");
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.ItemsClanSkill[1] == 2), "learned\n" + g.Host.Screen());
+                Assert.Equal(20, ClanMgr.Instance.ClanData.Items[me.Role.Id].SurplusContriBute);
+                g.Click<UILeagueTechPanel>("btn_Close");
+                Assert.True(g.RunUntil(() => g.Shows<UILeagueMyPanel>()), "my clan\n" + g.Host.Screen());
+                Assert.True(g.Host.Screen().Contains("联盟成员：4/35") && g.Host.Screen().Contains("曹魏成员3"), g.Host.Screen());   // 成员都列出
                 // 管理：申请页签同意关羽
                 g.Click<UILeagueMyPanel>("btn_LeagueManage");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueInRequestPanel>() && g.Host.Screen().Contains(guanYu.Role.Name)), "requests\n" + g.Host.Screen());
@@ -223,6 +236,8 @@ namespace Tests
                 Assert.Equal(GameServerStandIn.GameServer.CBWinContribution, CBMgr.Instance.SelfData.CBContribution);
                 g.Click<UILeagueWarMap>("RightLow/btn_PaiHangBang");
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueWarRank>() && CBMgr.Instance.selfRank != null && CBMgr.Instance.selfRank.RankValue == GameServerStandIn.GameServer.CBWinContribution), "rank\n" + g.Host.Screen());
+                // 第一名（大将军）在第一行
+                Assert.Equal(CBMgr.Instance.mRanksJustice.Single(r => r.Position == 1).ItemSnapshot.NickName, g.Host.Find(g.PathIn<UILeagueWarRank>("scrollGrid_LMPaiMing/Grid/0/JiSha/txt_PlayerName")).GetComponent<UILabel>().text);
             }
         }
 

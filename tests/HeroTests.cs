@@ -105,6 +105,15 @@ namespace Tests
                 Assert.True(g.RunUntil(() => FormationMgr.Instance.FormationTroopDic[1] == 0), "take out\n" + g.Host.Screen());
                 Assert.Null(p.TroopAt(1));
                 Assert.Equal(2, FormationMgr.Instance.Formation.Troops.Count);
+                // 指挥官 7 级开第 6 格（HeroHeadItem 的提示）
+                g.Click<ShangZhenPanel>("UITitlePanel/QB/Up/btn_Return");
+                g.Gm(() => FormationMgr.Instance.MaxHeroNum == 6, "PropertyCmd Level 7");
+                g.Click<MainUIPanel>(Menu + "btn_XiaLa");
+                g.Click<MainUIPanel>(Menu + "Border/btn_ZR");
+                Assert.True(g.RunUntil(() => g.Shows<ShangZhenPanel>()), "ShangZhenPanel\n" + g.Host.Screen());
+                Assert.True(g.RunUntil(() => g.Host.Find(g.PathIn<ShangZhenPanel>("ModelInfo/Name")).GetComponent<UILabel>().text != ""), "hero selected");
+                g.Click<ShangZhenPanel>("WuJiang6");
+                Assert.True(g.RunUntil(() => g.Shows<HeroExchangePanel2>()), "HeroExchangePanel2 for slot 6\n" + g.Host.Screen());
             }
         }
 

@@ -185,6 +185,8 @@ namespace GameServerStandIn
                     SendProperty(c, cur);
                     p.Role.SurplusContriBute -= s[6];
                     MyClan(p).Items[p.Role.Id].SurplusContriBute = p.Role.SurplusContriBute;
+                    // 客户端从成员数据的推送里读自己的剩余贡献（ClanDataSync.SyncClanMember）
+                    Reply(c, new W.Clan.SUpdateRelationData(), new P.SUpdateRelationData { UserId = p.Role.Id, eType = P.EnumPropertyType.ClanContributeCount, LongValue = p.Role.SurplusContriBute });
                     p.Role.ItemsClanSkill[m.IDSkill] = ++lv;
                 }
                 Reply(c, new W.SClanSkillUpLevel(), new P.SClanSkillUpLevel { bSuccess = ok, IDSkill = m.IDSkill, level = lv });

@@ -113,7 +113,7 @@ public class UILeagueWarRank : View
 
         if (mListRanks!=null)
         {
-            mListRanks = mListRanks.OrderByDescending(s => s.Position).ToList();
+            mListRanks = mListRanks.OrderBy(s => s.Position).ToList();
             for (int i = 0; i < mListRanks.Count; i++)
             {
                 GameObject item = Instantiate(mItemTemplate) as GameObject;
