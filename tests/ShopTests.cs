@@ -147,6 +147,12 @@ namespace Tests
                 Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
                 g.Click<KuangChangPanel>("Mines/Mine1/BtnAdd");
                 Assert.True(g.RunUntil(() => g.Shows<KC_MineManagerPanel>()), "manager\n" + g.Host.Screen());
+                // 水晶与钻石是一组开关，默认钻石；选水晶升级要 500 水晶（6*500），只有 220：提示水晶不足（Strings 11900），取消
+                g.Click<KC_MineManagerPanel>("IsOpenState/State_Low/Crystal/CrystalSelect");
+                g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>() && g.Host.Screen().Contains("水晶不足，需要[ff3030]500[-]水晶，是否购买？")), "crystal short\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Cancel");
+                g.Click<KC_MineManagerPanel>("IsOpenState/State_Low/Diamond/DiamondSelect");
                 g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");   // 用钻石：FactoryCfg 11001 的 1*50
                 Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
                 Assert.Equal(950, RoleMgr.Instance.Yuanbao);
