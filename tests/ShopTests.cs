@@ -178,6 +178,14 @@ namespace Tests
                 // 开战：守方是掠夺对象的阵容；胜了得他信息里的水晶（6 级对手 60），结算上屏，回矿场
                 FightToResultAndBack(g, g.Server.ArenaPlayers[0].Id);
                 Assert.Equal(220 + 60, RoleMgr.Instance.LiangShi);
+                // 再抢一次（同一对象），胜：掠夺胜利 2/5
+                g.Click<KuangChangPanel>("BtnHeist");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>() && g.Host.Screen().Contains(robee)), "robee again\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Heist");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation again\n" + g.Host.Screen());
+                FightToResultAndBack(g, g.Server.ArenaPlayers[0].Id);
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("掠夺胜利[d8ce1a]2[-]/5次可获得")), "won robs\n" + g.Host.Screen());
+                Assert.Equal(2, g.Server.Players.Values.Single().Mine.SuccessRobTimes);
             }
         }
 

@@ -123,11 +123,12 @@ namespace GameServerStandIn
         /// <summary> 抢一座矿可得的水晶（掠夺对象、仇人的信息里给出的数） </summary>
         static int RobGain(J.SOpponent o) { return o.Lv * 10; }
 
-        /// <summary> 抢矿（复仇同：对象是仇人）胜：得对方信息里的水晶，报了仇的仇人离开名单 </summary>
+        /// <summary> 抢矿（复仇同：对象是仇人）胜：得对方信息里的水晶，记一次掠夺胜利（矿场的“掠夺胜利 n/5”），报了仇的仇人离开名单 </summary>
         void RobResult(Client c, P.CBtResult m, P.SBtResult r)
         {
             J.SOpponent o = ArenaPlayers.FirstOrDefault(x => x.Id == m.RobeeId);
             if (o == null || !m.AttackerWin) return;
+            c.Player.Mine.SuccessRobTimes++;
             c.Player.Mine.RevengerInfos.RemoveAll(x => x.RevengerId == o.Id);
             ShopPay(c, RolePropertysType.LiangShi, -RobGain(o));
             r.AwardItems[EnumRewardType.HuoBi] = new List<P.AwardItem> { new P.AwardItem { AwardType = EnumRewardType.HuoBi, CfgId = (int)RolePropertysType.LiangShi, AwardNum = RobGain(o) } };
