@@ -306,10 +306,13 @@ namespace Tests
                 string error = Assets.Scripts.Public.Utils.GetString(Assets.Scripts.Resource.StringsConst.GIFT_CODE_ERROR);
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains(error)), "refused\n" + g.Host.Screen());
                 Assert.False(ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked);
+                int diamonds = RoleMgr.Instance.Yuanbao, dna = BackpackMgr.Instance.Items.ContainsKey(3001) ? BackpackMgr.Instance.Items[3001].Count : 0;
                 Assert.True(g.Host.Type(code, "SANGUO2026"));
                 g.Click<SettingMainPanel>("DuiHuanLiBao/subd_btn/subd_button_sure/buttonBksure");
                 Assert.True(g.RunUntil(() => ActivitiesMgr.Instance.IsLiBaoDuiHuanPicked), "redeemed\n" + g.Host.Screen());
                 Assert.Equal(g.Server.Players.Values.Single().Role.Id, g.Server.GiftCodes["SANGUO2026"]);
+                // 礼包（1*1*100|6*3001*2）随推送到账：钻石 +100，背包里关羽将魂 +2
+                Assert.True(g.RunUntil(() => RoleMgr.Instance.Yuanbao == diamonds + 100 && BackpackMgr.Instance.Items.ContainsKey(3001) && BackpackMgr.Instance.Items[3001].Count == dna + 2), "gift\n" + g.Host.Screen());
             }
         }
 

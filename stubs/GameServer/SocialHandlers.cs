@@ -225,6 +225,9 @@ namespace GameServerStandIn
         /// <summary> 礼包码 → 用过它的角色 Id（0 = 未用） </summary>
         public readonly Dictionary<string, long> GiftCodes = new Dictionary<string, long> { { "SANGUO2026", 0 }, { "TAOYUAN", 0 } };
 
+        /// <summary> 礼包码的礼包（类型*ID*数量|...）：SANGUO2026 = 100 钻石 + 2 个关羽将魂（背包），TAOYUAN = 500 水晶 </summary>
+        public readonly Dictionary<string, string> GiftCodeGifts = new Dictionary<string, string> { { "SANGUO2026", "1*1*100|6*3001*2" }, { "TAOYUAN", "1*6*500" } };
+
         /// <summary> 活动 (F6)：每日登录奖励、七日登录、礼包码兑换 </summary>
         void RegisterActivities()
         {
@@ -256,7 +259,7 @@ namespace GameServerStandIn
             {
                 long user;
                 CodeError e = c.Player.LiBaoPicked ? CodeError.HAVE_BEEN_PICKED : !GiftCodes.TryGetValue(m.code ?? "", out user) ? CodeError.ERROR : user != 0 ? CodeError.USED : CodeError.ActivationCodeNormal;
-                if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; }
+                if (e == CodeError.ActivationCodeNormal) { GiftCodes[m.code] = c.Player.Role.Id; c.Player.LiBaoPicked = true; Give(c, Awards(GiftCodeGifts[m.code])); }
                 c.Send(new ActMsg.SPickLiBaoDuiHuan { Data = { IsSuccess = e == CodeError.ActivationCodeNormal, FailCode = e } });
             });
         }
