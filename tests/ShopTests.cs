@@ -147,6 +147,12 @@ namespace Tests
                 Assert.Equal(120 + 100, RoleMgr.Instance.LiangShi);
                 g.Click<KuangChangPanel>("Mines/Mine1/BtnAdd");
                 Assert.True(g.RunUntil(() => g.Shows<KC_MineManagerPanel>()), "manager\n" + g.Host.Screen());
+                // 水晶与钻石是一组开关，默认钻石；选水晶升级要 500 水晶（6*500），只有 220：提示水晶不足（Strings 11900），取消
+                g.Click<KC_MineManagerPanel>("IsOpenState/State_Low/Crystal/CrystalSelect");
+                g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>() && g.Host.Screen().Contains("水晶不足，需要[ff3030]500[-]水晶，是否购买？")), "crystal short\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Cancel");
+                g.Click<KC_MineManagerPanel>("IsOpenState/State_Low/Diamond/DiamondSelect");
                 g.Click<KC_MineManagerPanel>("IsOpenState/BtnUpgrade");   // 用钻石：FactoryCfg 11001 的 1*50
                 Assert.True(g.RunUntil(() => FactoryMgr.Instance.FactoryInfo.FactoryItems[1].FactoryLevel == 2), "upgrade\n" + g.Host.Screen());
                 Assert.Equal(950, RoleMgr.Instance.Yuanbao);
@@ -172,6 +178,14 @@ namespace Tests
                 // 开战：守方是掠夺对象的阵容；胜了得他信息里的水晶（6 级对手 60），结算上屏，回矿场
                 FightToResultAndBack(g, g.Server.ArenaPlayers[0].Id);
                 Assert.Equal(220 + 60, RoleMgr.Instance.LiangShi);
+                // 再抢一次（同一对象），胜：掠夺胜利 2/5
+                g.Click<KuangChangPanel>("BtnHeist");
+                Assert.True(g.RunUntil(() => g.Shows<KuangChangHeist>() && g.Host.Screen().Contains(robee)), "robee again\n" + g.Host.Screen());
+                g.Click<KuangChangHeist>("btn_Heist");
+                Assert.True(g.RunUntil(() => g.Shows<BuZhenJieMianPanel>()), "formation again\n" + g.Host.Screen());
+                FightToResultAndBack(g, g.Server.ArenaPlayers[0].Id);
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("掠夺胜利[d8ce1a]2[-]/5次可获得")), "won robs\n" + g.Host.Screen());
+                Assert.Equal(2, g.Server.Players.Values.Single().Mine.SuccessRobTimes);
             }
         }
 
