@@ -215,6 +215,7 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<UIMissionDayPanel>()), "UIMissionDayPanel\n" + g.Host.Screen());
                 g.Wait(0.5f);
                 Assert.Contains("txt_Title \"日常出征\"", g.Host.Screen());
+                Assert.Contains("1ckb_Day (on)", g.Host.Screen());   // 日页签亮着
                 g.Click<UIMissionDayPanel>("scrollGrid_ScrollView/grid_Grid/1/bnt_Get");   // 领奖
                 Assert.True(g.RunUntil(() => g.Shows<UIGoodsTips>()), "UIGoodsTips\n" + g.Host.Screen());
                 Assert.Contains("Num \"200\"", g.Host.Screen());

@@ -228,6 +228,24 @@ namespace Tests
                 GameServerStandIn.Player guanYu = g.Server.Others.Values.First();   // 别的玩家在世界频道说话，服务器转发
                 g.Server.Say(new GameServer.Proto.Protocol.Chat.SChatData { Type = EnumChatType.World, FromUserId = guanYu.Role.Id, FromName = guanYu.Role.Name, Content = "酒且斟下，某去便来", Time = System.DateTime.Now, FromAvatarId = guanYu.Role.AvatarId, SenderSnapshot = GameServerStandIn.GameServer.Snapshot(guanYu) });
                 Assert.True(g.RunUntil(() => ChatMgr.Instance.WorldChatList.Exists(d => d.Content == "酒且斟下，某去便来")), "receive");
+                // 关羽在他自己的客户端上删了我（另一条连接登录他的账号发 CDelFriend）：私聊里他的条目也去掉，私聊页签照常列出张飞
+                guanYu.Account = "guanyu";
+                guanYu.Pwd = "1";
+                g.Server.Players[guanYu.Account] = guanYu;
+                using (System.Net.Sockets.TcpClient other = new System.Net.Sockets.TcpClient("127.0.0.1", g.Server.Port))
+                {
+                    Assets.Scripts.NetMsg.Online.Message login = new Assets.Scripts.NetMsg.LoginExt.CLoginExtern { Data = { Account = guanYu.Account, Pwd = guanYu.Pwd } };
+                    Assets.Scripts.NetMsg.Online.Message del = new Assets.Scripts.NetMsg.Friend.CDelFriend { Data = { Id = me.Role.Id } };
+                    foreach (Assets.Scripts.NetMsg.Online.Message m in new[] { login, del })
+                    {
+                        byte[] frame = Assets.Scripts.NetMsg.Online.Frame.Pack(new GameServer.Proto.CMsgHead { MsgId = m.MsgId }, m);
+                        other.GetStream().Write(frame, 0, frame.Length);
+                    }
+                    Assert.True(g.RunUntil(() => !ChatMgr.Instance.AllWhisperDatas.ContainsKey(guanYu.Role.Id) && !FriendMgr.Instance.AllFriends.Exists(f => f.Id == guanYu.Role.Id)), "removed\n" + g.Host.Screen());
+                }
+                g.Click<UIChatPanel>("Tab/ibtn_ShiJie");
+                g.Click<UIChatPanel>("Tab/ibtn_SiLiao");
+                Assert.True(g.RunUntil(() => g.Host.Screen().Contains("张飞")), "private list\n" + g.Host.Screen());
             }
         }
 

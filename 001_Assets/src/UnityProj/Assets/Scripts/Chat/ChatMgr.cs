@@ -92,6 +92,7 @@ namespace Assets.Scripts.Chat
             FriendMgr.Instance.SAllFriendsInfoEvent+=InitWhisperDatas;
             FriendMgr.Instance.SAgreeFriendEvent += AddFriend;
             FriendMgr.Instance.SDelFriendEvent += OnSDelFriendRecv;
+            FriendMgr.Instance.SRemoveFriendsEvent += msg => msg.Ids.ForEach(id => _allWhisperDatas.Remove(id));
             FriendMgr.Instance.SNewFriendEvent += NewFriend;
             MsgEx<SGetInfo>.handler += OnSGetInfoRecv;
             MsgEx<SCommonMessage>.handler += OnSCommonMessage;
