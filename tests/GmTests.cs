@@ -24,13 +24,13 @@ namespace Tests
                 Assert.True(g.RunUntil(() => g.Shows<ToolRootPanel>() && !g.Shows<MainUIPanel>()), "ToolRootPanel\n" + g.Host.Screen());
                 g.Click<ToolRootPanel>("Btn_Close");
                 Assert.True(g.RunUntil(() => g.Shows<MainUIPanel>()), "MainUIPanel\n" + g.Host.Screen());
-                // 3 级（上阵 5 人、武将 30 级封顶）、10 张扫荡符、5 级张飞、两件铁甲、通关到第三章；没有的武将不给
+                // 5 级（上阵 5 人、武将 50 级封顶）、10 张扫荡符、5 级张飞、两件铁甲、通关到第三章；没有的武将不给
                 int equips = EquipmentMgr.Instance.Equipments.Count;
-                g.Gm(() => RoleMgr.Instance.Level == 3 && FormationMgr.Instance.MaxHeroNum == 5 && BackpackMgr.Instance.Items[9001].Count == 15
+                g.Gm(() => RoleMgr.Instance.Level == 5 && FormationMgr.Instance.MaxHeroNum == 5 && BackpackMgr.Instance.Items[9001].Count == 15
                         && HeroMgr.Instance.GetAllList().Any(h => h.CfgId == 1051 && h.Level == 5) && EquipmentMgr.Instance.Equipments.Count == equips + 2 && ChapterMgr.Instance.IsStageClear(1029, false),
-                    "PropertyCmd Level 3", "GoodCmd 9001 10", "CardCmd 1051 5", "EquipCmd 5011 2", "StageCmd 1029", "CardCmd 9999");
-                Assert.Equal(30, FormationMgr.Instance.MaxLv);
-                Assert.Equal(3, p.Role.Lv);
+                    "PropertyCmd Level 5", "GoodCmd 9001 10", "CardCmd 1051 5", "EquipCmd 5011 2", "StageCmd 1029", "CardCmd 9999");
+                Assert.Equal(50, FormationMgr.Instance.MaxLv);
+                Assert.Equal(5, p.Role.Lv);
                 Assert.Equal(3, p.StageStars[1028]);
                 Assert.DoesNotContain(p.Heroes, h => h.TypeId == 9999);
             }
