@@ -1,4 +1,4 @@
-// Stand-in game server, job D7 (equipment): equip / unequip, upgrade, advance, sell (recycle), dismantle into pieces, make from pieces.
+// Stand-in game server, job D7 (equipment): equip / unequip, upgrade, advance, sell (recycle), dismantle into pieces, make from pieces or from the backpack's materials.
 // Replies are built from the request, the player's state and the equipment tables.
 using System.Collections.Generic;
 using System.Linq;
@@ -122,6 +122,7 @@ namespace GameServerStandIn
             // 碎片合成（专属武器）：Id 为碎片表 id，EquipmentCfgId 为要合成的装备（碎片表该装备那一项消耗；ZhuanShuWuQiHeCheng 按品质页签选出）
             On(new CPieceMake(), (c, m) =>
             {
+                if (MakeFromGoods(c, m)) return;   // 背包材料页签的装备合成
                 string[] piece = Csv("EquipPieceCfg").FirstOrDefault(p => p[0] == m.Id.ToString());
                 string[] need = piece == null ? null : piece[4].Split('|').Select(s => s.Split('*')).FirstOrDefault(s => s[0] == m.EquipmentCfgId.ToString());
                 int have;
@@ -136,6 +137,27 @@ namespace GameServerStandIn
                 }
                 c.Send(new SPieceMake { Data = { IsSuccess = ok, Id = m.Id, PieceCost = ok ? int.Parse(need[1]) : 0, EquipId = e != null ? e.Id : 0 } });
             });
+        }
+
+        /// <summary> 装备合成（背包材料页签）：Id 为物品表中合成该装备的材料（大类 4），玩家没有该装备组时，扣装备表的进阶材料数量、给装备。
+        /// 其余请求（专属武器碎片，Id 为碎片表 id）返回 false </summary>
+        bool MakeFromGoods(Client c, P.CPieceMake m)
+        {
+            Dictionary<int, string[]> equips = CsvById("EquipmentCfg");
+            string[] good, equip;
+            if (!CsvById("GoodsCfg").TryGetValue(m.Id, out good) || good[6] != "4" || good[11].Split('|')[1] != m.EquipmentCfgId.ToString()
+                || !equips.TryGetValue(m.EquipmentCfgId, out equip) || c.Player.Equipments.Any(e => equips[e.CfgId][5] == equip[5])) return false;
+            int have, need = int.Parse(equip[13]);
+            c.Player.Items.TryGetValue(m.Id, out have);
+            P.SItem made = null;
+            if (have >= need)
+            {
+                GoodCount(c, m.Id, have - need);
+                made = NewEquip(c.Player, m.EquipmentCfgId);
+                c.Send(new SAddEquipment { Data = { Items = new List<P.SItem> { made } } });
+            }
+            c.Send(new SPieceMake { Data = { IsSuccess = made != null, Id = m.Id, EquipId = made != null ? made.Id : 0 } });
+            return true;
         }
 
         static P.SItem NewEquip(Player p, int cfgId)
