@@ -19,19 +19,20 @@ namespace Assets.Scripts.Backpack
         {
         }
 
-        private List<ItemBase> _goodsList = new List<ItemBase>();
+        protected List<ItemBase> _goodsList = new List<ItemBase>();
         private GameObject Root;
         private GameObject _goodsGrid;
-        private GameObject _detailWin;
+        protected GameObject _detailWin;
         private GameObject _itemIcon_des;
         private GameObject _goodsName_des;
         private GameObject _ownNum_des;
         private GameObject _goodsName_Low_des;
         private GameObject _desContent;
         private GameObject _btnUseMore;
-        private GameObject _btnUseOnce;
+        protected GameObject _btnUseOnce;
         private GameObject _btnSell;
         private bool needReposTable = false;
+        protected virtual int TabId { get { return 1; } }//TabsCfg的目录
         //-------------------------------------------------
 		///<summary>
 		///<Desc>
@@ -118,10 +119,10 @@ namespace Assets.Scripts.Backpack
         #endregion
         #endregion
         //-------------------------------------------------
-        private void LoadGoodsCatalogList()
+        protected void LoadGoodsCatalogList()
         {
             //重新获取数据不在此函数负责，此函数对读取的数据进行分类整理
-            TabsCfg cfgTab = CfgGenericity<TabsCfg>.Get(1);//目录1是道具,这个表在cfg/const目录table_const_tabs.txt，
+            TabsCfg cfgTab = CfgGenericity<TabsCfg>.Get(TabId);//目录1是道具,这个表在cfg/const目录table_const_tabs.txt，
             if (BackpackMgr.Instance.Items == null)
             {
                 UnityEngine.Debug.Log("无装备");
@@ -143,7 +144,7 @@ namespace Assets.Scripts.Backpack
         }
 
         //-------------------------------------------------
-        private void ShowGoodsCatalog()
+        protected void ShowGoodsCatalog()
         {
             //第一步，激活隐藏显示
             if (_goodsList.Count == 0)
@@ -182,7 +183,7 @@ namespace Assets.Scripts.Backpack
         }
 
         //-------------------------------------------------
-        private void ShowDetailWin(int cfgId)
+        protected virtual void ShowDetailWin(int cfgId)
         {
             //显示左下角详细信息
             _detailWin.SetActive(true);
@@ -288,7 +289,7 @@ namespace Assets.Scripts.Backpack
             }
         }
         //-------------------------------------------------
-        private void LoadGoodsElement(GameObject goodsElement, ItemBase mitem, bool isReName2Id = true)
+        protected virtual void LoadGoodsElement(GameObject goodsElement, ItemBase mitem, bool isReName2Id = true)
         {
             goodsElement.SetActive(true);
             if (isReName2Id)

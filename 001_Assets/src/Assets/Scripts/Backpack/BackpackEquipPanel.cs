@@ -90,6 +90,9 @@ namespace Assets.Scripts.Backpack
         protected override void onShow(object param = null, Type childView = null)
         {
             base.onShow(param, childView);
+            ClearAllCatalogList();//材料页签合成的装备
+            LoadEquipCatalogList();
+            UpdateMainTable();
             ShowDefaultItemDetial();
         }
 
