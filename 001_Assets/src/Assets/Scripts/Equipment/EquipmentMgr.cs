@@ -48,7 +48,7 @@ namespace Assets.Scripts.Equipment {
         }
         private void OnSPieceMakeRecv(SPieceMake msg)
         {
-            if (msg.IsSuccess && EquipPieces.ContainsKey(msg.Id)) {//背包材料合成的装备不扣碎片
+            if (msg.IsSuccess) {
                 EquipPieces[msg.Id] -= msg.PieceCost;
             }
             
