@@ -38,7 +38,7 @@ namespace Assets.Scripts.Battle.Effects
         /// </summary>
         private void OnEventPerformSkillMiddle(object sender, Army.SkillEventArgs args)
         {
-            if (_arg0 > Battle.Rand100() || TargetArmy == null)
+            if (_arg0 <= Battle.Rand100() || TargetArmy == null)
             {
                 return;
             }
