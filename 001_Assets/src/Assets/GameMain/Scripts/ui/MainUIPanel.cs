@@ -920,7 +920,7 @@ public class MainUIPanel : View
                     break;
             }
 
-            ShowChatData(text);
+            if (!string.IsNullOrEmpty(text)) ShowChatData(text);
         }
     }
 
@@ -937,8 +937,8 @@ public class MainUIPanel : View
             chatLabel.overflowMethod = UILabel.Overflow.ResizeHeight;
             chatLabel.width = 800;
             chatLabel.MakePixelPerfect();
-            var lineCount = Mathf.CeilToInt(chatLabel.localSize.y / ChatContentShiftGap);
-            scrollY = -(ChatContnetHeightPerLine + ChatContentShiftGap * (lineCount - 1)); ;
+            var lineCount = Mathf.CeilToInt(chatLabel.localSize.y / ChatContnetHeightPerLine);
+            scrollY = -(ChatContnetHeightPerLine * lineCount + ChatContentShiftGap * (lineCount - 1)); ;
         }
         for (int i = 0, len = _mChatContentParent.transform.childCount; i < len; i++)
         {
