@@ -291,7 +291,7 @@ public class HeroMgr : Singleton<HeroMgr>
     public bool HaveSameNameInTroops(long selectHeroId, long heroId)
     {
         HeroInfo selectHeroInfo = this.GetHero(heroId);
-        List<Troop> allTroopsList = Singleton<FormationMgr>.Instance.GetFormation().Troops;
+        List<Troop> allTroopsList = new List<Troop>(Singleton<FormationMgr>.Instance.GetFormation().Troops);
         allTroopsList.RemoveAll(t => t.HeroId == selectHeroId);
         for (int i = 0; i < allTroopsList.Count; i++)
         {
@@ -346,6 +346,10 @@ public class HeroMgr : Singleton<HeroMgr>
         MsgEx<SUpdateRoleCards>.handler -= this.OnSUpdateRoleCards;
         MsgEx<SCardShengJi>.handler -= this.OnSCardShengJi;
         MsgEx<SCardFenJie>.handler -= OnSCardFenjie;
+        MsgEx<SGetOnServant>.handler -= OnSGetOnServant;
+        MsgEx<SGetOffServant>.handler -= OnSGetOffServant;
+        Singleton<FormationMgr>.Instance.OnSSetHero -= OnSSetHero;
+        MsgEx<SReplaceServant>.handler -= OnSReplaceServant;
         MsgEx<SBuDuiShengJi>.handler -= OnSBuDuiShengJi;
         MsgEx<SArmyPeopelCountUpLevel>.handler -= OnSArmyPeopelCountUpLevel;
     }
@@ -355,7 +359,8 @@ public class HeroMgr : Singleton<HeroMgr>
         List<Troop> troopsList = Singleton<FormationMgr>.Instance.GetFormation().Troops;
         troopsList.ForEach(s =>
         {
-            HeroInfo mastHeroInfo = _mHeros[s.HeroId];
+            HeroInfo mastHeroInfo;
+            _mHeros.TryGetValue(s.HeroId, out mastHeroInfo);
             if (mastHeroInfo == null)
             {
                 GameDebug.LogError(string.Format("Can't get hero:{0}.Maybe U Should Init Heros after Formation", s.HeroId));
