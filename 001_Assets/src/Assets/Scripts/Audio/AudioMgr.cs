@@ -30,6 +30,8 @@ namespace Assets.Scripts.Audio
 
         private int mTimerId;
 
+        private int mBattleMusicId = 4;
+
         private int genSoundInstanceId()
         {
             return mSoundInstanceId += 1;
@@ -125,6 +127,11 @@ namespace Assets.Scripts.Audio
                     if (mDicSoundStopBeforePlay.ContainsKey(soundInstanceId))
                     {
                         var id = mDicSoundStopBeforePlay[soundInstanceId];
+                        soundObject.AddComponentIfNotExist<Signal>().OnSignalDestroy = OnSoundObjectDestroy;
+                        soundObject.transform.parent = mAudio.transform;
+                        var stoppedSource = soundObject.GetComponent<AudioSource>();
+                        if (stoppedSource != null)
+                            stoppedSource.Stop();
                         if (!mDicUnplaying.ContainsKey(id))
                             mDicUnplaying[id] = new HashSet<GameObject>();
                         mDicUnplaying[id].Add(soundObject);
@@ -220,7 +227,7 @@ namespace Assets.Scripts.Audio
         private void playMusic(AudioClip audioClip, AudioContext audioContext)
         {
             if (mMusicAudioContext != null)
-                if (mMusicAudioContext.audioCfg.CfgId == audioContext.audioCfg.CfgId)
+                if (mMusicAudioContext.audioCfg.CfgId == audioContext.audioCfg.CfgId && mMusicAudioSource.isPlaying)
                     return;
 
             if (mMusicAudioSource.clip != null) mMusicAudioSource.Stop();
@@ -466,6 +473,7 @@ namespace Assets.Scripts.Audio
             var musicId = CfgGenericity<TerrainCfg>.Get(Battle.Battle.Instance.SceneId).MusicId;
             if (musicId == 0)
                 musicId = 4;
+            mBattleMusicId = musicId;
             PlayAudio(musicId);
         }
 
@@ -521,7 +529,7 @@ namespace Assets.Scripts.Audio
 
         public void StopBattleMusic()
         {
-            StopMusic(4);
+            StopMusic(mBattleMusicId);
         }
 
         public void StopBattlePrepare(int instanceId)
