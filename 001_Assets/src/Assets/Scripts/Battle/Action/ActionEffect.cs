@@ -236,6 +236,10 @@ namespace Assets.Scripts.Battle.Action
             }
             else
             {
+                while (!_stop)
+                {
+                    yield return true;
+                }
                 ActionFinish();
             }
         }
