@@ -1190,7 +1190,7 @@ namespace Assets.Scripts.Battle
             SelectTargets(targetType, desArmy, ref armys);
 
             //2 选择相应的范围
-            for (int i = armys.size - 1; i > 0; i--)
+            for (int i = armys.size - 1; i >= 0; i--)
             {
                 Army army = armys[i];
                 if (!IsArmyInRectangle(army, listRect))
@@ -1258,7 +1258,7 @@ namespace Assets.Scripts.Battle
             float dis = GetDistance(source, target);
             Vector3 angleVector = GetVetor(source.transform.position, target.transform.position);
 
-            Vector3 sRay = source.position + source.rotation * (Vector3.forward) * radius;
+            Vector3 sRay = source.rotation * (Vector3.forward) * radius;
             float angleValue = Vector3.Angle(angleVector, sRay);
             if (dis < radius && angleValue < angle / 2 && angleValue > -(angle / 2))
             {
@@ -1283,7 +1283,7 @@ namespace Assets.Scripts.Battle
 
             //2 选择相应的范围
             Transform tran = sourceArmy.GetTransform();
-            for (int i = armys.size - 1; i > 0; i--)
+            for (int i = armys.size - 1; i >= 0; i--)
             {
                 Army army = armys[i];
                 Transform target = army.GetTransform();
@@ -1318,7 +1318,7 @@ namespace Assets.Scripts.Battle
 
             //2 选择相应的范围
             Transform target1 = desArmy.GetTransform();
-            for (int i = armys.size - 1; i > 0; i--)
+            for (int i = armys.size - 1; i >= 0; i--)
             {
                 Army army = armys[i];
                 Transform target = army.GetTransform();
@@ -1360,11 +1360,11 @@ namespace Assets.Scripts.Battle
 
             //2 选择相应的范围
             Transform target1 = desArmy.GetTransform();
-            for (int i = armys.size - 1; i > 0; i--)
+            for (int i = armys.size - 1; i >= 0; i--)
             {
                 Army army = armys[i];
                 Transform target = army.GetTransform();
-                if (IsInRange(target1, target, maxRange) && !IsInRange(target1, target, minRange))
+                if (!IsInRange(target1, target, maxRange) || IsInRange(target1, target, minRange))
                 {
                     armys.RemoveAt(i);
                 }
@@ -1484,7 +1484,7 @@ namespace Assets.Scripts.Battle
                     {
                         Army army = armys[i];
                         Transform armyTransform = army.GetTransform();
-                        if (IsInRange(tran, armyTransform, skillRange.Arg2) && !IsInRange(tran, armyTransform, skillRange.Arg2))
+                        if (!IsInRange(tran, armyTransform, skillRange.Arg2) || IsInRange(tran, armyTransform, skillRange.Arg1))
                         {
                             armys.RemoveAt(i);
                         }
@@ -1554,7 +1554,7 @@ namespace Assets.Scripts.Battle
                 case SkillTargetArmyType.HERO:
                     for (int i = armys.size - 1; i >= 0; i--)
                     {
-                        if (armys[i].SoliderId == 0)
+                        if (armys[i].SoliderId != 0)
                         {
                             armys.RemoveAt(i);
                         }
@@ -1683,7 +1683,7 @@ namespace Assets.Scripts.Battle
                         {
                             Army army = armys[i];
                             Transform armyTransform = army.GetTransform();
-                            if (IsInRange(tran, armyTransform, skillRange.Arg2) && !IsInRange(tran, armyTransform, skillRange.Arg2))
+                            if (!IsInRange(tran, armyTransform, skillRange.Arg2) || IsInRange(tran, armyTransform, skillRange.Arg1))
                             {
                                 armys.RemoveAt(i);
                             }
