@@ -9,6 +9,7 @@ namespace Assets.Scripts.Battle.Effects
     public sealed class MayStealPropertyAtAttack : MayChangePropertyAtAction
     {
         private float _mCurrentValue;
+        private readonly Dictionary<Army, float> _mStolen = new Dictionary<Army, float>();
 
         public MayStealPropertyAtAttack(List<float> args)
             : base(args)
@@ -30,7 +31,8 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
-            TargetArmy.ChangeProperty(_arg3, _mCurrentValue);
+            foreach (var pair in _mStolen)
+                pair.Key.ChangeProperty(_arg3, pair.Value);
             ReleaserArmy.ChangeProperty(_arg3, -_mCurrentValue);
             ReleaserArmy.EventPerformSkillBefore -= OnPerformNormalSkillBefore;
             base.Detach(target);
@@ -48,6 +50,9 @@ namespace Assets.Scripts.Battle.Effects
                 return;
 
             _mCurrentValue += _arg2;
+            float stolen;
+            _mStolen.TryGetValue(args.Target, out stolen);
+            _mStolen[args.Target] = stolen + _arg2;
             args.Target.ChangeProperty(_arg3, -_arg2);
             args.Releaser.ChangeProperty(_arg3, _arg2);
             SkillLog.LogError("MayStealPropertyAtAttack--->--->" + "releaserId: " + args.Releaser.Id + 
