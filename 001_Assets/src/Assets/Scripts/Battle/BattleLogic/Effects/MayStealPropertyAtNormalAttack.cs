@@ -9,6 +9,7 @@ namespace Assets.Scripts.Battle.Effects
     public sealed class MayStealPropertyAtNormalAttack : MayChangePropertyAtAction
     {
         private float _mCurrentValue;
+        private readonly Dictionary<Army, float> _mStolenValues = new Dictionary<Army, float>();
 
         public MayStealPropertyAtNormalAttack(List<float> args)
             : base(args)
@@ -29,7 +30,8 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
-            TargetArmy.ChangeProperty(_arg3, this._mCurrentValue);
+            foreach (var pair in this._mStolenValues)
+                pair.Key.ChangeProperty(_arg3, pair.Value);
             ReleaserArmy.ChangeProperty(_arg3, -this._mCurrentValue);
             ReleaserArmy.EventPerformNormalSkillBefore -= OnPerformNormalSkillBefore;
             base.Detach(target);
@@ -48,6 +50,9 @@ namespace Assets.Scripts.Battle.Effects
 
             this._mCurrentValue += _arg2;
             args.Target.ChangeProperty(_arg3, -_arg2);
+            float stolen;
+            this._mStolenValues.TryGetValue(args.Target, out stolen);
+            this._mStolenValues[args.Target] = stolen + _arg2;
             args.Releaser.ChangeProperty(_arg3, _arg2);
             SkillLog.LogError("MayStealPropertyAtAttack--->--->" + "releaserId: " + args.Releaser.Id+
                 ",releaserName: "+ args.Releaser.Cfg.Name+ " ,Type: " + _arg3 + ",add: " + _arg2 +
