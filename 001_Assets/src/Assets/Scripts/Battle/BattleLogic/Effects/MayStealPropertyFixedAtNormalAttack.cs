@@ -9,6 +9,7 @@ namespace Assets.Scripts.Battle.Effects
     public sealed class MayStealPropertyFixedAtNormalAttack : MayChangePropertyFixedAtAction
     {
         private float _mCurrentValue;
+        private readonly Dictionary<Army, float> _mStolenByTarget = new Dictionary<Army, float>();
 
         public MayStealPropertyFixedAtNormalAttack(List<float> args)
             : base(args)
@@ -29,7 +30,9 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
-            TargetArmy.ChangeProperty(_arg3, _mCurrentValue);
+            foreach (var pair in _mStolenByTarget)
+                pair.Key.ChangeProperty(_arg3, pair.Value);
+            _mStolenByTarget.Clear();
             ReleaserArmy.ChangeProperty(_arg3, -_mCurrentValue);
             ReleaserArmy.EventPerformNormalSkillBefore -= OnPerformNormalSkillBefore;
             base.Detach(target);
@@ -48,6 +51,9 @@ namespace Assets.Scripts.Battle.Effects
 
             _mCurrentValue += _arg2;
             args.Target.ChangeProperty(_arg3, -_arg2);
+            float stolen;
+            _mStolenByTarget.TryGetValue(args.Target, out stolen);
+            _mStolenByTarget[args.Target] = stolen + _arg2;
             args.Releaser.ChangeProperty(_arg3, _arg2);
             SkillLog.LogError("MayStealPropertyAtAttack--->--->" + "releaserId: " + args.Releaser.Id +
                               ",releaserName: " + args.Releaser.Cfg.Name + " ,Type: " + _arg3 + ",add: " + _arg2 +
