@@ -128,7 +128,7 @@ namespace Assets.Scripts.Battle
             float relAttack = releaser.getValue(GameServer.Proto.Commom.ArmyPropertyType.ARMY_PRECENT_ATTACK_COEFF);
             hpChange =(int) Math.Round(((gongJiLi - fangYuLi * (1 - relAttack)) * fRhythmFactor * (1 + diZhunghe) * skillDamageScale));
 
-            int limitedValue = (int)(gongJiLi * cfg.Consts.DamageMinOfAttack * skillDamageScale / fRhythmFactor);
+            int limitedValue = (int)(gongJiLi * cfg.Consts.DamageMinOfAttack * skillDamageScale * fRhythmFactor);
             if (hpChange < limitedValue)
             {
                 hpChange = limitedValue;
@@ -252,7 +252,7 @@ namespace Assets.Scripts.Battle
 			}
 			var realDamage = releaser.getValue(propertyType);
 			hpChange = (int)(realDamage * scale);
-			return 0 - hpChange;
+			return hpChange;
 		}
 
 		public static int CalcZhiLiaoWithProperty(BattleLogic.Army releaser, BattleLogic.Army target, GameServer.Proto.Commom.ArmyPropertyType propertyType, float scale)
