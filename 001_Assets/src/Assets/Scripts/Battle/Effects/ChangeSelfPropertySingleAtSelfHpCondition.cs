@@ -33,6 +33,10 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(BattleLogic.Army target)
         {
+            if (_mIsChanged && null != TargetArmy)
+            {
+                TargetArmy.ChangeProperty(_arg1, -_arg0);
+            }
             _mIsChanged = false;
             if (null != TargetArmy)
             {
