@@ -42,9 +42,9 @@ namespace Assets.Scripts.Battle.Effects
             this._startTime = Battle.DurationTimeOfCombat;
             this._times = 1;
             this._mSkill = skill;
-            int beginPropertyValue = (int)releaser.getValue(this._arg3);
+            int beginPropertyValue = (int)target.getValue(this._arg3);
             target.ChangeProperty(this._arg3, this._arg2);
-            int endPropertyValue = (int)releaser.getValue(this._arg3);
+            int endPropertyValue = (int)target.getValue(this._arg3);
             _mPropertyValueDelta = endPropertyValue - beginPropertyValue;
         }
 
@@ -196,9 +196,10 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(BattleLogic.Army target)
         {
-            if (!this._arg3)
+            this.TargetArmy.EventPerformNormalSkillBefore -= new BattleLogic.Army.PerformSkillDelegate(OnEventPerformNormalSkillBefore);
+            if (this._arg3)
             {
-                this.RollBack(target);
+                this.Process(target);
             }
             base.Detach(target);
             SkillLog.LogError("PropertyType: " + this._arg0 + ", Value: " + target.getValue(_arg0) + ",DetachTime: " + UnityEngine.Time.time);
