@@ -21,7 +21,14 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Attach(Army releaser, Army target, Skill skill)
         {
+            ReleaserArmy = releaser;
             releaser.EventPerformSkillBefore += OnEventPerformSkillBefore;
+        }
+
+        public override void Detach(Army target)
+        {
+            if (ReleaserArmy != null)
+                ReleaserArmy.EventPerformSkillBefore -= OnEventPerformSkillBefore;
         }
 
 
