@@ -20,10 +20,13 @@ namespace Assets.Scripts.Battle.Effects
             return new MayChangePropertyBeAttack(args);
         }
 
+        private Army subscribedReleaser;
+
         public override void Attach(Army releaser, Army target, Skill skill)
         {
             base.Attach(releaser, target, skill);
             releaser.EventBePerformSkillBefore += OnEventBePerformSkillBefore;
+            subscribedReleaser = releaser;
         }
 
         public void OnEventBePerformSkillBefore(object sender, Army.SkillEventArgs args)
@@ -33,6 +36,11 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
+            if (subscribedReleaser != null)
+            {
+                subscribedReleaser.EventBePerformSkillBefore -= OnEventBePerformSkillBefore;
+                subscribedReleaser = null;
+            }
             base.Detach(target);
         }
     }
