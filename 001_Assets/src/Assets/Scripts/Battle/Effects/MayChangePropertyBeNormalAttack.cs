@@ -37,6 +37,7 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
+            ReleaserArmy.EventBePerformNormalSkillBefore -= OnEventBePerformSkillBefore;
             base.Detach(target);
         }
     }
