@@ -36,6 +36,7 @@ namespace Assets.Scripts.Battle.Effects
         private SkillRangeContext _mRangeContext;
         private List<Army> _targets;
         protected float _mStartTime;
+        protected float _mBaseDuration;
 
         protected MayDizzyAtAction(
             float arg0, EffectTargetType arg1, float duration
@@ -62,6 +63,7 @@ namespace Assets.Scripts.Battle.Effects
             _Percent = (int)(arg0 * 100);
             _TargetType = arg1;
             _mLastDuration = duration;
+            _mBaseDuration = duration;
             _mRangeType = rangeType;
             _mRangeArg1 = rangeArg1;
             _mRangeArg2 = rangeArg2;
@@ -85,10 +87,12 @@ namespace Assets.Scripts.Battle.Effects
         {
             SetReferenceArmy(sender, args, _mReferenceArmyType);
 
-            _targets.Clear();
-            GetTargetsEx(ReleaserArmy, args, _TargetType, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
-            foreach (Army target in _targets)
+            List<Army> found = new List<Army>();
+            GetTargetsEx(ReleaserArmy, args, _TargetType, ref found, _mRangeContext, _mTargetArmyType, _mSize);
+            foreach (Army target in found)
             {
+                if (!_targets.Contains(target))
+                    _targets.Add(target);
                 target.Dizzy(ReleaserArmy);
 
                 SkillLog.Log("MayDizzyAtAction--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name + ",眩晕，" + Time.time);
@@ -109,7 +113,9 @@ namespace Assets.Scripts.Battle.Effects
                     target.Dizzy(null);
                     SkillLog.Log("MayDizzyAtAction--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name + ",眩晕,detachTime: " + Time.time);
                 }
+                _targets.Clear();
             }
+            _mLastDuration = _mBaseDuration;
         }
 
         public override void Detach(Army target)
@@ -152,7 +158,7 @@ namespace Assets.Scripts.Battle.Effects
             }
             else
             {
-                _mLastDuration = Battle.DurationTimeOfCombat - _mStartTime + _mLastDuration;
+                _mLastDuration = Battle.DurationTimeOfCombat - _mStartTime + _mBaseDuration;
             }
 
             Process(sender, args);
@@ -213,7 +219,7 @@ namespace Assets.Scripts.Battle.Effects
                 if (diff <= 0)
                     diff = 0;
 
-                _mLastDuration = diff + _mLastDuration;
+                _mLastDuration = diff + _mBaseDuration;
             }
 
             Process(sender, args);
