@@ -285,10 +285,16 @@ namespace Assets.Scripts.Battle
         public void ChangeCdRecoverSpeed(int percent)
         {
             float oldPercent = 1 - GetCdPercent();
+            float oldSpeed = _cdRecoverSpeed;
 
             _cdRecoverSpeed = 1 / (1 + percent / 100.0f);
 
-            float newCoolTime = oldPercent * Cd;
+            if (oldPercent <= 0)
+            {
+                return;
+            }
+
+            float newCoolTime = oldPercent * Cd * _cdRecoverSpeed / oldSpeed;
             _endCoolTime = Battle.DurationTimeOfCombat + newCoolTime;
         }
 
