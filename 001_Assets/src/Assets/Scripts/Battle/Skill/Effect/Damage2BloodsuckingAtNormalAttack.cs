@@ -26,7 +26,10 @@ namespace Assets.Scripts.Battle.Effects
         {
             base.Attach(releaser, target, skill);
             releaser.EventPerformNormalSkillBefore += OnEventPerformSkillBefore;
+            _releaser = releaser;
         }
+
+        private Army _releaser;
 
         public void OnEventPerformSkillBefore(object sender, Army.SkillEventArgs args)
         {
@@ -35,6 +38,11 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
+            if (_releaser != null)
+            {
+                _releaser.EventPerformNormalSkillBefore -= OnEventPerformSkillBefore;
+                _releaser = null;
+            }
             base.Detach(target);
         }
     }
