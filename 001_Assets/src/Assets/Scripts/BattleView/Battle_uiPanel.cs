@@ -1153,7 +1153,9 @@ namespace Assets.Scripts.BattleView
     {
         public int Compare(GBattleBanner left, GBattleBanner right)
         {
-			return Vector3.Distance(Math3d.ProjectPointOnPlane(Vector3.up, Vector3.zero, left.Army.Position), BattleFieldCamera.DefaultCameraPosition.z * Vector3.forward) > Vector3.Distance(Math3d.ProjectPointOnPlane(Vector3.up, Vector3.zero, right.Army.Position), BattleFieldCamera.DefaultCameraPosition.z * Vector3.forward) ? 1 : -1;
+			float leftDistance = Vector3.Distance(Math3d.ProjectPointOnPlane(Vector3.up, Vector3.zero, left.Army.Position), BattleFieldCamera.DefaultCameraPosition.z * Vector3.forward);
+			float rightDistance = Vector3.Distance(Math3d.ProjectPointOnPlane(Vector3.up, Vector3.zero, right.Army.Position), BattleFieldCamera.DefaultCameraPosition.z * Vector3.forward);
+			return leftDistance.CompareTo(rightDistance);
         }
     }
 }
