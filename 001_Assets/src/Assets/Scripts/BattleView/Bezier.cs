@@ -250,9 +250,9 @@ namespace Assets.Scripts.BattleView
             {
                 m_bIsPlaying = true;
                 m_fEllapseTime = 0;
-                m_fPlaySpeed = fPlaySpeed;
-                if (Mathf.Abs(m_fPlaySpeed - 1.0f) > float.Epsilon)
+                if (Mathf.Abs(m_fPlaySpeed - fPlaySpeed) > float.Epsilon)
                 {
+                    m_fPlaySpeed = fPlaySpeed;
                     updateKeyPoints();
                 }
             }
@@ -397,7 +397,7 @@ namespace Assets.Scripts.BattleView
         {
             get
             {
-                if (_bChanged)
+                if (_bChanged && _listSegment.Count > 0)
                 {
                     _bChanged = false;
                     _listAllPoints.Clear();
