@@ -140,6 +140,16 @@ public class SkinnedMesh : MonoBehaviour
             {
                 index %= animationContainer.ListVertices.Count;
             }
+            else if (animationContainer.WrapMode == WrapMode.PingPong)
+            {
+                int count = animationContainer.ListVertices.Count;
+                int period = count > 1 ? (count - 1) * 2 : 1;
+                index %= period;
+                if (index >= count)
+                {
+                    index = period - index;
+                }
+            }
 
             if (_mLastIndex != index)
             {
