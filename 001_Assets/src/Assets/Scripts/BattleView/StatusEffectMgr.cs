@@ -189,6 +189,11 @@ namespace Assets.Scripts.BattleView
                 }
             }
 
+            foreach (ActionEffect action in mDicActionInfo.Keys)
+            {
+                action.onEffectLoaded -= OnEffectLoaded;
+            }
+
             mDicStatusList.Clear();
             mDicActionInfo.Clear();
             mDicStatusEffectDic.Clear();
