@@ -422,7 +422,7 @@ namespace Assets.Scripts.BuZhen
             {
                 _mAutoSelect.transform.parent.gameObject.SetActive(true);
 
-                UIEventListener.Get(_mAutoSelect).onClick += OnClickAutoSelect;
+                UIEventListener.Get(_mAutoSelect).onClick = OnClickAutoSelect;
 
                 if (BackUpMgr.Instance.IsAutoAddBackUp)
                 {
