@@ -306,6 +306,10 @@ namespace Assets.Scripts.BuZhen
         //请求布阵，初始化阵型初始数据
         public void OnSFormation(SFormation msg)
         {
+            for (int i = 0; i < MaxWuJiangCount; i++)
+            {
+                FormationTroopDic[i + 1] = 0;
+            }
             foreach (var troop in msg.Formation.Troops)
             {
                 FormationTroopDic[troop.PositionId] = troop.HeroId;
