@@ -289,7 +289,7 @@ namespace Assets.Scripts.Card
             if (target.childCount > 0)
             {
                 target.GetChild(0).gameObject.SetActive(false);
-                DestroyImmediate(target.gameObject);
+                DestroyImmediate(target.GetChild(0).gameObject);
             }
         }
     }
