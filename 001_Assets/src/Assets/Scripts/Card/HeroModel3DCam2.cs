@@ -65,6 +65,7 @@ public class HeroModel3DCam : MonoBehaviour
     void OnHero3DModelLoad(string res, object data, object context)
     {
         AssetBundle ab = data as AssetBundle;
+        if (_mHeroModelObj != null) Destroy(_mHeroModelObj);
         _mHeroModelObj = Instantiate(ab.mainAsset as GameObject) as GameObject;
         InitHero3DObj();
 
