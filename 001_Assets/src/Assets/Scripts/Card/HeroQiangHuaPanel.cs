@@ -343,6 +343,10 @@ public class HeroQiangHuaPanel : View
             ViewManager.Ins.GetView<HeroInfoPanel>().gameObject.GetComponent<UIPanel>().SetDirty();
             ViewManager.Ins.Destroy<HeroQiangHuaPanel>();
         }
+        else
+        {
+            ViewManager.Ins.Destroy<HeroQiangHuaPanel>();
+        }
 
     }
 
