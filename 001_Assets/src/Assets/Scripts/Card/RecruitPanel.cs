@@ -415,6 +415,7 @@ namespace Assets.Scripts.Card
         /// </summary>
         private void ResetDisplay()
         {
+            _mSinglePickLoopTimesPerTen = _mIsGaoJi ? Singleton<DrunkeryMgr>.Instance.GaoJiSinglePickLoopTimesPerTen : Singleton<DrunkeryMgr>.Instance.ChuJiSinglePickLoopTimesPerTen;
             _mSingleMustGetHighHero = Singleton<DrunkeryMgr>.Instance.IsSingleMustGetHighHero(_mIsGaoJi);
 
             TitlePrimary.SetActive(!_mIsGaoJi);
@@ -537,10 +538,10 @@ namespace Assets.Scripts.Card
                     ShowAlertBox();
                 return;
             }
+            _mIsTenTimePick = go == PickTenHeroBtn;
             CalcPickId(); // 计算招募Id
 
             PickHero(go == PickTenHeroBtn);
-            _mIsTenTimePick = go == PickTenHeroBtn;
 
             EnableSomeUI(false);
         }
