@@ -16,6 +16,10 @@ namespace Assets.Scripts.UI
                 var items = gameObject.GetComponentsInChildren<UIWidget>();
                 foreach (var item in items)
                 {
+                    if (!mDicDepth.ContainsKey(item))
+                    {
+                        mDicDepth[item] = item.depth - mDepthAdjust + offset;
+                    }
                     item.depth += offset;
                 }
             }
