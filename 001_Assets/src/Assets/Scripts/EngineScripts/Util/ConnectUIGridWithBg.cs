@@ -26,7 +26,7 @@ public class ConnectUIGridWithBg : MonoBehaviour {
             return;
         }
         int childCount = grid.GetChildList().Count;
-        int number = grid.maxPerLine;
+        int number = grid.maxPerLine > 0 ? grid.maxPerLine : Mathf.Max(childCount, 1);
         int i = Mathf.CeilToInt(1f * childCount / number);
         int j = childCount % number;
         j = ((j == 0 || i > 1) ? number : j);
