@@ -827,6 +827,7 @@ namespace Assets.Scripts.Equipment
             confirmBtn.isEnabled = flag;
             if (flag)
             {
+                UIEventListener.Get(_confirm).onClick -= OnConfirmClick;
                 UIEventListener.Get(_confirm).onClick += OnConfirmClick;
             }
             else
