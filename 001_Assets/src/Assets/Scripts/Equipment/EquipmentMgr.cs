@@ -37,6 +37,7 @@ namespace Assets.Scripts.Equipment {
             MsgEx<SEquipUpgrade>.handler += OnSEquipUpgrade;
             MsgEx<SEquipDismantle>.handler += OnSEquipDismantle;
             MsgEx<SEquipAdvance>.handler += OnSEquipAdvance;
+            MsgEx<SEquipRecast>.handler += OnSEquipRecast;
 
         }
         #region 碎片合成逻辑
