@@ -660,7 +660,8 @@ namespace Assets.Scripts.Factory
         public int GetNextOpenFactoryIndex()
         {
             var index = 0;
-            index = _mFactoryData.FactoryItems.Where(s => s.Value.FactoryLevel == 0).OrderBy(t => t.Value.FactoryIndex).FirstOrDefault().Value.FactoryIndex;
+            var next = _mFactoryData.FactoryItems.Where(s => s.Value.FactoryLevel == 0).OrderBy(t => t.Value.FactoryIndex).FirstOrDefault();
+            if (next.Value != null) index = next.Value.FactoryIndex;
             return index;
         }
 
