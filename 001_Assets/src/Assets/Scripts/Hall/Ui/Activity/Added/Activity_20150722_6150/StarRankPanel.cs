@@ -67,6 +67,7 @@ namespace Assets.Scripts.Chapter
         protected override void onHide(Type childView = null)
         {
             StopAllCoroutines();
+            RemoveEvent();
         }
 
         protected override void onInit()
@@ -105,7 +106,7 @@ namespace Assets.Scripts.Chapter
             guanBiBoxCollider.size = new Vector3(guanBiBoxCollider.size.x, guanBiBoxCollider.size.y, guanBiBoxCollider.size.z + 2);
 
             BoxCollider rewardBoxCollider = _mRewardDesciptionBtn.GetComponent<BoxCollider>();
-            rewardBoxCollider.size = new Vector3(guanBiBoxCollider.size.x, guanBiBoxCollider.size.y, guanBiBoxCollider.size.z + 2);
+            rewardBoxCollider.size = new Vector3(rewardBoxCollider.size.x, rewardBoxCollider.size.y, rewardBoxCollider.size.z + 2);
 
             LoadStarRankings();
 
