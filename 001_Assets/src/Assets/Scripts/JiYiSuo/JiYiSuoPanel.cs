@@ -104,6 +104,11 @@ namespace Assets.Scripts.JiYiSuo
         private void InitShow()
         {
             StopAllCoroutines();
+            RefreshShow();
+        }
+
+        private void RefreshShow()
+        {
             SetLabelText(_mChuiZiNum, "x" + Singleton<RoleMgr>.Instance.Hammers.ToString());
             GetJiYiTypesAndLevels();
             //fill jiyi cell
@@ -178,7 +183,7 @@ namespace Assets.Scripts.JiYiSuo
             _mJiYiCells[jiYiType].AfterShengJi.SetActive(false);
             yield return new WaitForEndOfFrame();
             _mJiYiCells[jiYiType].AfterShengJi.SetActive(true);
-            InitShow();
+            RefreshShow();
             yield return new WaitForSeconds(1.5f);
             _mJiYiCells[jiYiType].AfterShengJi.SetActive(false);
         }
