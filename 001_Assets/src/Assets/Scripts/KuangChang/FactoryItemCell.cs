@@ -23,7 +23,7 @@ namespace Assets.Scripts.KuangChang
 
         private bool _mIsOpen;
 
-        private int _mRefreshTimerId;
+        private int _mRefreshTimerId = -1;
         private int _mRefreshTime;
 
         protected void Awake()
@@ -51,6 +51,7 @@ namespace Assets.Scripts.KuangChang
 
         public void FillFactoryItem(SFactoryItem factoryItem)
         {
+            StopRefreshTimer();
             Awake();
             _mFactoryItem = factoryItem;
             _mIsOpen = _mFactoryItem.FactoryLevel > 0;
@@ -113,8 +114,8 @@ namespace Assets.Scripts.KuangChang
             FactoryCfg cfg = CfgGenericity<FactoryCfg>.Get(cfgId);
             int outNum = cfg.OutEfficiency;
             _mRefreshTime = Consts.FactoryOutTimeInterval;
-            int needToReachAmt = outNum * Consts.FactoryOutTimeInterval - _mFactoryItem.CurrentOutAmount;
-            _mRefreshTime = needToReachAmt / outNum;
+            int needToReachAmt = outNum * (Consts.FactoryOutTimeInterval / 3600) - _mFactoryItem.CurrentOutAmount;
+            _mRefreshTime = needToReachAmt * 3600 / outNum;
 
             if (_mRefreshTime < 1)
             {
