@@ -225,7 +225,7 @@ namespace Assets.Scripts.League
             {
                 MsgItemCBStronghold nodeSour = CBAllData.itemsStronghold[msg.IDStrongholdSour];
 
-                nodeSour.ItemsCamp.Clear();
+                nodeSour.ItemsCamp[(int)GetSelfCamp()].Items.Remove(Singleton<Role.RoleMgr>.Instance.RoleId);
             }
 
             if (OnNotifyNodeMove != null)
