@@ -847,7 +847,7 @@ namespace Assets.Scripts.League
             }
             else
             {
-                ClanData = new SClanAllData();
+                UpdateDataByLeaveClan();
                 AlertBox.Show("退出成功");
                 if (OnClanQuitEven != null)
                 {
