@@ -124,7 +124,7 @@ public class UILeagueLogPanel : Assets.Scripts.UI.View
         foreach (MsgCLogInfo itmeLog in Singleton<ClanMgr>.Instance.logs)
         {
 
-            if (mlastLogTime >= Singleton<ClanMgr>.Instance.LastWriteLogTime)
+            if (itmeLog.TimeWrite <= mlastLogTime)
             {
                 hasLoaded = true;
                 continue;
@@ -170,6 +170,7 @@ public class UILeagueLogPanel : Assets.Scripts.UI.View
     {
         var msg = (SClanGetClanLog)arg;
         LoadMainLogList(_uiLastLogTime);
+        _uiLastLogTime = Singleton<ClanMgr>.Instance.LastWriteLogTime;
         _isInit = true;
     }
 
