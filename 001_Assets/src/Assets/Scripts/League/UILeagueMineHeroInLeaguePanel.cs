@@ -115,7 +115,7 @@ namespace Assets.Scripts.League
 
             UIEventListener.Get(btnSentHero).onClick = OnHeroExchange;
 
-            if (info == null) return;
+            if (info == null) { mitem.name = "0"; return; }
 
             mitem.name = info.IDCard.ToString();
             UISprite _HeroIcon = heroInfo.FindChildGameObject("HeroIcon/HeroIcon").GetComponent<UISprite>();
