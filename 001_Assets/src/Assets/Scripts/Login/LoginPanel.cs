@@ -478,7 +478,7 @@ namespace Assets.Scripts.Login
 		private IEnumerator ShowUpdateNewApkMsgConroutine()
 		{
 			string url = Main.Ins.GetAddressNewClientUrl() + UpdateMgr.Instance.NewApkFileName;
-			StartCoroutine(UpdateMgr.Instance.GetUpdateBytes(url));
+			yield return StartCoroutine(UpdateMgr.Instance.GetUpdateBytes(url));
 			yield return new WaitForSeconds(0.5f);
 
 			this.ShowUpdateNewApkMsg();
@@ -653,7 +653,7 @@ namespace Assets.Scripts.Login
 		private IEnumerator ShowUpdatePatchMsgConroutine()
 		{
 			string url = Main.Ins.GetAddressNewClientUrl() + UpdateMgr.Instance.ApkPatchFileName;
-			StartCoroutine(UpdateMgr.Instance.GetUpdateBytes(url));
+			yield return StartCoroutine(UpdateMgr.Instance.GetUpdateBytes(url));
 			yield return new WaitForSeconds(0.5f);
 
 			this.ShowUpdatePatchMsg();
