@@ -438,14 +438,21 @@ namespace Assets.Scripts.Login
             //只请求开头的字节,从返回的范围头中读取文件总大小
             header["RANGE"] = "bytes=0-1";
             WWW myW = new WWW(url, null, header);
+            yield return myW;
             if (myW.error != null)
             {
                 GameDebug.LogError("--->LoadMgr.GetUpdateBytes.url: " + url + ", " + myW.error);
                 HandleDownloadError();
-                yield return null;
+                yield break;
             }
             yield return new WaitForSeconds(0.5f);
-            string result = myW.responseHeaders["CONTENT-RANGE"];
+            string result;
+            if (myW.responseHeaders == null || !myW.responseHeaders.TryGetValue("CONTENT-RANGE", out result))
+            {
+                UpdateBytes = myW.bytes.Length;
+                yield return true;
+                yield break;
+            }
             int indexOfResult = result.IndexOf('/');
             string sizeStr = result.Substring(indexOfResult + 1);
             UpdateBytes = int.Parse(sizeStr);
@@ -464,10 +471,16 @@ namespace Assets.Scripts.Login
                 {
                     GameDebug.LogError("--->LoadMgr.StartDownloadWithProgress.url: " + url + ", isPatch: " + isPatch + ", " + myW.error);
                     HandleDownloadError();
-                    yield return null;
+                    yield break;
                 }
                 DownloadProgress = myW.progress;
                 yield return null;
+            }
+            if (null != myW.error)
+            {
+                GameDebug.LogError("--->LoadMgr.StartDownloadWithProgress.url: " + url + ", isPatch: " + isPatch + ", " + myW.error);
+                HandleDownloadError();
+                yield break;
             }
             this.DownloadProgress = 1.0f;
             DownloadBytes = new byte[myW.bytes.Length];
