@@ -35,6 +35,7 @@ namespace Assets.Scripts.MsgAlert
         private GameObject _mWuPinHuoDeBiaoTi;
         private GameObject _mWuPinHuoDeTuBiao;
         private GameObject _mWuPinHuoDeMingCheng;//ReSharper restore InconsistentNaming
+        private bool _mHiding;
 
         protected override void Awake()
         {
@@ -83,10 +84,14 @@ namespace Assets.Scripts.MsgAlert
 
         private void OnClickOk()
         {
+            if (_mHiding)
+                return;
+            _mHiding = true;
             AudioMgr.Instance.PlayClickButton();
             if (_okFunc != null)
                 _okFunc();
-            StartCoroutine(HideAnim());
+            if (_mHiding)
+                StartCoroutine(HideAnim());
         }
 
         protected override void onDestroy()
@@ -121,6 +126,7 @@ namespace Assets.Scripts.MsgAlert
 
         protected override void onShow(object param = null, System.Type childView = null)
         {
+            _mHiding = false;
             if (param != null)
             {
                 _mMessageBoxContext = (MessageBoxContext)param;
@@ -177,6 +183,12 @@ namespace Assets.Scripts.MsgAlert
         /// </summary>
         private void FillMessageBox()
         {
+            _mBiaoTi.SetActive(false);
+            for (var i = 0; i < TextListMaxCount; i++)
+            {
+                _mTextList[i].SetActive(false);
+            }
+            _mText2ndEx.SetActive(false);
             if (_mMessageBoxContext.IsHaveBiaoTi)//如果有标题
             {
                 _mBiaoTi.SetActive(true);
