@@ -20,7 +20,7 @@ namespace Assets.Scripts.Render {
         
         public void HideGrids() {
             _hide = true;
-            UpdateOnce();
+            ClearSceneGrids();
         }
 
         public void ShowGrids() {
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Render {
             int maxBackupRow = ArmyUtils.Instance.MaxBackupRow;
             float interval = ArmyUtils.Instance.ArmysInterval;
 
-            for (int i = 0; i < maxBackupRow && i < idxMostRow; ++i) {
+            for (int i = 0; i < maxBackupRow; ++i) {
                 for (int j = 0; j < maxCol; ++j) {
                     int idx = i * maxCol + j + 1;
                     bool occupied = true;
