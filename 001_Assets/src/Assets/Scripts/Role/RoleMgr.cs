@@ -220,7 +220,7 @@ namespace Assets.Scripts.Role
 
         public int FreeBuyEngeryTime
         {
-            get { return _resets[(int)EnumResetType.ROLE_BUY_CRYSTAL]; }
+            get { return _resets[(int)EnumResetType.ROLE_BUY_ENERGY]; }
         }
 
         public int ConsumeTimes
