@@ -91,7 +91,7 @@ namespace Assets.Scripts.ShopMunitions
             NetMsg.Shop.CGetShopMunitionList msg = new NetMsg.Shop.CGetShopMunitionList();
             msg.SetData(new GameServer.Proto.Protocol.CGetShopMunitionList()
             {
-                ShopType = 0,
+                ShopType = ShopType,
             });
             OnlineMgr.Ins.Send(msg, true);
         }
