@@ -107,6 +107,7 @@ public class FreeCameraCtrl : MonoBehaviour {
 							vTargetPos = camera.transform.position;
 							vTargetPos.x = hitInfo.point.x;
 							vTargetPos.z = hitInfo.point.z;
+							bStartMove = true;
 						}
 					}
 				}
