@@ -70,6 +70,8 @@ namespace Assets.Scripts.Friend
         protected override void onShow(object param = null, System.Type childView = null)
         {
             base.onShow(param, childView);
+            EventRemove();
+            EventResgit();
             if (param != null)
             {
                 _targetInfo = (SGetInfo) param;
