@@ -345,7 +345,7 @@ public class UIAwardResultTips : View
         else if (item.AwardType == EnumRewardType.ShengHunShi)
             type = EnumGoodTypeMain.ShengHunShi;
         else if (item.AwardType == EnumRewardType.Goods)
-            type = EnumGoodTypeMain.GoodsMoney;
+            type = EnumGoodTypeMain.HuoBi;
         tmp.GoodType = type;
         return tmp;
     }
