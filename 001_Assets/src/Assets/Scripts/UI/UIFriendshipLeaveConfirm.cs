@@ -96,7 +96,7 @@ public class UIFriendshipLeaveConfirm : View
 
     private void ShowData()
     {
-        int needZuanshi = 1;
+        var needZuanshi = cfg.Consts.FriendShipDivorceCost;
         transform.Find("ZuanShi/txt_ZuanJieShuLiang").GetComponent<UILabel>().text = needZuanshi.ToString();
 
         var friend = Singleton<FriendMgr>.Instance.AllFriends.Single(s => s.Id == mFriendId);
