@@ -162,15 +162,16 @@ public class UIShopMilitaryBuyGoods : View
 
     private bool CheckCostNotEnough(int num)
     {
-        if (num * mPrice > mCurCurrencyNum)
+        int cost = (int)(mPrice * num * mGoodsInfo.DisCount / 1000f);
+        if (cost > mCurCurrencyNum)
         {
             if (mCurrencyType == RolePropertysType.Role_Property_Diamond)
             {
-                ShowNotEnoughDiamond(num * mPrice);
+                ShowNotEnoughDiamond(cost);
             }
             else if (mCurrencyType == RolePropertysType.Role_Property_HuiZhang)
             {
-                ShowNotEnoughHuiZhang(num * mPrice);
+                ShowNotEnoughHuiZhang(cost);
             }
             return false;
         }
