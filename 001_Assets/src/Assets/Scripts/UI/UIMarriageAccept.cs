@@ -102,7 +102,7 @@ public class UIMarriageAccept : View
 
     private void OnClickDeny(GameObject go)
     {
-        int friendId = int.Parse(go.transform.parent.name);
+        long friendId = long.Parse(go.transform.parent.name);
         var friend = Singleton<FriendMgr>.Instance.AllFriends.FirstOrDefault(s => s.Id == friendId);
         if (friend == null)
         {
@@ -117,7 +117,7 @@ public class UIMarriageAccept : View
     }
     private void OnClickAccept(GameObject go)
     {
-        int friendId = int.Parse(go.transform.parent.name);
+        long friendId = long.Parse(go.transform.parent.name);
         var friend = Singleton<FriendMgr>.Instance.AllFriends.FirstOrDefault(s => s.Id == friendId);
         if (friend == null)
         {
