@@ -48,7 +48,7 @@ namespace Assets.Scripts.UI
 
             if (!mDicOnHideEvent.ContainsKey(viewType))
             {
-                mDicOnHideEvent[viewType] = mOnHideEvent;
+                mDicOnHideEvent[viewType] = null;
             }
 
             mDicOnHideEvent[viewType] += func;
@@ -65,7 +65,7 @@ namespace Assets.Scripts.UI
 
             if (!mDicOnShowEvent.ContainsKey(viewType))
             {
-                mDicOnShowEvent[viewType] = mOnShowEvent;
+                mDicOnShowEvent[viewType] = null;
             }
 
             mDicOnShowEvent[viewType] += func;
@@ -560,6 +560,10 @@ namespace Assets.Scripts.UI
 
         public void OnHideEvent(Type viewType)
         {
+            if (mOnHideEvent != null)
+            {
+                mOnHideEvent.Invoke(viewType);
+            }
             if (mDicOnHideEvent.ContainsKey(viewType) && mDicOnHideEvent[viewType] != null)
             {
                 mDicOnHideEvent[viewType].Invoke(viewType);
@@ -568,6 +572,10 @@ namespace Assets.Scripts.UI
 
         public void OnShowEvent(Type viewType)
         {
+            if (mOnShowEvent != null)
+            {
+                mOnShowEvent.Invoke(viewType);
+            }
             if (mDicOnShowEvent.ContainsKey(viewType) && mDicOnShowEvent[viewType] != null)
             {
                 mDicOnShowEvent[viewType].Invoke(viewType);
