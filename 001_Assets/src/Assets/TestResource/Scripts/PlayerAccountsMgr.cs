@@ -70,6 +70,9 @@ public class PlayerAccountsMgr
         else
         {
             Debug.LogError("原先玩家没保存任何一个账号信息");
+
+            PlayerPrefs.SetString("UseAccounts", curAccountStr + '+');
+            PlayerPrefs.Save();
         }
     }
 
