@@ -25,7 +25,7 @@ namespace Assets.Scripts.Battle.Effects
         public List<Army> _targets;
         private Army _releaser;
         private Army _target;
-        private int _mTimerId;
+        private int _mTimerId = -1;
         public MayChangeHpAtTargetDieDuringSkillBuff(List<float> args)
         {
             _arg0 = (int)(args[0] * 100);
@@ -59,6 +59,10 @@ namespace Assets.Scripts.Battle.Effects
         }
         public void OnEventPerformSkillAfter(object sender, Army.SkillEventArgs args)
         {
+            if (_target != null)
+            {
+                _target.EventArmyDie -= OnEventDie;
+            }
             _target = args.Target;
             _target.EventArmyDie += OnEventDie;
             StartTimer();
@@ -117,6 +121,7 @@ namespace Assets.Scripts.Battle.Effects
         private void StopTimer()
         {
             TimeUtil.CancelCall(_mTimerId);
+            _mTimerId = -1;
         }
         private void OnTimeOut(object[] args)
         {
