@@ -47,11 +47,11 @@ namespace Assets.Scripts.Battle.Effects
                 int baseValue = 0;
                 if(_IsAdd)
                 {
-                    baseValue = CampaignMode.DamageCalcUtils.CalcZhiLiaoWithProperty(ReleaserArmy, args.Target, _arg3, _arg2);
+                    baseValue = CampaignMode.DamageCalcUtils.CalcZhiLiaoWithProperty(ReleaserArmy, target, _arg3, _arg2);
                 }
                 else
                 {
-                    baseValue = CampaignMode.DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, args.Target, _arg3, _arg2);
+                    baseValue = CampaignMode.DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, target, _arg3, _arg2);
                 }
                 target.ChangeHpAndShowHp(ReleaserArmy, args.Skill, true, baseValue);//应该是发生伤害或治疗以后触发生命值变化
 
