@@ -16,6 +16,7 @@ namespace Assets.Scripts.Battle.Effects
             _period = (int)args[11];
             _mMaxValue = args[12];
             _mLastDuration = args[13];
+            _mBaseDuration = args[13];
             _tickTimerId = -1;
         }
 
@@ -71,7 +72,7 @@ namespace Assets.Scripts.Battle.Effects
             }
             else
             {                
-                _mLastDuration += _mLastDuration - (Time.time - _startTime);
+                _mLastDuration = (Time.time - _startTime) + _mBaseDuration;
             }
         }
 
@@ -140,6 +141,7 @@ namespace Assets.Scripts.Battle.Effects
             _mTargetArmy = null;
             _mSkill = null;
             _mCurrentValue = 0.0f;
+            _mLastDuration = _mBaseDuration;
             _tickTimerId = -1;
         }
 
@@ -149,6 +151,7 @@ namespace Assets.Scripts.Battle.Effects
         private readonly float _mMaxValue;
          
         private float _mLastDuration;
+        private readonly float _mBaseDuration;
 
         private float _startTime;
         private Army _mReleaserArmy;
