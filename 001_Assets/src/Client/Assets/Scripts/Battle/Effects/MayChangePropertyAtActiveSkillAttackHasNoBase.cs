@@ -79,7 +79,7 @@ namespace Assets.Scripts.Battle.Effects
             {
                 foreach (Army obj in _targets)
                 {
-                    obj.ChangeProperty(_arg3, -_currentValue);
+                    obj.ChangeProperty(_arg3, -_arg2);
                 }
             }
             base.Detach(target);
@@ -109,12 +109,13 @@ namespace Assets.Scripts.Battle.Effects
             // 设置有效目标
             SetReferenceArmy(sender, args, _mReferenceArmyType);         
 
-            _targets.Clear();
-            GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
+            List<Army> targets = new List<Army>();
+            GetTargetsEx(ReferenceArmy, args, _arg1, ref targets, _mRangeContext, _mTargetArmyType, _mSize);
             _currentValue += _arg2;
-            foreach (Army obj in _targets)
+            foreach (Army obj in targets)
             {
                 obj.ChangeProperty(_arg3, _arg2);
+                _targets.Add(obj);
                 SkillLog.Log("addPropertyPercentSkillNoBase--->--->Id: " + obj.Id + ",Name: " + obj.Cfg.Name + " ,Type: " + _arg3
                                   + ",add: " + _arg2 + ",value: " + obj.getValue(_arg3));
             }
