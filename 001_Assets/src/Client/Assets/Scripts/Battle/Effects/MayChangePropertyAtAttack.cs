@@ -11,6 +11,8 @@ namespace Assets.Scripts.Battle.Effects
     // 属性值改变效果
     public sealed class MayChangePropertyAtAttack : MayChangePropertyAtAction
     {
+        private Army attachedReleaser;
+
         public MayChangePropertyAtAttack(List<float> args):
             base(args)
         {
@@ -34,6 +36,7 @@ namespace Assets.Scripts.Battle.Effects
        
 
                 releaser.EventActiveSkillStart += OnEventPerformSkillStart; 
+                attachedReleaser = releaser;
           
             
         }
@@ -42,9 +45,14 @@ namespace Assets.Scripts.Battle.Effects
         {
             Process(sender, args);
         }
-        // No need to have Detach
+        // Detach unsubscribes from the releaser's skill start event
         public override void Detach(Army target) 
         {
+            if (attachedReleaser != null)
+            {
+                attachedReleaser.EventActiveSkillStart -= OnEventPerformSkillStart;
+                attachedReleaser = null;
+            }
             base.Detach(target);
         }
     }
