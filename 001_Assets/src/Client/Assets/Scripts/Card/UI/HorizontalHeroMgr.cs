@@ -195,6 +195,7 @@ public class HorizontalHeroMgr : MonoBehaviour
                 this._mPrepareItemsTransList[i].GetChild(0).GetComponent<BagHeroWidget>().Show(this._mBeginNum + i + this._mHasRightRows, this._mAllItemsInfoDic);
                 this._mPrepareItemsTransList[i].GetComponent<UISprite>().Invalidate(true);
                 this._mPrepareItemsTransList[i].GetChild(0).gameObject.SetActive(true);
+                this._mPrepareItemsTransList[i].gameObject.SetActive(true);
             }
             else
             {
@@ -217,6 +218,7 @@ public class HorizontalHeroMgr : MonoBehaviour
                 this._mPrepareItemsTransList[i].GetChild(0).GetComponent<BagHeroWidget>().Show(this._mBeginNum + i - this._mHasLeftRows, this._mAllItemsInfoDic);
                 this._mPrepareItemsTransList[i].GetComponent<UISprite>().Invalidate(true);
                 this._mPrepareItemsTransList[i].GetChild(0).gameObject.SetActive(true);
+                this._mPrepareItemsTransList[i].gameObject.SetActive(true);
             }
             else
             {
