@@ -46,6 +46,7 @@ namespace Assets.Scripts.MsgAlert
         private GameObject _mMsgText;
         private CancelOrConfirm _mCancelOrConfirm;
         private static string _mRecentTip;
+        private bool _mHiding;
 
         protected override void Awake()
         {
@@ -80,11 +81,15 @@ namespace Assets.Scripts.MsgAlert
 
         private void OnClickConfirm(GameObject go)
         {
+            if (_mHiding)
+                return;
+            _mHiding = true;
             AudioMgr.Instance.PlayClickButton();
             if (OkFunc != null)
                 OkFunc();
 
-            StartCoroutine(HideAnim());
+            if (_mHiding)
+                StartCoroutine(HideAnim());
         }
         protected override void onDestroy()
         {
@@ -110,6 +115,7 @@ namespace Assets.Scripts.MsgAlert
 
         protected override void onShow(object param = null, Type childView = null)
         {
+            _mHiding = false;
             SetLabelText(_mMsgText, _mRecentTip);
             _mQb.transform.localScale = Vector3.one;
             StartCoroutine(Utils.ShowPopupWindow(_mQb));
