@@ -192,6 +192,7 @@ namespace Assets.Scripts.MsgAlert
         //填充弹框  写  文本数据  图片数据(道具弹框)
         private void FillMessageBox()
         {
+            _mBiaoTi.SetActive(false);
             if (_mMessageBoxContext.IsHaveBiaoTi)
             {
                 _mBiaoTi.SetActive(true);
@@ -224,6 +225,11 @@ namespace Assets.Scripts.MsgAlert
         private void ShowText()
         {
             var messageBoxContentList = _mMessageBoxContext.MessageBoxContentList;
+            for (int i = 0; i < TextListMaxCount; i++)
+            {
+                _mTextList[i].SetActive(false);
+            }
+            _mText2ndEx.SetActive(false);
             for (int i = 0; i < messageBoxContentList.Count; i++)
             {
                 SetTextStrColor(ref messageBoxContentList[i].TextStr, StringsConst.COLOUR_DEFALT);
