@@ -163,9 +163,9 @@ public class UILeagueTechPanel : Assets.Scripts.UI.View
 
         _txt_TechLevel.text = "等级：[33cd62]" + level ;
 
-        _txt_CurTech.text = level == 0 ? string.Format("效果：{0}", "无") : string.Format("效果：{0}", nextInfo.Des);
+        _txt_CurTech.text = level == 0 ? string.Format("效果：{0}", "无") : string.Format("效果：{0}", info.Des);
 
-        _txt_NextTech.text = string.Format("下一等级：{0}", info.Des);
+        _txt_NextTech.text = string.Format("下一等级：{0}", nextInfo.Des);
 
         var color = _SelfClanInfo.SurplusContriBute < info.ClanCtriCost
                     ? "[f0423c]"
