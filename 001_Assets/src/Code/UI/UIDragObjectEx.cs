@@ -27,7 +27,16 @@ public class UIDragObjectEx : MonoBehaviour
     {
         if (mDragging && target != null)
         {
-            target.localPosition += new Vector3(delta.x, delta.y, 0);
+            Camera cam = UICamera.currentCamera;
+            if (cam != null)
+            {
+                float depth = cam.WorldToScreenPoint(target.position).z;
+                target.position += cam.ScreenToWorldPoint(new Vector3(delta.x, delta.y, depth)) - cam.ScreenToWorldPoint(new Vector3(0f, 0f, depth));
+            }
+            else
+            {
+                target.localPosition += new Vector3(delta.x, delta.y, 0);
+            }
         }
     }
 
