@@ -90,6 +90,8 @@ namespace Assets.Scripts.BattlePrompt
 		protected void OnBattleFieldCameraPositionChanged()
 		{
 		    ArmyView3D view = Singleton<ArmyView3DMgr>.Instance.GetArmyView3D(Id);
+		    if (view == null)
+		        return;
 
             _parentTransform.position = GetScreenPosition(view.Position);
             Vector3 localPos = _parentTransform.localPosition;
