@@ -43,7 +43,7 @@ namespace Assets.Scripts.Battle.Action
                 {
                     if (army.IsDead() || _army.IsDead())
                     {
-                        yield return false;
+                        continue;
                     }
 
                     Transform tmpTransform = _army.ArmyView3D.Transform;
