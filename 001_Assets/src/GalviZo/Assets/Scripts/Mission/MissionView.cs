@@ -70,7 +70,9 @@ namespace Assets.Scripts.Mission
                 Debug.LogError("找不到任务列表的GameObject，子类是否没有赋值？");
                 return;
             }
-            LoadTaskMgr(Singleton<TaskMgr>.Instance.Items[(int)type]);
+            MsgTTaskMgr taskMgr;
+            Singleton<TaskMgr>.Instance.Items.TryGetValue((int)type, out taskMgr);
+            LoadTaskMgr(taskMgr);
             SortList(_msgTaskMgr, _taskList);
             ShowMissionList(mGrid, _taskList);
             GameDebug.Log(type + "ListCount: " + _taskList.Count);
