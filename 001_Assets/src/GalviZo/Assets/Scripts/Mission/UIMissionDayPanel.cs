@@ -62,9 +62,13 @@ namespace Assets.Scripts.Mission
         }
         protected override void EventResgit()
         {
+            EventRemove();
             base.EventResgit();
+            Singleton<TaskMgr>.Instance.OnSTaskGetRewardEvent -= OnSTaskGetRewardRespond;
             Singleton<TaskMgr>.Instance.OnSTaskGetRewardEvent += OnSTaskGetRewardRespond;
+            Singleton<TaskMgr>.Instance.OnSTaskGetTaskLinkEvent -= OnSTaskGetTaskLinkRespond;
             Singleton<TaskMgr>.Instance.OnSTaskGetTaskLinkEvent += OnSTaskGetTaskLinkRespond;
+            Singleton<TaskMgr>.Instance.OnSTaskGetListEvent -= OnOnSTaskGetListRespond;
             Singleton<TaskMgr>.Instance.OnSTaskGetListEvent += OnOnSTaskGetListRespond;
         }
         protected override void EventRemove()
