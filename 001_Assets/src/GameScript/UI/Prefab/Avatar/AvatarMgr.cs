@@ -201,6 +201,7 @@ namespace Assets.Scripts.Avatar
             _roleFormation = msg.IsShowFormation;
             _roleChallenge = msg.IsAllowChallenge;
 
+            _haveNotAvatarList.Clear();
             var notAvatarList = CfgAvatar.GetAllList().Where(s => !_haveAvatarList.Contains(s.CfgId));
             foreach (var a in notAvatarList)
             {
@@ -294,12 +295,12 @@ namespace Assets.Scripts.Avatar
         /// <param name="avatarSprite"></param>
         public void GetAvatarAtlasAndSprite(int avatarId, ref string avatarAtlas, ref string avatarSprite)
         {
-            avatarAtlas = CfgAvatar.Get(AvatarId).AtlasUrl;
-            avatarSprite = CfgAvatar.Get(AvatarId).IconUrl;
+            avatarAtlas = CfgAvatar.Get(avatarId).AtlasUrl;
+            avatarSprite = CfgAvatar.Get(avatarId).IconUrl;
         }
         public void GetAvatarFrameAtlasAndSprite(int avatarId, ref string frameAtlas, ref string frameSprite)
         {
-            frameAtlas = CfgAvatar.Get(AvatarId).AtlasUrl;
+            frameAtlas = CfgAvatar.Get(avatarId).AtlasUrl;
             frameSprite = "WuJiang0";
         }
 
