@@ -370,15 +370,16 @@ public class UIShopBuyEquip : Assets.Scripts.UI.View
 
     private bool CheckCostNotEnough(int num)
     {
-        if (num * mPrice > mCurCurrencyNum)
+        var cost = (int)(mPrice * num * mShopData.Discount / 10.0f);
+        if (cost > mCurCurrencyNum)
         {
             if (mCurrencyType == GameServer.Proto.Commom.RolePropertysType.Gold)
             {
-                View.ShowNotEnoughDiamond(num * mPrice);
+                View.ShowNotEnoughDiamond(cost);
             }
             else if (mCurrencyType == GameServer.Proto.Commom.RolePropertysType.Honour)
             {
-                View.ShowNotEnoughHuiZhang(num * mPrice);
+                View.ShowNotEnoughHuiZhang(cost);
             }
             return false;
         }
