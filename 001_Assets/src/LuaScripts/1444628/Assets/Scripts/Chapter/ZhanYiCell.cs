@@ -43,6 +43,7 @@ namespace Assets.Scripts.Chapter
 
         private ZhanYiPro _zhanYiPro;
         private Vector3 _mOriginalScale;
+        private Coroutine _scaleTweenCoroutine;
 
         public class TweenScaleArgs
         {
@@ -144,10 +145,21 @@ namespace Assets.Scripts.Chapter
         // 设置选中状态
         public void SetSelected(bool selected)
         {
+            if (_scaleTweenCoroutine != null)
+            {
+                StopCoroutine(_scaleTweenCoroutine);
+                _scaleTweenCoroutine = null;
+            }
+            var runningTween = ZhanYiJianZhu.GetComponent<TweenScale>();
+            if (runningTween != null)
+            {
+                runningTween.enabled = false;
+                Destroy(runningTween);
+            }
             ZhanYiJianZhu.transform.localScale = _mOriginalScale;
             if (selected)
             {
-                StartCoroutine(ScaleTweenCornroutine());
+                _scaleTweenCoroutine = StartCoroutine(ScaleTweenCornroutine());
             }
             XuanZhong.SetActive(selected);
         }
