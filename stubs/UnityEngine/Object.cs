@@ -17,6 +17,7 @@ namespace UnityEngine
         internal Object Copy() { Object a = (Object)MemberwiseClone(); a.mId = ++sNextId; return a; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return mId; }
+        public int GetInstanceID() { return mId; }
         public override bool Equals(object o) { return o == null ? mDead : o is Object && this == (Object)o; }
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.mDead; }
         public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b) || (IsNull(a) && IsNull(b)); }

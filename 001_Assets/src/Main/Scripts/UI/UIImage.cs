@@ -198,7 +198,7 @@ namespace Assets.Scripts.UI
                 }
                 else
                 {
-                    maskCachedMaterials.TryGetValue(strPath, out mat);                    
+                    maskCachedMaterials.TryGetValue(strPath + "|" + mask.GetInstanceID(), out mat);
                 }
                 mat.mainTexture = tex;
                 mMat = mat;
@@ -249,11 +249,12 @@ namespace Assets.Scripts.UI
                 }
                 else
                 {
-                    if(!maskCachedMaterials.TryGetValue(path, out mat))
+                    var maskKey = path + "|" + mask.GetInstanceID();
+                    if(!maskCachedMaterials.TryGetValue(maskKey, out mat))
                     {
                         mat = new Material(Shader.Find("mask shader"));
                         mat.SetTexture("_Mask", mask);
-                        maskCachedMaterials.Add(path, mat);
+                        maskCachedMaterials.Add(maskKey, mat);
                     }
                 }
 
