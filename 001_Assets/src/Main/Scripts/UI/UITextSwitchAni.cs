@@ -7,6 +7,7 @@ public class UITextSwitchAni : MonoBehaviour {
     public string newText;
     private UILabel mLabel;
     private string mOldText = string.Empty;
+    private bool mOldTextSet = false;
     private float mStartTime = 0;
 
     void LateUpdate()
@@ -58,6 +59,7 @@ public class UITextSwitchAni : MonoBehaviour {
     public void SetSwitchText(string text1, string text2, float period = 1.0f)
     {
         this.mOldText = text1;
+        mOldTextSet = true;
         newText = text2;
         this.duration = period;
         mStartTime = Time.time;
@@ -71,7 +73,10 @@ public class UITextSwitchAni : MonoBehaviour {
             duration = 0.1f;
         }
         mLabel = GetComponent<UILabel>();
-        mOldText = mLabel.text;
+        if (!mOldTextSet)
+        {
+            mOldText = mLabel.text;
+        }
         mStartTime = Time.time;
     }
 
