@@ -367,15 +367,16 @@ public class UIShopBuyHero : Assets.Scripts.UI.View
     /// <returns>cost is enough?</returns>
     private bool CheckCostNotEnough(int num)
     {
-        if (num * mPrice > mCurCurrencyNum)
+        int cost = (int)(mPrice * num * mShopData.Discount / 10.0f);
+        if (cost > mCurCurrencyNum)
         {
             if(mCurrencyType == RolePropertysType.enDiamond)
             {
-                View.ShowNotEnoughDiamond(num*mPrice);
+                View.ShowNotEnoughDiamond(cost);
             }
             else if(mCurrencyType == RolePropertysType.enHuiZhang)
             {
-                View.ShowNotEnoughHuiZhang(num*mPrice);
+                View.ShowNotEnoughHuiZhang(cost);
             }
             
 
