@@ -37,7 +37,7 @@ namespace Assets.Scripts.Chapter
             _mRank = rankItem.RankIdx;
             _mMaxRankToBeAward = GetMaxRankToBeAward();
             _mMinRankToBeAward = GetMinRankToBeAward();
-            if (_mRank <= _mMinRankToBeAward || _mRank > _mMaxRankToBeAward)
+            if (_mRank < 1 || _mRank > _mMaxRankToBeAward)
             {
                 NotInRank.SetActive(true);
                 InRank.SetActive(false);
@@ -55,7 +55,7 @@ namespace Assets.Scripts.Chapter
         private void OnClickAward(GameObject go)
         {
             Singleton<Audio.AudioMgr>.Instance.PlayClickButton();
-            if (_mRank <= _mMinRankToBeAward || _mRank > _mMaxRankToBeAward)
+            if (_mRank < 1 || _mRank > _mMaxRankToBeAward)
             {
                 MsgAlert.AlertBox.Show(Resource.StringsConst.YOU_NOT_IN_RANK_PLEASE_HARRY_UP);
                 return;
