@@ -176,6 +176,7 @@ namespace Assets.Scripts.Equipment
 
         protected override void onDestroy()
         {
+            EventRemove();
             EquipInfoPanel panel = ViewManager.Ins.GetView<EquipInfoPanel>();
             if (panel != null && panel.IsShow == true)
             {
@@ -197,7 +198,7 @@ namespace Assets.Scripts.Equipment
 
         private void OnShuiTelvarelChanged(long arg)
         {
-            UpdatePanel();
+            UpdatePanel(_isUpgrade);
             if (_selectedEquip.Level < 100)
                 ShowShengJiInfos(1);
             _mShengJiBar.value = 0;
@@ -395,7 +396,7 @@ namespace Assets.Scripts.Equipment
 
             foreach (RoleUpLevelCfg item in CfgGenericity<RoleUpLevelCfg>.GetAllList())
             {
-                if (item.EquipLevelLimit > roleLv)
+                if (item.EquipLevelLimit > curLevel)
                     return item.CfgId;
             }
 
