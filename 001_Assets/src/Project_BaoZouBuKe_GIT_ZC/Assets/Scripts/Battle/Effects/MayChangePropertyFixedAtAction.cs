@@ -30,6 +30,8 @@ namespace Assets.Scripts.Battle.Effects {
 
         private List<Army> _targets;
 
+        private List<Army> _appliedTargets;
+
         private float _currentValue;
         
         protected MayChangePropertyFixedAtAction(float arg0, EffectTargetType arg1, float arg2, ArmyPropertyType arg3,
@@ -73,6 +75,7 @@ namespace Assets.Scripts.Battle.Effects {
 
             _currentValue = 0;
             _targets = new List<Army>();
+            _appliedTargets = new List<Army>();
         }
 
         public override void Attach(Army releaser, Army target, Skill skill) {
@@ -103,6 +106,7 @@ namespace Assets.Scripts.Battle.Effects {
 
             foreach (var target in _targets) {
                 target.ChangeProperty(_arg3, _arg2);
+                _appliedTargets.Add(target);
 
                 SkillLog.LogError("addPropertyFixed--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name +
                               " ,Type: " + _arg3 +
@@ -111,9 +115,9 @@ namespace Assets.Scripts.Battle.Effects {
         }
 
         public override void Detach(Army target) {
-            if (_targets != null) {
-                foreach (var t in _targets) {
-                    t.ChangeProperty(_arg3, -_currentValue);
+            if (_appliedTargets != null) {
+                foreach (var t in _appliedTargets) {
+                    t.ChangeProperty(_arg3, -_arg2);
                 }
             }
 
