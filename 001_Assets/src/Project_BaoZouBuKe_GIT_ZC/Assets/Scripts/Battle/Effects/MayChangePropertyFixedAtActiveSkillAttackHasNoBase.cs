@@ -30,6 +30,8 @@ namespace Assets.Scripts.Battle.Effects {
 
         private List<Army> _targets;
 
+        private Dictionary<Army, float> _applied;
+
         private float _currentValue;
 
         public MayChangePropertyFixedAtActiveSkillAttackHasNoBase(List<float> args) {
@@ -58,6 +60,7 @@ namespace Assets.Scripts.Battle.Effects {
             _currentValue = 0;
 
             _targets = new List<Army>();
+            _applied = new Dictionary<Army, float>();
         }
 
         public static MayChangePropertyFixedAtActiveSkillAttackHasNoBase CreateObject(List<float> args) {
@@ -73,8 +76,8 @@ namespace Assets.Scripts.Battle.Effects {
         public override void Detach(Army target) {
             TargetArmy.EventActiveSkillEnd -= OnEventActiveSkillEnd;
             if (_targets != null) {
-                foreach (var t in _targets) {
-                    t.ChangeProperty(_arg3, -_currentValue);
+                foreach (var pair in _applied) {
+                    pair.Key.ChangeProperty(_arg3, -pair.Value);
                 }
             }
 
@@ -105,6 +108,9 @@ namespace Assets.Scripts.Battle.Effects {
 
             foreach (var target in _targets) {
                 target.ChangeProperty(_arg3, _arg2);
+                float applied;
+                _applied.TryGetValue(target, out applied);
+                _applied[target] = applied + _arg2;
 
                 SkillLog.Log("addPropertyPercentSkillNoBase--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name +
                              " ,Type: " + _arg3 +
