@@ -526,7 +526,7 @@ public class PublicFunExt:cfg.PublicFun
         var maxSize = Singleton<ArmyUtils>.Instance.MaxSize;
 
         // 超出范围.
-        if (posIdx >= maxSize || posIdx < 0)
+        if (posIdx > maxSize || posIdx < 1)
         {
             GameDebug.LogWarning("PublicFun.GetIdxFromWorldCoordinates posIdx is error. posIdx=" + posIdx + " (max,min) = (" + maxCol + ", 0), left bottom pos:" + leftBottomPos);
             return new SVector2 { x = leftBottomPos.x, y = leftBottomPos.y };
