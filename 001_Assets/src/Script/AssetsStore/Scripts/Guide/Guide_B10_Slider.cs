@@ -54,6 +54,8 @@ namespace Assets.Scripts.Guide
             _tipsFrame.transform.localPosition = _sliderCopy.transform.localPosition;
             Vector2 boundsSize = _tipsFrame.localSize;
             boundsSize.Set(_sliderCopy.backgroundWidget.localSize.x, _sliderCopy.backgroundWidget.localSize.y);
+            _tipsFrame.width = Mathf.RoundToInt(boundsSize.x);
+            _tipsFrame.height = Mathf.RoundToInt(boundsSize.y);
 
         }
 
