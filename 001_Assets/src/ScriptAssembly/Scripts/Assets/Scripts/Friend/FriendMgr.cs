@@ -190,6 +190,7 @@ namespace Assets.Scripts.Friend
             if (msg.IsAgree)
             {
                 _friends.Friends.Add(msg.Friend);
+                if (!_idList.Contains(msg.Friend.Id)) _idList.Add(msg.Friend.Id);
             }
             if (SNewFriendEvent != null)
             {
@@ -280,6 +281,7 @@ namespace Assets.Scripts.Friend
         void OnSDelFriend(SDelFriend msg)
         {
             _friends.Friends.RemoveAll(s => s.Id == msg.Id);
+            _idList.RemoveAll(id => id == msg.Id);
 
             if (SDelFriendEvent != null)
             {
@@ -350,6 +352,7 @@ namespace Assets.Scripts.Friend
             msg.Ids.ForEach(s =>
             {
                  _friends.Friends.RemoveAll(t => t.Id == s);
+                 _idList.RemoveAll(id => id == s);
             });
             if (SRemoveFriendsEvent != null)
             {
