@@ -47,7 +47,7 @@ namespace Assets.Scripts.Activities
         {
             _rewards = new List<ItemInfo>();
             var cfg = CfgGenericity<DailyLoginRewardCfg>.GetAllList().Find(s => s.DayOfWeek == DateTime.Now.DayOfWeek);
-            if (cfg == null) return;
+            if (cfg != null)
             cfg.Rewards.ForEach(s =>
             {
                 _rewards.Add(FillCell(s));
