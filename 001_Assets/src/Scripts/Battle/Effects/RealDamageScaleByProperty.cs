@@ -31,7 +31,10 @@ namespace Assets.Scripts.Battle.Effects
         {
             var armyTmp = args.Target;
             if (armyTmp.IsDead())
+            {
+                args.Releaser.EventPerformSkillMiddle -= OnEventPerformSkillMiddle;
                 return;
+            }
             var hpChange = DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, armyTmp, _mArmyProperty, _skillDamageScale);
             args.Target.ChangeHpAndShowHp(ReleaserArmy, args.Skill, false, hpChange);
 
@@ -40,6 +43,7 @@ namespace Assets.Scripts.Battle.Effects
 
         public override void Detach(Army target)
         {
+            ReleaserArmy.EventPerformSkillMiddle -= OnEventPerformSkillMiddle;
             base.Detach(target);
         }
     }
