@@ -435,6 +435,10 @@ namespace Assets.Scripts.Card
                     _mCurSelectHeroNum = tShowNum = pair.Key;
                 }
             }
+            if (tShowNum == -1)
+            {
+                _mCurSelectHeroNum = tShowNum = 1;
+            }
             int tAllCnt = _mSortHerosInfoDic.Count;
             int tFirstNum = -1;
             if (tAllCnt > tPrepareHeroNum)
