@@ -660,6 +660,8 @@ public static void GetAwardItemFrameAtlasAndSprite(AwardItem itemInfo,ref string
                 }
             case EnumRewardType.kAvatar:
                 return Assets.Scripts.Public.Utils.GetString(11915);
+            case EnumRewardType.kProp:
+            case EnumRewardType.kHeroDNA:
             case EnumRewardType.kEquipPiece:
                 GoodsCfg equipPieceGoodsCfg = CfgGenericity<GoodsCfg>.Get(itemInfo.CfgId);
                 if (equipPieceGoodsCfg != null)
