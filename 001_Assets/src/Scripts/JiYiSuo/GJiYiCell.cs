@@ -207,6 +207,7 @@ namespace Assets.Scripts.JiYiSuo
         /// </summary>
         private void OnJiYiLevelUpgrade(SJiYiUpgrade msg)
         {
+            _mIsCanClickShengJi = true;
             if (!msg.ActionResult)
             {
                 GameDebug.LogError("技艺所升级失败!");
