@@ -70,7 +70,7 @@ namespace Assets.Scripts.JJC
                 _data.BaseData = data.BaseData;
             }
 
-            if (data.Logs.BattleLogs!=null)
+            if (data.Logs!=null && data.Logs.BattleLogs!=null)
             {
                 _data.Logs = data.Logs;
             }
@@ -78,7 +78,7 @@ namespace Assets.Scripts.JJC
             {
                 _data.Logs.BattleLogs = new List<SBattleLog>();
             }
-            if (data.Opponents.Opponents!=null)
+            if (data.Opponents!=null && data.Opponents.Opponents!=null)
             {
                 _data.Opponents = data.Opponents;
             }
