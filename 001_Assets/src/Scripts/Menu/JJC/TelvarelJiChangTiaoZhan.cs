@@ -67,6 +67,7 @@ namespace Assets.Scripts.JJC
         protected override void onHide(System.Type childView = null)
         {
             StopAllCoroutines();
+            StopTimer();
         }
 
         protected override void onInit()
