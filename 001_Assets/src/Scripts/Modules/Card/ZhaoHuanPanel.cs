@@ -398,6 +398,7 @@ namespace Assets.Scripts.Card
         protected override void onDestroy()
         {
             RemoveDelegate();
+            RecoverMainCamSet();          //  恢复主相机的设置
         }
     }
 }
