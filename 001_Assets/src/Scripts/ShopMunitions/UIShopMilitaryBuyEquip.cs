@@ -411,12 +411,13 @@ public class UIShopMilitaryBuyEquip : View
 
     bool CheckCostNotEnough(int num)
     {
-        if(num * mPrice > mCurCurrencyNum)
+        int cost = (int)(mPrice * num * mGoodsInfo.DisCount / 1000f);
+        if(cost > mCurCurrencyNum)
         {
             if (mCurrencyType == RolePropertysType.ROLE_PROP_MONEY)
-                ShowNotEnoughDiamond(num * mPrice);
+                ShowNotEnoughDiamond(cost);
             else if (mCurrencyType == RolePropertysType.ROLE_PROP_HONOUR)
-                ShowNotEnoughHuiZhang(num * mPrice);
+                ShowNotEnoughHuiZhang(cost);
             return false;
         }
         return true;
