@@ -97,12 +97,13 @@ public class UIShopMilitaryBuyHero : View
 
     bool CheckCostNotEnough(int num)
     {
-        if (num * mPrice > mCurCurrencyNum)
+        int cost = (int)(mPrice * num * mGoodsInfo.DisCount / 1000f);
+        if (cost > mCurCurrencyNum)
         {
             if (mCurrencyType == RolePropertysType.ROLE_PROP_MONEY)
-                ShowNotEnoughDiamond(num * mPrice);
+                ShowNotEnoughDiamond(cost);
             else if (mCurrencyType == RolePropertysType.ROLE_PROP_HONOUR)
-                ShowNotEnoughHuiZhang(num * mPrice);
+                ShowNotEnoughHuiZhang(cost);
             return false;
         }
         return true;
