@@ -147,13 +147,13 @@ namespace Assets.Scripts.Backpack
                                     _collectingDNAList.Add(kv.Value);
                                     continue;
                                 }
-                                if (Common.GetAdvanceCfg(mHeroCfg.CfgId, (byte)(mHeroCfg.Quality + 1)) == null)
+                                if (Common.GetAdvanceCfg(mHeroCfg.CfgId, (byte)(mHero.Cfg.Quality + 1)) == null)
                                 {
                                     //满级
                                     _collectingDNAList.Add(kv.Value);
                                     continue;
                                 }
-                                if (kv.Value.Count >= Common.GetAdvanceCfg(mHeroCfg.CfgId, (byte)(mHeroCfg.Quality + 1)).DNANum)
+                                if (kv.Value.Count >= Common.GetAdvanceCfg(mHeroCfg.CfgId, (byte)(mHero.Cfg.Quality + 1)).DNANum)
                                 {
                                     _advanceDNAList.Add(kv.Value);
                                 }
