@@ -54,6 +54,8 @@ namespace Assets.Scripts.Mail
         {
             mInParam = (InParam)param;
             mTitlePanel.SetMenuVisible(mInParam.fromWhich == FromWhichPanel.MainUIPanel);
+            EventRemove();
+            EventResgit();
         }
 
         protected override void onDestroy()
