@@ -85,15 +85,16 @@ public class UIShopBuyGoods : View
 
     bool CheckCostNotEnough(int num)
     {
-        if (num * mPrice > mCurCurrencyNum)
+        int cost = (int)(mPrice * num * mShopData.Discount / 10.0f);
+        if (cost > mCurCurrencyNum)
         {
             if (mCurrencyType == RolePropertysType.RPT_CASH)
             {
-                ShowNotEnoughDiamond(num * mPrice);
+                ShowNotEnoughDiamond(cost);
             }
             else if (mCurrencyType == RolePropertysType.RPT_BADGE)
             {
-                ShowNotEnoughHuiZhang(num * mPrice);
+                ShowNotEnoughHuiZhang(cost);
             }
 
 
