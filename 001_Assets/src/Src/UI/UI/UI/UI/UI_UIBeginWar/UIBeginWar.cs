@@ -122,7 +122,7 @@ public class UIBeginWar : View
     void OnClickRemoveChoice(GameObject go)
     {
         int index = int.Parse(go.transform.parent.name);
-        if (index == 1) 
+        if (mDictWarData[index].curToStage == 0) 
         {
             AlertBox.Show("当前为第一关，无需重置!", 54, 54, 54, 255);
         }
