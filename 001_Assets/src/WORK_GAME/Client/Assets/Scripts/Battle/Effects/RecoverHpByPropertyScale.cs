@@ -32,6 +32,7 @@ namespace Assets.Scripts.Battle.Effects
             var hpChange = DamageCalcUtils.CalcZhiLiaoWithProperty(args.Releaser, args.Target, _arg0, _arg1);
             if (args.Target.IsDead())
             {
+                args.Releaser.EventPerformSkillMiddle -= new Army.PerformSkillDelegate(OnEventPerformSkillMiddle);
                 return;
             }
             args.Target.ChangeHpAndShowHp(ReleaserArmy, args.Skill,false, hpChange);
@@ -45,6 +46,7 @@ namespace Assets.Scripts.Battle.Effects
         }
         public override void Detach(Army target)
         {
+        ReleaserArmy.EventPerformSkillMiddle -= new Army.PerformSkillDelegate(OnEventPerformSkillMiddle);
         base.Detach(target);
         }
     }
