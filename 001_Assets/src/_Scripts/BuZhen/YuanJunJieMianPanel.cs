@@ -174,6 +174,7 @@ namespace Assets.Scripts.BuZhen
         {
             var coll = _mAutoSendFriendRequest.GetComponent<BoxCollider>();
             coll.size = new Vector3(coll.size.x, coll.size.y, coll.size.z + 2.0f);
+            UIEventListener.Get(_mAutoSendFriendRequest).onClick -= OnClickAutoSendFriendRequest;
             UIEventListener.Get(_mAutoSendFriendRequest).onClick += OnClickAutoSendFriendRequest;
             _mAutoSendFriendRequest.GetComponent<UIToggle>().value = false;
             if (Singleton<FriendMgr>.Instance.IsAutoSendFriendRequest)
