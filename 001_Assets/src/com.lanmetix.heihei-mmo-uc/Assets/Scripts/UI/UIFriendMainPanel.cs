@@ -522,7 +522,7 @@ namespace Assets.Scripts.Friend
             online.text = info.IsOnline ? "【当前在线】" : string.Format("【离线】");
             online.color = info.IsOnline ? Color.blue : Color.red;
 
-            if (_MainWin.activeInHierarchy)
+            if (tab.transform.parent == _friendGrid_main.transform)
             {
                 var btnGive = tab.FindChildGameObject("subd_button_btnSendGift/buttonBkLD");
                 var btnRecieve = tab.FindChildGameObject("subd_button_btnReceiveGift/buttonBkVD");
@@ -565,7 +565,7 @@ namespace Assets.Scripts.Friend
                                                               Singleton<FriendMgr>.Instance.FriendGetJunLing(ids);
                                                           };
             }
-            else if (_AddWin.activeInHierarchy)
+            else if (tab.transform.parent == _friendGrid_Add.transform)
             {
                 var btnConfirm = tab.FindChildGameObject("subd_button_Confirm/buttonBkLD");
                 var btnRefuse = tab.FindChildGameObject("subd_button_Refuse/buttonBkVD");
