@@ -177,7 +177,7 @@ namespace Assets.Scripts.Battle
                SelfArmy.PerformNormalSkillAfter(SelfArmy, target, this);
                effects.Release();
                SkillLog.LogShanBi(SelfArmy, target);
-               return;
+               continue;
             }
 
             if (target.GetImmuneState(ImmuneType.ImmuneAll) > 0)
@@ -187,7 +187,7 @@ namespace Assets.Scripts.Battle
                SelfArmy.PerformNormalSkillAfter(SelfArmy, target, this);
                effects.Release();
                SkillLog.LogImmuneAll(SelfArmy, target);
-               return;
+               continue;
             }
 
             if (target.IsImmuneNormalAttack != null && target.IsImmuneNormalAttack())
@@ -197,7 +197,7 @@ namespace Assets.Scripts.Battle
                SelfArmy.PerformNormalSkillAfter(SelfArmy, target, this);
                effects.Release();
                SkillLog.LogImmuneNormalAttack(SelfArmy, target);
-               return;
+               continue;
             }
 
             Army.HpChangeLastEventArgs cont = new Army.HpChangeLastEventArgs(SelfArmy, target, this, target.GetHpChange());
