@@ -213,6 +213,7 @@ namespace Assets.Scripts.Chapter
             Dictionary<int, int> Phy_robotDict = new Dictionary<int, int>();
             Dictionary<int, int> EquipDict = new Dictionary<int, int>();
             Dictionary<int, int> CardDict = new Dictionary<int, int>();
+            Dictionary<int, int> WholeCardDict = new Dictionary<int, int>();
             Dictionary<int, int> ItemDict = new Dictionary<int, int>();
 
             _mSaoDangResultContext = new SaoDangResultContext();
@@ -298,6 +299,17 @@ namespace Assets.Scripts.Chapter
                             }
                             break;
                             case EnumRewardType.ENUM_Card:
+                            {
+                                if (WholeCardDict.ContainsKey(item.CfgId))
+                                {
+                                    WholeCardDict[item.CfgId] += item.AwardNum;
+                                }
+                                else
+                                {
+                                    WholeCardDict[item.CfgId] = item.AwardNum;
+                                }
+                            }
+                            break;
                             case EnumRewardType.ENUM_CardDebris:
                             {
                                 if (CardDict.ContainsKey(item.CfgId))
@@ -381,6 +393,15 @@ namespace Assets.Scripts.Chapter
             {
                 AwardItem tmpItem = new AwardItem();
                 tmpItem.AwardType = EnumRewardType.ENUM_CardDebris;
+                tmpItem.CfgId = item.Key;
+                tmpItem.AwardNum = item.Value;
+                _mSaoDangResultContext.AwardItems.Add(tmpItem);
+            }
+
+            foreach (var item in WholeCardDict)
+            {
+                AwardItem tmpItem = new AwardItem();
+                tmpItem.AwardType = EnumRewardType.ENUM_Card;
                 tmpItem.CfgId = item.Key;
                 tmpItem.AwardNum = item.Value;
                 _mSaoDangResultContext.AwardItems.Add(tmpItem);
