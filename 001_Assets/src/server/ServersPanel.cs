@@ -282,7 +282,7 @@ namespace Assets.Scripts.Server
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localEulerAngles = Vector3.zero;
                 go.transform.localScale = Vector3.one;
-                go.name = "Server" + i;
+                go.name = "Server" + i.ToString().PadLeft(num.ToString().Length, '0');
                 go.SetActive(true);
                 go.transform.Find("Animation/Name").GetComponent<UILabel>().text = _mServersList[i].Name;
                 if (i < MNewServersCount)
