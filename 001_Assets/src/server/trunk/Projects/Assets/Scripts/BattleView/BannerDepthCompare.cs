@@ -31,10 +31,11 @@ namespace Assets.Scripts.BattleView
             {
                 return 1;
             }
-            else
+            else if (diffZ > 0)
             {
                 return -1;
             }
+            return 0;
         }
 
         #endregion
