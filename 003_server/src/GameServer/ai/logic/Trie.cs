@@ -85,6 +85,7 @@ public class Trie
         if (!string.IsNullOrEmpty(word))
         {
             TrieNode node = root;
+            int start = 0;
             for (int i = 0; i < word.Length; i++)
             {
                 char ch = word[i];
@@ -98,6 +99,8 @@ public class Trie
                     else
                     {
                         node = root;
+                        i = start;
+                        start++;
                     }
                 }
                 else
@@ -115,6 +118,8 @@ public class Trie
                     if (nodeExist == false)
                     {
                         node = root;
+                        i = start;
+                        start++;
                     }
                 }
                 if (node.count > 0)
