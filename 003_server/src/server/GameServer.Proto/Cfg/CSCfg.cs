@@ -245,7 +245,6 @@ namespace cfg
                 {
                     idx++;
                     idx++;
-                    idx++;
                     continue;
                 }
                 var data = new GameServer.Proto.Protocol.AwardItem() { AwardType = enumType, CfgId = System.Convert.ToInt32(strArray[idx++]), AwardNum = System.Convert.ToInt32(strArray[idx++]) };
@@ -270,7 +269,6 @@ namespace cfg
                 GameServer.Proto.Commom.EnumRewardType enumType = (GameServer.Proto.Commom.EnumRewardType)Convert.ToInt32(strArray[idx++]);
                 if (enumType == GameServer.Proto.Commom.EnumRewardType.None)
                 {
-                    idx++;
                     idx++;
                     idx++;
                     continue;
