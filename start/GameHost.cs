@@ -183,8 +183,8 @@ namespace Start
                 case "click": if (p.Length > 1) Click(line.Substring(6).Trim()); break;
                 case "drag": if (p.Length > 2) Drag(line.Substring(5).Trim()); break;
                 case "type": if (p.Length > 2) Type(p[1], p[2]); break;
-                case "slide": if (p.Length > 2) Slide(p[1], float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture)); break;
-                case "wait": Frames(p.Length > 1 ? float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
+                case "slide": if (p.Length > 2) { float v; if (float.TryParse(p[2], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out v)) Slide(p[1], v); else Out.WriteLine(Help); } break;
+                case "wait": { float s = 1f; if (p.Length > 1 && !float.TryParse(p[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out s)) Out.WriteLine(Help); else Frames(s); } break;
                 case "screen": Out.Write(Screen(p.Length > 1 ? line.Substring(7).Trim() : null)); break;
                 case "quit": Quit(); return false;
                 default: Out.WriteLine(Help); break;
