@@ -139,6 +139,8 @@ namespace Assets.Scripts.BattlePrompt
         protected void OnBattleFieldCameraPositionChanged()
         {
             var view = Singleton<ArmyView3DMgr>.Instance.GetArmyView3D(Id);
+            if (view == null)
+                return;
             _parentTransform.position = GetScreenPosition(view.Position);
             var localPos = _parentTransform.localPosition;
             localPos.y += OffsetHight;
