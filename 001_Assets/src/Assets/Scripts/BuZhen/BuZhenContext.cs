@@ -23,6 +23,7 @@ namespace Assets.Scripts.BuZhen
             foreach (UserData item in EnemyTroops)
             {
                 CardCfg card = CardsCfg.Get(item.CfgId);
+                cardBase = new CardBase();
                 cardBase.Init(0L, card, item.Level, new CardBase.GetJiYiAdditionFun(RoleMgr.GetJiYiAddition),
                     new CardBase.GetCombineHeroAdditionFun(RoleMgr.GetCombineHeroEffectAddtion));
                 result += (int) cardBase.getValue(GameServer.Proto.Commom.ArmyPropertyType.ZhanLi);
@@ -30,6 +31,7 @@ namespace Assets.Scripts.BuZhen
             foreach (UserData item in EnemyTroopsBackups)
             {
                 CardCfg card = CardsCfg.Get(item.CfgId);
+                cardBase = new CardBase();
                 cardBase.Init(0L, card, item.Level, new CardBase.GetJiYiAdditionFun(RoleMgr.GetJiYiAddition),
                     new CardBase.GetCombineHeroAdditionFun(RoleMgr.GetCombineHeroEffectAddtion));
                 result += (int) cardBase.getValue(GameServer.Proto.Commom.ArmyPropertyType.ZhanLi);
