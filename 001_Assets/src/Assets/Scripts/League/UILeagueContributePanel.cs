@@ -50,6 +50,8 @@ namespace Assets.Scripts.League
         protected override void onShow(object param = null, Type childView = null)
         {
             base.onShow(param, childView);
+            EventRemove();
+            EventResgit();
             UpdatePanel();
         }
 
