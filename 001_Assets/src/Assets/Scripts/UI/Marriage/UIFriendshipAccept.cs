@@ -99,7 +99,7 @@ public class UIFriendshipAccept : UI.View
 
     void OnClickDeny(GameObject go)
     {
-        int friendId = int.Parse(go.transform.parent.name);
+        long friendId = long.Parse(go.transform.parent.name);
         var friend = Singleton<FriendMgr>.Instance.AllFriends.FirstOrDefault(s => s.Id == friendId);
         if (friend == null)
         {
@@ -115,7 +115,7 @@ public class UIFriendshipAccept : UI.View
     }
     void OnClickAccept(GameObject go)
     {
-        int friendId = int.Parse(go.transform.parent.name);
+        long friendId = long.Parse(go.transform.parent.name);
         var friend = Singleton<FriendMgr>.Instance.AllFriends.FirstOrDefault(s => s.Id == friendId);
         if (friend == null)
         {
