@@ -40,11 +40,11 @@ namespace Assets.Scripts.Battle.Effects
                 int hpChange = 0;
                 if (_IsAdd)
                 {
-                    hpChange = DamageCalcUtils.CalcZhiLiaoWithProperty(args.Releaser, args.Target, _arg3, _arg2);
+                    hpChange = DamageCalcUtils.CalcZhiLiaoWithProperty(args.Releaser, t, _arg3, _arg2);
                 }
                 else
                 {
-                    hpChange = DamageCalcUtils.CalcRealDamageWithProperty(args.Releaser, args.Target, _arg3, _arg2);
+                    hpChange = DamageCalcUtils.CalcRealDamageWithProperty(args.Releaser, t, _arg3, _arg2);
                 }
                 t.ChangeHpAndShowHp(ReleaserArmy, args.Skill, false, hpChange);
                 if (_targets == null || _targets.Count == 0)
