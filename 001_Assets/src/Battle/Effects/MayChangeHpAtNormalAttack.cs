@@ -41,11 +41,11 @@ namespace Assets.Scripts.Battle.Effects
                 int hpChange = 0;
                 if (_IsAdd)
                 {
-                    hpChange = DamageCalcUtils.CalcZhiLiaoWithProperty(ReleaserArmy, args.Target, _arg3, _arg2);
+                    hpChange = DamageCalcUtils.CalcZhiLiaoWithProperty(ReleaserArmy, t, _arg3, _arg2);
                 }
                 else
                 {
-                    hpChange = DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, args.Target, _arg3, _arg2);
+                    hpChange = DamageCalcUtils.CalcRealDamageWithProperty(ReleaserArmy, t, _arg3, _arg2);
                 }
 
                 t.ChangeHpAndShowHp(ReleaserArmy, args.Skill, true, hpChange);
