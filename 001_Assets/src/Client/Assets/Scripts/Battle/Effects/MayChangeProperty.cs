@@ -100,12 +100,13 @@ namespace Assets.Scripts.Battle.Effects
             // 设置有效目标
             SetReferenceArmy(sender, args, _mReferenceArmyType);         
 
-            _targets.Clear();
-            GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
+            List<Army> targets = new List<Army>();
+            GetTargetsEx(ReferenceArmy, args, _arg1, ref targets, _mRangeContext, _mTargetArmyType, _mSize);
             _currentValue += _arg2;
-            foreach (Army target in _targets)
+            foreach (Army target in targets)
             {
                 target.ChangeProperty(_arg3, _arg2);
+                _targets.Add(target);
                 SkillLog.Log("addPropertyPercent--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name + " ,Type: " + _arg3
                                   + ",add: " + _arg2 + ",value: " + target.getValue(_arg3) + ",attachTime: "+Time.time);
             }
@@ -121,10 +122,11 @@ namespace Assets.Scripts.Battle.Effects
                     {
                         continue;
                     }
-                    target.ChangeProperty(_arg3, -_currentValue);
+                    target.ChangeProperty(_arg3, -_arg2);
                     SkillLog.Log("addPropertyPercent--->--->Id: " + target.Id + ",Name: " + target.Cfg.Name + " ,Type: " + _arg3
                                       + ",add: " + _arg2 + ",value: " + target.getValue(_arg3) + ",detachTime: " + Time.time);
                 }
+                _targets.Clear();
             }
         }
         public override void Detach(Army target)
