@@ -57,6 +57,7 @@ namespace Assets.Scripts.Mission
 
         protected override void EventResgit()
         {
+            EventRemove();
             base.EventResgit();
         }
 
