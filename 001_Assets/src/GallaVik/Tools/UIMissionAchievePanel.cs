@@ -51,6 +51,7 @@ namespace Assets.Scripts.Mission
 
         protected override void EventResgit()
         {
+            EventRemove();
             base.EventResgit();
         }
 
