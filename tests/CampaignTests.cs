@@ -133,6 +133,7 @@ namespace Tests
                 g.Click<GuanQiaJieMianPanel>("Left/XingJiBang/btn_PuTongBang");
                 Assert.True(g.RunUntil(() => g.Host.Screen().Contains("txt_XXShuLiang \"8\"")), "StarRankPanel\n" + g.Host.Screen());
                 Assert.Contains("txt_playerName \"" + RoleMgr.Instance.RoleName + "\"", g.Host.Screen());
+                Assert.Contains("txt_NiDePaiMing \"你的排名： ", g.Host.Screen());   // 第 1 至 10 名在奖励名次内
                 g.Click<StarRankPanel>("Above/btn_PMJiangLi");   // 排名奖励表
                 Assert.True(g.RunUntil(() => g.Shows<StarRankHelpPanel>()), "StarRankHelpPanel\n" + g.Host.Screen());
                 Assert.Contains("第1至10名可领奖励", g.Host.Screen());
@@ -164,6 +165,27 @@ namespace Tests
             }
         }
     
+        /// <summary> 第二个战役（名字 1 的一格）打到第 2 关也能重置 </summary>
+        [Fact]
+        public void C5_SecondDungeonReset()
+        {
+            using (TestGame g = new TestGame())
+            {
+                BattleTests.EnterWith(g, p =>
+                {
+                    p.Dungeons[2] = new GameServer.Proto.Protocol.MsgTBattleStageSave { ID = 2, IndexCur = 1 };
+                    p.DungeonPlans[2] = new GameServer.Proto.Protocol.MsgTBattleStageInfo { ID = 2, IndexHis = 1 };
+                });
+                TouchBuilding(g, "zhucheng_zy");
+                Assert.True(g.RunUntil(() => g.Shows<UIBeginWar>() && DungeonMgr.Instance.Items.ContainsKey(2)), "UIBeginWar\n" + g.Host.Screen());
+                g.Wait(0.2f);
+                g.Click<UIBeginWar>("GuanKaIcon/Note2/1/bnt_Jian");
+                Assert.True(g.RunUntil(() => g.Shows<MessageBoxShort>()), "MessageBoxShort\n" + g.Host.Screen());
+                g.Click<MessageBoxShort>("btn_Confirm");
+                Assert.True(g.RunUntil(() => !g.Server.Players.Values.Single().Dungeons.ContainsKey(2)), "reset\n" + g.Host.Screen());
+            }
+        }
+
         [Fact]
         public void C5_DungeonStageFoughtKeepsHeroHp()
         {

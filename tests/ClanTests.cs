@@ -42,6 +42,7 @@ namespace Tests
                 g.Click<MessageBoxShort>("btn_Confirm");
                 Assert.True(g.RunUntil(() => ClanMgr.Instance.ClanData.ClanID == 0), "quit\n" + g.Host.Screen());
                 Assert.Contains("退出成功", g.Host.Screen());
+                Assert.Equal(0, RoleMgr.Instance.ClanID);
                 Assert.Equal(5, g.Server.Clans[104].Items.Count);
                 Assert.True(g.RunUntil(() => g.Shows<UILeagueListPanel>() && g.Host.Screen().Contains("群雄欢迎你")), "list again\n" + g.Host.Screen());
             }
@@ -118,6 +119,12 @@ namespace Tests
             Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
             g.Click<UIWarNodeInfo>("Low/btn_YiDong");
             Assert.True(g.RunUntil(() => CBMgr.Instance.SelfData.IDStronghold == 12), "moved\n" + g.Host.Screen());
+            // 原据点 14（下标 13）：只少了我，同阵营的人还在
+            g.Click<UILeagueWarMap>("XianLu/Dian/dot14");
+            Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "source node\n" + g.Host.Screen());
+            Assert.Equal(g.Server.CBActors.Values.Count(a => a.IDStronghold == 13).ToString(), g.Host.Find(g.PathIn<UIWarNodeInfo>("scrollGrid_LMQuYu/LMQuYu/FuChouLM/txt_RenShu")).GetComponent<UILabel>().text);
+            g.Click<UIWarNodeInfo>("Up/btn_close");
+            Assert.True(g.RunUntil(() => !g.Shows<UIWarNodeInfo>()), "source node closed\n" + g.Host.Screen());
             // 攻击：该据点上的正义阵营玩家 → 确认 → 布阵 → 开战：守方是他的阵容
             g.Click<UILeagueWarMap>("XianLu/Dian/dot13");
             Assert.True(g.RunUntil(() => g.Shows<UIWarNodeInfo>()), "node\n" + g.Host.Screen());
