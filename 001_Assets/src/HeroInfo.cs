@@ -221,7 +221,7 @@ public class HeroInfo : ArmyBase
                     effectivePer += cfg.UpgradeCfgs[equip.Level].Per;
                     BaseEquipmentEffectValue[cfg.ProType] += cfg.UpgradeCfgs[equip.Level].Add;
                 }
-                BaseEquipmentEffectValue[cfg.ProType] += Mathf.RoundToInt((float)(cfg.AddProVal * effectivePer));
+                BaseEquipmentEffectValue[cfg.ProType] += Mathf.RoundToInt(cfg.AddProVal * effectivePer);
             }
         }
     }
