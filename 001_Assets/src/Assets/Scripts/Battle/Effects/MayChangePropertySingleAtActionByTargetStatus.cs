@@ -97,6 +97,7 @@ namespace Assets.Scripts.Battle.Effects
             SetReferenceArmy(sender,args,_mReferenceArmyType);
             _targets.Clear();
             GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType,_mSize);
+            _targets.RemoveAll(target => _mStatus != target.CurrentStatusInt);
             foreach (var target in _targets)
             {
                 if (_mStatus == target.CurrentStatusInt)
