@@ -88,7 +88,7 @@ namespace Assets.Scripts.Battle.Effects
             SetReferenceArmy(sender, args, _mReferenceArmyType);
 
             List<Army> found = new List<Army>();
-            GetTargetsEx(ReleaserArmy, args, _TargetType, ref found, _mRangeContext, _mTargetArmyType, _mSize);
+            GetTargetsEx(ReferenceArmy, args, _TargetType, ref found, _mRangeContext, _mTargetArmyType, _mSize);
             foreach (Army target in found)
             {
                 if (!_targets.Contains(target))

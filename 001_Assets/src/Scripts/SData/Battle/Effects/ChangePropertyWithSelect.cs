@@ -123,7 +123,7 @@ namespace Assets.Scripts.Battle.Effects
             base.Attach(releaser, target, skill);
             SetReferenceArmy(ReleaserArmy, new Army.SkillEventArgs(ReleaserArmy, TargetArmy, CurrentSkill), _mReferenceArmyType);
             _mTargetArmies.Clear();
-            GetTargetsEx(ReleaserArmy, new Army.SkillEventArgs(ReleaserArmy, TargetArmy, CurrentSkill), _arg0, ref _mTargetArmies, _mRangeContext, _mTargetArmyType, _mSize);
+            GetTargetsEx(ReferenceArmy, new Army.SkillEventArgs(ReleaserArmy, TargetArmy, CurrentSkill), _arg0, ref _mTargetArmies, _mRangeContext, _mTargetArmyType, _mSize);
 
             foreach (Army army in _mTargetArmies)
             {

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Battle.Effects {
             SetReferenceArmy(sender, args, _mReferenceArmyType);
             _targets.Clear();
 
-            GetTargetsEx(ReleaserArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
+            GetTargetsEx(ReferenceArmy, args, _arg1, ref _targets, _mRangeContext, _mTargetArmyType, _mSize);
 
             _currentValue += _arg2;
 
