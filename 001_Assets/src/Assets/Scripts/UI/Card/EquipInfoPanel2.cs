@@ -82,7 +82,7 @@ public partial class EquipInfoPanel2 : Assets.Scripts.UI.View
     {
         if (null != param)
         {
-            EquipInfoFromInfo equipInfoFromInfo = (EquipInfoFromInfo)param;
+            global::EquipInfoFromInfo equipInfoFromInfo = (global::EquipInfoFromInfo)param;
             _mCurEquipInfo = equipInfoFromInfo.EquipInfo;
         }
         else
