@@ -76,8 +76,8 @@ public class UITipHeroProp : View
         SetUISpriteName(transform.Find("ScrollView_All/XiangXiJieSao/Race").gameObject,"CommonUIAtlas", string.Format("raceIcon_{0}", heroinfo.Cfg.ZhongZu));
 
         string strContent = string.Empty;
-        float tempf1 = heroinfo.GetHeroProp(ArmyPropertyType.HEAL);
-        strContent += string.Format("[367cd3]{0}:[-][c4dadf]{1}[-]\n","攻击",Mathf.Round(heroinfo.GetHeroProp(ArmyPropertyType.HEAL)));
+        float tempf1 = heroinfo.GetHeroProp(ArmyPropertyType.Attack);
+        strContent += string.Format("[367cd3]{0}:[-][c4dadf]{1}[-]\n","攻击",Mathf.Round(heroinfo.GetHeroProp(ArmyPropertyType.Attack)));
         strContent += string.Format("[367cd3]{0}:[-][c4dadf]{1}[-]\n", "防御", Mathf.Round(heroinfo.GetHeroProp(ArmyPropertyType.DEF)));
         strContent += string.Format("[367cd3]{0}:[-][c4dadf]{1}[-]\n", "血量", Mathf.Round(heroinfo.GetHeroProp(ArmyPropertyType.HP)));
         strContent += string.Format("[367cd3]{0}:[-][c4dadf]{1}/S[-]\n", "攻击速度", heroinfo.GetHeroProp(ArmyPropertyType.NORMALATTACKSPEED));

@@ -95,7 +95,7 @@ namespace GameServer.Proto.Commom
         [EnumDesc("属性最大值")]
         ArmyBasePropertyMaxNum = 24,
         // 其他版本的名字(同一属性)
-        ATK = Attack, Atk = Attack, ARMY_ATK = Attack, ARMY_VALUE_ATTACK = Attack, ARMY_PROP_TYPE_ATTACK = Attack, ARMY_PROPERTY_ATTACK = Attack, ATTACK_VALUE = Attack, ArmyPropertyAttack = Attack, ArmyPropertyType_HeroAttack = Attack, AttrAttack = Attack, GONGJI = Attack, HEAL = Attack, kATT = Attack, PROPERTY_ATTACK = Attack, PhyAttack = Attack, sldGongJi = Attack, gongGongJi = Attack, qiGongJi = Attack,
+        ATK = Attack, Atk = Attack, ARMY_ATK = Attack, ARMY_VALUE_ATTACK = Attack, ARMY_PROP_TYPE_ATTACK = Attack, ARMY_PROPERTY_ATTACK = Attack, ATTACK_VALUE = Attack, ArmyPropertyAttack = Attack, ArmyPropertyType_HeroAttack = Attack, AttrAttack = Attack, GONGJI = Attack, kATT = Attack, PROPERTY_ATTACK = Attack, PhyAttack = Attack, sldGongJi = Attack, gongGongJi = Attack, qiGongJi = Attack,
         ARMOR = Defense, Def = Defense, ARMY_DEF = Defense, ARMY_VALUE_DEFENCE = Defense, ARMY_PROP_TYPE_DEFENCE = Defense, ARMY_PROPERTY_DEFENSE = Defense, DEFENCE_VALUE = Defense, ArmyPropertyDefense = Defense, ArmyPropertyType_HeroDefense = Defense, AttrDefense = Defense, FANGYU = Defense, DEF = Defense, kDEF = Defense, PROPERTY_DEFENSE = Defense, PhyDefense = Defense, Defend = Defense, PHYSICS_DEFENCE = Defense, _1110_def = Defense,
         ARMY_HP = Hp, ArmyPropertyType_HeroHp = Hp, ArmyPropertyHp = Hp, APT_CommanderCap = Hp, APT_Init_Hp1 = Hp, AttrPower = Hp, ARMY_PROPERTY_SOLDIER = Hp, PROPERTY_TROOP = Hp, TROOPS_NUM = Hp, SoulPower = Hp, SHENGMING = Hp, HP = Hp, kHP = Hp, Life = Hp, MAX_MORALE = Hp,
         AtkDistance = AttackRadius, ATTACKDIST = AttackRadius, kAttackRange = AttackRadius,
