@@ -30,6 +30,8 @@ namespace Assets.Scripts.Battle.Action
                 GameDebug.LogError("ActionPerformActiveSkillPullAttack.Pull._mPerformSkill.SkillBaseTargets.Count == 0");
                 return;
             }
+
+            Public.Utils.StartConroutine(Pull());
         }
 
         private IEnumerator Pull()
