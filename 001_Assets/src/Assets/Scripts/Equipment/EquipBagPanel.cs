@@ -561,8 +561,8 @@ namespace Assets.Scripts.Equipment
                 }
 
                 ShowCurSelect(infosDic, 1);
-                _mEquipsGridTrans.GetComponent<BagEquipMgr2>().Init(1, 1, infosDic);
             }
+            _mEquipsGridTrans.GetComponent<BagEquipMgr2>().Init(1, 1, infosDic);
         }
 
         /// <summary>
