@@ -597,6 +597,7 @@ public class BagPanel : View
 
     private void ShowAfterSelectChanged()
     {
+        _mFenJieCardIdList.Clear();
         _mLiangShiValue = 0;
         _mYuanBaoValue = 0;
         _mSelectedCardCount = 0;
@@ -725,6 +726,7 @@ public class BagPanel : View
     {
         print("再次确认分解时选择了取消");
         _mFenJieCardIdList.Clear();
+        ShowAfterSelectChanged();
         _mIsSureDecomposeObj.SetActive(false);
     }
 
