@@ -150,6 +150,7 @@ namespace Assets.Scripts.Chapter
                 return;
             }
             // Add Cell
+            _mUiScrollPanel.Clear();
             int addIndex = _mUiScrollPanel.ListCell.Count;
 
             for (int i = 0; i < rankings.Items.Count; i++)
