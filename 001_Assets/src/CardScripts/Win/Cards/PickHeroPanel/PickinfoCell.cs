@@ -113,10 +113,10 @@ namespace Assets.Scripts.Card
                 flagSprite = string.Empty;
                 flagText = string.Empty;
 
-                int heroId = goodCfg.lstSynthetic[1];
-                HeroCfg heroCfg = HeroCfg.Get(heroId);
                 if (_mLotteryItem.IsDnaFromHero)
                 {
+                    int heroId = goodCfg.lstSynthetic[1];
+                    HeroCfg heroCfg = HeroCfg.Get(heroId);
                     AlertBox.Show(string.Format("已经获取该英雄，自动转换成{0}个对应英雄{1}的DNA", _mLotteryItem.ItemAmount, heroCfg.Name), true);
                 }
             }
