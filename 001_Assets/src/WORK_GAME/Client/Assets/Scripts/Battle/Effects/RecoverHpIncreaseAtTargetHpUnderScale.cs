@@ -37,7 +37,6 @@ namespace Assets.Scripts.Battle.Effects
             {
                 args.HpChange = (Int32)(args.HpChange * (1.0f + _arg1));
             }
-            args.Releaser.SkillEventLastChangeHp -= new Army.SkillLastChangeHpDelegate(SkillLastChangeHp);
         }
         public override void Attach(Army releaser, Army target, Skill skill)
         {
@@ -46,6 +45,7 @@ namespace Assets.Scripts.Battle.Effects
         }
         public override void Detach(Army target)
         {
+            ReleaserArmy.SkillEventLastChangeHp -= new Army.SkillLastChangeHpDelegate(SkillLastChangeHp);
             base.Detach(target);
         }
     }
