@@ -212,7 +212,7 @@ namespace Assets.Scripts.BuZhen
         /// <returns></returns>
         public bool HasEmptyPosForShangZhen()
         {
-            int count = _formation.Troops.Count;
+            int count = MaxHeroNum;
             for (var i = count; i >= 1; i--)
             {
                 if (FormationTroopDic[i] == 0)
