@@ -103,6 +103,8 @@ namespace Assets.Scripts.Guide
 
         void FinishBehavior(string name = null, object args = null)
         {
+            if (name != null)
+                Singleton<EventCenter>.Instance.RemoveListener(name, FinishBehavior);
             _myBehavior.FinsihThis();
         }
 
